@@ -1,0 +1,279 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Main object that holds a particular combat encounter in a star system.
+/// </summary>
+public partial class CombatEncounter
+{
+    #region StatsScanning
+    private bool ShipConditionMatchSuccess(ShipType TypeToMatch, bool mustBeCaptured, bool mustFindOne)
+    {
+        if (TypeToMatch != ShipType.None)
+        {
+            bool foundOne = false;
+            DoForShips((Ship ship) =>
+            {
+                if (ship.Type == TypeToMatch && (!mustBeCaptured || ship.IsCaptured))
+                {
+                    foundOne = true;
+                }
+            });
+            // Returns true when whether any ship matched equals mustFindOne, so with mustFindOne
+            // false it succeeds only when no ship of that type (and capture state) exists.
+            // ShipType.None always yields false.
+            if (foundOne == mustFindOne) return true;
+        }
+        return false;
+    }
+
+    #endregion
+    /// <summary>
+    /// This is the 'main turn' 'turn' as represented in other places by a stretch of time which consists of a conceptually ordered series
+    /// of (soon to be) interleaved sim actions with display 
+    /// </summary>
+    public void DoBeforeTurnLogic()
+	{
+        // These per-turn counters are zeroed before the ships run their own before-turn logic.
+        NonSimWithdrawTurnsAddedLastTurn = 0;
+        NonSimDockingTurnsAddedLastTurn_FromAbilityUse = 0;
+        NonSimDockingTurnsAddedLastTurn_FromDMG = 0;
+
+        DoForShips((Ship ship)=> 
+        {
+            ship.DoShipBeforeTurnLogic();
+        });
+        for (int s = 0; s < Shots.Count; s++)
+        {
+            // Cleared every turn so a shot counts as fired only in the turn it was fired.
+            Shots[s].WasFiredThisTurnNonSim = false;
+        }
+
+        // The display time is reset before the turn number advances, so the new turn starts with
+        // its full 2.5.
+        World.Instance.CurrentCombat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn = 2.5f;
+        World.Instance.CurrentCombat.CurrentTurn++;
+
+    }
+
+    public int GetEffective_CombatDebrisSpawnRadius()
+    {
+        // Example: with OverallRadiusAtStart 300, debris spawns within 2000, and the despawn band
+        // runs from 2400 to 2500. The fixed offsets keep the despawn band outside the spawn
+        // radius.
+        return 1700 + OverallRadiusAtStart;
+    }
+
+    public int GetEffective_CombatDebrisDespawnSpawnStartRadius()
+    {
+        return 2100 + OverallRadiusAtStart;
+    }
+
+    public int GetEffective_CombatDebrisDespawnSpawnEndRadius()
+    {
+        return 2200 + OverallRadiusAtStart;
+    }
+
+    public void CalculateShowingAndHidingOfExcessFlagships(bool IsCallFromStartOfBattle)
+    {
+        for (int ct = 0; ct < workingFlagshipSides.Count; ct++)
+        {
+            workingFlagshipSides[ct].Clear();
+        }
+
+        int totalFlagshipsInSim = 0;
+        int totalFlagshipsShowing = 0;
+        int totalFlagshipsHidden = 0;
+
+        int highestPerSide = 0;
+        int CurrentSidesCount_Sim = -1;
+        CombatSide thisSide2;
+        Flock thisFlock;
+        Ship thisFlagship;
+        bool isFirstFlagshipForSide;
+        for (int s = 0; s < Sides.Count; s++)
+        {
+            thisSide2 = Sides[s];
+            // Player sides are never counted, hidden or unhidden here.
+            if (thisSide2.SideType == CombatSideType.Player) continue;
+            isFirstFlagshipForSide = true;
+            for (int f = 0; f < thisSide2.Flocks.Count; f++)
+            {
+                thisFlock = thisSide2.Flocks[f];
+                if (thisFlock == null) continue;
+                thisFlagship = thisFlock.GetLeadShip();
+                if (thisFlagship == null
+                    || thisFlagship.Design.TypeData.IsFlagshipType == false) continue;
+                // A side is added to the working lists only once it has a flagship, so list
+                // indexes count flagship-bearing sides in order, not indexes into Sides.
+                if (isFirstFlagshipForSide)
+                {
+                    isFirstFlagshipForSide = false;
+                    CurrentSidesCount_Sim++;
+                    // This increments once per side that has a flagship, not once per flagship.
+                    highestPerSide++;
+                    // The working lists are kept between calls and only grow, so a list is added
+                    // only when this side index has none yet.
+                    if(!(workingFlagshipSides.Count > CurrentSidesCount_Sim))
+                    {
+                        workingFlagshipSides.Add(new List<Ship>());
+                    }
+                }
+                totalFlagshipsInSim++;
+                if(thisFlagship.IsCompletelyHiddenAndDisabled)
+                {
+                    totalFlagshipsHidden++;
+                }
+                else
+                {
+                    totalFlagshipsShowing++;
+                }
+                workingFlagshipSides[CurrentSidesCount_Sim].Add(thisFlagship);
+            }
+        }
+
+        // Example: 3 sides give 3 * 3 = 9, raised to the floor of 12; 6 sides are capped at 5,
+        // giving 15.
+        if (highestPerSide > 5) highestPerSide = 5;
+        int thisDesiredTotalToShow = highestPerSide * 3;
+        if (thisDesiredTotalToShow < 12) thisDesiredTotalToShow = 12;
+
+        //the number to show never goes down, so we don't show a different flagship later
+        if (thisDesiredTotalToShow < LastCalculatedEffectiveMaxFlagships) thisDesiredTotalToShow = LastCalculatedEffectiveMaxFlagships;
+        // Stored so later calls never lower the limit below any earlier result.
+        LastCalculatedEffectiveMaxFlagships = thisDesiredTotalToShow;
+
+
+        if (totalFlagshipsInSim <= thisDesiredTotalToShow)
+        {
+            if (totalFlagshipsHidden > 0) //we need to show all 
+            {
+                for (int y = 0; y < workingFlagshipSides.Count; y++)
+                {
+                    List<Ship> thisSidesList = workingFlagshipSides[y];
+                    for (int h = 0; h < thisSidesList.Count; h++)
+                    {
+                        thisSidesList[h].IsCompletelyHiddenAndDisabled = false;
+                    }
+                }
+
+            }
+        }
+        else if (totalFlagshipsShowing > thisDesiredTotalToShow)
+        {
+            //spawn with fewer than max showing, so we don't immediately 'toggle'
+            if (IsCallFromStartOfBattle == true)
+            {
+                int HardLimit = 40;
+                // Each pass hides at most one flagship per side, spreading the hiding across
+                // sides. HardLimit caps the passes at 40, so more than about 40 per side may stay
+                // showing.
+                for (int limit = 0; totalFlagshipsShowing > thisDesiredTotalToShow && limit < HardLimit; limit++)
+                {
+                    for (int y = 0; y < workingFlagshipSides.Count; y++)
+                    {
+                        List<Ship> thisSidesList = workingFlagshipSides[y];
+
+                        for (int h = 0; h < thisSidesList.Count; h++)
+                        {
+                            thisFlagship = thisSidesList[h];
+                            if (thisFlagship.IsCompletelyHiddenAndDisabled == false)
+                            {
+                                thisFlagship.IsCompletelyHiddenAndDisabled = true;
+                                totalFlagshipsHidden++;
+                                totalFlagshipsShowing--;
+                                break;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        //fewer than desired showing, so we unhide one on the side with the fewest showing
+        else if (totalFlagshipsHidden > 0
+            && totalFlagshipsShowing < thisDesiredTotalToShow)
+        {
+            int indexHighestHidden = 0;
+            int lowestHiddenSoFar = 100000;
+            int totalHiddenForSide = 0;
+
+            // Sides with no flagships are skipped. The count below is of ships not hidden, so the
+            // chosen side is the one with the fewest showing; ties go to the earliest side.
+            for (int y = 0; y < workingFlagshipSides.Count; y++)
+            {
+                List<Ship> thisSidesList = workingFlagshipSides[y];
+                if (thisSidesList.Count == 0) continue;
+                totalHiddenForSide = 0;
+                for (int h = 0; h < thisSidesList.Count; h++)
+                {
+                    thisFlagship = thisSidesList[h];
+                    if (thisFlagship.IsCompletelyHiddenAndDisabled == false) totalHiddenForSide++;
+                }
+                if (totalHiddenForSide < lowestHiddenSoFar)
+                {
+                    lowestHiddenSoFar = totalHiddenForSide;
+                    indexHighestHidden = y;
+                }
+            }
+            //toggle a flagship on that's hidden
+            List<Ship> listToToggleIn = workingFlagshipSides[indexHighestHidden];
+            totalHiddenForSide = 0;
+            // At most one flagship is unhidden per call, so the showing count rises gradually over
+            // repeated calls.
+            for (int x = 0; x < listToToggleIn.Count; x++)
+            {
+                thisFlagship = listToToggleIn[x];
+                if (thisFlagship.IsCompletelyHiddenAndDisabled)
+                {
+                    thisFlagship.IsCompletelyHiddenAndDisabled = false;
+                    totalFlagshipsHidden--;
+                    totalFlagshipsShowing++;
+                    break;
+                }
+            }
+        }
+        //so we don't have sides with one flagship hidden and all the rest showing because of large flagship differences between sides
+        {
+            int totalShipsHiddenOnThisSide = 0;
+            int totalShipsShowingOnThisSide = 0;
+            for (int y = 0; y < workingFlagshipSides.Count; y++)
+            {
+                List<Ship> thisSidesList = workingFlagshipSides[y];
+                totalShipsShowingOnThisSide = 0;
+                totalShipsHiddenOnThisSide = 0;
+                for (int h = 0; h < thisSidesList.Count; h++)
+                {
+                    if (thisSidesList[h].IsCompletelyHiddenAndDisabled)
+                    {
+                        totalShipsHiddenOnThisSide++;
+                    }
+                    else
+                    {
+                        totalShipsShowingOnThisSide++;
+                    }
+                }
+                // Any side with hidden flagships is brought up to at least two showing, or fewer
+                // if it has fewer flagships.
+                if (totalShipsHiddenOnThisSide > 0 && totalShipsShowingOnThisSide < 2)
+                {
+                    for (int h = 0; h < thisSidesList.Count; h++)
+                    {
+                        if (totalShipsShowingOnThisSide >= 2) break;
+                        thisFlagship = thisSidesList[h];
+                        if (thisFlagship.IsCompletelyHiddenAndDisabled)
+                        {
+                            totalShipsShowingOnThisSide++;
+                            thisFlagship.IsCompletelyHiddenAndDisabled = false;
+                        }
+                    }
+                }
+            }
+        }
+        //always clear so that we don't inadvertently leave the sim with a non-sim reference
+        for (int ct = 0; ct < workingFlagshipSides.Count; ct++)
+        {
+            workingFlagshipSides[ct].Clear();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Whatever is 0 and is the default result.
+/// </summary>
+public enum CombatSideResult
+{
+	Whatever,
+	Friendly,
+	Neutral,
+	Hostile
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+#region Namespaces
+
+#endregion
+
+public partial class Contract
+{
+    #region fields
+    #endregion
+}

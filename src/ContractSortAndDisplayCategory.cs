@@ -1,0 +1,40 @@
+/// <summary>
+/// Unknown is 0; the Political_ entries are grouped at the end with no Length sentinel.
+/// </summary>
+public enum ContractSortAndDisplayCategory
+{
+	Unknown,
+	AttackLocalSpaceForces,
+	SpaceBasedRaid,
+	DamagePlanet,
+	HostileIntervention,
+	CriminalActivity,
+	HydralTech,
+	HydralTechSubgroup,
+	ContractorsAtBlackMarket,
+	EventBased,
+	Diplomacy,
+	JointMission,
+	LoneDefense,
+	FriendlyIntervention,
+	PaidDispatch,
+	PersonalDispatch,
+	ExpenseDispatch,
+	Outsourcing,
+	InventoryTransfer,
+	BlackMarketSales,
+	RawResources,
+	BribePurchasing,
+	ContractorsNotAtBlackMarket,
+	Political_War,
+	Political_Pirates,
+	Political_AFA,
+	Political_FederationMembership,
+	Political_PlanetaryAdvice,
+	Political_Elections,
+	Political_Diplomacy,
+	Political_Trade,
+	Political_ForeignAid,
+	Political_Duel,
+	Political_Blackmail
+}

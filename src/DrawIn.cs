@@ -1,0 +1,7 @@
+/// <summary>
+/// Unit system used when interpreting draw coordinates.
+/// </summary>
+public enum DrawIn {
+    ScreenUnits,
+    GameUnits
+}

@@ -1,0 +1,986 @@
+using System;
+using System.Text;
+using UnityEngine;
+
+public partial class Game
+{
+	public void DrawDebugText()
+	{
+		// The text is rebuilt at most every 200 ms. Between rebuilds, the cached lastDebugText is
+		// drawn every frame.
+		if ((DateTime.Now - this.lastDebugTextTime).TotalMilliseconds >= 200.0)
+		{
+			this.lastDebugTextTime = DateTime.Now;
+			if (Game.Instance.RunStatus != RunStatus.GameStart)
+			{
+				string text = "";
+				for (int i = 0; i < World.Instance.Races.Count; i++)
+				{
+					if (World.Instance.Races[i].DebugText != "")
+					{
+						if (text.Length > 0)
+						{
+							text += "\n";
+						}
+						text = text + World.Instance.Races[i].TypeData.Name + ": " + World.Instance.Races[i].DebugText;
+					}
+				}
+				// Race debug text is staged in NextDebugText and only shown while Running. This
+				// keeps the last visible text through pauses, and an empty poll does not clear it.
+				if (text != "")
+				{
+					this.NextDebugText = text;
+				}
+			}
+			if (this.NextDebugText != "" && this.RunStatus == RunStatus.Running)
+			{
+				this.DebugText = this.NextDebugText;
+				this.NextDebugText = "";
+			}
+			string text2;
+			if (this.DebugOutputOn)
+			{
+				int num;
+				int num2;
+				int num3;
+				int num4;
+				GameImage.CountImagesInUnmanagedMemory(out num, out num2, out num3, out num4);
+				StringBuilder stringBuilder = new StringBuilder();
+				stringBuilder.AppendLine();
+				stringBuilder.AppendLine("------------- GAME SPEED -----------------");
+				stringBuilder.Append("FPS: ").Append(this.AverageFramesPerSecond.ToString("0.0")).Append(" Delta Time: ").Append(this.GameDeltaTime.ToString("0.0000")).Append(" Indirect Draws: ").Append((DelayedRenderer.LastIndirect_RendererCount + DelayedRenderer.LastIndirect_TextCount).ToString()).Append(" Direct Draws: ").Append((DelayedRenderer.LastDirect_RendererCount + DelayedRenderer.LastDirect_TextCount).ToString()).Append(" Direct Texture Swaps: ").AppendLine(DelayedRenderer.LastDirect_MaterialSetCount.ToString());
+				stringBuilder.Append("NonSimDebris:").Append(this.NonSimDebris.Count);
+				stringBuilder.Append(",NonSimEffectsBackground:").Append(this.NonSimEffectsBackground.Count);
+				stringBuilder.Append(",NonSimEffectsPreCentral:").Append(this.NonSimEffectsPreCentral.Count);
+				stringBuilder.Append(",NonSimEffectsPreForeground:").Append(this.NonSimEffectsPreForeground.Count);
+				stringBuilder.Append(",NonSimFloatingTexts:").Append(this.NonSimFloatingTexts.Count);
+				stringBuilder.Append(",NonSimPointsLoggedRecently:").Append(this.NonSimPointsLoggedRecently.Count);
+				stringBuilder.AppendLine();
+				if (World.Instance.CurrentCombat != null)
+				{
+					int num5 = 0;
+					// The counting callbacks always return Continue, so every ship and flock is
+					// visited.
+					World.Instance.CurrentCombat.DoForShips(delegate(Ship ship)
+					{
+						num5++;
+						return ZenmevelDoForEntitiesReturnEnum.Continue;
+					});
+					int num6 = 0;
+					World.Instance.CurrentCombat.DoForFlocks(delegate(Flock flock)
+					{
+						num6++;
+						return ZenmevelDoForEntitiesReturnEnum.Continue;
+					});
+					int count = World.Instance.CurrentCombat.Shots.Count;
+					int count2 = World.Instance.CurrentCombat.DebrisObjects.Count;
+					stringBuilder.Append("Ships:").Append(num5);
+					stringBuilder.Append(", Flocks:").Append(num6);
+					stringBuilder.Append(", Shots:").Append(count);
+					stringBuilder.Append(", Debris:").Append(count2);
+					stringBuilder.AppendLine();
+					stringBuilder.Append("PlayerShip.PartitionedWorldLocation:").Append(World.Instance.CurrentCombat.PlayerShip.WorldLocation.ToZenmevelPoint().X - PartitionedSpace.OverallWorldAreaRectangle.Left).Append(",").Append(World.Instance.CurrentCombat.PlayerShip.WorldLocation.ToZenmevelPoint().Y - PartitionedSpace.OverallWorldAreaRectangle.Top).AppendLine();
+				}
+				stringBuilder.AppendLine();
+				stringBuilder.AppendLine("------------- MEMORY -----------------");
+				stringBuilder.Append("Managed Memory: ").Append(GC.GetTotalMemory(false).ToString("#,##0")).Append(" / Max Gen: ").Append(GC.MaxGeneration.ToString()).Append(" / Collect0: ").Append(GC.CollectionCount(0).ToString()).Append(" / CollectMax: ").AppendLine(GC.CollectionCount(GC.MaxGeneration).ToString());
+				stringBuilder.Append("Active Images In Unmanaged Mem: ").Append(num.ToString("#,##0")).Append(" / Inactive: ").Append(num2.ToString("#,##0")).Append(" / Custom: ").Append(num3.ToString("#,##0")).Append(" / Permanent: ").Append(num4.ToString("#,##0")).Append(" / Texture Loads: ").AppendLine(GameImage.LoadedTextureCallCounts.ToString("#,##0"));
+				stringBuilder.Append("NV: ").Append(DelayedRenderer.matNormalVectors.Count.ToString("#,##0")).Append(" ND: ").Append(DelayedRenderer.matNormalDelayeds.Count.ToString("#,##0")).Append(" NI: ").Append(DelayedRenderer.matNormalImmediates.Count.ToString("#,##0")).Append(" A: ").Append(DelayedRenderer.matAdditives.Count.ToString("#,##0")).Append(" E: ").Append(DelayedRenderer.matExperimentals.Count.ToString("#,##0")).Append(" H: ").Append(DelayedRenderer.matHSVs.Count.ToString("#,##0")).Append(" HA: ").Append(DelayedRenderer.matHSVAdditives.Count.ToString("#,##0")).Append(" IA: ").Append(DelayedRenderer.matInverseAdditives.Count.ToString("#,##0")).Append(" IAA: ").Append(DelayedRenderer.matInverseAdditiveWithAlphas.Count.ToString("#,##0")).Append(" IS: ").Append(DelayedRenderer.matInverseSubtractives.Count.ToString("#,##0")).Append(" M: ").Append(DelayedRenderer.matMultiplicatives.Count.ToString("#,##0")).Append(" PB: ").Append(DelayedRenderer.matPartialBlends.Count.ToString("#,##0")).AppendLine();
+				stringBuilder.AppendLine("------------- COMMANDS -----------------");
+				stringBuilder.Append("Total Ability Uses: ").Append(Game.TotalQueuedAbilityUsesThisSession.ToString("#,##0")).Append(" / Current Queue: ").Append(this.queuedAbilityUses.Count.ToString("#,##0")).Append(" / Current Waiting-on-response: ").AppendLine(this.queuedAbilityUsesThisProcessHasSentAndIsWaitingOnResponse.Count.ToString("#,##0"));
+				stringBuilder.Append("Run status: ").Append(this.RunStatus.ToString());
+				stringBuilder.AppendLine("------------- MISC STATS -----------------");
+				if (Game.NumberSkippedCallsWhileApplicationDoesNotHaveFocus > 0L)
+				{
+					stringBuilder.Append("Skipped Frames While Application Did Not Have Focus: ").AppendLine(Game.NumberSkippedCallsWhileApplicationDoesNotHaveFocus.ToString("#,##0"));
+				}
+				if (Game.NumberEntityUpdatesInMultiplayer > 0L || Game.NumberAbilityUsesInMultiplayer > 0L)
+				{
+					stringBuilder.Append("MP Entity Updates: ").Append(Game.NumberEntityUpdatesInMultiplayer.ToString("#,##0")).Append(" MP Ability Uses: ").AppendLine(Game.NumberAbilityUsesInMultiplayer.ToString("#,##0"));
+				}
+				stringBuilder.Append("Music: ").Append((this.currentMusic == null) ? "None" : this.currentMusic.PartialFilename).Append(" / Ambient: ").Append((this.currentAmbientTrack == null) ? "None" : this.currentAmbientTrack.PartialFilename).Append(" / Disk Theads: ").AppendLine(this.inProgressWWWCount.ToString());
+				stringBuilder.Append("Screen: ").Append(this.ActualWidth).Append("x").Append(this.ActualHeight).Append(" / Viewport: ").Append(this.ViewportWidth).Append("x").AppendLine(this.ViewportHeight.ToString());
+				stringBuilder.Append("Viewport Center: ").Append(this.ViewportCenterX.ToString()).Append("x").Append(this.ViewportCenterY.ToString()).Append(" Fades Active: ").Append(this.QueuedCrossChunkEffects.Count.ToString()).Append(" Zoom: ").Append(this.Zoom.ToString()).Append(" Diffuse: ").Append(this.renderer.UseDiffuseOffset.ToString()).Append(",").AppendLine(this.renderer.BaseUseDiffuseAlternative.ToString());
+				if (Game.Instance.RunStatus != RunStatus.GameStart)
+				{
+					stringBuilder.AppendLine("------------- GAME STATE -----------------");
+					stringBuilder.Append("MetaMapNodeBeingHoveredOver_Tooltip: ");
+					if (this.MetaMapNodeBeingHoveredOver_Tooltip == null)
+					{
+						stringBuilder.Append("null").AppendLine();
+					}
+					else
+					{
+						stringBuilder.Append(this.MetaMapNodeBeingHoveredOver_Tooltip.TypeData.Type.ToString()).Append(",").Append(this.MetaMapNodeBeingHoveredOver_Tooltip.PrimaryKeyID).Append(",").Append(this.MetaMapNodeBeingHoveredOver_Tooltip.WorkingInt).AppendLine();
+					}
+					stringBuilder.Append("ShipBeingHoveredOver: ");
+					if (this.ShipBeingHoveredOver == null)
+					{
+						stringBuilder.Append("null").AppendLine();
+					}
+					else
+					{
+						stringBuilder.Append(this.ShipBeingHoveredOver.Design.TypeData.Type.ToString()).Append(",").Append(this.ShipBeingHoveredOver.PrimaryKeyID);
+						if (World.Instance.CurrentCombat != null && World.Instance.CurrentCombat.PlayerShip != null)
+						{
+							stringBuilder.Append(",").Append(World.Instance.CurrentCombat.PlayerShip.GetDistanceTo(this.ShipBeingHoveredOver, false));
+						}
+						stringBuilder.AppendLine();
+					}
+					stringBuilder.Append("ShotBeingHoveredOver: ");
+					if (this.ShotBeingHoveredOver == null)
+					{
+						stringBuilder.Append("null").AppendLine();
+					}
+					else
+					{
+						stringBuilder.Append(this.ShotBeingHoveredOver.TypeData.Type.ToString()).AppendLine();
+					}
+					stringBuilder.Append("DebrisBeingHoveredOver: ");
+					if (this.DebrisBeingHoveredOver == null)
+					{
+						stringBuilder.Append("null").AppendLine();
+					}
+					else
+					{
+						stringBuilder.Append(this.DebrisBeingHoveredOver.TypeData.Type.ToString()).AppendLine();
+					}
+					stringBuilder.Append("SystemBeingHoveredOver: ");
+					if (this.SystemBeingHoveredOver == null)
+					{
+						stringBuilder.Append("null").AppendLine();
+					}
+					else
+					{
+						stringBuilder.Append(this.SystemBeingHoveredOver.TypeData.Type.ToString()).AppendLine();
+					}
+					stringBuilder.Append("DebugKerning: ");
+					stringBuilder.Append(Game.Instance.DebugKerningX);
+					stringBuilder.Append(",");
+					stringBuilder.Append(Game.Instance.DebugKerningY);
+					stringBuilder.AppendLine();
+				}
+				stringBuilder.AppendLine();
+				text2 = this.DebugText + stringBuilder.ToString();
+			}
+			else if (this.NetworkOutputOn)
+			{
+				string text3 = this.DebugText;
+				text2 = string.Concat(new string[]
+				{
+					text3,
+					"\n\n**************CLIENT**************\n",
+					NetworkClientWrapper.Instance.GetPerformanceString(),
+					"\n**************SERVER**************\n",
+					NetworkServerWrapper.Instance.GetPerformanceString()
+				});
+			}
+			else
+			{
+				text2 = this.DebugText;
+			}
+			this.lastDebugText = text2;
+		}
+		if (this.lastDebugText != "")
+		{
+			this.renderer.DrawSpriteTextAutosized(this.lastDebugText, 10, 10, Mathf.FloorToInt((float)(this.ActualWidth - 10)), 0, 0, AnchorLocation.DownLeft, ColorMath.LightGray, BitmapFontType.SommetBlackTinyPlain, 12f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.DebugText, false, Game.defPanelTextWhite, DrawLayer.DebugText);
+		}
+	}
+
+	private void WriteDebugBuildingProgessTo(StringBuilder debugStringBuilder)
+	{
+	}
+
+	public int ViewportX
+	{
+		get
+		{
+			return this.viewportX;
+		}
+	}
+
+	public int ViewportY
+	{
+		get
+		{
+			return this.viewportY;
+		}
+	}
+
+	public int ViewportWidth
+	{
+		get
+		{
+			return this.viewportWidth;
+		}
+	}
+
+	public int ViewportHeight
+	{
+		get
+		{
+			return this.viewportHeight;
+		}
+	}
+
+	public int ViewportCenterX
+	{
+		get
+		{
+			return this.viewportCenterXRounded;
+		}
+	}
+
+	public int ViewportCenterY
+	{
+		get
+		{
+			return this.viewportCenterYRounded;
+		}
+	}
+
+	public void CenterViewportOn(int X, int Y)
+	{
+		this.viewportCenterXActual = (float)X;
+		this.viewportCenterYActual = (float)Y;
+		this.RecalculateViewport();
+	}
+
+	public void ClampViewportCenter()
+	{
+		ZenmevelPoint zenmevelPoint;
+		int num;
+		int num2;
+		int num3;
+		int num4;
+		if (World.Instance.CurrentCombat != null)
+		{
+			if (World.Instance.CurrentCombat.PlayerShip == null)
+			{
+				return;
+			}
+			zenmevelPoint = World.Instance.CurrentCombat.PlayerShip.WorldLocation.ToZenmevelPoint();
+			// In combat the allowed centre is a box around the player ship: 6000 units left and
+			// right, 4800 up and down. With no player ship the method returns early and leaves the
+			// centre unclamped.
+			num = 6000;
+			num2 = 6000;
+			num3 = 4800;
+			num4 = 4800;
+		}
+		else
+		{
+			// Outside combat the bounds are a fixed box around (1576, 640). That gives x 176..3176
+			// and y -60..1140.
+			zenmevelPoint.X = 1576;
+			zenmevelPoint.Y = 640;
+			num = 1400;
+			num2 = 1600;
+			num3 = 700;
+			num4 = 500;
+		}
+		this.MinViewportCenterX = zenmevelPoint.X - num;
+		this.MaxViewportCenterX = zenmevelPoint.X + num2;
+		this.MinViewportCenterY = zenmevelPoint.Y - num3;
+		this.MaxViewportCenterY = zenmevelPoint.Y + num4;
+		if (this.viewportCenterXActual > (float)this.MaxViewportCenterX)
+		{
+			this.viewportCenterXActual = (float)this.MaxViewportCenterX;
+		}
+		if (this.viewportCenterXActual < (float)this.MinViewportCenterX)
+		{
+			this.viewportCenterXActual = (float)this.MinViewportCenterX;
+		}
+		if (this.viewportCenterYActual > (float)this.MaxViewportCenterY)
+		{
+			this.viewportCenterYActual = (float)this.MaxViewportCenterY;
+		}
+		if (this.viewportCenterYActual < (float)this.MinViewportCenterY)
+		{
+			this.viewportCenterYActual = (float)this.MinViewportCenterY;
+		}
+	}
+
+	public void CenterOnPlayerFlagship()
+	{
+		if (World.Instance.CurrentCombat != null)
+		{
+			if (World.Instance.CurrentCombat.PlayerShip == null)
+			{
+				return;
+			}
+			this.viewportCenterXActual = World.Instance.CurrentCombat.PlayerShip.WorldLocation.x;
+			this.viewportCenterYActual = World.Instance.CurrentCombat.PlayerShip.WorldLocation.y;
+		}
+		else
+		{
+			MetaMapNode homeFleet = World.Instance.GetHomeFleet();
+			if (homeFleet == null)
+			{
+				return;
+			}
+			this.viewportCenterXActual = homeFleet.Location.x;
+			this.viewportCenterYActual = homeFleet.Location.y;
+		}
+	}
+
+	public void RecalculateViewport()
+	{
+		bool flag = Game.Instance.RunStatus != RunStatus.GameStart;
+		bool flag2 = World.Instance.CurrentCombat != null;
+		// Key bind 32, or a change between in-game and out-of-game or in and out of combat, snaps
+		// the camera back onto the flagship. The Last* flags are updated only here, so each
+		// transition triggers just one snap.
+		if (this.ActiveKeyBinds[32] != InputSource.None || flag != this.LastFrameWasInGame || flag2 != this.LastFrameWasInCombat)
+		{
+			this.CenterOnPlayerFlagship();
+			this.LastFrameWasInGame = flag;
+			this.LastFrameWasInCombat = flag2;
+		}
+		bool flag3 = false;
+		ZenmevelRectangle zenmevelRectangle;
+		zenmevelRectangle.X = 0;
+		zenmevelRectangle.Y = 0;
+		zenmevelRectangle.Width = this.ActualWidth;
+		zenmevelRectangle.Height = this.ActualHeight;
+		ZenmevelPoint zeroZeroPoint = ZenmevelPoint.ZeroZeroPoint;
+		// While a turn's action display is counting down, the player ship is kept inside a
+		// rectangle inset 400 px from the left and right and 200 px from the top and bottom. On a
+		// 1920x1080 screen that is x 400..1520 and y 200..880.
+		if (World.Instance.CurrentCombat != null && World.Instance.CurrentCombat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn > 0f && World.Instance.CurrentCombat.PlayerShip != null)
+		{
+			flag3 = true;
+			int num = zenmevelRectangle.X;
+			zenmevelRectangle.X = num + 400;
+			num = zenmevelRectangle.Width;
+			zenmevelRectangle.Width = num - 800;
+			num = zenmevelRectangle.Y;
+			zenmevelRectangle.Y = num + 200;
+			num = zenmevelRectangle.Height;
+			zenmevelRectangle.Height = num - 400;
+			// zeroZeroPoint is the ship's position in screen coordinates. When the ship is inside
+			// the inset rectangle, all four differences below are zero or negative and no pan
+			// happens.
+			zeroZeroPoint = this.PointToCursor(World.Instance.CurrentCombat.PlayerShip.WorldLocation.ToZenmevelPoint());
+		}
+		if (flag3)
+		{
+			int num = zenmevelRectangle.X - zeroZeroPoint.X;
+			if (num > 0)
+			{
+				float num2 = this.Helper_GetAmountForFastPan((float)num);
+				this.viewportCenterXActual = this.viewportCenterXActual - num2;
+			}
+			num = zenmevelRectangle.Y - zeroZeroPoint.Y;
+			if (num > 0)
+			{
+				this.viewportCenterYActual = this.viewportCenterYActual - this.Helper_GetAmountForFastPan((float)num);
+			}
+			num = zeroZeroPoint.X - zenmevelRectangle.Right;
+			if (num > 0)
+			{
+				this.viewportCenterXActual = this.viewportCenterXActual + this.Helper_GetAmountForFastPan((float)num);
+			}
+			num = zeroZeroPoint.Y - zenmevelRectangle.Bottom;
+			if (num > 0)
+			{
+				this.viewportCenterYActual = this.viewportCenterYActual + this.Helper_GetAmountForFastPan((float)num);
+			}
+		}
+		// Clamping must run before the viewport size and rounded centre are computed. Otherwise
+		// ViewportRectangle would be built from a centre outside the allowed bounds.
+		this.ClampViewportCenter();
+		this.viewportWidth = Mathf.RoundToInt((float)this.ActualWidth / this.zoom);
+		this.viewportHeight = Mathf.RoundToInt((float)this.ActualHeight / this.zoom);
+		// The rounded centre only advances once the game has left GameStart. Before that,
+		// ViewportRectangle keeps using the last rounded centre even if the actual centre has
+		// moved.
+		if (this.RunStatus != RunStatus.GameStart)
+		{
+			float num2 = this.viewportCenterXActual;
+			float num3 = this.viewportCenterYActual;
+			this.viewportCenterXActual = num2;
+			this.viewportCenterYActual = num3;
+			this.viewportCenterXRounded = Mathf.RoundToInt(num2);
+			this.viewportCenterYRounded = Mathf.RoundToInt(num3);
+		}
+		// The rectangle is centred by taking off half the width and height with >> 1. With an odd
+		// size, the extra unit falls on the right or bottom side.
+		this.ViewportRectangle = ZenmevelRectangle.Create(this.viewportCenterXRounded - (this.viewportWidth >> 1), this.viewportCenterYRounded - (this.viewportHeight >> 1), this.viewportWidth, this.viewportHeight);
+		this.viewportX = this.ViewportRectangle.X;
+		this.viewportY = this.ViewportRectangle.Y;
+		// World points under the mouse depend on the viewport that was just rebuilt, so this must
+		// stay the last step.
+		ZenmevelMouseInput.Instance.UpdateWorldPointFromScreenPoint();
+	}
+
+	private float Helper_GetAmountForFastPan(float TotalDesiredMovement)
+	{
+		// The pan speed is the remaining distance divided by 0.33, so the distance would be
+		// covered in about a third of a second, with a floor of 50 units per second. For example,
+		// 33 units left gives 100 per second, and 60 fps gives about 1.67 units this frame.
+		double num = (double)(TotalDesiredMovement / 0.33f);
+		if (num < 50.0)
+		{
+			num = 50.0;
+		}
+		double num2 = num * (double)Game.Instance.GameDeltaTime;
+		// Capping the step at the remaining distance keeps a long frame from overshooting the edge
+		// of the keep-in rectangle, so the pan cannot oscillate.
+		if (num2 > (double)TotalDesiredMovement)
+		{
+			num2 = (double)TotalDesiredMovement;
+		}
+		return (float)num2;
+	}
+
+	public static float MaxZoom
+	{
+		get
+		{
+			// Zoom values below 1 show more world. The lowest allowed zoom is 0.35 on the meta map
+			// and 0.15 elsewhere, so "Max" here is the smallest zoom factor.
+			if (Game.Instance.GetShouldDrawMetaMap())
+			{
+				return 0.35f;
+			}
+			return 0.15f;
+		}
+	}
+
+	public float Zoom
+	{
+		get
+		{
+			return this.zoom;
+		}
+	}
+
+	public float GetAdditiveZoom(bool IsForZoomIn)
+	{
+		if (this.isTargetZooming)
+		{
+			// While a target zoom is under way in the requested direction, the target is returned
+			// instead of the current value. This lets repeated zoom inputs build on where the zoom
+			// is heading rather than where it is now.
+			if (this.Zoom < this.targetZoom == IsForZoomIn)
+			{
+				return this.targetZoom;
+			}
+			return this.zoom;
+		}
+		else
+		{
+			return this.zoom;
+		}
+	}
+
+	public void SetZoomWithSpeed(float value, bool GoImmediately, bool CenterZoom, float Speed)
+	{
+		// The cursor's screen point is stored so a later non-centred zoom keeps the same world
+		// point under this screen position, even if the mouse moves meanwhile.
+		this.nonCenterZoomScreenPoint = ZenmevelMouseInput.Instance.ScreenPoint;
+		if (GoImmediately)
+		{
+			this.targetZoom = 0f;
+			this.targetZoomSpeed = 0f;
+			this.isTargetZooming = false;
+			this.isCenterZooming = true;
+			this.SetZoomInner(value);
+			return;
+		}
+		this.targetZoom = value;
+		this.targetZoomSpeed = Speed;
+		this.isTargetZooming = true;
+		this.isCenterZooming = CenterZoom;
+	}
+
+	private void SetZoomInner(float value)
+	{
+		this.zoom = value;
+		// Zoom is clamped to the range [MaxZoom, 1], and the viewport is then rebuilt so its size
+		// matches the new zoom.
+		if (this.zoom > 1f)
+		{
+			this.zoom = 1f;
+		}
+		if (this.zoom < Game.MaxZoom)
+		{
+			this.zoom = Game.MaxZoom;
+		}
+		this.RecalculateViewport();
+	}
+
+	public void CheckZoom()
+	{
+		if (LoadingWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return;
+		}
+		if (Game.Instance.QueuedCrossChunkEffects.Count > 0)
+		{
+			return;
+		}
+		if (Popup.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return;
+		}
+		if (ConfirmPopup.Instance.ShouldBeDrawnNextGUIFrame || QuickConfirmPopup.Instance.ShouldBeDrawnNextGUIFrame || TriConfirmPopup.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return;
+		}
+		if (ZenmevelGUIManager.Instance.GetHasOpenWindow(false, false, false))
+		{
+			return;
+		}
+		// Direct zoom input (bind 8 to zoom in, bind 9 to zoom out) cancels any target zoom in
+		// progress. Key bind 61 doubles the speed.
+		bool flag = this.ActiveKeyBinds[8] == InputSource.Keyboard || this.ActiveKeyBinds[8] == InputSource.Mouse;
+		bool flag2 = this.ActiveKeyBinds[9] == InputSource.Keyboard || this.ActiveKeyBinds[9] == InputSource.Mouse;
+		if (flag || flag2)
+		{
+			this.targetZoom = 0f;
+			this.targetZoomSpeed = 0f;
+			this.isTargetZooming = false;
+			float num = this.GameSettings.KeyboardDirectZoomSpeed;
+			if (this.ActiveKeyBinds[61] != InputSource.None)
+			{
+				num *= 2f;
+			}
+			// Below 0.5 the zoom rate is scaled down in proportion. At zoom 0.25 the speed is
+			// halved, so zoom steps feel even when zoomed out far.
+			if (this.zoom < 0.5f)
+			{
+				num *= this.zoom / 0.5f;
+			}
+			// Zoom only changes once at least 0.032 s of game time has built up. The step is then
+			// speed times the accumulated time, so the total rate does not depend on frame rate.
+			this.accumulatedCheckZoomTicks += World.Instance.GetGameDeltaTime(false);
+			if ((double)this.accumulatedCheckZoomTicks < 0.032)
+			{
+				return;
+			}
+			num *= this.accumulatedCheckZoomTicks;
+			// A zero or negative speed exits before the accumulator is reset, so time keeps
+			// building up until a positive step is possible.
+			if (num <= 0f)
+			{
+				return;
+			}
+			this.accumulatedCheckZoomTicks = 0f;
+			if (flag)
+			{
+				// The world point under the cursor is taken before and after the zoom, and the
+				// camera is shifted by the difference. This keeps the same world point under the
+				// cursor as the zoom changes.
+				ZenmevelPoint zenmevelPoint = this.PointFromCursor(ZenmevelMouseInput.Instance.ScreenPoint);
+				float num2 = this.Zoom + num;
+				this.SetZoomInner(num2);
+				if (this.GameSettings.KeyboardZoomInCenterOnCursor)
+				{
+					ZenmevelPoint zenmevelPoint2 = this.PointFromCursor(ZenmevelMouseInput.Instance.ScreenPoint);
+					int num3 = this.ViewportCenterX + (zenmevelPoint.X - zenmevelPoint2.X);
+					int num4 = this.ViewportCenterY + (zenmevelPoint.Y - zenmevelPoint2.Y);
+					this.CenterViewportOn(num3, num4);
+					return;
+				}
+			}
+			else
+			{
+				this.SetZoomInner(this.Zoom - num);
+			}
+			return;
+		}
+		if (!this.isTargetZooming)
+		{
+			return;
+		}
+		float num5 = this.targetZoomSpeed;
+		if (this.zoom < 0.5f)
+		{
+			num5 *= this.zoom / 0.5f;
+		}
+		this.accumulatedCheckZoomTicks += World.Instance.GetGameDeltaTime(false);
+		if ((double)this.accumulatedCheckZoomTicks < 0.032)
+		{
+			return;
+		}
+		num5 *= this.accumulatedCheckZoomTicks;
+		if (num5 <= 0f)
+		{
+			return;
+		}
+		this.accumulatedCheckZoomTicks = 0f;
+		if (this.Zoom < this.targetZoom)
+		{
+			ZenmevelPoint zenmevelPoint = this.PointFromCursor(this.nonCenterZoomScreenPoint);
+			float num2 = this.Zoom + num5;
+			// The step is clamped to the target so zooming in never goes past it. The target state
+			// is then cleared once it is reached.
+			if (num2 >= this.targetZoom)
+			{
+				num2 = this.targetZoom;
+			}
+			this.SetZoomInner(num2);
+			if (num2 >= this.targetZoom)
+			{
+				this.targetZoom = 0f;
+				this.targetZoomSpeed = 0f;
+				this.isTargetZooming = false;
+			}
+			if (!this.isCenterZooming)
+			{
+				ZenmevelPoint zenmevelPoint2 = this.PointFromCursor(this.nonCenterZoomScreenPoint);
+				int num3 = this.ViewportCenterX + (zenmevelPoint.X - zenmevelPoint2.X);
+				int num4 = this.ViewportCenterY + (zenmevelPoint.Y - zenmevelPoint2.Y);
+				this.CenterViewportOn(num3, num4);
+				return;
+			}
+		}
+		else
+		{
+			this.SetZoomInner(this.Zoom - num5);
+			// Zooming out always centres on the screen, and the last step snaps exactly onto the
+			// target.
+			this.isCenterZooming = true;
+			if (this.Zoom <= this.targetZoom)
+			{
+				this.SetZoomInner(this.targetZoom);
+				this.targetZoom = 0f;
+				this.targetZoomSpeed = 0f;
+				this.isTargetZooming = false;
+			}
+		}
+	}
+
+	public void ApplyZoomTransform()
+	{
+		// Render scaling is turned on only when zoomed out. ApplyNoZoomTransform keeps the current
+		// zoom value but draws unscaled, for screen-space layers.
+		this.renderer.UseRenderScale = (this.zoom < 1f);
+		this.renderer.RenderScale = this.zoom;
+	}
+
+	public void ApplyNoZoomTransform()
+	{
+		this.renderer.UseRenderScale = false;
+		this.renderer.RenderScale = this.zoom;
+	}
+
+	public AbstractZenmevelWindow GetBlockingWindowShowing()
+	{
+		// The order of these checks sets which window is reported when several are open. The first
+		// match wins, and null means no blocking window is showing.
+		if (PoliticsWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return PoliticsWindow.Instance;
+		}
+		if (ContractsOrPoliticalDealsWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return ContractsOrPoliticalDealsWindow.Instance;
+		}
+		if (BribesWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return BribesWindow.Instance;
+		}
+		if (RaceRelationsWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return RaceRelationsWindow.Instance;
+		}
+		if (RaceAttitudeBarGraphWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return RaceAttitudeBarGraphWindow.Instance;
+		}
+		if (PostContractResultsWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return PostContractResultsWindow.Instance;
+		}
+		if (NodeSummaryWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return NodeSummaryWindow.Instance;
+		}
+		if (NotificationHistoryWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return NotificationHistoryWindow.Instance;
+		}
+		if (FlagshipCustomizationWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return FlagshipCustomizationWindow.Instance;
+		}
+		if (LogbookWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return LogbookWindow.Instance;
+		}
+		if (AdviserWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return AdviserWindow.Instance;
+		}
+		if (FederationWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return FederationWindow.Instance;
+		}
+		if (PopulationGraphWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return PopulationGraphWindow.Instance;
+		}
+		if (FleetGraphWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return FleetGraphWindow.Instance;
+		}
+		if (TechnologyWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return TechnologyWindow.Instance;
+		}
+		if (InventoryWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return InventoryWindow.Instance;
+		}
+		if (PlanetaryHealthGraphWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return PlanetaryHealthGraphWindow.Instance;
+		}
+		if (CreditsWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return CreditsWindow.Instance;
+		}
+		if (ShipTypeDetailsWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return ShipTypeDetailsWindow.Instance;
+		}
+		if (AlienBleatsWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return AlienBleatsWindow.Instance;
+		}
+		if (TipsWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return TipsWindow.Instance;
+		}
+		if (RacialPowerGridWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return RacialPowerGridWindow.Instance;
+		}
+		if (ArmadaManagementWindow.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return ArmadaManagementWindow.Instance;
+		}
+		return null;
+	}
+
+	public void MouseScroll()
+	{
+		if (Game.GetApplicationShouldActAsIfItDoesNotHaveFocus(false, false))
+		{
+			return;
+		}
+		if (World.Instance.QueuedNarrativePages.Count > 0)
+		{
+			return;
+		}
+		if (Game.Instance.GetBlockingWindowShowing() != null)
+		{
+			return;
+		}
+		if (this.RunStatus == RunStatus.GameStart)
+		{
+			return;
+		}
+		// Edge panning runs if it is allowed in general, or if the fullscreen-only option is on
+		// and the game is fullscreen.
+		if (!this.GameSettings.AllowEdgePanning && (!this.GameSettings.AllowEdgePanningInFullscreenMode || !this.GameSettings.IsFullscreen))
+		{
+			return;
+		}
+		if (Popup.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return;
+		}
+		if (ConfirmPopup.Instance.ShouldBeDrawnNextGUIFrame || QuickConfirmPopup.Instance.ShouldBeDrawnNextGUIFrame || TriConfirmPopup.Instance.ShouldBeDrawnNextGUIFrame)
+		{
+			return;
+		}
+		// Pan speed is divided by zoom, so the on-screen speed stays the same at any zoom. It is
+		// at least 1 unit per frame so the camera never stalls.
+		int num = Mathf.CeilToInt(this.GameSettings.BasePanSpeed * World.Instance.GetGameDeltaTime(false) / this.Zoom);
+		if (num < 1)
+		{
+			num = 1;
+		}
+		int num2 = this.ViewportCenterX;
+		int num3 = this.ViewportCenterY;
+		// The cursor counts as at an edge within 1 px of the border. Left is checked before right
+		// and top before bottom, so each axis moves at most one way per call.
+		if (ZenmevelMouseInput.Instance.ScreenPoint.X <= 1)
+		{
+			num2 -= num;
+		}
+		else if (ZenmevelMouseInput.Instance.ScreenPoint.X >= this.ActualWidth - 1)
+		{
+			num2 += num;
+		}
+		if (ZenmevelMouseInput.Instance.ScreenPoint.Y <= 1)
+		{
+			num3 -= num;
+		}
+		else if (ZenmevelMouseInput.Instance.ScreenPoint.Y >= this.ActualHeight - 1)
+		{
+			num3 += num;
+		}
+		if (num2 != this.ViewportCenterX || num3 != this.ViewportCenterY)
+		{
+			this.CenterViewportOn(num2, num3);
+		}
+	}
+
+	public static bool GetApplicationShouldActAsIfItDoesNotHaveFocus(bool ConsiderAutoPauseDisablingToggle, bool ReturnFalseIfWindowed)
+	{
+		// When ReturnFalseIfWindowed is set, a windowed game is treated as focused whatever the
+		// real focus state is. ConsiderAutoPauseDisablingToggle is not read here.
+		if (Game.Instance != null && Game.Instance.GameSettings != null && ReturnFalseIfWindowed && !Game.Instance.GameSettings.IsFullscreen)
+		{
+			return false;
+		}
+		return !Game.ApplicationHasFocus;
+	}
+
+	public void InitializeGUIIfNotInitialized()
+	{
+		if (this.hasFinishedInitializingGUI)
+		{
+			return;
+		}
+		// All three text-field states are checked on every call, even after one fails, so every
+		// missing texture gets queued for loading. The method is then retried each call until all
+		// three succeed.
+		bool flag = false;
+		if (!this.CheckForGUIImageInit_GUIStyleStateBackground(MainCameraLogic.Instance.CurrentSkin.textField.normal, Game.Instance.guiTextboxActive))
+		{
+			flag = true;
+		}
+		if (!this.CheckForGUIImageInit_GUIStyleStateBackground(MainCameraLogic.Instance.CurrentSkin.textField.active, Game.Instance.guiTextboxActive))
+		{
+			flag = true;
+		}
+		if (!this.CheckForGUIImageInit_GUIStyleStateBackground(MainCameraLogic.Instance.CurrentSkin.textField.focused, Game.Instance.guiTextboxActive))
+		{
+			flag = true;
+		}
+		if (flag)
+		{
+			return;
+		}
+		this.hasFinishedInitializingGUI = true;
+	}
+
+	private bool CheckForGUIImageInit_CustomStyleNormalBackground(int CustomStyle, GameImage Image)
+	{
+		if (Image == null)
+		{
+			return false;
+		}
+		if (Image.Texture == null)
+		{
+			Image.QueueForLoading();
+			return false;
+		}
+		if (MainCameraLogic.Instance.CurrentSkin.customStyles[CustomStyle].normal.background == null)
+		{
+			MainCameraLogic.Instance.CurrentSkin.customStyles[CustomStyle].normal.background = Image.Texture;
+		}
+		return true;
+	}
+
+	private bool CheckForGUIImageInit_GUIStyleStateBackground(GUIStyleState State, GameImage Image)
+	{
+		if (Image == null)
+		{
+			return false;
+		}
+		if (Image.Texture == null)
+		{
+			Image.QueueForLoading();
+			return false;
+		}
+		// An existing background is never overwritten; the image is only filled into an empty
+		// slot.
+		if (State.background == null)
+		{
+			State.background = Image.Texture;
+		}
+		return true;
+	}
+
+	public static ZenmevelPoint SnapPointToScreen(int DrawingRectangleWidth, int DrawingRectangleHeight, ZenmevelPoint DrawingRectangleCurrentTopLeft)
+	{
+		// The rectangle is kept at least 14 px from the top. The bottom and right clamps run after
+		// it, so a rectangle taller than the space below 14 px ends up higher, with the bottom
+		// clamp winning.
+		if (DrawingRectangleCurrentTopLeft.Y < 14)
+		{
+			DrawingRectangleCurrentTopLeft.Y = 14;
+		}
+		if (DrawingRectangleCurrentTopLeft.Y > Game.Instance.ActualHeight - DrawingRectangleHeight)
+		{
+			DrawingRectangleCurrentTopLeft.Y = Game.Instance.ActualHeight - DrawingRectangleHeight;
+		}
+		if (DrawingRectangleCurrentTopLeft.X < 0)
+		{
+			DrawingRectangleCurrentTopLeft.X = 0;
+		}
+		if (DrawingRectangleCurrentTopLeft.X > Game.Instance.ActualWidth - DrawingRectangleWidth)
+		{
+			DrawingRectangleCurrentTopLeft.X = Game.Instance.ActualWidth - DrawingRectangleWidth;
+		}
+		return DrawingRectangleCurrentTopLeft;
+	}
+
+	private void DrawLetterboxing(bool OverrideGameStart)
+	{
+		if (this.RunStatus == RunStatus.GameStart && !OverrideGameStart)
+		{
+			return;
+		}
+		int minWidth = Game.MIN_WIDTH;
+		int minHeight = Game.MIN_HEIGHT;
+		// Each offset is the total letterbox margin, so half of it is the bar on each side. The
+		// black lines are drawn as wide as the bar, with a 1–2 px overlap.
+		int num = this.GameUnitsOffsetX >> 1;
+		int num2 = this.GameUnitsOffsetY >> 1;
+		if (num2 > 0)
+		{
+			this.renderer.DrawLineHorizontal(this.GameUnitsOffsetX - 1, this.GameUnitsOffsetX + minWidth + 1, num2 - 1, ZenmevelLineType.Normal, (float)(num2 + 1), ColorMath.Black, DrawIn.ScreenUnits, DrawLayer.LetterboxingLow);
+			this.renderer.DrawLineHorizontal(this.GameUnitsOffsetX - 1, this.GameUnitsOffsetX + minWidth + 1, this.GameUnitsOffsetY + minHeight + num2 + 2, ZenmevelLineType.Normal, (float)(num2 + 2), ColorMath.Black, DrawIn.ScreenUnits, DrawLayer.LetterboxingLow);
+		}
+		if (num > 0)
+		{
+			this.renderer.DrawLineVertical(num - 1, -1, this.ActualHeight + 1, ZenmevelLineType.Normal, (float)(num + 1), ColorMath.Black, DrawIn.ScreenUnits, DrawLayer.LetterboxingLow);
+			this.renderer.DrawLineVertical(this.GameUnitsOffsetX + minWidth + num + 2, -1, this.ActualHeight + 1, ZenmevelLineType.Normal, (float)(num + 2), ColorMath.Black, DrawIn.ScreenUnits, DrawLayer.LetterboxingLow);
+		}
+	}
+
+	public void DrawSingleWholeScreenBackgroundImage(UnityRenderer R, IGameImage background, DrawLayer DrawLayer)
+	{
+		this.DrawSingleWholeScreenBackgroundImage(R, background, ColorMath.White, DrawLayer);
+	}
+
+	public void DrawSingleWholeScreenBackgroundImage(UnityRenderer R, IGameImage background, Color Diffuse, DrawLayer DrawLayer)
+	{
+		// The background fades in at 1 alpha per second of game time, then holds at 1.
+		if (this.BackgroundAlpha >= 1f)
+		{
+			this.BackgroundAlpha = 1f;
+		}
+		else
+		{
+			this.BackgroundAlpha += this.GameDeltaTime * 1f;
+		}
+		// The image is scaled to cover the whole screen at a 1920x1080 base, using the larger of
+		// the width and height ratios. For example, 2560x1440 gives 1.333, and 1920x1200 gives
+		// 1200/1080 ≈ 1.111.
+		float num = (float)this.ActualWidth / 1920f;
+		if (num * 1080f < (float)this.ActualHeight)
+		{
+			num = (float)this.ActualHeight / 1080f;
+		}
+		R.DrawImageScaled(background, 0, 0, ColorMath.FromAlphaAndColor(Diffuse, this.BackgroundAlpha), ShaderType.Normal, 0f, 0f, num, DrawFrom.UpperLeftScreen, DrawLayer);
+	}
+}

@@ -1,0 +1,10 @@
+using Zenmevel.Universal;
+
+/// <summary>
+/// Length is two here, counting None and the single overlay.
+/// </summary>
+public enum OverlayType {
+	None,
+	AdvancedNodeDetails,
+	Length,
+}

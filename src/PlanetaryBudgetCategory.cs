@@ -1,0 +1,14 @@
+using Zenmevel.Universal;
+
+/// <summary>
+/// Length is six, counting None and five categories.
+/// </summary>
+public enum PlanetaryBudgetCategory {
+	None,
+	ArmadaImprovement,
+	ArmadaConstruction,
+	PersonnelTransportConstruction,
+	UsableLandAreaExpansion,
+	BuildingConstruction,
+	Length,
+}

@@ -1,0 +1,12 @@
+using Zenmevel.Universal;
+
+/// <summary>
+/// No Length member; None is the default value zero.
+/// </summary>
+public enum PlayerFlagshipAbilityType {
+	None,
+	DirectFireWeapon,
+	Offensive,
+	Operations,
+	Specialty,
+}

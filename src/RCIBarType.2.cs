@@ -1,0 +1,13 @@
+using Zenmevel.Universal;
+
+/// <summary>
+/// Length is five, counting None and four bars.
+/// </summary>
+public enum RCIBarType {
+	None,
+	Economic,
+	Medical,
+	Environmental,
+	PublicOrder,
+	Length,
+}

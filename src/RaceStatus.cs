@@ -1,0 +1,13 @@
+using Zenmevel.Universal;
+
+/// <summary>
+/// No None member; Normal is the default value zero.
+/// </summary>
+public enum RaceStatus {
+	Normal,
+	Crowded,
+	InternalWar,
+	Warlike,
+	Truce,
+	UneasyTruce,
+}

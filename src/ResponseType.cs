@@ -1,0 +1,10 @@
+using Zenmevel.Universal;
+
+/// <summary>
+/// Normal is zero and the default value.
+/// </summary>
+public enum ResponseType {
+	Normal,
+	Short,
+	VeryShort,
+}

@@ -1,0 +1,11 @@
+using Zenmevel.Universal;
+
+/// <summary>
+/// Unknown is zero and the default.
+/// </summary>
+public enum ShipGroup {
+	Unknown,
+	Normal,
+	Pirate,
+	Obscura,
+}

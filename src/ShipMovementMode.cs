@@ -1,0 +1,12 @@
+using Zenmevel.Universal;
+
+/// <summary>
+/// Normal is zero and the default.
+/// </summary>
+public enum ShipMovementMode {
+	Normal,
+	FireAtWill,
+	WildHunter,
+	PureCoward,
+	InsanelyAggressive,
+}

@@ -1,0 +1,136 @@
+/// <summary>
+/// Contains a list of versions that can exist for a world save.
+/// When a difference in format is made, we have a version that identifies
+/// the changes made.  When a loaded version is below the version that made
+/// a specific change, the change can be applied retroactively.
+/// 
+/// Because these names also go to XML, underscores only appear _before_ the number,
+/// i.e. _07 instead of 0_7.
+/// </summary>
+public enum WorldSerializationVersion : int
+{
+    None = 0,
+
+    /// <summary>
+    /// Each number is one step in sequence, and its name gives the version. For example, _31 is 1
+    /// and _138_ProgressTowardsImprovementFromMilitaryOutpost is 108.
+    /// </summary>
+    _31 = 1,
+    _32 = 2,
+    _33 = 3,
+    _34 = 4,
+    _35 = 5,
+    _36 = 6,
+    _37 = 7,
+    _38 = 8,
+    _39_TransformAutoresolve = 9,
+    _40_CommandTurns = 10,
+    _41_ShiftToTurnBased = 11,
+    _42_Autofire = 12,
+    _43_DurationsInTurns = 13,
+    _44_ShotSpeeds = 14,
+    _45_CancellableDispatches = 15,
+    _46_PartialTechDispatchProgress = 16,
+    _47_ManyFiringModes = 17,
+    _48_EmergencyReserveSquadrons = 18,
+    _49_WithdrawByTurns = 19,
+    _50_Shots = 20,
+    _51_HiringGoons = 21,
+    _52_MonthsSavedByGoons = 22,
+    _53_RaceActionRelatedInt2 = 23,
+    _54_PlayerSpecialAbilitiesAlreadyHeldThisCombat = 24,
+    _55_AbilityExplosions = 25,
+    _56_ShotTracers = 26,
+    _57_PlayerPowerLevels = 27,
+    _58_GoodbyeHullTechStealsAndPilotTypes = 28,
+    _59_ShipFlashingOnHit = 29,
+    _60_ShipNamesShift = 30,
+    _61_LogBook = 31,
+    _62_AutoResolveNowInDailySteps = 32,
+    _63_RaceMonthBecameSpacefaring = 33,
+    _64_RaceMonthTruceStarted = 34,
+    _65_AutoresolveGranularity = 35,
+    _66_EscapePodPilotTracking = 36,
+    _67_DispatchPartialProgressForBuildingsAndOutposts = 37,
+    _68_SolarMapControlsRework = 38,
+    _69_HoveringOverArmadas = 39,
+    _70_NewLogBook = 40,
+    _71_OriginalLocationThisTurnOnShips = 41,
+    _72_ClickToAttackArmadas = 42,
+    _73_IonCannonFiringInterval = 43,
+    _74_GameMechanicTypes = 44,
+    _75_NarrativePageGroups = 45,
+    _76_TopCenterImageName = 46,
+    _77_AllNotifications = 47,
+    _78_NotificationRelations = 48,
+    _79_ExplanationTypes = 49,
+    _80_SplitExplanationsOnIntro = 50,
+    _81_InfluenceOnSpacefaring = 51,
+    _82_HasBeenDamagedThisTurn = 52,
+    _83_QuestSerialization = 53,
+    _84_QuestWorldStorage = 54,
+    _85_ConstructionTotalMonthsRequired = 55,
+    _86_IsCompletelyHiddenAndDisabled = 56,
+    _87_ShipsDial = 57,
+    _88_AttackTargetOffset = 58,
+    _89_DispatchRCIGained = 59,
+    _90_AttackTargetOffsetMovedToShip = 60,
+    _91_CombatSpeed = 61,
+    _92_MainShipKillsTracking = 62,
+    _93_TurnProgressTowardReplacingAbility = 63,
+    _94_InfluenceLossFromShootingStuffByRace = 64,
+    _95_DispatchAttitudeShift = 65,
+    _96_HiringEngineers = 66,
+    _97_MidCombatConsequences = 67,
+    _98_LastDateSuccessfullyAttackedByPlayer = 68,
+    _99_DeserializeMonthsInHistorical = 69,
+    _100_EscapePodsDisappearing = 70,
+    _101_LastDateSuccessfullyDefendedByPlayer = 71,
+    _102_MonthForcedWarStartedTowardsRace = 72,
+    _103_HydralTechSignals = 73,
+    /// <summary>
+    /// These Removed entries stay as numbered steps so that the values after them keep their
+    /// numbers.
+    /// </summary>
+    _104_Removed_Engineers = 74,
+    _105_Removed_HasOptedIntoActionMode = 75,
+    _106_CombatStats = 76,
+    _107_FloatAttitudeAndInfluence = 77,
+    _108_RCIs = 78,
+    _109_StatsForAchievements = 79,
+    _110_CreditCostFromPriorTechThefts = 80,
+    _111_VelociterChanges = 81,
+    _112_FlagshipSpeedChanges = 82,
+    _113_DeployedOnTurn = 83,
+    _114_CombatSideType = 84,
+    _115_WantsFleetPriorityRecalculation = 85,
+    _116_RemainingPirateConvoySignals = 86,
+    _117_ReducedChanceOfFallingForFalseEvidenceOfConspiracies = 87,
+    _118_AutoResolveResult = 88,
+    _119_LastDateSabotaged = 89,
+    _120_HasPlayerDiplomat = 90,
+    _121_EvuckDeals = 91,
+    _122_NPCCombatRecord = 92,
+    _123_QuestsByRace = 93,
+    _124_MonthsSinceActionLastUsedByRace = 94,
+    _125_SplitOnWarAndPeaceActions = 95,
+    _126_DispatchDaysElapsed = 96,
+    _127_GroundInvasionAndResistanceFighterRedesign = 97,
+    _128_GoodbyFlotillasAndCombatPractice = 98,
+    _129_MonthMostRecentlyAtWarWithRace = 99,
+    _130_DisallowedForSwapIn = 100,
+    _131_HasEverTakenPlanetFrom = 101,
+    _132_FirstExpansionSetup = 102,
+    _133_ShipDesignRejiggering = 103,
+    _134_SpecialBulletLogic = 104,
+    _135_ScienceAndConstructionGoonsMadeFloat = 105,
+    _136_TechResearchCategory = 106,
+    _137_TemporaryCombatModifiers = 107,
+    _138_ProgressTowardsImprovementFromMilitaryOutpost = 108,
+
+    /// <summary>
+    /// Next comes right after the last real version, 109. New versions go above it, keeping the
+    /// leading underscore.
+    /// </summary>
+    Next
+}

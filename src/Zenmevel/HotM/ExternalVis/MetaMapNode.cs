@@ -1,0 +1,575 @@
+using System;
+using System.Collections.Generic;
+using Zenmevel.Universal;
+using Zenmevel.Universal.Maffs.Vector;
+
+namespace Zenmevel.HotM.ExternalVis
+{
+    public partial class MetaMapNode
+    {
+        /// <summary>
+        /// Rebuilds the standard-anchored solar map tooltip from scratch on every call. It starts
+        /// with the highlighted name, and each section below appends to the same string. The order
+        /// of the blocks is the order the reader sees the sections.
+        /// </summary>
+        public void RenderTooltipForThisNode()
+        {
+            Game.Instance.SolarMapTooltipTextForStandardAnchoring = "[#ffcd21]" + this.GetEffectiveName() + "\n[#ffffff]";
+            // The countdown to spacefaring is shown only for non-spacefaring owners. It is skipped
+            // for the black market and for player-held nodes, including outsourced ones.
+            if (!this.Owner.State.IsSpacefaring && this.TypeData.Type != MetaMapNodeType.BlackMarket && !this.GetIsPlayerOwned(whenOutsourced: true))
+            {
+                Game game = Game.Instance;
+                game.SolarMapTooltipTextForStandardAnchoring += string.Format(Language.Current.GetValue("MapData_NotYetSpacefaring"), (object)Configuration.ToHoursAndMinutesString(this.Owner.State.GetSecondsRemainingUntilSpacefaringDisplayOnly())) + "\n";
+            }
+            if (this.TypeData.IsDockableNode)
+            {
+                if (this.TypeData.Type == MetaMapNodeType.BlackMarket)
+                {
+                    if (World.Instance.GameMode == GameModeType.Betrayal_EXP1)
+                        Game.Instance.SolarMapTooltipTextForStandardAnchoring += Language.Current.GetValue("MetaMapNode_Desc_BlackMarket_Betrayal_EXP1");
+                    else
+                        Game.Instance.SolarMapTooltipTextForStandardAnchoring += this.TypeData.Description;
+                }
+                else if (this.GetIsPlayerOwned(whenOutsourced: true) && World.Instance.GameMode != GameModeType.Betrayal_EXP1)
+                {
+                    Game game = Game.Instance;
+                    game.SolarMapTooltipTextForStandardAnchoring += Language.Current.GetValue("PlayerOwnedOutpost") + "\n" + this.TypeData.Description;
+                    if (this.OutsourcedContract != null)
+                    {
+                        Game game2 = Game.Instance;
+                        game2.SolarMapTooltipTextForStandardAnchoring += "\n" + string.Format(Language.Current.GetValue("NodeSummaryWindow_Outsourced"), (object)this.OutsourcedContract.TypeData.Name, (object)this.OutsourcedContractRemainingTime);
+                    }
+                }
+                else
+                    Game.Instance.SolarMapTooltipTextForStandardAnchoring += string.Format(this.TypeData.Description, (object)(this.OriginalOwner.GetData().ColorHex + this.OriginalOwner.GetData().NamePlural + "[#ffffff]"));
+            }
+            else
+                Game.Instance.SolarMapTooltipTextForStandardAnchoring += this.TypeData.Description;
+            // The owner, alliance and influence line is omitted for player-held and black-market
+            // nodes, and for owners without an icon. Influence is also hidden for a race
+            // controlled through betrayal.
+            if (this.Owner.Icon != null && !this.GetIsPlayerOwned(whenOutsourced: true) && this.TypeData.Type != MetaMapNodeType.BlackMarket)
+            {
+                Game game = Game.Instance;
+                game.SolarMapTooltipTextForStandardAnchoring = game.SolarMapTooltipTextForStandardAnchoring + "\n" + this.Owner.ColorHex + this.Owner.NamePlural + "[#ffffff]: ";
+                if (this.Owner.State.CurrentAlliance != AllianceType.None)
+                {
+                    Game game2 = Game.Instance;
+                    game2.SolarMapTooltipTextForStandardAnchoring += "    " + string.Format(Language.Current.GetValue("NodeTooltip_Alliance"), (object)this.Owner.State.CurrentAlliance.GetData().Name);
+                }
+                if (!this.Owner.State.IsBetrayalControlledRace)
+                {
+                    Game game2 = Game.Instance;
+                    game2.SolarMapTooltipTextForStandardAnchoring += "    " + string.Format(Language.Current.GetValue("InfluenceWithRace"), (object)this.Owner.State.GetInfluenceString());
+                }
+            }
+            if (this.TypeData.UsesCollisionInsteadDockingLogic)
+            {
+                // The target text stays empty when there is no destination. When the destination
+                // is a major dockable node, its own name is shown. Otherwise the type name is used
+                // as a format string filled with the owner's name.
+                string empty = "";
+                if (this.Destination != null)
+                    empty = !this.Destination.TypeData.IsMajorDockableNode ? string.Format(this.TypeData.Name, (object)this.Owner.Name) : this.Name;
+                Game game = Game.Instance;
+                game.SolarMapTooltipTextForStandardAnchoring += "\n" + string.Format(Language.Current.GetValue("NodeTooltip_CollisionTarget"), (object)empty);
+            }
+            if (this.TypeData.IsFleetNode && !this.TypeData.IsHQNode)
+            {
+                // Sums effective and base power across the defending armadas. The displayed
+                // priority is taken from the first armada only, so with no armadas it stays None.
+                // Pirate fleets replace both the priority and the owner name with fixed pirate
+                // labels.
+                int val1_1 = 0;
+                int val1_2 = 0;
+                ShipPriorityType shipPriorityType = ShipPriorityType.None;
+                for (int index = 0; index < this.DefenseArmadas.Count; ++index)
+                {
+                    Armada defenseArmada = this.DefenseArmadas[index];
+                    val1_1 += defenseArmada.GetEffectivePowerLevel();
+                    val1_2 += defenseArmada.BasePowerLevel;
+                    if (index == 0)
+                        shipPriorityType = defenseArmada.CurrentPriority;
+                }
+                Game game = Game.Instance;
+                game.SolarMapTooltipTextForStandardAnchoring += "\n" + string.Format(Language.Current.GetValue("NodeTooltip_ArmadaInfo"), (object)val1_1.ToString("#,##0"), (object)val1_2.ToString("#,##0"), this.TypeData.IsPirateFleet ? (object)Language.Current.GetValue("PsuedoShipPriorityType_Piracy") : (object)Language.Current.GetValue("ShipPriorityType_" + shipPriorityType.ToString()), this.TypeData.IsPirateFleet ? (object)Language.Current.GetValue("FleetGraph_Pirates") : (object)this.Owner.Name);
+                if (this.ScheduledAutoResolveCombatBlockingMovement)
+                {
+                    Game game2 = Game.Instance;
+                    game2.SolarMapTooltipTextForStandardAnchoring += "\n\n" + Language.Current.GetValue("CurrentlyEngagedInCombat");
+                }
+            }
+            if (this.TypeData.IsDockableNode && this.TypeData.Type != MetaMapNodeType.BlackMarket && this.Owner.State.IsSpacefaring)
+            {
+                // The security line without the outsourced flag covers nodes the player holds
+                // directly. Outsourced player nodes fall into the else branch: they show the same
+                // security count and also the armada defense and attack summary.
+                if (this.GetIsPlayerOwned(whenOutsourced: false))
+                {
+                    if (World.Instance.PlayerContractedSecurity > 0)
+                    {
+                        Game game = Game.Instance;
+                        game.SolarMapTooltipTextForStandardAnchoring += "\n\n" + string.Format(Language.Current.GetValue("PlayerOutpostProtectedBy"), (object)World.Instance.PlayerContractedSecurity);
+                    }
+                }
+                else
+                {
+                    if (this.GetIsPlayerOwned(whenOutsourced: true))
+                    {
+                        Game game = Game.Instance;
+                        game.SolarMapTooltipTextForStandardAnchoring += "\n\n" + string.Format(Language.Current.GetValue("PlayerOutpostProtectedBy"), (object)World.Instance.PlayerContractedSecurity);
+                    }
+                    int val1 = 0;
+                    if (this.DefenseArmadas.Count > 0)
+                    {
+                        for (int index = 0; index < this.DefenseArmadas.Count; ++index)
+                            val1 += this.DefenseArmadas[index].GetEffectivePowerLevel();
+                    }
+                    string str = string.Format(Language.Current.GetValue("NodeTooltip_DefenseInfo"), (object)this.DefenseArmadas.Count, (object)val1);
+                    int armadasAttackingMe = this.GetNumberOfArmadasAttackingMe();
+                    // The inner "<= 0" test repeats the outer guard, so the attacking power is
+                    // always computed here.
+                    if (armadasAttackingMe > 0)
+                        str += "\n" + string.Format(Language.Current.GetValue("NodeTooltip_AttackedByInfo"), (object)armadasAttackingMe, (object)(armadasAttackingMe <= 0 ? 0 : this.GetEffectivePowerLevelOfArmadasAttackingMe()));
+                    Game game = Game.Instance;
+                    game.SolarMapTooltipTextForStandardAnchoring += "\n" + str;
+                }
+            }
+            if (this.TypeData.IsMajorDockableNode)
+            {
+                string numberFormattedMillionsBillions = Configuration.GetNumberFormattedMillionsBillions(this.GetTotalPopulation(true), true);
+                Game game = Game.Instance;
+                game.SolarMapTooltipTextForStandardAnchoring = game.SolarMapTooltipTextForStandardAnchoring + "\n[#999999]" + Language.Current.GetValue("PlanetaryInventoryField_Population") + ":[#ffffff] " + numberFormattedMillionsBillions;
+                if (GameMechanicType.RCIData.GetData().GetIsEnabled() && !World.Instance.EnabledConducts.Contains(ConductType.DisableRCICompletely))
+                {
+                    // Walks every bar from Economic up to the Length sentinel. A trend arrow is
+                    // appended only to the single bar currently marked as trending.
+                    for (RCIBarType rciBarType = RCIBarType.Economic; rciBarType < RCIBarType.Length; ++rciBarType)
+                    {
+                        Game game2 = Game.Instance;
+                        game2.SolarMapTooltipTextForStandardAnchoring += "  [#999999]" + rciBarType.GetData().Name;
+                        if (this.TrendingRCIValue == rciBarType)
+                            Game.Instance.SolarMapTooltipTextForStandardAnchoring += this.TrendingPositive ? Language.Current.GetValue("OverlayDataRCITrendingUp") : Language.Current.GetValue("OverlayDataRCITrendingDown");
+                        float rciImpact = this.GetRCIImpact(rciBarType, RCIImpact.DisplayOnly_LiteralValue);
+                        Game game3 = Game.Instance;
+                        game3.SolarMapTooltipTextForStandardAnchoring = game3.SolarMapTooltipTextForStandardAnchoring + ":[#ffffff] " + rciImpact.ToString("0.##") + " (" + RCIRangeTypeData.GetRangeFor(rciImpact).GetData().Name + ")";
+                    }
+                }
+            }
+            if (this.TypeData.Type != MetaMapNodeType.BlackMarket && this.TypeData.IsDockableNode)
+            {
+                Game game = Game.Instance;
+                game.SolarMapTooltipTextForStandardAnchoring = game.SolarMapTooltipTextForStandardAnchoring + "\n" + Language.Current.GetValue("SolarMap_RightClick");
+            }
+            // Debug text is appended only when debug output is switched on and the text is
+            // non-empty.
+            if (this.DebugText.Length > 0 && Game.Instance.DebugOutputOn)
+            {
+                Game game = Game.Instance;
+                game.SolarMapTooltipTextForStandardAnchoring = game.SolarMapTooltipTextForStandardAnchoring + "\n" + this.DebugText;
+            }
+        }
+
+        /// <summary>
+        /// Totals building counts over every type in the alphabetical list. Only positive counts
+        /// are added, so negative or zero entries never reduce the total.
+        /// </summary>
+        public int GetCountOfBuildings()
+        {
+            int countOfBuildings = 0;
+            for (int index = 0; index < NodeBuildingTypeData.ListByAlpha.Count; ++index)
+            {
+                NodeBuildingTypeData nodeBuildingTypeData = NodeBuildingTypeData.ListByAlpha[index];
+                if (this.Buildings[nodeBuildingTypeData.Type] > 0)
+                    countOfBuildings += this.Buildings[nodeBuildingTypeData.Type];
+            }
+            return countOfBuildings;
+        }
+
+        /// <summary>
+        /// Draws the figure rows under a dockable node. The rows are anchored 10 units below the
+        /// node's effective radius and converted to cursor space. Both branches switch to the
+        /// no-zoom transform before drawing and restore the zoom transform afterwards, so the
+        /// figures stay a fixed size on screen.
+        /// </summary>
+        private void CheckForRenderOverlayData(UnityRenderer R)
+        {
+            if (!this.TypeData.IsDockableNode)
+                return;
+            ZenmevelPoint screenPoint1 = this.Bounds.CalculateCenterPoint();
+            screenPoint1.Y += this.GetEffectiveRadius() + 10;
+            ZenmevelPoint point = Game.Instance.PointToCursor(screenPoint1);
+            bool flag;
+            // Without the extra-data toggle, spacefaring nodes get only the critical figures:
+            // alliance, event and drastic action. Non-spacefaring nodes, major nodes, player-held
+            // nodes and nodes under attack always get the full set.
+            if (!Game.Instance.DisplayingExtraSolarMapData && this.Owner.State.IsSpacefaring)
+                flag = false;
+            else if (this.TypeData.IsMajorDockableNode)
+                flag = true;
+            else if (this.GetIsPlayerOwned(whenOutsourced: true))
+                flag = true;
+            else
+                flag = this.CurrentlyUnderAttackBy_ArmadaCount > 0;
+            if (!flag)
+            {
+                Game.Instance.ApplyNoZoomTransform();
+                this.RenderCriticalOverlayDataIfAny(R, point);
+                Game.Instance.ApplyZoomTransform();
+            }
+            else
+            {
+                Game.Instance.ApplyNoZoomTransform();
+                // Each rendered row moves the next one down by 22 units. The running offset also
+                // places the RCI block after the last row.
+                int zOffset = 0;
+                if (!this.Owner.State.IsSpacefaring)
+                {
+                    this.RenderFiguresStuff(R, point.X, point.Y, DrawLayer.MetaMapNodeOverlayDataUnsorted, this.CreateLocalAllianceFigure(), this.CreateLocalEventFigure(), this.CreateLocalDrasticActionFigure(), this.CreateInfluenceFigure(), this.CreatePlanetCompatibilityFigure(), MetaMapNode.PlanetFigures.Create(Game.imgTimeTillSpaceFaring, Configuration.ToHoursAndMinutesString(this.Owner.State.GetSecondsRemainingUntilSpacefaringDisplayOnly()), BitmapFontType.UnispaceGlow, 60, string.Format(Language.Current.GetValue("MapData_NotYetSpacefaring"), (object)Configuration.ToHoursAndMinutesString(this.Owner.State.GetSecondsRemainingUntilSpacefaringDisplayOnly()))));
+                }
+                else
+                {
+                    int totalPopulation = this.GetTotalPopulation(true);
+                    string numberFormattedMillionsBillions = Configuration.GetNumberFormattedMillionsBillions(totalPopulation, true);
+                    // Logging is done only for the node under the tooltip, so the shared static
+                    // buffer is not filled by every node on each frame. The buffer is cleared
+                    // before and after use because other logging paths reuse it.
+                    bool ShouldLog = Configuration.GetShouldLog(LoggingType.DefensiveArmadaAutoresolveStrengthComputation) && (object)this == (object)Game.Instance.MetaMapNodeBeingHoveredOver_Tooltip;
+                    if (ShouldLog)
+                        MetaMapNode.loggingBuffer.Clear();
+                    string defenseArmadaTooltipKey;
+                    string defenseArmadaPowerTooltipKey;
+                    int defenderCount;
+                    float defenderPower;
+                    // Player-held nodes, outside the betrayal mode, show contracted security. Its
+                    // count times the per-guard multiplier is the power; for example, 5 guards at
+                    // 2.0 give 10. Other nodes count their own armadas plus allied ones, and add
+                    // each of their own armadas' autoresolve strength to the allies' power.
+                    if (this.GetIsPlayerOwned(whenOutsourced: true) && World.Instance.GameMode != GameModeType.Betrayal_EXP1)
+                    {
+                        defenderCount = World.Instance.PlayerContractedSecurity;
+                        defenderPower = defenderCount * World.Instance.GetPlayerSecurityGoonPowerMultiplier();
+                        defenseArmadaTooltipKey = "MapData_GoonDefense";
+                        defenseArmadaPowerTooltipKey = "MapData_GoonPowerDefense";
+                    }
+                    else
+                    {
+                        defenseArmadaTooltipKey = "MapData_ArmadaDefense";
+                        defenseArmadaPowerTooltipKey = "MapData_ArmadaPowerDefense";
+                        defenderCount = this.DefenseArmadas.Count + this.CurrentlyDefendedByAllies_Armadas.Count;
+                        defenderPower = this.CurrentlyDefendedByAllies_ArmadaEffectivePower;
+                        if (this.DefenseArmadas.Count > 0)
+                        {
+                            for (int index = 0; index < this.DefenseArmadas.Count; ++index)
+                                defenderPower += this.DefenseArmadas[index].GetCurrentStrengthForAutoresolve(ShouldLog ? MetaMapNode.loggingBuffer : (ZenmevelCharacterBuffer)null);
+                        }
+                    }
+                    if (ShouldLog)
+                    {
+                        ZenmevelDebugging.ZenmevelDebugLog(MetaMapNode.loggingBuffer.ToString());
+                        MetaMapNode.loggingBuffer.Clear();
+                    }
+                    int armadasAttackingMe = this.GetNumberOfArmadasAttackingMe();
+                    int f2 = armadasAttackingMe <= 0 ? 0 : this.GetEffectivePowerLevelOfArmadasAttackingMe();
+                    int effectiveGroundPowerAttackingMe = this.GetEffectiveGroundPowerAttackingMe();
+                    // The static list is reused across frames to avoid allocation. It is cleared
+                    // before use and after each render, and each row is copied with ToArray before
+                    // the list is cleared again.
+                    MetaMapNode.tempStatic_CheckForRenderOverlayData.Clear();
+                    List<MetaMapNode.PlanetFigures> planetFiguresList1 = MetaMapNode.tempStatic_CheckForRenderOverlayData;
+                    planetFiguresList1.Add(MetaMapNode.PlanetFigures.Create(Game.imgArmadaDefense, defenderCount.ToString(), BitmapFontType.UnispaceGlow, 1, (ZenmevelControlMouseoverDelegate)(() => this.Helper_DefenderTooltip(Language.Current.GetValue(defenseArmadaTooltipKey)))));
+                    planetFiguresList1.Add(MetaMapNode.PlanetFigures.Create(Game.imgArmadaPowerDefense, defenderPower.ToString("#,##0"), BitmapFontType.UnispaceGlow, 1, (ZenmevelControlMouseoverDelegate)(() => this.Helper_DefenderTooltip(Language.Current.GetValue(defenseArmadaPowerTooltipKey)))));
+                    // The soldier figure and a separate attacker row appear only for major nodes
+                    // that are not player-held, or for any major node in betrayal mode. That
+                    // attacker row is drawn only when there is armada or ground pressure. All
+                    // other nodes always get an attacker row, even with zero attackers.
+                    if (this.TypeData.IsMajorDockableNode && (!this.GetIsPlayerOwned(whenOutsourced: true) || World.Instance.GameMode == GameModeType.Betrayal_EXP1))
+                    {
+                        string numberFormattedBillionsTrillions = Configuration.GetNumberFormattedBillionsTrillions(this.GetEffectiveLocalGroundPower(true), true);
+                        planetFiguresList1.Add(MetaMapNode.PlanetFigures.Create(Game.imgSoldiers, numberFormattedBillionsTrillions, BitmapFontType.UnispaceGlowOrange, 1, (ZenmevelControlMouseoverDelegate)(() => this.Helper_DefenderTooltip(Language.Current.GetValue("MapData_SoldierPowerDefense")))));
+                        this.RenderFiguresStuff(R, point.X, point.Y + zOffset, DrawLayer.MetaMapNodeOverlayDataUnsorted, planetFiguresList1.ToArray());
+                        planetFiguresList1.Clear();
+                        zOffset += 22;
+                        if (armadasAttackingMe > 0 || effectiveGroundPowerAttackingMe > 0)
+                        {
+                            this.Helper_AddAttackerFigures(armadasAttackingMe, f2, planetFiguresList1);
+                            if (this.TypeData.IsMajorDockableNode && effectiveGroundPowerAttackingMe > 0)
+                            {
+                                string numberFormattedMillionsBillions1 = Configuration.GetNumberFormattedMillionsBillions(effectiveGroundPowerAttackingMe, true);
+                                planetFiguresList1.Add(MetaMapNode.PlanetFigures.Create(Game.imgSoldiersAttack, numberFormattedMillionsBillions1, BitmapFontType.UnispaceGlowOrange, 1, (ZenmevelControlMouseoverDelegate)(() => this.Helper_AttackerTooltip(Language.Current.GetValue("MapData_SoldierPowerAttack")))));
+                            }
+                            this.RenderFiguresStuff(R, point.X, point.Y + zOffset, DrawLayer.MetaMapNodeOverlayDataUnsorted, planetFiguresList1.ToArray());
+                            planetFiguresList1.Clear();
+                            zOffset += 22;
+                        }
+                    }
+                    else
+                    {
+                        this.Helper_AddAttackerFigures(armadasAttackingMe, f2, planetFiguresList1);
+                        this.RenderFiguresStuff(R, point.X, point.Y + zOffset, DrawLayer.MetaMapNodeOverlayDataUnsorted, planetFiguresList1.ToArray());
+                        planetFiguresList1.Clear();
+                        zOffset += 22;
+                    }
+                    // For non-major nodes this row is drawn from an empty list, but the offset
+                    // still advances by 22.
+                    if (this.TypeData.IsMajorDockableNode)
+                    {
+                        planetFiguresList1.Add(this.CreateLocalAllianceFigure());
+                        planetFiguresList1.Add(this.CreateLocalEventFigure());
+                        planetFiguresList1.Add(this.CreateLocalDrasticActionFigure());
+                        planetFiguresList1.Add(this.CreateInfluenceFigure());
+                        planetFiguresList1.Add(this.CreatePlanetCompatibilityFigure());
+                        planetFiguresList1.Add(MetaMapNode.PlanetFigures.Create(Game.imgPopulation, numberFormattedMillionsBillions, BitmapFontType.UnispaceGlow, 1, Language.Current.GetValue("MapData_Population")));
+                    }
+                    this.RenderFiguresStuff(R, point.X, point.Y + zOffset, DrawLayer.MetaMapNodeOverlayDataUnsorted, planetFiguresList1.ToArray());
+                    zOffset += 22;
+                    MetaMapNode.tempStatic_CheckForRenderOverlayData.Clear();
+                }
+                if (this.Owner.State.IsSpacefaring && Game.Instance.GameSettings.ShowRCIValuesOnAllPlanetOverlays && this.TypeData.IsMajorDockableNode)
+                {
+                    int screenY = point.Y + zOffset;
+                    this.RenderRCIStuff(R, point.X, screenY, DrawLayer.MetaMapNodeOverlayDataUnsorted);
+                }
+                Game.Instance.ApplyZoomTransform();
+            }
+        }
+
+        private void Helper_AddAttackerFigures(
+          int attackingArmadas,
+          int attackingArmadasPower,
+          List<MetaMapNode.PlanetFigures> figures)
+        {
+            // The fourth argument is 0 when there are no attackers. Zero counts are then created
+            // with a different value than active ones.
+            figures.Add(MetaMapNode.PlanetFigures.Create(Game.imgArmadaAttack, attackingArmadas.ToString(), BitmapFontType.UnispaceGlow, attackingArmadas == 0 ? 0 : 1, (ZenmevelControlMouseoverDelegate)(() => this.Helper_AttackerTooltip(Language.Current.GetValue("MapData_ArmadaAttack")))));
+            figures.Add(MetaMapNode.PlanetFigures.Create(Game.imgArmadaPowerAttack, attackingArmadasPower.ToString("#,##0"), BitmapFontType.UnispaceGlow, attackingArmadas == 0 ? 0 : 1, (ZenmevelControlMouseoverDelegate)(() => this.Helper_AttackerTooltip(Language.Current.GetValue("MapData_ArmadaPowerAttack")))));
+        }
+
+        /// <summary>
+        /// Replaces the whole tooltip text with an attacker breakdown. It sums the effective power
+        /// of every armada attacking any node that shares this node's original owner. The sums are
+        /// grouped by the armada owner's race and by the node type the armada came from. After each
+        /// line it adds the most recent day's combat record for that race and node type.
+        /// </summary>
+        private void Helper_AttackerTooltip(string Prefix)
+        {
+            ZenmevelCharacterBuffer buffer = new ZenmevelCharacterBuffer();
+            buffer.Add(Prefix);
+            ZenmevelEnumIndexedArray_RaceType<ZenmevelEnumIndexedArray_MetaMapNodeType<float>> dataArray = new ZenmevelEnumIndexedArray_RaceType<ZenmevelEnumIndexedArray_MetaMapNodeType<float>>(RaceType.Length);
+            // Only nodes with at least one attacking armada are visited. Per-race arrays are
+            // created lazily, so a null entry in the loop below means that race has no attackers.
+            World.Instance.DoForNodesMeeting(null, (MetaMapNode.ProcessorDelegate)(node =>
+            {
+                if (node.OriginalOwner != this.OriginalOwner || node.CurrentlyUnderAttackBy_ArmadaCount <= 0)
+                    return;
+                foreach (Armada armadasAttackingMe in node.ListArmadasAttackingMe())
+                {
+                    ZenmevelEnumIndexedArray_MetaMapNodeType<float> zenmevelEnumIndexedArrayMetaMapNodeType = dataArray[armadasAttackingMe.DesignType.Owner.Type];
+                    if (zenmevelEnumIndexedArrayMetaMapNodeType == null)
+                    {
+                        zenmevelEnumIndexedArrayMetaMapNodeType = new ZenmevelEnumIndexedArray_MetaMapNodeType<float>(MetaMapNodeType.Length);
+                        dataArray[armadasAttackingMe.DesignType.Owner.Type] = zenmevelEnumIndexedArrayMetaMapNodeType;
+                    }
+                    zenmevelEnumIndexedArrayMetaMapNodeType[armadasAttackingMe.OriginalMetaMapNodeType] += (float)armadasAttackingMe.GetEffectivePowerLevel();
+                }
+            }));
+            for (RaceType type = RaceType.Acutian; type < RaceType.Length; ++type)
+            {
+                ZenmevelEnumIndexedArray_MetaMapNodeType<float> powerByNodeType = dataArray[type];
+                for (MetaMapNodeType type1 = MetaMapNodeType.HomeFleet; type1 < MetaMapNodeType.Length; ++type1)
+                {
+                    NPCCombatRecordLineItem lineItemFor = this.MostRecentDay_NPCCombatRecord.GetLineItemFor(type, type1);
+                    if (powerByNodeType != null && powerByNodeType[type1] > 0f)
+                    {
+                        buffer.Add("\n").Add(string.Format(Language.Current.GetValue("AttackerTooltip_Line"), (object)(type.GetData().ColorHex + type.GetData().Name), (object)type1.GetData().Name, (object)powerByNodeType[type1].ToString("#,##0")));
+                        // The planetary-defense variant already includes the fleet-versus-fleet
+                        // numbers. The general fleet line is used only when there was no
+                        // planetary-defense damage.
+                        if (lineItemFor.PowerDamageTakenFromPlanetaryDefenses > 0.0)
+                            buffer.Add("\n").Add(string.Format(Language.Current.GetValue("AttackerTooltip_AdditionalLine_FleetCombatWithGuns"), (object)lineItemFor.PowerDamageDoneToDefendingFleets.ToString(MetaMapNode.GetStringFormatForMagnitude(lineItemFor.PowerDamageDoneToDefendingFleets)), (object)lineItemFor.PowerDamageTakenFromDefendingFleets.ToString(MetaMapNode.GetStringFormatForMagnitude(lineItemFor.PowerDamageTakenFromDefendingFleets)), (object)lineItemFor.PowerDamageTakenFromPlanetaryDefenses.ToString(MetaMapNode.GetStringFormatForMagnitude(lineItemFor.PowerDamageTakenFromPlanetaryDefenses))));
+                        else if (lineItemFor.PowerDamageDoneToDefendingFleets > 0.0 || lineItemFor.PowerDamageTakenFromDefendingFleets > 0.0)
+                            buffer.Add("\n").Add(string.Format(Language.Current.GetValue("AttackerTooltip_AdditionalLine_FleetCombatGeneral"), (object)lineItemFor.PowerDamageDoneToDefendingFleets.ToString(MetaMapNode.GetStringFormatForMagnitude(lineItemFor.PowerDamageDoneToDefendingFleets)), (object)lineItemFor.PowerDamageTakenFromDefendingFleets.ToString(MetaMapNode.GetStringFormatForMagnitude(lineItemFor.PowerDamageTakenFromDefendingFleets))));
+                        if (lineItemFor.PopulationDamageDoneToPlanetByBombardment > 0.0)
+                            buffer.Add("\n").Add(string.Format(Language.Current.GetValue("AttackerTooltip_AdditionalLine_Bombardment"), (object)MetaMapNode.GetStringForPopulationDamage(lineItemFor.PopulationDamageDoneToPlanetByBombardment)));
+                        else if (lineItemFor.PopulationDamageDoneToPlanetByBombardment == -1.0)
+                            buffer.Add("\n").Add(string.Format(Language.Current.GetValue("AttackerTooltip_AdditionalLine_HonorablyRefrainedFromBombardment"), (object)type.GetData().Name));
+                    }
+                    // This check sits outside the attacker-power block. Invasion and resistance
+                    // lines therefore appear for a race even when none of its armadas are
+                    // attacking right now. As with bombardment, -1 is a sentinel for an attacker
+                    // that refrained from invading.
+                    if (lineItemFor.PopulationDamageDoneToPlanetByInvasion == -1.0)
+                    {
+                        buffer.Add("\n").Add(string.Format(Language.Current.GetValue("AttackerTooltip_AdditionalLine_AndorsRefrainedFromInvasion"), (object)type.GetData().Name));
+                    }
+                    else if (lineItemFor.PopulationDamageDoneToPlanetByInvasion > 0.0 || lineItemFor.PopulationDamageTakenInInvasion > 0.0)
+                    {
+                        // The ground force shown is invading troops plus resistance fighters of
+                        // that race on this node. The second figure scales that count by the
+                        // race's ground combat multiplier and rounds up. For example, 1,000 troops
+                        // at a 1.25 multiplier show as 1,250.
+                        int val1 = this.MinorityPopulation[type][MinorityPopulationType.InvadingGroundTroop] + this.MinorityPopulation[type][MinorityPopulationType.ResistanceFighter];
+                        int num = UnityEngine.Mathf.CeilToInt((float)val1 * type.GetData().State.GetGroundCombatMultiplier());
+                        string Key = "AttackerTooltip_GroundForcesLine";
+                        // The resistance wording is used only when no invading troops remain but
+                        // resistance fighters do. If both are present, the ground-forces wording
+                        // is kept.
+                        if (this.MinorityPopulation[type][MinorityPopulationType.InvadingGroundTroop] <= 0 && this.MinorityPopulation[type][MinorityPopulationType.ResistanceFighter] > 0)
+                            Key = "AttackerTooltip_ResistanceLine";
+                        buffer.Add("\n").Add(string.Format(Language.Current.GetValue(Key), (object)(type.GetData().ColorHex + type.GetData().Name), (object)val1.ToString("#,##0"), (object)num.ToString("#,##0")));
+                        string str = "AttackerTooltip_AdditionalLine_GroundCombatGeneral";
+                        if (type == RaceType.Peltian)
+                            str = "AttackerTooltip_AdditionalLine_GroundCombatPeltian";
+                        buffer.Add("\n").Add(string.Format(Language.Current.GetValue(str), (object)MetaMapNode.GetStringForPopulationDamage(lineItemFor.PopulationDamageDoneToPlanetByInvasion), (object)MetaMapNode.GetStringForPopulationDamage(lineItemFor.PopulationDamageTakenInInvasion)));
+                    }
+                }
+            }
+            Game.Instance.SolarMapTooltipTextForStandardAnchoring = buffer.ToString();
+        }
+
+        /// <summary>
+        /// Replaces the whole tooltip text with a defender breakdown. The first line is always this
+        /// node's own planetary defense strength. It is followed by the effective power of armadas
+        /// at every node sharing this node's original owner, grouped by owner race and origin node
+        /// type. Groups with zero power are skipped.
+        /// </summary>
+        private void Helper_DefenderTooltip(string Prefix)
+        {
+            ZenmevelCharacterBuffer zenmevelCharacterBuffer = new ZenmevelCharacterBuffer();
+            zenmevelCharacterBuffer.Add(Prefix);
+            ZenmevelEnumIndexedArray_RaceType<ZenmevelEnumIndexedArray_MetaMapNodeType<float>> dataArray = new ZenmevelEnumIndexedArray_RaceType<ZenmevelEnumIndexedArray_MetaMapNodeType<float>>(RaceType.Length);
+            World.Instance.DoForNodesMeeting(null, (MetaMapNode.ProcessorDelegate)(node =>
+            {
+                if (node.OriginalOwner != this.OriginalOwner)
+                    return;
+                foreach (Armada thoseROArmadas in node.ListThoseROArmadasHere())
+                {
+                    ZenmevelEnumIndexedArray_MetaMapNodeType<float> zenmevelEnumIndexedArrayMetaMapNodeType = dataArray[thoseROArmadas.DesignType.Owner.Type];
+                    if (zenmevelEnumIndexedArrayMetaMapNodeType == null)
+                    {
+                        zenmevelEnumIndexedArrayMetaMapNodeType = new ZenmevelEnumIndexedArray_MetaMapNodeType<float>(MetaMapNodeType.Length);
+                        dataArray[thoseROArmadas.DesignType.Owner.Type] = zenmevelEnumIndexedArrayMetaMapNodeType;
+                    }
+                    zenmevelEnumIndexedArrayMetaMapNodeType[thoseROArmadas.OriginalMetaMapNodeType] += (float)thoseROArmadas.GetEffectivePowerLevel();
+                }
+            }));
+            zenmevelCharacterBuffer.Add("\n").Add(string.Format(Language.Current.GetValue("DefenderTooltip_Line"), (object)(this.Owner.ColorHex + this.Owner.Name), (object)Language.Current.GetValue("PlanetaryDefenseForces"), (object)this.GetTotalStrengthForAutoresolve().ToString("#,##0")));
+            for (RaceType type = RaceType.Acutian; type < RaceType.Length; ++type)
+            {
+                ZenmevelEnumIndexedArray_MetaMapNodeType<float> zenmevelEnumIndexedArrayMetaMapNodeType = dataArray[type];
+                for (MetaMapNodeType type1 = MetaMapNodeType.HomeFleet; type1 < MetaMapNodeType.Length; ++type1)
+                {
+                    if (zenmevelEnumIndexedArrayMetaMapNodeType != null && zenmevelEnumIndexedArrayMetaMapNodeType[type1] > 0f)
+                        zenmevelCharacterBuffer.Add("\n").Add(string.Format(Language.Current.GetValue("DefenderTooltip_Line"), (object)(type.GetData().ColorHex + type.GetData().Name), (object)type1.GetData().Name, (object)zenmevelEnumIndexedArrayMetaMapNodeType[type1].ToString("#,##0")));
+                }
+            }
+            Game.Instance.SolarMapTooltipTextForStandardAnchoring = zenmevelCharacterBuffer.ToString();
+        }
+
+        /// <summary>
+        /// Turns a population figure held in millions into a short label. For example, 2.5 becomes
+        /// "2.5m", 0.0042 becomes "4.2k", and 0.0000035 becomes "4". Zero and negative values fall
+        /// through to the last branch, which prints the value times a million with no suffix.
+        /// </summary>
+        private static string GetStringForPopulationDamage(double magnitude)
+        {
+            string populationDamage;
+            if (magnitude >= 1.0)
+                populationDamage = magnitude.ToString("#,##0.#") + "m";
+            else if (magnitude >= 1.0 / 1000.0)
+                populationDamage = (magnitude * 1000.0).ToString("#,##0.#") + "k";
+            else
+                populationDamage = (magnitude * 1000000.0).ToString("#,##0");
+            return populationDamage;
+        }
+
+        /// <summary>
+        /// Picks a numeric format string so that small positive damage values still show
+        /// significant digits. For example, 0.0042 gets "0.###" and prints as "0.004", 0.35 gets
+        /// "0.#" and prints as "0.4", and 12.7 gets "#,##0" and prints as "13". Zero, negative
+        /// values and values of 1 or more keep the grouped integer format.
+        /// </summary>
+        private static string GetStringFormatForMagnitude(double magnitude)
+        {
+            string magnitudeFormat = "#,##0";
+            if (magnitude > 0.0)
+            {
+                if (magnitude < 1.0 / 1000.0)
+                    magnitudeFormat = "0.####";
+                else if (magnitude < 1.0 / 100.0)
+                    magnitudeFormat = "0.###";
+                else if (magnitude < 1.0 / 10.0)
+                    magnitudeFormat = "0.##";
+                else if (magnitude < 1.0)
+                    magnitudeFormat = "0.#";
+            }
+            return magnitudeFormat;
+        }
+
+        private void RenderCriticalOverlayDataIfAny(UnityRenderer R, ZenmevelPoint dataScreenPoint) => this.RenderFiguresStuff(R, dataScreenPoint.X, dataScreenPoint.Y, DrawLayer.MetaMapNodeOverlayDataUnsorted, this.CreateLocalAllianceFigure(), this.CreateLocalEventFigure(), this.CreateLocalDrasticActionFigure());
+
+        /// <summary>
+        /// Returns an empty placeholder figure when there is no event or the notifications sidebar
+        /// is disabled. Callers can then always add a figure without checking for one.
+        /// </summary>
+        private MetaMapNode.PlanetFigures CreateLocalEventFigure()
+        {
+            MetaMapNode.PlanetFigures localEventFigure;
+            if (this.CurrentEvent == null || !GameMechanicType.NotificationsSidebar.GetData().GetIsEnabled())
+                localEventFigure = MetaMapNode.PlanetFigures.Create((GameImage)null, "", BitmapFontType.UnispaceGlow, 0, "");
+            else
+                localEventFigure = MetaMapNode.PlanetFigures.Create(this.CurrentEvent.Type.GetData().CategoryIcon, this.CurrentEvent.CurrentEventRemainingMonths.ToString(), BitmapFontType.UnispaceGlowOrange, 1, "[#ffdb6f]" + this.CurrentEvent.Type.GetData().Name + "[#ffffff]\n" + this.CurrentEvent.Type.GetData().Description + "\n" + string.Format(Language.Current.GetValue("MonthsRemainingForEvent"), (object)this.CurrentEvent.CurrentEventRemainingMonths.ToString("#,##0")));
+            return localEventFigure;
+        }
+
+        private MetaMapNode.PlanetFigures CreateLocalDrasticActionFigure()
+        {
+            if (!this.TypeData.IsMajorDockableNode || this.GetIsPlayerOwned(whenOutsourced: true))
+                return MetaMapNode.PlanetFigures.Create((GameImage)null, "", BitmapFontType.UnispaceGlow, 0, "");
+            RaceAction actionInEffectOrPending = this.Owner.State.GetCurrentDrasticAction();
+            // A remaining-month value of 0 is shown as "???" on the figure itself, while the
+            // tooltip line still prints 0. The icon is borrowed from a fixed event type's
+            // category.
+            return actionInEffectOrPending == null ? MetaMapNode.PlanetFigures.Create((GameImage)null, "", BitmapFontType.UnispaceGlow, 0, "") : MetaMapNode.PlanetFigures.Create(NodeEventType.MilitaryProductionSlowDown.GetData().CategoryIcon, actionInEffectOrPending.RemainingMonths == 0 ? "???" : actionInEffectOrPending.RemainingMonths.ToString(), BitmapFontType.UnispaceGlowOrange, 1, "[#ffdb6f]" + actionInEffectOrPending.GetFormattedName() + "[#ffffff]\n" + (actionInEffectOrPending.TargetNode == null ? "" : string.Format(Language.Current.GetValue("TargetLocation"), (object)(actionInEffectOrPending.TargetNode.Name + " (" + actionInEffectOrPending.TargetNode.Owner.Name + ")\n"))) + actionInEffectOrPending.TypeData.Description + "\n" + string.Format(Language.Current.GetValue("MonthsRemainingForAction"), (object)actionInEffectOrPending.RemainingMonths.ToString("#,##0")));
+        }
+
+        private MetaMapNode.PlanetFigures CreateInfluenceFigure()
+        {
+            if (!this.TypeData.IsMajorDockableNode || this.GetIsPlayerOwned(whenOutsourced: true))
+                return MetaMapNode.PlanetFigures.Create((GameImage)null, "", BitmapFontType.UnispaceGlow, 0, "");
+            float influence = this.Owner.State.Influence;
+            // Influence is rounded to the nearest whole number. A negative value switches to the
+            // second font.
+            return MetaMapNode.PlanetFigures.Create(Game.imgInfluence, UnityEngine.Mathf.RoundToInt(influence).ToString(), influence >= 0.0 ? BitmapFontType.UnispaceGlowOrange : BitmapFontType.AridGlow, 1, Language.Current.GetValue("ContractScreenExplanation_InfluenceBrief"));
+        }
+
+        private MetaMapNode.PlanetFigures CreatePlanetCompatibilityFigure()
+        {
+            if (!this.TypeData.IsMajorDockableNode)
+                return MetaMapNode.PlanetFigures.Create((GameImage)null, "", BitmapFontType.UnispaceGlow, 0, "");
+            bool ShouldLog = Configuration.GetShouldLog(LoggingType.CompatibilityComputation) && (object)Game.Instance.MetaMapNodeBeingHoveredOver_Tooltip == (object)this;
+            if (ShouldLog)
+                MetaMapNode.loggingBuffer.Clear();
+            float compatibilityForNonRciSpecific = this.Owner.State.GetCompatibilityForNonRCISpecific(this, ShouldLog ? MetaMapNode.loggingBuffer : (ZenmevelCharacterBuffer)null);
+            if (ShouldLog)
+            {
+                ZenmevelDebugging.ZenmevelDebugLog(MetaMapNode.loggingBuffer.ToString());
+                MetaMapNode.loggingBuffer.Clear();
+            }
+            // A compatibility of 1.0 or more uses the orange font, and anything below it uses the
+            // second font. The value is shown with two decimals, for example "0.85".
+            return MetaMapNode.PlanetFigures.Create(Game.imgPlanetCompatibility, compatibilityForNonRciSpecific.ToString("0.00"), (double)compatibilityForNonRciSpecific >= 1.0 ? BitmapFontType.UnispaceGlowOrange : BitmapFontType.AridGlow, 1, Language.Current.GetValue("NodeSummary_PlanetCompatibility_Brief"));
+        }
+
+        private MetaMapNode.PlanetFigures CreateLocalAllianceFigure()
+        {
+            if (!this.TypeData.IsMajorDockableNode || this.GetIsPlayerOwned(whenOutsourced: true) || this.Owner.State.CurrentAlliance == AllianceType.None)
+                return MetaMapNode.PlanetFigures.Create((GameImage)null, "", BitmapFontType.UnispaceGlow, 0, "");
+            AllianceTypeData allianceTypeData = this.Owner.State.CurrentAlliance.GetData();
+            // The single-space label keeps the figure's text non-empty even though only the icon
+            // carries meaning.
+            return MetaMapNode.PlanetFigures.Create(allianceTypeData.Icon24, " ", BitmapFontType.UnispaceGlow, 1, "[#ffdb6f]" + allianceTypeData.Name + "[#ffffff]\n" + allianceTypeData.Description);
+        }
+    }
+}
