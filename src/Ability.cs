@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Zenmevel.Universal;
-using Zenmevel.Configurations;
 using UnityEngine;
 using Steamworks;
 using System.IO;
@@ -453,7 +451,7 @@ public static class Ability
                                             // belong to different races.
                                             for ( RaceType race = RaceType.Acutian; race < RaceType.Length; race++ )
                                             {
-                                                RaceData raceData = race.GetData();
+                                                RaceTypeData raceData = race.GetData();
                                                 if (!raceData.IsNotPiratical && !raceData.State.IsNotSpacefaring)
                                                     candidates.AddItem(race, 1);
                                             }
@@ -1102,7 +1100,7 @@ public static class Ability
                     // header and shows whatever text DoBribeEffects returns.
                     World.Instance.PlayerBribeItems[bribe]--;
                     string popupResult = bribe.GetData().DoBribeEffects(target, selectedNode, false);
-                    Zenmevel.Universal.Popup.Instance.Show("", popupResult, false, OptOutType.None);
+                    Popup.Instance.Show("", popupResult, false, OptOutType.None);
 
                     if (BribesWindow.Instance.ShouldBeDrawnNextGUIFrame)
                         BribesWindow.Instance.HandleNotificationOfChangeFromAbilityProcessing();
@@ -1494,37 +1492,37 @@ public static class Ability
                     break;
             }
 
-            Contract.AddConsequence(ConsequenceType.ArmadaDamage, false,
+            Contract.AddConsequence(ConsequenceType.ArmadaLossesFromCombat, false,
                 race.GetData().ColorHex + race.GetData().NamePlural + ColorMath.WhiteString + raceName,
                 armadasLostByRace[race].ToString(),
                 effectivePowerLostByRace[race].ToString(),
                 basePowerLostByRace[race].ToString());
         }
-        Contract.AddConsequence(ConsequenceType.RoundCount, false, World.Instance.CurrentCombat.CurrentTurn.ToString("#,##0"));
-        // Usage is reported for every system type before Terminator.
-        for (ShipSystemType systemType = ShipSystemType.SingleBulletWeak; systemType < ShipSystemType.Terminator; systemType++)
+        Contract.AddConsequence(ConsequenceType.CombatStats_TurnsTaken, false, World.Instance.CurrentCombat.CurrentTurn.ToString("#,##0"));
+        // Usage is reported for every system type before Length.
+        for (ShipSystemType systemType = ShipSystemType.SingleBulletWeak; systemType < ShipSystemType.Length; systemType++)
         {
             int amountUsed = World.Instance.CurrentCombat.Stats_SpecialAbilityUsesByType[systemType];
             if (amountUsed <= 0)
                 continue;
-            Contract.AddConsequence(ConsequenceType.SpecialAbilityUse, false, systemType.GetData().Name, amountUsed.ToString("#,##0"));
+            Contract.AddConsequence(ConsequenceType.CombatStats_PlayerSpecialAbilityUsed, false, systemType.GetData().Name, amountUsed.ToString("#,##0"));
         }
         // Auto-resolved fights have no player ship statistics, so damage and spawn counts are left
         // out.
         if (!isAutoResolvedCombat)
         {
-            Contract.AddConsequence(ConsequenceType.PlayerHullAndShieldDamage, false, World.Instance.CurrentCombat.Stats_PlayerShieldDamageTaken.ToString("#,##0"), World.Instance.CurrentCombat.Stats_PlayerHullDamageTaken.ToString("#,##0"));
-            Contract.AddConsequence(ConsequenceType.PlayerEnemiesSpawned, false, World.Instance.CurrentCombat.Stats_HostileShipsSpawned.ToString("#,##0"));
+            Contract.AddConsequence(ConsequenceType.CombatStats_PlayerDamageTaken, false, World.Instance.CurrentCombat.Stats_PlayerShieldDamageTaken.ToString("#,##0"), World.Instance.CurrentCombat.Stats_PlayerHullDamageTaken.ToString("#,##0"));
+            Contract.AddConsequence(ConsequenceType.CombatStats_HostileShipsSpawned, false, World.Instance.CurrentCombat.Stats_HostileShipsSpawned.ToString("#,##0"));
             if ( World.Instance.CurrentCombat.Stats_NonHostileShipsSpawned > 0 )
-                Contract.AddConsequence(ConsequenceType.PlayerAlliesSpawned, false, World.Instance.CurrentCombat.Stats_NonHostileShipsSpawned.ToString("#,##0"));
+                Contract.AddConsequence(ConsequenceType.CombatStats_NonHostileShipsSpawned, false, World.Instance.CurrentCombat.Stats_NonHostileShipsSpawned.ToString("#,##0"));
         }
-        Contract.AddConsequence(ConsequenceType.PlayerKills, false, World.Instance.CurrentCombat.Stats_KillsByPlayerSide.ToString("#,##0"));
+        Contract.AddConsequence(ConsequenceType.CombatStats_KillsByPlayer, false, World.Instance.CurrentCombat.Stats_KillsByPlayerSide.ToString("#,##0"));
         if (World.Instance.CurrentCombat.Stats_KillsByNonHostileSides > 0)
-            Contract.AddConsequence(ConsequenceType.PlayerKillsFromNonHostileSide, false, World.Instance.CurrentCombat.Stats_KillsByNonHostileSides.ToString("#,##0"));
+            Contract.AddConsequence(ConsequenceType.CombatStats_KillsByNonHostile, false, World.Instance.CurrentCombat.Stats_KillsByNonHostileSides.ToString("#,##0"));
         if( World.Instance.CurrentCombat.Stats_KillsByHostileSides > 0 )
-            Contract.AddConsequence(ConsequenceType.EnemyKills, false, World.Instance.CurrentCombat.Stats_KillsByHostileSides.ToString("#,##0"));
+            Contract.AddConsequence(ConsequenceType.CombatStats_KillsByHostile, false, World.Instance.CurrentCombat.Stats_KillsByHostileSides.ToString("#,##0"));
         if (World.Instance.CurrentCombat.Stats_CowardlyRetreatsByHostileSides > 0)
-            Contract.AddConsequence(ConsequenceType.EnemyRetreats, false, World.Instance.CurrentCombat.Stats_CowardlyRetreatsByHostileSides.ToString("#,##0"));
+            Contract.AddConsequence(ConsequenceType.CombatStats_CowardlyRetreatsByHostile, false, World.Instance.CurrentCombat.Stats_CowardlyRetreatsByHostileSides.ToString("#,##0"));
 
 
         //in all cases, the codepath that actually does the result logic gets called when the player
@@ -1614,7 +1612,7 @@ public static class Ability
 
                     World.Instance.RemainingMonthsToSuperFastForwardAfterContract +=
                         World.Instance.DifficultyStrategic.MonthsToLoseWhenDying;
-                    Zenmevel.Universal.Popup.Instance.Show(Language.Current.GetValue("EscapedDueToCriticalHealth_Header"),
+                    Popup.Instance.Show(Language.Current.GetValue("EscapedDueToCriticalHealth_Header"),
                         string.Format(Language.Current.GetValue("EscapedDueToCriticalHealth_Body"),
                             World.Instance.DifficultyStrategic.MonthsToLoseWhenDying), false, OptOutType.None);
                 }
@@ -1626,7 +1624,7 @@ public static class Ability
                     if (homeNode != null && destroyed != null)
                         World.Instance.MoveHomeFleet(destroyed, false, true, false);
 
-                    Zenmevel.Universal.Popup.Instance.Show(Language.Current.GetValue("WithdrewFromForcedCombat_Header"),
+                    Popup.Instance.Show(Language.Current.GetValue("WithdrewFromForcedCombat_Header"),
                         string.Format( Language.Current.GetValue("WithdrewFromForcedCombat_Body"), monthsExtra), false, OptOutType.None);
                 }
             }

@@ -5,7 +5,7 @@ using UnityEngine;
 /// Base for controls placed inside a window. Bounds are stored relative to the parent, and the
 /// absolute rectangle is built per frame from the parent's rectangle.
 /// </summary>
-public abstract class AbstractZenmevelControl {
+public abstract partial class AbstractZenmevelControl {
 
     public AbstractZenmevelWindow LastDrawnInWindow = null;
     public Rect childBounds = new Rect(0, 0, 0, 0);

@@ -961,7 +961,7 @@ public abstract class AbstractZenmevelWindow {
         return NewControl;
     }
 
-    public ZenmevelSingleSelectDropdown<ItemType> AddSingleSelect<ItemType>( int Width, int Height, IEnumerable<ItemType> Items, ZenmevelSingleSelectSelectionChangedDelegate<ItemType> SelectionChangedDelegate, ZenmevelSingleSelectItemDelegate<ItemType> ItemDelegate ) {
+    public ZenmevelSingleSelectDropdown<ItemType> AddSingleSelect<ItemType>( int Width, int Height, IEnumerable<ItemType> Items, ZenmevelSingleSelectSelectionChangedDelegate<ItemType> SelectionChangedDelegate = null, ZenmevelSingleSelectItemDelegate<ItemType> ItemDelegate = null ) {
         ZenmevelSingleSelectDropdown<ItemType> NewControl = new ZenmevelSingleSelectDropdown<ItemType>();
         NewControl.SetItems( Items );
         NewControl.SetSelectionChangedDelegate( SelectionChangedDelegate );

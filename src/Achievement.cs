@@ -451,7 +451,7 @@ public class Achievement
         bool hasPlayerSuppressedAFA = false;
         // Walks contract types from SurpriseAttackFleet up to LengthButEndAi; types outside that
         // range never clear these flags.
-        for ( ContractType type = ContractType.SurpriseAttackFleet; type < ContractType.LengthButEndAi; type++ )
+        for ( ContractType type = ContractType.SurpriseAttackFleet; type < ContractType.Length; type++ )
         {
             if ( World.Instance.InGameStatistics.ContractsAttemptedByType[ type ] <= 0 )
                 continue;
@@ -487,8 +487,8 @@ public class Achievement
         if ( !World.Instance.InGameStatistics.UnlockedHydralTechAfterGameStart )
             ImmediatelyMarkComplete( AchievementType.NoUnlockingAblities );
 
-        // Federation is skipped; each other alliance is checked up to NoneAvailable.
-        for ( AllianceType type = AllianceType.Federation; type < AllianceType.NoneAvailable; type++ )
+        // Federation is skipped; each other alliance is checked up to Length.
+        for ( AllianceType type = AllianceType.Federation; type < AllianceType.Length; type++ )
         {
             if ( type == AllianceType.Federation )
                 continue;

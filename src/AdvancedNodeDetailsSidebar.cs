@@ -173,7 +173,7 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
         // The bounds must be refreshed from the grid size before centering, or the top-right
         // anchor would use the previous frame's size.
         SetFromControls();
-        CenterTopRightWindow();
+        CenterTopRightWindow(0, 0);
 
         // Must run after CenterTopRightWindow, which resets X. Without this, the two sidebars
         // would overlap.
@@ -195,7 +195,7 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
     {
         // Clears the frozen row's contents. The rows added below come after it, so the row count
         // affects the alternate shading in Helper_AddRow.
-        Grid.ClearRowCellContents(0);
+        Grid.ClearRowCellContents(0, true);
 
         // These mechanic flags are read once per frame and passed down, so all sections in one
         // frame agree on them.
@@ -378,7 +378,7 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
             // being contiguous with nothing valid before Cesium. Moon types with no colonized
             // moons are skipped.
             for (PlanetRawResourceType rawType = PlanetRawResourceType.Cesium;
-                 rawType < PlanetRawResourceType.COUNT; rawType++)
+                 rawType < PlanetRawResourceType.Length; rawType++)
             {
                 int moons = node.ColonizedMoonsForResources[rawType];
                 if (moons > 0)
@@ -500,7 +500,7 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
     /// </summary>
     private void Section_RCIData(MetaMapNode node, bool areDetailedStatsEnabled)
     {
-        for (RCIBarType barRaw = RCIBarType.Economic; barRaw < RCIBarType.COUNT;
+        for (RCIBarType barRaw = RCIBarType.Economic; barRaw < RCIBarType.Length;
              barRaw++)
         {
             // The literal display value drives both the range lookup and the shown number, so the
@@ -697,14 +697,14 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
 
         // Per race, each minority kind with a nonzero count gets a row. Races with no minority
         // data (null) are skipped.
-        for (RaceType race = RaceType.Acutian; race < RaceType.COUNT; race++)
+        for (RaceType race = RaceType.Acutian; race < RaceType.Length; race++)
         {
             ZenmevelEnumIndexedArray_MinorityPopulationType<int> minorityData =
                 node.MinorityPopulation[race];
             if (minorityData == null)
                 continue;
             for (MinorityPopulationType minorityType = MinorityPopulationType.Expatriate;
-                 minorityType < MinorityPopulationType.COUNT; minorityType++)
+                 minorityType < MinorityPopulationType.Length; minorityType++)
             {
                 int count = minorityData[minorityType];
                 if (count == 0)
@@ -731,7 +731,7 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
 
         // One row per race with at least one spy probe. The count is passed as a string, so zero
         // would not be grayed out, but zero is already skipped.
-        for (RaceType race = RaceType.Acutian; race < RaceType.COUNT; race++)
+        for (RaceType race = RaceType.Acutian; race < RaceType.Length; race++)
         {
             // This copy is not read anywhere in the loop.
             RaceType race2 = race;
@@ -756,7 +756,7 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
     private void Section_BudgetData(MetaMapNode node, bool areDetailedStatsEnabled)
     {
         for (PlanetaryBudgetCategory category = PlanetaryBudgetCategory.ArmadaImprovement;
-             category < PlanetaryBudgetCategory.COUNT; category++)
+             category < PlanetaryBudgetCategory.Length; category++)
         {
             // The name and tooltip keys are built from the enum name, so a new category needs both
             // keys.
@@ -821,7 +821,7 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
     {
         // we do an outer loop with a valid raw resource type here
         for (PlanetRawResourceType rawType = PlanetRawResourceType.Cesium;
-             rawType < PlanetRawResourceType.COUNT; rawType++)
+             rawType < PlanetRawResourceType.Length; rawType++)
         {
             // This copy is not read anywhere in the loop.
             PlanetRawResourceType rawType2 = rawType;

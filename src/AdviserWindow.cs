@@ -115,7 +115,7 @@ public class AdviserWindow : AbstractZenmevelWindow {
         foreach (RaceState race in World.Instance.Races ) {
             if ( !race.GetIsStillAlive( true ) )
                 continue;
-            if ( race.CurrentAlliance != AllianceType.Neutral ||
+            if ( race.CurrentAlliance != AllianceType.None ||
                  race.Influence <= -90f )
                 continue;
             this.workingRaces.Add( race );

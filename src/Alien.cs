@@ -1,10 +1,7 @@
 using System;
 using System.Xml.Serialization;
+using UnityEngine;
 
-using Zenmevel.Universal;
-using Lidgren.Network;
-using Zenmevel.FromGame;
-using Zenmevel.Types;
 
 public class Alien
 {
@@ -322,9 +319,9 @@ public class Alien
         if ( Amount == 0 )
             return 0;
         if ( Amount > 0 )
-            Contract.AddConsequence( ConsequenceType.GainedLeverage, DoPredictionOnly, Name, Amount.ToString() );
+            Contract.AddConsequence( ConsequenceType.GainLeverage, DoPredictionOnly, Name, Amount.ToString() );
         else
-            Contract.AddConsequence( ConsequenceType.SpentLeverage, DoPredictionOnly, Name, ( -Amount ).ToString( "#,##0" ) );
+            Contract.AddConsequence( ConsequenceType.LeverageCost, DoPredictionOnly, Name, ( -Amount ).ToString( "#,##0" ) );
 
         if ( !DoPredictionOnly )
             this._leverage += Amount;

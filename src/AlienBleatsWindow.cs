@@ -37,7 +37,7 @@ public class AlienBleatsWindow : AbstractZenmevelWindow
 
     protected override void SubclassInit()
     {
-        log = AddFlowButtons(720, 600, 720, 64, null);
+        log = AddFlowButtons(720, 600, 720, 64, null, null, null);
         log.ImageScale = 0.5f;
         log.CenterTextHorizontally = false;
         log.TextOffset.X = 70;

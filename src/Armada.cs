@@ -116,11 +116,11 @@ public class Armada
     toReturn.LostInThisCombat_Flagships = InputBuffer.ReadInt32();
     toReturn.LostInThisCombat_NonFlagshipPower = InputBuffer.ReadFloat();
 
-    if ( DeserializingWorldVersion >= WorldSerializationVersion.Voyager )
+    if ( DeserializingWorldVersion >= WorldSerializationVersion._48_EmergencyReserveSquadrons )
       toReturn.IsEmergencyReserveSquadronArmada = InputBuffer.ReadBool();
-    if ( DeserializingWorldVersion >= WorldSerializationVersion.Arisa )
+    if ( DeserializingWorldVersion >= WorldSerializationVersion._65_AutoresolveGranularity )
       toReturn.AutoresolveProgressTowardsTakingPowerDamage = InputBuffer.ReadFloat();
-    if ( DeserializingWorldVersion >= WorldSerializationVersion.Nitza )
+    if ( DeserializingWorldVersion >= WorldSerializationVersion._138_ProgressTowardsImprovementFromMilitaryOutpost )
       toReturn.ProgressTowardsImprovementFromMilitaryOutpost = InputBuffer.ReadFloat();
 
     return toReturn;
@@ -722,5 +722,26 @@ public class Armada
     }
   }
 
+  /// <summary>
+  /// True while the fleet this armada belongs to is on its way somewhere.
+  /// </summary>
+  public bool IsInTransit
+  {
+    get { return this.ParentNode != null && this.ParentNode.TypeData.IsFleetNode && this.ParentNode.Destination != null; }
+  }
+  /// <summary>
+  /// The node this armada's priority is about: where its fleet is heading, or where it is based.
+  /// </summary>
+  public MetaMapNode PriorityNode
+  {
+    get
+    {
+      if ( this.ParentNode == null )
+        return null;
+      if ( this.IsInTransit )
+        return this.ParentNode.Destination;
+      return this.ParentNode;
+    }
+  }
   public delegate void ProcessorDelegate( Armada Item );
 }

@@ -105,6 +105,21 @@ public enum AttitudeFactorType
 	BoarinesWillKillUsAll,
 	LovesYourTourism,
 	ObscuraHatred,
+	Disrespectful,
+	ReverseHatred,
+	EnemyMyFriend,
+	MiscellaneousModifiers,
+	RansomingPilotsToOthers,
+	SuspiciousAssassination,
+	AttackedTheAntiFederation,
+	DisgruntledWithLackOfAttention,
+	DispatchImproveAttitude,
+	DispatchDeteriorateAttitude,
+	StartedAWarOverPowerAbuse,
+	Mismanagement,
+	TrailerPark,
+	Splendid,
+	DestroyedAPirateBase,
 	/// <summary>
 	/// Length is a count sentinel for sizing or looping, not a real factor; new factors go above it
 	/// so it stays last.

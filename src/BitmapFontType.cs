@@ -30,5 +30,10 @@ public enum BitmapFontType
 	UnispaceGlowOrange,
 	UnispaceShadow,
 	UnispaceGlowGreen,
+	EmpireShankCondensedProportional,
+	EmpireShankCondensedBackwardsProportional,
+	AridGlow,
+	SourceCodePro_20_LooseOutline,
+	SourceCodePro_22_LooseOutline,
 	Length
 }

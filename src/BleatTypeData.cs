@@ -182,7 +182,7 @@ private RacialBleat( BleatType Type ) {
 #endregion Constructors
 
 #region Creation Methods
-	public static RacialBleat Create( BleatType Type, RaceType Race, MetaMapNode Node ) {
+	public static RacialBleat Create( BleatType Type, RaceType Race, MetaMapNode Node = null ) {
 		RacialBleat newInstance = new RacialBleat(Type);
 		newInstance.RelatedNode = Node;
 		// The author is chosen by the world from the species and the node; the species itself is

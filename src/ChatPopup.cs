@@ -1,7 +1,3 @@
-using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.Core.GUI;
-using Zenmevel.HotM.Core.Internal;
 using UnityEngine;
 
 public class ChatPopup : AbstractZenmevelWindow

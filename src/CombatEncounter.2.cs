@@ -163,7 +163,7 @@ public partial class CombatEncounter
             // than asked for.
             ZenmevelRandomDrawBag<RaceType> raceBag = new ZenmevelRandomDrawBag<RaceType>();
             World.Instance.DoForRacesMeeting(null, (RaceState race) => {
-                raceBag.AddItem(race.Type, 1);
+                raceBag.AddItem(race.TypeData.Type, 1);
             });
             for ( int i = 0; i < result.Scenario.GetData().OpportunisticAlliedSides; i++ )
             {
@@ -189,7 +189,7 @@ public partial class CombatEncounter
         {
             ZenmevelRandomDrawBag<RaceType> raceBag = new ZenmevelRandomDrawBag<RaceType>();
             World.Instance.DoForRacesMeeting(null, (RaceState race) => {
-                raceBag.AddItem(race.Type, 1);
+                raceBag.AddItem(race.TypeData.Type, 1);
             });
             for ( int i = 0; i < result.Scenario.GetData().OpportunisticEnemySides; i++ )
             {
@@ -237,125 +237,72 @@ public partial class CombatEncounter
         List<AllegianceRule> allegianceRules = result.RelatedContract.TypeData.AllegianceRules_OverridesScenarioRules;
         if (allegianceRules.Count <= 0)
             allegianceRules = result.Scenario.GetData().AllegianceRules;
+        // Each rule sets how the sides in its Source group stand towards the sides in its Target
+        // group, in both directions. Both groups are read before the rule changes anything, so
+        // groups defined by relations (allies, enemies) are those from before this rule.
+        List<CombatSide> ruleSources = new List<CombatSide>();
+        List<CombatSide> ruleTargets = new List<CombatSide>();
         for ( int i = 0; i < allegianceRules.Count; i++ )
         {
             AllegianceRule rule = allegianceRules[i];
+            ruleSources.Clear();
+            ruleTargets.Clear();
             result.DoForSides( (side) => {
-                RaceType ruleRace = rule.RaceType;
-                RaceType sideRace = side.Race;
-                // The player side is matched to rules by the race of PilotType.None, not by its
-                // own RaceType.None.
-                if ( side.SideType == CombatSideType.Player )
-                    sideRace = PilotType.None.GetData().Race; //special case: we want players to use their pilots to configure relationships
-				// A rule with no race does not apply to the current side. It is redirected to the
-				// RaceType.None side, which is the player side, so the switch below runs once for
-				// the player for every side that is visited.
-				if (ruleRace != RaceType.None)
-				{
-					if ( ruleRace != sideRace )
-            	    {
-					    return; //We are a name rule (Obscura) and this is not the name we are. Return, now.
-					    //Note that currently this doesn't really allow
-					    //for a "named all neutral to everything" type rule,
-					    //though we could add such a thing later.
-					}
-				} else
-				{
-					//side needs to be changed to none so that all the logic below does what it should do
-					side = result.GetSideForRace( RaceType.None );
-				}
-
-                    // The ToAllSides cases only set relations between this side and the player.
-                    // Relations between two AI sides are left as they are, except for the
-                    // research-experiment case.
-                    switch (rule.Relation)
+                if ( result.Helper_GetIsSidePartOf(side, rule.Source) )
+                    ruleSources.Add(side);
+                if ( result.Helper_GetIsSidePartOf(side, rule.Target) )
+                    ruleTargets.Add(side);
+            });
+            for ( int s = 0; s < ruleSources.Count; s++ )
+            {
+                CombatSide source = ruleSources[s];
+                for ( int t = 0; t < ruleTargets.Count; t++ )
+                {
+                    CombatSide target = ruleTargets[t];
+                    if ( source == target )
+                        continue;
+                    // The conditional results compare the source's relations value towards the
+                    // target; a value exactly at the threshold gets the better outcome.
+                    AllegianceRuleResult outcome = rule.Result;
+                    switch ( outcome )
                     {
-                        case AllegianceRuleRelation.FriendlyToAllSides:
-                            if (side.SideType != CombatSideType.Player )
-                            {
-                                side.MakeFriendlyTo(result.GetPlayerSide());
-                            }
-                            result.GetPlayerSide().MakeFriendlyTo(side);
-							// In the research experiment, a friendly rule on the player side also
-							// makes the player friendly, in both directions, to every non-player
-							// side.
-							if (result.Scenario == ScenarioType.Generic_ResearchExperiment)
-							{
-								if (side.SideType == CombatSideType.Player)
-								{
-									foreach ( CombatSide sp in result.Sides )
-									{
-										if (sp.SideType != CombatSideType.Player)
-										{
-											side.MakeFriendlyTo( sp );
-											sp.MakeFriendlyTo( side );
-										}
-									}
-								}
-							}
+                        case AllegianceRuleResult.NEUTRAL_IF_RELATIONS_AT_LEAST_ZERO_HOSTILE_OTHERWISE:
+                            outcome = source.GetRelationsValueWith(target) >= 0 ? AllegianceRuleResult.NEUTRAL : AllegianceRuleResult.HOSTILE;
                             break;
-                        case AllegianceRuleRelation.NeutralToAllSides:
-                            if (side.SideType != CombatSideType.Player)
-                            {
-                                side.MakeNeutralTo(result.GetPlayerSide());
-                            }
-                            result.GetPlayerSide().MakeNeutralTo(side);
+                        case AllegianceRuleResult.NEUTRAL_IF_RELATIONS_AT_LEAST_25_HOSTILE_OTHERWISE:
+                            outcome = source.GetRelationsValueWith(target) >= 25 ? AllegianceRuleResult.NEUTRAL : AllegianceRuleResult.HOSTILE;
                             break;
-                        case AllegianceRuleRelation.HostileToAllSides:
-                            if (side.SideType != CombatSideType.Player)
-                            {
-                                side.MakeHostileTo(result.GetPlayerSide());
-                            }
-                            result.GetPlayerSide().MakeHostileTo(side);
+                        case AllegianceRuleResult.ALLIED_IF_RELATIONS_AT_LEAST_25_NEUTRAL_OTHERWISE:
+                            outcome = source.GetRelationsValueWith(target) >= 25 ? AllegianceRuleResult.ALLIED : AllegianceRuleResult.NEUTRAL;
                             break;
-                        case AllegianceRuleRelation.FriendlyToStronger:
-                            // The ToStronger cases copy the relation to both the player and the
-                            // first AI side. The return skips nothing further, because it only
-                            // leaves this side's lambda.
-                            if (side != firstAISide )
-                            {
-                                //player and other side
-                                side.MakeFriendlyTo(result.GetPlayerSide());
-                                side.MakeFriendlyTo(firstAISide);
-                                result.GetPlayerSide().MakeFriendlyTo(side);
-                                firstAISide.MakeFriendlyTo(side);
-                                return;
-                            }
-                            break;
-                        case AllegianceRuleRelation.NeutralToStronger:
-                            if (side != result.GetPlayerSide())
-                            {
-                                //player and other side
-                                side.MakeNeutralTo(result.GetPlayerSide());
-                                side.MakeNeutralTo(firstAISide);
-                                result.GetPlayerSide().MakeNeutralTo(side);
-                                firstAISide.MakeNeutralTo(side);
-                                return;
-                            }
-                            break;
-                        case AllegianceRuleRelation.HostileToStronger:
-                            if (side != result.GetPlayerSide())
-                            {
-                                //player and other side
-                                side.MakeHostileTo(result.GetPlayerSide());
-                                side.MakeHostileTo(firstAISide);
-                                result.GetPlayerSide().MakeHostileTo(side);
-                                firstAISide.MakeHostileTo(side);
-                                return;
-                            }
-                            break;
-                        default: throw new Exception("Missing entry for AlleciancRuleRelation: " + rule.Relation);
                     }
-                });
+                    switch ( outcome )
+                    {
+                        case AllegianceRuleResult.HOSTILE:
+                            source.MakeHostileTo(target);
+                            target.MakeHostileTo(source);
+                            break;
+                        case AllegianceRuleResult.NEUTRAL:
+                            source.MakeNeutralTo(target);
+                            target.MakeNeutralTo(source);
+                            break;
+                        case AllegianceRuleResult.ALLIED:
+                            source.MakeFriendlyTo(target);
+                            target.MakeFriendlyTo(source);
+                            break;
+                        default: throw new Exception("Missing entry for AllegianceRuleResult: " + rule.Result);
+                    }
+                }
+            }
         }
-        // Flags are applied by exact race match, and the later rule for the same flag wins. The
-        // player side has RaceType.None, so it only gets rules written for None.
+        // Flags go to every side in the rule's Target group, and the later rule for the same flag
+        // wins.
         for ( int i = 0; i < result.Scenario.GetData().SideFlagRules.Count; i++ )
         {
             SideFlagRule rule = result.Scenario.GetData().SideFlagRules[i];
             result.DoForSides( (side) => {
-                if ( side.Race == rule.RaceType )
-                    side.ScenarioFlags[rule.Flag] = rule.Value;
+                if ( result.Helper_GetIsSidePartOf(side, rule.Target) )
+                    side.ScenarioFlags[rule.Flag] = rule.Result;
             });
         }
 
@@ -512,7 +459,7 @@ public partial class CombatEncounter
 								// player and the guard rings added after earlier targets. It does
 								// not only look at other barracks.
 								result.DoForShips( (Ship otherShip) => {
-									if ( seedingPoint.GetDistanceTo( otherShip.WorldLocation ) < requiredDistanceBetweenEach )
+									if ( seedingPoint.GetDistanceTo( otherShip.WorldLocation, false ) < requiredDistanceBetweenEach )
 									{
 										foundCollision = true;
 									}
@@ -671,8 +618,8 @@ public partial class CombatEncounter
                     // such races, drawn without replacement.
                     World.Instance.DoForRacesMeeting(null, (race) =>
                     {
-                        if (race.IsNotKnown)
-                            raceBag.AddItem(race.Type, 1);
+                        if (!World.Instance.RacesPlayerHasMadeOfficialContactWith.Contains(race.TypeData.Type))
+                            raceBag.AddItem(race.TypeData.Type, 1);
                     });
                     for ( int i = 0; i < 5; i++ )
                     {
@@ -720,7 +667,7 @@ public partial class CombatEncounter
                 {
                     // The range starts at Acutian, so RaceType.None is never counted as a
                     // spy-probe owner.
-                    for (RaceType race = RaceType.Acutian; race < RaceType._Length; race++)
+                    for (RaceType race = RaceType.Acutian; race < RaceType.Length; race++)
                     {
                         int count = RelatedContract.ParentNode.SpyProbesByRace[race];
                         if ( count <= 0 )
@@ -887,9 +834,9 @@ public partial class CombatEncounter
                 {
                     goodieTypeBag.Clear();
                     // The hydral draw covers powerup types from SpyProbe up to, but not including,
-                    // ShatterDart. The order of the ShipType enum decides which types are
+                    // Length. The order of the ShipType enum decides which types are
                     // candidates.
-                    for ( ShipType type = ShipType.SpyProbe; type < ShipType.ShatterDart; type++ )
+                    for ( ShipType type = ShipType.SpyProbe; type < ShipType.Length; type++ )
                     {
                         if (!type.GetData().IsPowerup)
                             continue;
@@ -911,7 +858,7 @@ public partial class CombatEncounter
         Configuration.Randomize(constellationShips, World.Instance.CombatRandom);
 
         ZenmevelRandomDrawBag<ConstellationStyle> constellationStyleBag = new ZenmevelRandomDrawBag<ConstellationStyle>();
-        for ( ConstellationStyle style = ConstellationStyle.SingleRing; style < ConstellationStyle._Length; style++ )
+        for ( ConstellationStyle style = ConstellationStyle.SingleRing; style < ConstellationStyle.Length; style++ )
         {
             if (!style.GetData().MayBeRandomlySelected)
                 continue;
@@ -1131,7 +1078,7 @@ public partial class CombatEncounter
                 case ContractType.DefendPlanetFromSplinterFaction:
                     {
                         ZenmevelRandomDrawBag<RaceType> raceBag = new ZenmevelRandomDrawBag<RaceType>();
-                        for ( RaceType race = RaceType.Acutian; race < RaceType._Length; race++ )
+                        for ( RaceType race = RaceType.Acutian; race < RaceType.Length; race++ )
                         {
                             if (race.GetData().IsNotPiratical)
                             {
@@ -1242,7 +1189,7 @@ public partial class CombatEncounter
                                 }
                                 if (armada == null)
                                     return;
-                                result.SeedArmada(instance.TypeData.CombatSpot, armada, defenseSide, defenseSide.Race,
+                                result.SeedArmada(firstAIStartCenter, armada, defenseSide, defenseSide.Race,
                                     PilotTypeData.GetRandomPilotTypeForRace(defenseSide.Race), true);
                                 armadasToSpawn--;
                             });
@@ -1261,7 +1208,7 @@ public partial class CombatEncounter
         // fl.Ships[0] is assumed to exist for every flock. An empty flock would throw an exception
         // here.
         result.DoForFlocks( (fl) => {
-            if ( fl.TypeData.StartingBehavior == FlockBehaviorType.StoogeAround )
+            if ( fl.Ships[0].Design.TypeData.StartingBehavior == FlockBehaviorType.StoogeAround )
                 stoogingFlagships.Add(fl.Ships[0]);
         } );
         Vector2 averageLocationOfOtherFlocks = ZenmevelPoint.ZeroZeroPoint.ToVector2();
@@ -1575,4 +1522,144 @@ public partial class CombatEncounter
         result.SetBackgroundImage();
         result.PreloadAllImages();
     }
+
+    #region Holders for the locals shared by Create's passes
+    /// <summary>
+    /// How overlapping ships are pushed apart at the start (see Ship.IsColliding).
+    /// </summary>
+    public class ShipCollisionStarter
+    {
+        public int collisionAttemptsPerRadiusIncrease;
+        public int radiusIncreaseEachTime;
+    }
+    /// <summary>
+    /// The ships the player may start next to, and whether the player has been placed yet.
+    /// </summary>
+    private class SeedingPointFinder
+    {
+        public List<Ship> alliedOrNeutralNonInvisibleSpawners;
+        public List<Ship> enemyNonInvisibleSpawners;
+        public bool hasSeededAlready;
+    }
+    /// <summary>
+    /// One candidate start point for the player next to an allied or neutral ship. Part1 runs for
+    /// every ship and records whether the point is too close to it.
+    /// </summary>
+    private class TryToGetGoodSeedPoint
+    {
+        public SeedingPointFinder seedingFinder;
+        public CombatEncounter result;
+        public Vector2 seedPoint;
+        public bool hasHadCollision;
+        public void Part1(Ship ship)
+        {
+            if (hasHadCollision)
+                return;
+            hasHadCollision = result.Helper_GetIsPlayerSeedPointTooCloseTo(seedingFinder, seedPoint, ship);
+        }
+    }
+    /// <summary>
+    /// The same as TryToGetGoodSeedPoint, for a point next to an enemy ship.
+    /// </summary>
+    private class TryToGetGoodSeedPoint2
+    {
+        public SeedingPointFinder seedingFinder;
+        public CombatEncounter result;
+        public Vector2 seedPoint;
+        public bool hasHadCollision;
+        public void Part1(Ship ship)
+        {
+            if (hasHadCollision)
+                return;
+            hasHadCollision = result.Helper_GetIsPlayerSeedPointTooCloseTo(seedingFinder, seedPoint, ship);
+        }
+    }
+    /// <summary>
+    /// The start point being searched for around the constellations.
+    /// </summary>
+    private class TryToGetGoodSeedPoint3
+    {
+        public Vector2 seedPoint;
+    }
+    /// <summary>
+    /// One try of the constellation search: Part1 records whether seedLogic's point is too close
+    /// to a ship.
+    /// </summary>
+    private class TryToGetGoodSeedPoint4
+    {
+        public TryToGetGoodSeedPoint3 seedLogic;
+        public SeedingPointFinder seedingFinder;
+        public CombatEncounter result;
+        public bool hasHadCollision;
+        public void Part1(Ship ship)
+        {
+            if (hasHadCollision)
+                return;
+            hasHadCollision = result.Helper_GetIsPlayerSeedPointTooCloseTo(seedingFinder, seedLogic.seedPoint, ship);
+        }
+    }
+    /// <summary>
+    /// The start point being searched for around the average position of the other ships.
+    /// </summary>
+    private class TryToGetGoodSeedPoint5
+    {
+        public Vector2 seedPoint;
+    }
+    /// <summary>
+    /// One try of the search around the other ships: Part1 records whether seedLogic's point is
+    /// too close to a ship.
+    /// </summary>
+    private class TryToGetGoodSeedPoint6
+    {
+        public TryToGetGoodSeedPoint5 seedLogic;
+        public SeedingPointFinder seedingFinder;
+        public CombatEncounter result;
+        public bool hasHadCollision;
+        public void Part1(Ship ship)
+        {
+            if (hasHadCollision)
+                return;
+            hasHadCollision = result.Helper_GetIsPlayerSeedPointTooCloseTo(seedingFinder, seedLogic.seedPoint, ship);
+        }
+    }
+    /// <summary>
+    /// Collects the ships that start the combat already destroyed, so they are removed before
+    /// targeting starts.
+    /// </summary>
+    private class PrioritizeWindupSeconds
+    {
+        public List<Ship> shipsToRemove;
+        public void Part1(Ship ship)
+        {
+            if (ship == World.Instance.CurrentCombat.PlayerShip)
+                return;
+            if (ship.GetHasBeenDestroyed())
+                shipsToRemove.Add(ship);
+        }
+    }
+    /// <summary>
+    /// Collects the ships that ended up outside the combat's partitioned area, so no ship starts
+    /// where the collision checks cannot reach it.
+    /// </summary>
+    private class MakeSureNoShipHe
+    {
+        public List<Ship> shipsToRemove;
+        public void Part1(Ship ship)
+        {
+            if (ship == World.Instance.CurrentCombat.PlayerShip)
+                return;
+            if (!PartitionedSpace.OverallWorldAreaRectangle.ContainsPoint(ship.WorldLocation))
+                shipsToRemove.Add(ship);
+        }
+    }
+    /// <summary>
+    /// True when the player placed at seedPoint would be too close to ship: their positioning
+    /// radii touch, or one of the ship's own start-distance rules is broken.
+    /// </summary>
+    private bool Helper_GetIsPlayerSeedPointTooCloseTo(SeedingPointFinder Finder, Vector2 seedPoint, Ship ship)
+    {
+        return Helper_AdjustSeedingLocationForRequiredDistanceFrom(Finder.hasSeededAlready, seedPoint, ship,
+            ship.Design.TypeData.CollisionRadiusPositioning + PlayerShip.Design.TypeData.CollisionRadiusPositioning, PlayerShip);
+    }
+    #endregion
 }

@@ -16,7 +16,7 @@ public partial class CombatEncounter
                                             Vector2 seedPoint,
                                             Ship ShipToKeepDistanceFrom,
                                             int IncludeBasicRangeCheckOfThis,  //if 0, we ignore you... otherwise, we house everything inside this value
-                                            Ship ShipBeingSeeded)
+                                            Ship ShipBeingSeeded = null)
     {
         if (hasSeededAlready) return false;
         if (ShipToKeepDistanceFrom == ShipBeingSeeded) return false; //don't check against your own defaults!
@@ -75,6 +75,22 @@ public partial class CombatEncounter
 
         //If we've reached here, there wasn't a conflict
         return false;
+    }
+
+    /// <summary>
+    /// The debris form of the check above: true when seedPoint lies within
+    /// IncludeBasicRangeCheckOfThis of the debris. Returns false at once if a spot was already
+    /// found, and a value of zero or less never conflicts.
+    /// </summary>
+    bool Helper_AdjustSeedingLocationForRequiredDistanceFrom(bool hasSeededAlready,
+                                            Vector2 seedPoint,
+                                            Debris DebrisToKeepDistanceFrom,
+                                            int IncludeBasicRangeCheckOfThis)
+    {
+        if (hasSeededAlready) return false;
+        if (IncludeBasicRangeCheckOfThis <= 0) return false;
+        return Mat.ApproxDistanceBetweenPointsFast(seedPoint, DebrisToKeepDistanceFrom.WorldLocation, IncludeBasicRangeCheckOfThis)
+               < IncludeBasicRangeCheckOfThis;
     }
 
     /// <summary>
@@ -159,7 +175,7 @@ public partial class CombatEncounter
 
             // Ships smaller than a frigate get weight 2 and the rest get 1. Example: two small
             // types and one frigate give each small type a 2/5 chance per draw.
-            int weight = type.GetData().Scale < ShipScale.Frigate ? 2 : 1; //more of the small ships from a reinforcement point of view
+            int weight = type.GetData().Scale < ShipScale.Medium ? 2 : 1; //more of the small ships from a reinforcement point of view
             bag.AddItem(type, weight);
         }
 
@@ -193,13 +209,12 @@ public partial class CombatEncounter
         this.DoForFlocks(delegate (Flock flock)
         {
             CombatSide side = flock.Side;
-            if (side.SideType == CombatSideType.Player) return ProcessorMODE.CONTINUE;
+            if (side.SideType == CombatSideType.Player) return;
 
             averageLocation.x += flock.WorldLocation.x;
             averageLocation.y += flock.WorldLocation.y;
 
             count++;
-            return ProcessorMODE.CONTINUE;
         });
 
         // This guard prevents dividing by zero when only player flocks exist.
@@ -213,14 +228,12 @@ public partial class CombatEncounter
             this.DoForFlocks(delegate (Flock flock)
             {
                 CombatSide side = flock.Side;
-                if (side.SideType == CombatSideType.Player) return ProcessorMODE.CONTINUE;
+                if (side.SideType == CombatSideType.Player) return;
 
                 float distance = Mat.ApproxDistanceBetweenPointsFast(averageLocation, flock.WorldLocation);
 
                 if (radiusFromAverage < distance)
                     radiusFromAverage = (int)distance;
-
-                return ProcessorMODE.CONTINUE;
             });
         }
 
@@ -236,12 +249,11 @@ public partial class CombatEncounter
         int result = 0;
         this.DoForSides(delegate (CombatSide otherSide)
         {
-            if (Side == otherSide) return ProcessorMODE.CONTINUE;
+            if (Side == otherSide) return;
 
             bool isHostile = Side.GetIsHostileTowards(otherSide);
             if (isHostile)
                 result++;
-            return ProcessorMODE.CONTINUE;
         });
         return result;
     }
@@ -290,10 +302,10 @@ public partial class CombatEncounter
                 continue;
             // Both requirement checks read RelatedContract.ParentNode, so they depend on the
             // contract and its node being set.
-            if (type.AllowedSeedingPopulationRequirement_Type != PopulationType.None
+            if (type.AllowedSeedingPopulationRequirement_Type != ProfessionType.None
                 && result.RelatedContract.ParentNode.Population[type.AllowedSeedingPopulationRequirement_Type] < type.AllowedSeedingPopulationRequirement_Quantity)
                 continue;
-            if (type.AllowedSeedingStockpileRequirement_Type != StockpileType.None
+            if (type.AllowedSeedingStockpileRequirement_Type != StockpileItemType.None
                 && result.RelatedContract.ParentNode.Stockpile[type.AllowedSeedingStockpileRequirement_Type] < type.AllowedSeedingStockpileRequirement_Quantity)
                 continue;
 
@@ -445,17 +457,15 @@ public partial class CombatEncounter
                     bool foundConflict = false;
                     this.DoForShips(delegate (Ship existing)
                     {
-                        if(existing.Design.TypeData.NeverRenders || existing.IsCompletelyHiddenAndDisabled) return ProcessorMODE.CONTINUE; //don't place something AGAINST these!
+                        if(existing.Design.TypeData.NeverRenders || existing.IsCompletelyHiddenAndDisabled) return; //don't place something AGAINST these!
 
-                        float distance = Mat.ApproxDistanceBetweenPointsFast(seedPoint, existing.WorldLocation);
+                        float distance = Mat.ApproxDistanceBetweenPointsFast(seedPoint, existing.WorldLocation.ToZenmevelPoint());
 
                         int requiredDistance = 1400;
                         if(distance < requiredDistance)
                         {
                             foundConflict = true;
-                            return ProcessorMODE.ABORT; //abort
                         }
-                        return ProcessorMODE.CONTINUE;
                     });
                     if(!foundConflict)
                     {
@@ -689,7 +699,7 @@ public partial class CombatEncounter
                         continue;
                 }
 
-                int weight = type.GetData().Scale < ShipScale.Frigate ? 2 : 1; //more of the small ships from a reinforcement point of view
+                int weight = type.GetData().Scale < ShipScale.Medium ? 2 : 1; //more of the small ships from a reinforcement point of view
                 bag.AddItem(type, weight);
             }
 
@@ -794,9 +804,8 @@ public partial class CombatEncounter
         int count = 0;
         this.DoForShips(delegate (Ship ship)
         {
-            if(ship.WorkingForArmada == A)
+            if(ship.GetArmadaIfAny() == A)
                 count++;
-            return ProcessorMODE.CONTINUE;
         });
         return count;
     }

@@ -142,7 +142,7 @@ public partial class CombatEncounter
             combat.RelatedContract = World.Instance.FindContractByID( InputBuffer.ReadInt32() );
             // Older saves stored three unrelated values here instead of turn state; they are read
             // and dropped only to keep the stream aligned.
-            if ( DeserializingWorldVersion < WorldSerializationVersion.NonPlayerShipBehaviorSimplification )
+            if ( DeserializingWorldVersion < WorldSerializationVersion._41_ShiftToTurnBased )
             {
                 InputBuffer.ReadFloat(); //seconds remaining
                 InputBuffer.ReadInt32(); //tiebreaker
@@ -155,11 +155,11 @@ public partial class CombatEncounter
                 combat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn = InputBuffer.ReadFloat();
                 combat.PlayerCurrentlyDirectFiringAt.X = InputBuffer.ReadInt32();
                 combat.PlayerCurrentlyDirectFiringAt.Y = InputBuffer.ReadInt32();
-                if ( DeserializingWorldVersion >= WorldSerializationVersion.MixingWeaponsAndFlagshipAbilities )
+                if ( DeserializingWorldVersion >= WorldSerializationVersion._42_Autofire )
                 {
                     // Saves between these two versions held only a hold-fire flag, which is mapped
                     // onto the newer attack-mode enum below.
-                    if ( DeserializingWorldVersion >= WorldSerializationVersion.MinesInWorld )
+                    if ( DeserializingWorldVersion >= WorldSerializationVersion._47_ManyFiringModes )
                     {
                         combat.PlayerCurrentAttackMode = (PlayerAttackMode)InputBuffer.ReadInt32();
                         combat.PlayerCurrentAttackAngleDegrees = InputBuffer.ReadFloat();
@@ -168,13 +168,13 @@ public partial class CombatEncounter
                         int count = InputBuffer.ReadInt32();
                         for ( int i = 0; i < count; i++ )
                             percolateLaterShipIDsFiringAt.Add( InputBuffer.ReadInt32() );
-                        if ( DeserializingWorldVersion >= WorldSerializationVersion.CombatStateRestructuring )
+                        if ( DeserializingWorldVersion >= WorldSerializationVersion._54_PlayerSpecialAbilitiesAlreadyHeldThisCombat )
                         {
                             int mostRecentFullCountWeShouldLoadFrom = InputBuffer.ReadInt32();
                             for ( int i = 0; i < mostRecentFullCountWeShouldLoadFrom; i++ )
                                 combat.PlayerSpecialAbilitiesAlreadyHeldThisCombat.Add( (ShipSystemType)InputBuffer.ReadInt32() );
 
-                            if ( DeserializingWorldVersion >= WorldSerializationVersion.FlagshipDirectedWeaponsInCombat )
+                            if ( DeserializingWorldVersion >= WorldSerializationVersion._55_AbilityExplosions )
                             {
                                 combat.AbilityExplosion_CurrentTimeRemaining = InputBuffer.ReadFloat();
                                 combat.AbilityExplosion_Alpha = InputBuffer.ReadFloat();
@@ -186,7 +186,7 @@ public partial class CombatEncounter
                     {
                         bool holdingFire = InputBuffer.ReadBool();
                         combat.PlayerCurrentAttackMode = holdingFire
-                            ? PlayerAttackMode.HoldFire : PlayerAttackMode.FireAtTheseShips;
+                            ? PlayerAttackMode.HoldFire : PlayerAttackMode.SelectedTargets;
                     }
                 }
             }
@@ -207,15 +207,15 @@ public partial class CombatEncounter
             combat.IceChunkLevel = InputBuffer.ReadInt32();
             combat.SecondsUntilNextIceChunkSpawn = InputBuffer.ReadFloat();
             combat.OverallRadiusAtStart = InputBuffer.ReadInt32();
-            if ( DeserializingWorldVersion >= WorldSerializationVersion.HexBased )
+            if ( DeserializingWorldVersion >= WorldSerializationVersion._49_WithdrawByTurns )
                 combat.TurnsLeftUntilWithdrawSuccessful = InputBuffer.ReadInt32();
             else
                 combat.TurnsLeftUntilWithdrawSuccessful = Mathf.CeilToInt( InputBuffer.ReadFloat() );
             combat.Scenario = (ScenarioType)InputBuffer.ReadInt32();
             combat.CreditGainedInCombat = InputBuffer.ReadInt32();
-            if ( DeserializingWorldVersion >= WorldSerializationVersion.CombatGreatness )
+            if ( DeserializingWorldVersion >= WorldSerializationVersion._92_MainShipKillsTracking )
                 combat.NumberOfMainShipKillsAttributedToPlayer = InputBuffer.ReadInt32();
-            if ( DeserializingWorldVersion >= WorldSerializationVersion.JailbreakStatTracking )
+            if ( DeserializingWorldVersion >= WorldSerializationVersion._106_CombatStats )
             {
                 combat.Stats_PlayerShieldDamageTaken = InputBuffer.ReadInt32();
                 combat.Stats_PlayerHullDamageTaken = InputBuffer.ReadInt32();
@@ -225,10 +225,10 @@ public partial class CombatEncounter
                 combat.Stats_KillsByNonHostileSides = InputBuffer.ReadInt32();
                 combat.Stats_KillsByHostileSides = InputBuffer.ReadInt32();
                 combat.Stats_CowardlyRetreatsByHostileSides = InputBuffer.ReadInt32();
-                if ( DeserializingWorldVersion >= WorldSerializationVersion.VeryLagForSomeReason )
+                if ( DeserializingWorldVersion >= WorldSerializationVersion._118_AutoResolveResult )
                     combat.AutoResolveResult = (ContractConclusionType)InputBuffer.ReadInt32();
             }
-            if ( DeserializingWorldVersion >= WorldSerializationVersion.FeaturePilotsRestored )
+            if ( DeserializingWorldVersion >= WorldSerializationVersion._66_EscapePodPilotTracking )
             {
 
                 int totalRaces = InputBuffer.ReadInt32();
@@ -248,7 +248,7 @@ public partial class CombatEncounter
                         combat.PlayerKilledPilotsByRace[(RaceType)i] = killed;
                 }
 
-                if ( DeserializingWorldVersion >= WorldSerializationVersion.AbilityProgressTowardReplacing )
+                if ( DeserializingWorldVersion >= WorldSerializationVersion._93_TurnProgressTowardReplacingAbility )
                 {
                     int totalExtraMySQLSchemas = InputBuffer.ReadInt32();
                     for ( int i = 0; i < totalExtraMySQLSchemas; i++ )
@@ -328,14 +328,14 @@ public partial class CombatEncounter
                 combat.RoamingFlagshipStoogingPoints.Add( ZenmevelPoint.Create( InputBuffer.ReadInt32(), 
                         InputBuffer.ReadInt32() ) );
 
-            if ( DeserializingWorldVersion >= WorldSerializationVersion.ShipNameRedux )
+            if ( DeserializingWorldVersion >= WorldSerializationVersion._60_ShipNamesShift )
             {
                 int totalShipNames = InputBuffer.ReadInt32();
                 for ( int i = 0; i < totalShipNames; i++ )
                     combat.AllShipNamesChosenThisBattle.Add(InputBuffer.ReadString());
             }
 
-            if ( DeserializingWorldVersion >= WorldSerializationVersion.WeaponsCausingInfluenceLossForArrowNormalization )
+            if ( DeserializingWorldVersion >= WorldSerializationVersion._94_InfluenceLossFromShootingStuffByRace )
             {
                 int countInDB = InputBuffer.ReadInt32();
                 for ( int i = 0; i < countInDB; i++ )
@@ -346,7 +346,7 @@ public partial class CombatEncounter
                 }
             }
 
-            if ( DeserializingWorldVersion >= WorldSerializationVersion.MidWarConsequences )
+            if ( DeserializingWorldVersion >= WorldSerializationVersion._97_MidCombatConsequences )
             {
                 int count = InputBuffer.ReadInt32();
                 for ( int i = 0; i < count; i++ )
@@ -354,7 +354,7 @@ public partial class CombatEncounter
                             Consequence.DeserializeFrom( InputBuffer, IsLoadingFromNetwork, DeserializingWorldVersion ) );
             }
             
-            if ( DeserializingWorldVersion >= WorldSerializationVersion.AbilityIntegerization )
+            if ( DeserializingWorldVersion >= WorldSerializationVersion._109_StatsForAchievements )
             {
                 int countInDB = InputBuffer.ReadInt32();
                 for ( int i = 0; i < countInDB; i++ )
@@ -366,7 +366,7 @@ public partial class CombatEncounter
             }
 
             {
-                if ( DeserializingWorldVersion >= WorldSerializationVersion.TerrainChangingScenarios )
+                if ( DeserializingWorldVersion >= WorldSerializationVersion._137_TemporaryCombatModifiers )
                 {
                     int count = InputBuffer.ReadInt32();
                     for ( int i = 0; i < count; i++ )

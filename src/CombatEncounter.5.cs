@@ -34,21 +34,28 @@ public partial class CombatEncounter
                 flock.TargetFlockAtTimeOfLastAttackOrder = flock.GetFindTargetO(false).Flock;
             });
             //Profiling section for gathering of modifier stats.
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("ModifiersForThisFrame");
             DoForSides((CombatSide side) =>
             {
                 side.ModifiersForThisFrame.Clear();
                 side.DoForShips((Ship ship) =>
                 {
-                    CombatModifierTypeExtensionMethods.GetCombatModifierTypeExtensionMethodsData(CombatModifierTypeExtensionMethods.GetData(ship.IntrinsicModifier).StartingLevel).DoModifierEffect(side.ModifiersForThisFrame, ship);
+                    // Ally buffs that a ship's type carries reach every ship of its side for this
+                    // frame.
+                    for (int m = 0; m < ship.Design.TypeData.InherentModifiers.Count; m++)
+                    {
+                        ShipModifierType modifier = ship.Design.TypeData.InherentModifiers[m];
+                        if (modifier.GetData().AppliesToWholeSide)
+                            side.ModifiersForThisFrame.Add(modifier);
+                    }
                 });
             });
             //Profiling section for gathering of modifier stats.
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ModifiersForThisFrame");
             //Profiling section for Ship Logic Seconds
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("DoShipSecondLogic");
             // When the countdown crosses zero, the leftover overshoot is discarded by clamping to
             // 0, not carried into the next turn. The end-of-turn block below runs exactly once per
@@ -228,30 +235,30 @@ public partial class CombatEncounter
                 }
             }
             //Profiling section for Ship Logic Seconds
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoShipSecondLogic");
             //Profiling section for ship logic
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("DoShipStepLogic (ships)");
             DoForShips((Ship ship) =>
             {
                 ship.DoShipStepLogic(EffectiveDeltaTime);
             });
             //Profiling section for ship logic
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoShipStepLogic (ships)");
             //Profiling section for ship logic
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("DoShipStepLogic (spawners)");
             DoForSides((CombatSide side) =>
             {
                 side.DoSpawnLogic(EffectiveDeltaTime);
             });
             //Profiling section for ship logic
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoShipStepLogic (spawners)");
             //Profiling section for shot logic
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("DoShotStepLogic");
             // Shots are removed in place with i-- so none is skipped. DoOnRemovalLogic runs before
             // the shot leaves the list.
@@ -267,10 +274,10 @@ public partial class CombatEncounter
                 }
             }
             //Profiling section for shot logic
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoShotStepLogic");
             //Profiling section for debris logic
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("DoDebrisStepLogic");
             // This is the same drop-and-remove sequence as the turn-based debris expiry, but here
             // it is triggered by DoDebrisStepLogic returning true during the frame.
@@ -287,7 +294,7 @@ public partial class CombatEncounter
                 }
             }
             //Profiling section for debris logic
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoDebrisStepLogic");
             if (AbilityExplosion_CurrentTimeRemaining > 0f)
             {
@@ -320,7 +327,7 @@ public partial class CombatEncounter
                 }
             }
             //Profiling section for space junk spawning
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("check for space junk spawning");
             if (SpaceJunkSeverity > 0)
             {
@@ -354,7 +361,7 @@ public partial class CombatEncounter
                     int junkCount = 0;
                     DoForDebris((Debris d) =>
                     {
-                        DebrisTypeData data = DebrisTypeDataExtensionMethods.GetDebrisTypeDataExtensionMethodsData(d.Type);
+                        DebrisTypeData data = DebrisTypeExtensionMethods.GetData(d.TypeData.Type);
                         if (data.IsSpaceJunk)
                             junkCount++;
                     });
@@ -364,10 +371,10 @@ public partial class CombatEncounter
                 }
             }
             //Profiling section for space junk spawning
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("check for space junk spawning");
             //Profiling section for ice chunk junk spawning
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("check for ice chunk junk spawning");
             if (IceChunkLevel > 0)
             {
@@ -380,7 +387,7 @@ public partial class CombatEncounter
                         int chunkCount = 0;
                         DoForDebris((Debris d) =>
                         {
-                            DebrisTypeData data = DebrisTypeDataExtensionMethods.GetDebrisTypeDataExtensionMethodsData(d.Type);
+                            DebrisTypeData data = DebrisTypeExtensionMethods.GetData(d.TypeData.Type);
                             if (data.IsIceChunk)
                                 chunkCount++;
                         });
@@ -404,10 +411,10 @@ public partial class CombatEncounter
                     SecondsUntilNextIceChunkSpawn = 5f;
             }
             //Profiling section for ice chunk junk spawning
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("check for ice chunk junk spawning");
             //Profiling section for troop transport dropoff checks
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("check for troop transport dropoff during smuggle-in-resistance missions");
             if (Scenario == ScenarioType.SmuggleInResistanceFighters)
             {
@@ -422,58 +429,16 @@ public partial class CombatEncounter
                     if (ship.Side.SideType != CombatSideType.Player)
                         return; //must be on the player side
                     #region Evaluate for a target to make sure the resistance makes their insertion
-                    ship.DoForMountedFlocks((Flock flock) =>
+                    // A troop ship that has reached a drop zone marks it. A later match
+                    // overwrites an earlier one, so the last match found in enumeration order
+                    // wins. The drop zone counts as reached once the two ships touch.
+                    DoForShips((Ship toShip) =>
                     {
-                        flock.DoForSquads((Squad squad) =>
-                        {
-                            if (squad.Ship == null)
-                                return; //can't deal with this just yet
-                            // Only squads aiming at a flock on the player side can mark a drop
-                            // zone. A later match overwrites an earlier one, so the last match
-                            // found in enumeration order wins.
-                            if (squad.TargetFlock == null || squad.TargetFlock.Side.SideType != CombatSideType.Player)
-                                return; //not targeting the right thing
-                            bool found = false;
-                            // Target lists are tried in fixed priority: drone, then laser or
-                            // plasma, then kinetic. Rubble is skipped, and the target point must
-                            // be inside or adjacent to the candidate ship.
-                            foreach (Ship toShip in squad.Ship.DroneTargets.Ships)
-                            {
-                                if (toShip.Design.TypeData.IsRubble)
-                                    continue;
-                                if (!Mat.IsApproxInsideOrAdjacentToShip(toShip, squad.Ship.DroneTargetPoint, 0))
-                                    continue;
-                                dropZone = toShip;
-                                found = true;
-                                break;
-                            }
-                            if (!found)
-                            {
-                                foreach (Ship toShip in squad.Ship.LaserOrPlasmaTargets.Ships)
-                                {
-                                    if (toShip.Design.TypeData.IsRubble)
-                                        continue;
-                                    if (!Mat.IsApproxInsideOrAdjacentToShip(toShip, squad.Ship.LaserOrPlasmaTargetPoint, 0))
-                                        continue;
-                                    dropZone = toShip;
-                                    found = true;
-                                    break;
-                                }
-                            }
-                            if (!found)
-                            {
-                                foreach (Ship toShip in squad.Ship.KineticTargets.Ships)
-                                {
-                                    if (toShip.Design.TypeData.IsRubble)
-                                        continue;
-                                    if (!Mat.IsApproxInsideOrAdjacentToShip(toShip, squad.Ship.KineticTargetPoint, 0))
-                                        continue;
-                                    dropZone = toShip;
-                                    found = true;
-                                    break;
-                                }
-                            }
-                        });
+                        if (toShip.Design.TypeData.Type != ShipType.DropZone)
+                            return;
+                        if (ship.GetDistanceTo(toShip, false) > ship.Design.TypeData.CollisionRadiusPositioning + toShip.Design.TypeData.CollisionRadiusPositioning)
+                            return;
+                        dropZone = toShip;
                     });
                     #endregion
                 });
@@ -487,18 +452,18 @@ public partial class CombatEncounter
                             if (ship.Side.SideType != CombatSideType.Player)
                                 return; //must be on the player side
                             // Once any drop zone exists, every unsuppressable standard ship on the
-                            // player side is destroyed, with the drop zone credited as the source.
+                            // player side is destroyed, with no firing system credited.
                             // This is how the insertion completes.
-                            ship.TakeDamage(999999999, dropZone, false, false);
+                            ship.TakeDamage(999999999, null, null, false, false);
                         };
                     DoForShips(subtask);
                 }
             }
             //Profiling section for troop transport dropoff checks
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("check for troop transport dropoff during smuggle-in-resistance missions");
             //Profiling section for checking player docking logic
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("check for the player ship docking with stuff");
             if (PlayerShip != null)
             {
@@ -527,11 +492,7 @@ public partial class CombatEncounter
                                     this.CapturableShipForStealMission_HasTransmittedImmediateAlert = true;
                                     this.TransmissionWarpingIn_CurrentlyVisible = true;
                                     this.TransmissionWarpingIn_SecondsRemaining = this.TransmissionWarpingIn_MaxTimeBeforeReWarpIn;
-                                    GUIPlayMenu currPlayMenu = ZenmevelGUIManager.Instance.CurrCustomMenu(GUILayer.FirstScreen) as GUIPlayMenu;
-                                    if (currPlayMenu != null)
-                                    {
-                                        currPlayMenu.MarkForUpdate();
-                                    }
+                                    // No refresh call: the combat HUD is redrawn from this state every frame (Game.RenderCombatHUD).
                                 }
                             }
                         }
@@ -685,10 +646,10 @@ public partial class CombatEncounter
                 }
             }
             //Profiling section for checking player docking logic
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("check for the player ship docking with stuff");
             //Profiling section for the dropoff check during delivery missions
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("check for drop off at dropzone during smuggling mission");
             switch (Scenario)
             {
@@ -711,7 +672,7 @@ public partial class CombatEncounter
                                 bool found = false;
                                 foreach (TechType techType in World.Instance.PlayerTechs)
                                 {
-                                    if (ship.Design.Type.GetData().TechRequired != techType)
+                                    if (ship.Design.TypeData.TechRequired != techType)
                                         continue;
                                     found = true;
                                     break;
@@ -734,7 +695,7 @@ public partial class CombatEncounter
                     }
             }
             //Profiling section for the dropoff check during delivery missions
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("check for drop off at dropzone during smuggling mission");
             DoForFlocks((Flock flock) =>
             {
@@ -759,17 +720,17 @@ public partial class CombatEncounter
                 }
             });
             //Profiling section for removal of destroyed objects
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("CheckForRemovedOrDestroyedObjects");
             // Removals must happen before the AI counts below, so that departed or destroyed
             // flocks are not counted.
             for (int i = 0; i < Sides.Count; i++)
                 Sides[i].CheckForRemovedOrDestroyedObjects();
             //Profiling section for removal of destroyed objects
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("CheckForRemovedOrDestroyedObjects");
             //Profiling section for resetting the AI attacker restraint
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("calculate AIRestrainingAttackersThisFrame"); //Ship-AI related
             DoForSides((CombatSide side) =>
             {
@@ -778,7 +739,7 @@ public partial class CombatEncounter
                 side.AIStillRestrainingAttackers = false;
             });
             //Profiling section for resetting the AI attacker restraint
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("calculate AIRestrainingAttackersThisFrame");
             #region Adjust flagships targetting friends of the player
             DoForSides((CombatSide side) =>
@@ -949,9 +910,9 @@ public partial class CombatEncounter
                             currentNonAttackSquadronEquivalents += numberStudentsDeployed;
                         else
                         {
-                            switch (ship.GetMostDeployableTemplateShipType())
+                            switch (ship.GetMostDeployableTemplateShipType().GetData().Scale)
                             {
-                                case SquadronType.FighterWing:
+                                case ShipScale.Small: //fighter wings
                                     currentNonAttackSquadronEquivalents += 1;
                                     break;
                                 default:
@@ -978,7 +939,7 @@ public partial class CombatEncounter
                         // the do-nothing behaviors.
                         case FlockBehaviorType.CowardlyFlight:
                         //non-counting flagship behaviors = 0
-                        case FlockBehaviorType.DoNothing:
+                        case FlockBehaviorType.Stationary:
                         case FlockBehaviorType.DoNothingUnlessAttackedDontShootBack:
                         case FlockBehaviorType.FormationFighting:
                         case FlockBehaviorType.ScenarioRush:
@@ -1002,9 +963,9 @@ public partial class CombatEncounter
                             enemySquadronEquivalents += numberStudentsDeployed;
                         else
                         {
-                            switch (enemyShip.GetMostDeployableTemplateShipType())
+                            switch (enemyShip.GetMostDeployableTemplateShipType().GetData().Scale)
                             {
-                                case SquadronType.FighterWing:
+                                case ShipScale.Small: //fighter wings
                                     enemySquadronEquivalents += 1;
                                     break;
                                 default:
@@ -1076,7 +1037,7 @@ public partial class CombatEncounter
                         return; //Ship-AI related
                     if (flock.Side.ScenarioFlags[SideScenarioFlag.SuppressesAllNormalAI])
                         return; //Ship-AI related
-                    if (flock.Behavior != FlockBehaviorType.DoNothing &&
+                    if (flock.Behavior != FlockBehaviorType.Stationary &&
                         flock.Behavior != FlockBehaviorType.DoNothingUnlessAttackedDontShootBack &&
                         flock.Behavior != FlockBehaviorType.FormationFighting &&
                         flock.Behavior != FlockBehaviorType.CowardlyFlight)
@@ -1111,7 +1072,7 @@ public partial class CombatEncounter
                         {
                             Ship firstShipOfType = GetFirstShipMatching((Ship ship) =>
                             {
-                                if (ship.Design.TypeData.Type != condition.ShipType)
+                                if (Array.IndexOf(condition.RelatedShipTypes, ship.Design.TypeData.Type) < 0)
                                     return false;
                                 if (!ship.IsCaptured)
                                     return false;
@@ -1146,7 +1107,7 @@ public partial class CombatEncounter
                         return; //Ship-AI related
                     if (flock.Side.ScenarioFlags[SideScenarioFlag.SuppressesAllNormalAI])
                         return; //Ship-AI related
-                    if (flock.Behavior == FlockBehaviorType.DoNothing)
+                    if (flock.Behavior == FlockBehaviorType.Stationary)
                         return; //Ship-AI related
                     if (flock.Behavior == FlockBehaviorType.DoNothingUnlessAttackedDontShootBack)
                         return; //Ship-AI related
@@ -1215,7 +1176,7 @@ public partial class CombatEncounter
                         return; //Ship-AI related
                     if (flock.Side.ScenarioFlags[SideScenarioFlag.SuppressesAllNormalAI])
                         return; //Ship-AI related
-                    if (flock.Behavior == FlockBehaviorType.DoNothing)
+                    if (flock.Behavior == FlockBehaviorType.Stationary)
                         return; //Ship-AI related
                     if (flock.Behavior == FlockBehaviorType.DoNothingUnlessAttackedDontShootBack)
                         return; //Ship-AI related
@@ -1265,17 +1226,17 @@ public partial class CombatEncounter
             }
             #endregion
             //Profiling section for ship AI friendly to the player
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("ship AI (friendly to player)");
             GetPlayerSide().DoForFlocksThatAreFriendlyToMe((Flock flock) =>
             {
                 flock.ReevaluateAIOrders();
             });
             //Profiling section for ship AI friendly to the player
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ship AI (friendly to player)");
             //Profiling section for the orbital bomber override
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("check for player-has-orbital-bomber ai override for hostile-to-player ships");
             //Identify if the player has an orbital bomber mission going on
             Ship playerOrbitalBomber = null;
@@ -1283,20 +1244,20 @@ public partial class CombatEncounter
             {
                 // If more than one friendly orbital bomber exists, the last one enumerated is
                 // used.
-                if (ship.TypeData.IsOrbitalBomber)
+                if (ship.Design.TypeData.IsOrbitalBomber)
                 {
                     playerOrbitalBomber = ship;
                 }
             });
             //Profiling section for ship AI neutral to the player
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("ship AI(neutral to player)");
             GetPlayerSide().DoForFlocksThatAreNeutralToMe((Flock flock) =>
             {
                 flock.ReevaluateAIOrders();
             });
             //Profiling section for ship AI neutral to the player
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ship AI(neutral to player)");
             bool didTheOrbitalBomberOverride = false;
             //And trigger that effect
@@ -1316,23 +1277,23 @@ public partial class CombatEncounter
                 });
             }
             //Profiling section for the orbital bomber override
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("check for player-has-orbital-bomber ai override for hostile-to-player ships");
             if (didTheOrbitalBomberOverride == false)
             {
                 //Profiling section for ship AI hostile to the player
-                if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+                if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                     World.ProfilingStopwatchSet.StartRecordingAgainstSample("ship AI(enemy to player)");
                 GetPlayerSide().DoForFlocksThatAreHostileToMe((Flock flock) =>
                 {
                     flock.ReevaluateAIOrders();
                 });
                 //Profiling section for ship AI hostile to the player
-                if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+                if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                     World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ship AI(enemy to player)");
             }
             //Profiling section for updating constellation ship ID lists
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StartRecordingAgainstSample("update constellation ship ID lists to not include now-gone ships");
             for (int i = 0; i < Constellations.Count; i++)
             {
@@ -1356,7 +1317,7 @@ public partial class CombatEncounter
                 }
             }
             //Profiling section for updating constellation ship ID lists
-            if (World.DoProfilingLevel >= ProfilingLevel.Normal)
+            if (World.DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
                 World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("update constellation ship ID lists to not include now-gone ships");
         }
     }

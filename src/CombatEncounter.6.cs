@@ -15,7 +15,7 @@ public partial class CombatEncounter
             bool foundOne = false;
             DoForShips((Ship ship) =>
             {
-                if (ship.Type == TypeToMatch && (!mustBeCaptured || ship.IsCaptured))
+                if (ship.Design.TypeData.Type == TypeToMatch && (!mustBeCaptured || ship.IsCaptured))
                 {
                     foundOne = true;
                 }
@@ -276,4 +276,97 @@ public partial class CombatEncounter
             workingFlagshipSides[ct].Clear();
         }
     }
+
+    #region Auto-resolve
+    /// <summary>
+    /// The fight must be settled within this many rounds for auto-resolve to be offered.
+    /// </summary>
+    private const int AUTORESOLVE_MAX_ROUNDS = 30;
+    /// <summary>
+    /// Resolves the rest of the fight at once from every side's auto-resolve strength (see
+    /// CombatSide.SetAutoResolveStartingValuesNonSim). The player and every side not hostile to
+    /// the player stand against the sides hostile to the player. Each round the player's group
+    /// takes AUTORESOLVE_AMOUNT_TO_REMOVE_VIA_ATTACKER of its own strength off the enemy, then the
+    /// enemy takes AUTORESOLVE_AMOUNT_TO_REMOVE_VIA_DEFENDER of its strength off the player's
+    /// group. CanBeDone is true when the player's group wins within AUTORESOLVE_MAX_ROUNDS, or,
+    /// for scenarios whose rules withdraw when going to die, when the player would lose and so
+    /// withdraws. Unless DoPredictionOnly is set, a possible outcome is applied: on a win every
+    /// ship hostile to the player is destroyed and the flagship takes its share of the losses; on
+    /// a withdrawal the player starts withdrawing. Returns the summary shown to the player.
+    /// </summary>
+    public string CalculateAutoResolveResultsNonSim(bool DoPredictionOnly, out bool CanBeDone)
+    {
+        CanBeDone = false;
+        if (PlayerShip == null || GetPlayerSide() == null)
+            return "";
+
+        List<Ship> shipsToSlowlyDestroy = new List<Ship>();
+        List<Ship> spyProbes = new List<Ship>();
+        double playerGroupStrength = 0;
+        double enemyStrength = 0;
+        CombatSide playerSide = GetPlayerSide();
+        DoForSides(delegate (CombatSide side)
+        {
+            side.SetAutoResolveStartingValuesNonSim(shipsToSlowlyDestroy, spyProbes);
+            if (side.GetIsHostileTowards(playerSide) || playerSide.GetIsHostileTowards(side))
+                enemyStrength += side.AutoResolve_FightingStrengthRemaining;
+            else
+                playerGroupStrength += side.AutoResolve_FightingStrengthRemaining;
+        });
+        double playerGroupStrengthAtStart = playerGroupStrength;
+
+        int rounds = 0;
+        while (enemyStrength > 0 && playerGroupStrength > 0 && rounds < AUTORESOLVE_MAX_ROUNDS)
+        {
+            rounds++;
+            enemyStrength -= playerGroupStrength * AUTORESOLVE_AMOUNT_TO_REMOVE_VIA_ATTACKER;
+            if (enemyStrength <= 0)
+                break;
+            playerGroupStrength -= enemyStrength * AUTORESOLVE_AMOUNT_TO_REMOVE_VIA_DEFENDER;
+        }
+
+        bool playerWins = enemyStrength <= 0 && playerGroupStrength > 0;
+        bool playerWithdraws = !playerWins && playerGroupStrength <= 0 &&
+            Scenario.GetData().AutoResolveRules == AutoResolveRules.KillEnemiesAndWithdrawIfGoingToDie;
+        CanBeDone = playerWins || playerWithdraws;
+
+        // The share of the group's strength lost, which the flagship takes as hull damage.
+        double lostPortion = playerGroupStrengthAtStart <= 0 ? 1 : 1 - (playerGroupStrength / playerGroupStrengthAtStart);
+        if (lostPortion < 0) lostPortion = 0;
+        if (lostPortion > 1) lostPortion = 1;
+        int hullPercentLost = Mathf.RoundToInt((float)(lostPortion * 100));
+
+        if (!DoPredictionOnly && CanBeDone)
+        {
+            if (playerWins)
+            {
+                List<Ship> toDestroy = new List<Ship>();
+                playerSide.DoForShipsThatAreHostileToMe(delegate (Ship ship)
+                {
+                    toDestroy.Add(ship);
+                });
+                for (int i = 0; i < toDestroy.Count; i++)
+                    toDestroy[i].TakeDamage(999999999, null, null, true, false);
+                int maxHull = PlayerShip.GetMaxHullStrength();
+                int newHullLost = PlayerShip.HullStrengthLost + Mathf.RoundToInt((float)(maxHull * lostPortion));
+                if (newHullLost > maxHull - 1)
+                    newHullLost = maxHull - 1;
+                if (newHullLost > PlayerShip.HullStrengthLost)
+                    PlayerShip.HullStrengthLost = newHullLost;
+                AutoResolveResult = ContractConclusionType.Won;
+            }
+            else
+            {
+                IsPlayerWithdrawing = true;
+                AutoResolveResult = ContractConclusionType.OverButInconclusive;
+            }
+        }
+
+        if (playerWins)
+            return string.Format(Language.Current.GetValue("AutoResolve_Body_Win"), rounds, hullPercentLost);
+        if (playerWithdraws)
+            return string.Format(Language.Current.GetValue("AutoResolve_Body_Withdraw"), rounds);
+        return string.Format(Language.Current.GetValue("AutoResolve_Body_WouldTakeTooManyTurns"), AUTORESOLVE_MAX_ROUNDS);
+    }
+    #endregion
 }

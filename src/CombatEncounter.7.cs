@@ -506,7 +506,7 @@ public partial class CombatEncounter
                         PilotModifierType pilotModifier = Tooltip_Squadron.Type.GetData().PilotModifierByPilotType[Tooltip_Squadron.PilotType];
                         // Pilot lines are skipped when the modifier is disabled or has no display
                         // name.
-                        if (pilotModifier != PilotModifierType.Disabled && pilotModifier.GetData().Name != "" && pilotModifier.GetData().Name != null)
+                        if (pilotModifier != PilotModifierType.None && pilotModifier.GetData().Name != "" && pilotModifier.GetData().Name != null)
                         {
                             R.DrawSpriteText(string.Format(Language.Current.GetValue("ShipTooltip_PilotType"), Tooltip_Squadron.PilotType.GetData().Name, pilotModifier.GetData().Name), curX, curY, TosSize, ColorMath.White, TopFont, DrawIn.ScreenUnits, Layer);
                             curY += Row;
@@ -547,19 +547,16 @@ public partial class CombatEncounter
     #region Ship Enumeration
     /// <summary>
     /// Loops through every ship in the main game
-    /// If the processor returns false, stops processing immediately
     /// </summary>
     public void DoForShips(Ship.ProcessorDelegate Processor)
     {
         if (Processor == null)
             return;
 
-        // Stopping early works per side. The true returned here means the remaining sides are
-        // still visited after a processor returns false.
+        // Every side is visited in turn.
         this.DoForSides(side =>
         {
             side.DoForShips(Processor);
-            return true;
         }
         );
     }
@@ -568,8 +565,8 @@ public partial class CombatEncounter
         Ship result = null;
         this.DoForSides(side =>
         {
-            result = side.GetFirstShipMatching(Evaluator);
-            return true;
+            if (result == null)
+                result = side.GetFirstShipMatching(Evaluator);
         }
         );
         return result;
@@ -580,7 +577,6 @@ public partial class CombatEncounter
         this.DoForSides(side =>
         {
             result += side.GetCountOfShipsMatching(Evaluator);
-            return true;
         }
         );
         return result;
@@ -623,7 +619,6 @@ public partial class CombatEncounter
         this.DoForSides(side =>
         {
             side.DoForFlocks(Processor);
-            return true;
         }
         );
     }

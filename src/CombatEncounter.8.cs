@@ -48,7 +48,7 @@ public partial class CombatEncounter
                     return; //we're done by now
 
                 foundCollision = Helper_AdjustSeedingLocationForRequiredDistanceFrom(
-                    false, debrisPoint, ship, debrisData.MinDistFromShips, null);
+                    false, debrisPoint.ToVector2(), ship, debrisData.MinDistFromShips, null);
             };
             DoForShips(del);
 
@@ -65,8 +65,8 @@ public partial class CombatEncounter
                     if (foundCollision)
                         return; //we're done by now
 
-                    foundCollision = !Helper_AdjustSeedingLocationForRequiredDistanceFrom(
-                        false, debrisPoint, debris, debrisData.MinDistFromDebris);
+                    foundCollision = Helper_AdjustSeedingLocationForRequiredDistanceFrom(
+                        false, debrisPoint.ToVector2(), debris, debrisData.MinDistFromDebris);
                 };
                 DoForDebris(del2);
             }
@@ -110,7 +110,7 @@ public partial class CombatEncounter
                             if (distance > 800)
                                 distance = 800; //don't go crazy with this
 
-                            if (debrisPoint.GetDistanceTo(turret.WorldLocation) > distance)
+                            if (debrisPoint.GetDistanceTo(turret.WorldLocation, false) > distance)
                                 continue;//too far away to care
 
                             if (!s.GetIsPointInFiringArc(debrisPoint))
@@ -193,8 +193,8 @@ public partial class CombatEncounter
                 if (foundCollision)
                     return; //we're done by now
 
-                foundCollision = !Helper_AdjustSeedingLocationForRequiredDistanceFrom(
-                    true, powerupPoint, ship, powerupData.RequiredDistanceFromOtherShips);
+                foundCollision = Helper_AdjustSeedingLocationForRequiredDistanceFrom(
+                    false, powerupPoint.ToVector2(), ship, powerupData.RequiredDistanceFromOtherShips);
             };
             result.DoForShips(del);
 
@@ -209,8 +209,8 @@ public partial class CombatEncounter
                     if (foundCollision)
                         return; //we're done by now
 
-                    foundCollision = !Helper_AdjustSeedingLocationForRequiredDistanceFrom(
-                        true, powerupPoint, debris, powerupData.RequiredDistanceFromDebris);
+                    foundCollision = Helper_AdjustSeedingLocationForRequiredDistanceFrom(
+                        false, powerupPoint.ToVector2(), debris, powerupData.RequiredDistanceFromDebris);
                 };
                 result.DoForDebris(del2);
             }
@@ -369,7 +369,7 @@ public partial class CombatEncounter
                 if (flagship == null)
                     return;
 
-                result += ((1 - (flagship.Health / flagship.GetHealthMax())) * 12);
+                result += ((1 - ((float)flagship.GetCurrentHullStrength() / flagship.GetMaxHullStrength())) * 12);
             });
         }
 
@@ -452,7 +452,7 @@ public partial class CombatEncounter
         if (scenarioData.Type == ScenarioType.SmuggleInResistanceFighters)
         {
             int total = ScenarioCondition.GetCountOfRelatedShips(new ShipType[] { ShipType.TroopShip });
-            if (ScenarioCondition.GetIsFulfilled(ScenarioConditionType.DeliveriesMade))
+            if (ScenarioCondition.GetIsFulfilled(ScenarioConditionType.DeliveriesMade, false))
                 return string.Format(Language.Current.GetValue("ScenarioConditionType_SmuggleInResistanceFighters_Remaining"), total);
             else
                 return string.Format(Language.Current.GetValue("ScenarioConditionType_SmuggleInResistanceFighters_AtLeastOne"), total);

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ZenmevelComponents;
-using ZenmevelCombatAI;
 using UnityEngine;
 
 public partial class CombatEncounter
@@ -15,6 +13,10 @@ public partial class CombatEncounter
     private const double AUTORESOLVE_CREDITS_AMOUNT_TO_GAIN_WHEN_PLAYER_KILLS_SHIP = 14.390000343322754;
     private const double AUTORESOLVE_AMOUNT_TO_REMOVE_VIA_ATTACKER = 0.10000000149011612;
     private const double AUTORESOLVE_AMOUNT_TO_REMOVE_VIA_DEFENDER = 0.07999999821186066;
+    /// <summary>
+    /// Each turn plays out over this many seconds of combat time.
+    /// </summary>
+    public const float SECONDS_PER_TURN = 2.5f;
 
     #region Persisted fields
     public Ship PlayerShip;
@@ -114,6 +116,16 @@ public partial class CombatEncounter
     private ShipSystemType NonSimLastHighlightedSystem;
     private int NonSimLastHighlightedSystemTurn;
     private readonly List<Ship> NonSimLastHighlightedSystemTargets = new List<Ship>();
+    /// <summary>
+    /// In a steal-from-derelict mission, the ship to be captured. The first time the player comes
+    /// within 1000 of it, one alert transmission is shown: visible, with its countdown started
+    /// from TransmissionWarpingIn_MaxTimeBeforeReWarpIn seconds.
+    /// </summary>
+    public Ship CapturableShipForStealMission;
+    public bool CapturableShipForStealMission_HasTransmittedImmediateAlert = false;
+    public bool TransmissionWarpingIn_CurrentlyVisible = false;
+    public float TransmissionWarpingIn_SecondsRemaining = 0f;
+    public float TransmissionWarpingIn_MaxTimeBeforeReWarpIn = SECONDS_PER_TURN * 4;
     #endregion
     #endregion
 

@@ -1,6 +1,4 @@
  using System;
-using Lidgren.Network;
-using Assets.Code;
 
 public partial class CombatEncounter
 {
@@ -219,7 +217,7 @@ public partial class CombatEncounter
         Game.Instance.ApplyZoomTransform();
 
         DoForDebris((debris) => {
-            debris.RenderDebris(R);
+            debris.RenderDebris(R, HasOpenWindowOrMouseIsOverWindow);
         });
 
         DoForShips((ship) =>
@@ -345,13 +343,13 @@ public partial class CombatEncounter
             // one sprite-height below the last.
             int minimapButtonX = Game.Instance.ActualWidth - minimapWidth - Game.imgMinimapEnlarge.SpriteWidth + minimapButtonOffsetX;
             int minimapButtonY = minimapBorderY + minimapButtonOffsetY;
-            Game.Instance.AddMouseZone_ThisFrameOnly( minimapButtonX, minimapButtonY, Game.imgMinimapEnlarge, DrawLayer.Combat_MinimapButtonsUnsorted,
+            Game.Instance.AddMouseZone_ThisFrameOnly( minimapButtonX, minimapButtonY, Game.imgMinimapEnlarge, DrawLayer.Combat_MinimapOverlayUnsorted,
                 (input) => OnMinimapEnlargeClicked( input ) );
             minimapButtonY += Game.imgMinimapEnlarge.SpriteHeight;
-            Game.Instance.AddMouseZone_ThisFrameOnly( minimapButtonX, minimapButtonY, Game.imgMinimapShrink, DrawLayer.Combat_MinimapButtonsUnsorted,
+            Game.Instance.AddMouseZone_ThisFrameOnly( minimapButtonX, minimapButtonY, Game.imgMinimapShrink, DrawLayer.Combat_MinimapOverlayUnsorted,
                 (input) => OnMinimapShrinkClicked( input ) );
             minimapButtonY += Game.imgMinimapShrink.SpriteHeight;
-            Game.Instance.AddMouseZone_ThisFrameOnly( minimapButtonX, minimapButtonY, minimapModeImage, DrawLayer.Combat_MinimapButtonsUnsorted,
+            Game.Instance.AddMouseZone_ThisFrameOnly( minimapButtonX, minimapButtonY, minimapModeImage, DrawLayer.Combat_MinimapOverlayUnsorted,
                 (input) => OnMinimapModeClicked( input ) );
 
             int minimapScreenHalfWidth = minimapWidth / 2;
@@ -527,7 +525,7 @@ public partial class CombatEncounter
             else {
                 if (!highlightedAsPowered)
                 {
-                    CombatDifficulty diff = World.Instance.DifficultyCombat;
+                    CombatDifficultyTypeData diff = World.Instance.DifficultyCombat;
                     // On Misery both mechanics are forced on at once. Otherwise only power
                     // management is forced on, from turn 12.
                     switch (diff.Difficulty)
@@ -764,6 +762,149 @@ public partial class CombatEncounter
                 SetTooltipMode( TooltipMode.HUDTooltip );
             RenderTextboxStuff( R, HasOpenWindowOrMouseIsOverWindow );
         }
+    }
+    #endregion
+
+    #region Minimap and range helpers
+    /// <summary>
+    /// Steps the minimap one size up (Small, Medium, Large) and saves the setting, like the
+    /// ToggleMinimapSize key but without wrapping around.
+    /// </summary>
+    private bool OnMinimapEnlargeClicked( ZenmevelMouseInput input ) {
+        if ( !input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
+            return true;
+        switch ( Game.Instance.GameSettings.MinimapSize ) {
+            case MinimapSize.Small:
+                Game.Instance.GameSettings.MinimapSize = MinimapSize.Medium;
+                break;
+            case MinimapSize.Medium:
+                Game.Instance.GameSettings.MinimapSize = MinimapSize.Large;
+                break;
+        }
+        Game.Instance.GameSettings.SaveToDisk();
+        return true;
+    }
+    /// <summary>
+    /// Steps the minimap one size down (Large, Medium, Small) and saves the setting.
+    /// </summary>
+    private bool OnMinimapShrinkClicked( ZenmevelMouseInput input ) {
+        if ( !input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
+            return true;
+        switch ( Game.Instance.GameSettings.MinimapSize ) {
+            case MinimapSize.Large:
+                Game.Instance.GameSettings.MinimapSize = MinimapSize.Medium;
+                break;
+            case MinimapSize.Medium:
+                Game.Instance.GameSettings.MinimapSize = MinimapSize.Small;
+                break;
+        }
+        Game.Instance.GameSettings.SaveToDisk();
+        return true;
+    }
+    /// <summary>
+    /// Switches the blip colouring between side colours and race colours and saves the setting.
+    /// </summary>
+    private bool OnMinimapModeClicked( ZenmevelMouseInput input ) {
+        if ( !input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
+            return true;
+        switch ( Game.Instance.GameSettings.MinimapMode ) {
+            case MinimapMode.Normal:
+                Game.Instance.GameSettings.MinimapMode = MinimapMode.ColorByTeams;
+                break;
+            case MinimapMode.ColorByTeams:
+                Game.Instance.GameSettings.MinimapMode = MinimapMode.Normal;
+                break;
+        }
+        Game.Instance.GameSettings.SaveToDisk();
+        return true;
+    }
+    /// <summary>
+    /// Only ships that are drawn in the world get a blip, so hidden markers and spawners neither
+    /// show nor stretch the minimap.
+    /// </summary>
+    private static bool GetShouldShowOnMinimap( Ship ship ) {
+        if ( ship == null ) return false;
+        if ( ship.Design.TypeData.NeverRenders || ship.IsCompletelyHiddenAndDisabled ) return false;
+        if ( ship.GetHasBeenDestroyed() ) return false;
+        return ship.ShowsOnMinimap;
+    }
+    /// <summary>
+    /// Grows Bounds so that it covers every shown ship of the flock.
+    /// </summary>
+    private void ExpandMinimapBoundsToIncludeFlock( Flock flock, ref ZenmevelRectangle Bounds ) {
+        for ( int i = 0; i < flock.Ships.Count; i++ ) {
+            Ship ship = flock.Ships[i];
+            if ( !GetShouldShowOnMinimap( ship ) )
+                continue;
+            int x = UnityEngine.Mathf.RoundToInt( ship.WorldLocation.x );
+            int y = UnityEngine.Mathf.RoundToInt( ship.WorldLocation.y );
+            Bounds = Bounds.GetUnionWith( ZenmevelRectangle.Create( x, y, 1, 1 ) );
+        }
+    }
+    /// <summary>
+    /// Draws one blip per shown ship of the flock. The world is mapped around the viewport centre,
+    /// WorldHalfWidth by WorldHalfHeight onto ScreenHalfWidth by ScreenHalfHeight. Flagships and
+    /// outposts or civilian goodies get their own larger blips on their own layers.
+    /// </summary>
+    private void RenderFlockOnMinimap( UnityRenderer R, Flock flock, int MinimapX, int MinimapY, int ScreenHalfWidth, int ScreenHalfHeight, int WorldHalfWidth, int WorldHalfHeight ) {
+        if ( WorldHalfWidth <= 0 || WorldHalfHeight <= 0 )
+            return;
+        Ship leadShip = flock.GetLeadShip();
+        if ( leadShip == null || leadShip.Side == null )
+            return;
+        UnityEngine.Color color;
+        if ( Game.Instance.GameSettings.MinimapMode == MinimapMode.ColorByTeams && leadShip.Side.SideType != CombatSideType.Player ) {
+            RaceTypeData raceData = leadShip.Side.Race.GetData();
+            color = raceData != null ? raceData.Color : ColorMath.White;
+        }
+        else if ( leadShip.Side.SideType == CombatSideType.Player || leadShip.Side.GetIsFriendlyTowardsPlayer() )
+            color = ColorMath.LightGreen;
+        else if ( leadShip.Side.GetIsHostileTowardsPlayer() )
+            color = ColorMath.LightRed;
+        else
+            color = ColorMath.LightYellow;
+        for ( int i = 0; i < flock.Ships.Count; i++ ) {
+            Ship ship = flock.Ships[i];
+            if ( !GetShouldShowOnMinimap( ship ) )
+                continue;
+            GameImage blip;
+            DrawLayer layer;
+            if ( ship.Design.TypeData.IsFlagshipType ) {
+                blip = Game.Instance.imgFlagshipFlockBlip;
+                layer = DrawLayer.Combat_MinimapBlipsFlagshipUnsorted;
+            }
+            else if ( ship.Design.TypeData.IsOutpostCategory || ship.Design.TypeData.IsCivilianGoodie ) {
+                blip = Game.Instance.imgOutpostOrCivilianGoodieBlip;
+                layer = DrawLayer.Combat_MinimapBlipsKeyStuffUnsorted;
+            }
+            else {
+                blip = Game.Instance.imgNormalFlockBlip;
+                layer = DrawLayer.Combat_MinimapBlipsSmallUnsorted;
+            }
+            float offsetX = ( ship.WorldLocation.x - Game.Instance.ViewportCenterX ) / WorldHalfWidth;
+            float offsetY = ( ship.WorldLocation.y - Game.Instance.ViewportCenterY ) / WorldHalfHeight;
+            if ( offsetX < -1f || offsetX > 1f || offsetY < -1f || offsetY > 1f )
+                continue;
+            int x = MinimapX + ScreenHalfWidth + UnityEngine.Mathf.RoundToInt( offsetX * ScreenHalfWidth );
+            int y = MinimapY + ScreenHalfHeight + UnityEngine.Mathf.RoundToInt( offsetY * ScreenHalfHeight );
+            R.DrawImage( blip, x, y, color, ShaderType.Normal, 0f, 0f, DrawFrom.CenterScreen, layer );
+        }
+    }
+    /// <summary>
+    /// Used while the show-all-ranges bind is held. The hovered ship has had its range drawn
+    /// already, and ships that are not drawn have no range to show.
+    /// </summary>
+    private void RenderShipAttackRangeForKeyBind( UnityRenderer R, Ship ship ) {
+        if ( ship == Game.Instance.ShipBeingHoveredOver )
+            return;
+        if ( ship.Design.TypeData.NeverRenders || ship.IsCompletelyHiddenAndDisabled )
+            return;
+        ship.RenderAttackRange( R );
+    }
+    private void DebugRenderShipRanges( UnityRenderer R, Ship ship ) {
+        if ( ship.Design.TypeData.NeverRenders || ship.IsCompletelyHiddenAndDisabled )
+            return;
+        ship.DebugRenderCollisionRanges( R );
     }
     #endregion
 }

@@ -1,6 +1,5 @@
 using System;
 
-using Zenmevel.Universal;
 
 public static class CombatLocationTypeExtensionMethods
 {

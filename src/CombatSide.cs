@@ -184,7 +184,7 @@ public class CombatSide{
 
         // Older saves stored only a player/not-player bool, which is mapped to Player or
         // MainGovernment.
-        if ( DeserializingWorldVersion < WorldSerializationVersion.Note84PlayerSideMovedToStandardizedSide )
+        if ( DeserializingWorldVersion < WorldSerializationVersion._114_CombatSideType )
             result.SideType = InputBuffer.ReadBool() ? CombatSideType.Player : CombatSideType.MainGovernment;
         else
             result.SideType = (CombatSideType)InputBuffer.ReadInt32();
@@ -427,6 +427,25 @@ public class CombatSide{
     }
     public bool GetHasInvisibleSpawners() {
         return UninvolvedSpawners.Count > 0;
+    }
+    /// <summary>
+    /// Spawners are kept out of Ships, so DoForShips never steps them. This runs their step logic,
+    /// which charges and launches their squadrons.
+    /// </summary>
+    public void DoSpawnLogic(float EffectiveDeltaTime) {
+        for (int i = 0; i < UninvolvedSpawners.Count; i++)
+            UninvolvedSpawners[i].DoShipStepLogic(EffectiveDeltaTime);
+    }
+    /// <summary>
+    /// Gives every flock of this side its first AI orders. This runs once the base armadas are
+    /// seeded, because targets and guard picks depend on which flocks exist. The per-frame AI flag
+    /// is cleared before and after, so the first combat frame starts clean.
+    /// </summary>
+    public void SetupMissions() {
+        this.HasDoneAIForAtLeastOneLivingFlockThisFrame = false;
+        for (int i = 0; i < Flocks.Count; i++)
+            Flocks[i].ReevaluateAIOrders();
+        this.HasDoneAIForAtLeastOneLivingFlockThisFrame = false;
     }
     public void DoForProtectionObjectives(Ship.ProcessorDelegate Processor) {
         for (int i = 0; i < ProtectionObjectives.Count; i++)

@@ -46,7 +46,7 @@ public class CombatSpeedTinyWindow : AbstractZenmevelWindow
 			(a) => { return ""; } );
 		this.SpeedControl.SetMouseoverDelegate(() =>
 		{
-			CombatZone combat = World.Instance.CurrentCombat;
+			CombatEncounter combat = World.Instance.CurrentCombat;
 			if (combat == null)
 				return;
 

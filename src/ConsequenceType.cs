@@ -190,6 +190,8 @@ public enum ConsequenceType
 	DispatchCreditRangeSpent_Eternal,
 	AttitudeChangePerMonth,
 	CreditSpent,
+	ItemFound_Evidence,
+	UnlockSpecialAbility,
 	/// <summary>
 	/// Length stays last to count all consequences plus None.
 	/// </summary>

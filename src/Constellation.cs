@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 
-using Zenmevel.Universal;
-using Lidgren.Network;
-using Zenmevel.FromGame;
-using Zenmevel.Types;
 
 public class Constellation
 {

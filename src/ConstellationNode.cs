@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Xml.Serialization;
 
-using Zenmevel.Universal;
-using Zenmevel.FromGame;
 
 /// <summary>
 /// GetData needs ConstellationNodeTypeData.Initialize to have run first.

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 
-using Zenmevel.Universal;
-using Zenmevel.FromGame;
 
 public static class ConstellationStyleExtensionMethods
 {

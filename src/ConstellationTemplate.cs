@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
-using Zenmevel.Universal;
-using Zenmevel.FromGame;
 
 public class ConstellationTemplate
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Zenmevel.Universal;
 using UnityEngine;
 
 
@@ -10,7 +9,7 @@ public partial class Contract
     /// <summary>
     /// Do not use InitialConsequence for anything that you would call from inside here!
     /// </summary>
-    public void DoCompletionLogic( ContractConclusionType ConclusionType, bool wasWithdraw, bool DoPredictionOnly, ConsequenceType InitialConsequence )
+    public void DoCompletionLogic( ContractConclusionType ConclusionType, bool wasWithdraw, bool DoPredictionOnly = false, ConsequenceType InitialConsequence = ConsequenceType.None )
     {
         // Only a real conclusion counts toward statistics; a preview must leave every piece of
         // world state untouched, so each mutation below is guarded by DoPredictionOnly.
@@ -38,7 +37,7 @@ public partial class Contract
             // An eternal dispatch shows no milestone in a preview, since it has no end to count
             // toward; a real conclusion always records how many months it ran.
             if ( !TypeData.IsEternalDispatch || !DoPredictionOnly )
-                AddConsequence( ConsequenceType.DispatchMilestone, DoPredictionOnly, GetDispatchMonthsElapsedDuringThisSpecificContract().ToString( "#,##0" ),
+                AddConsequence( ConsequenceType.DispatchMonthsElapsed, DoPredictionOnly, GetDispatchMonthsElapsedDuringThisSpecificContract().ToString( "#,##0" ),
                     Configuration.ToHoursAndMinutesString( Mathf.RoundToInt( Configuration.GetSecondsForSolarMonths( GetDispatchMonthsElapsedDuringThisSpecificContract() ) ) ) );
         }
 
@@ -49,19 +48,19 @@ public partial class Contract
         {
             //For dispatches, this is the first time they're considered actually done and we can do the actual rewards
             if ( this.DispatchCreditGained > 0f )
-                AddConsequence( ConsequenceType.CreditGained, DoPredictionOnly, this.DispatchCreditGained.ToString( "#,##0.#" ) );
+                AddConsequence( ConsequenceType.CreditReward, DoPredictionOnly, this.DispatchCreditGained.ToString( "#,##0.#" ) );
             else if ( this.DispatchCreditGained < 0f )
-                AddConsequence( ConsequenceType.DispatchCreditLost, DoPredictionOnly, this.DispatchCreditGained.ToString( "#,##0.#" ) );
+                AddConsequence( ConsequenceType.CreditSpent, DoPredictionOnly, this.DispatchCreditGained.ToString( "#,##0.#" ) );
 
             if ( this.DispatchInfluenceGained > 0f )
                 this.ParentNode.Owner.State.LogInfluenceConsequence( this.DispatchInfluenceFactor, this.DispatchInfluenceGained, DoPredictionOnly );
             // Starts at Acutian, so RaceType.None and any values ordered before Acutian are never
             // penalised here.
-            for ( RaceType race = RaceType.Acutian; race < RaceType.MAX_VALUES; race++ )
+            for ( RaceType race = RaceType.Acutian; race < RaceType.Length; race++ )
                 if ( this.DispatchInfluenceLostWithOtherRaces[race] > 0f )
                     race.GetData().State.LogInfluenceConsequence( this.DispatchInfluenceLostWithOtherRacesFactor, this.DispatchInfluenceLostWithOtherRaces[race], DoPredictionOnly );
             if ( this.DispatchClientResourcesGained > 0 )
-                AddConsequence( ConsequenceType.DispatchResourcesGainedLocal, DoPredictionOnly, this.ParentNode.Name, this.DispatchClientResourcesGained.ToString(), this.RelatedResourceType.GetData().Name );
+                AddConsequence( ConsequenceType.PlanetGainedRawResources, DoPredictionOnly, this.ParentNode.Name, this.DispatchClientResourcesGained.ToString(), this.RelatedResourceType.GetData().Name );
             if ( this.DispatchRCIGained > 0f )
                 this.ParentNode.LogRCIShift( this.TypeData.RelatedRCIType, this.DispatchRCIGained, DoPredictionOnly );
 
@@ -78,11 +77,11 @@ public partial class Contract
             }
 
             if ( this.DispatchPlayerResourcesGained > 0 )
-                AddConsequence( ConsequenceType.DispatchResourcesGained, DoPredictionOnly, this.DispatchPlayerResourcesGained.ToString(), this.RelatedResourceType.GetData().Name );
+                AddConsequence( ConsequenceType.PlayerGainedRawResources, DoPredictionOnly, this.DispatchPlayerResourcesGained.ToString(), this.RelatedResourceType.GetData().Name );
             if ( this.DispatchSpaceJunkRemoved > 0 )
-                AddConsequence( ConsequenceType.DispatchJunkRemovedLocal, DoPredictionOnly, this.ParentNode.Name, this.DispatchSpaceJunkRemoved.ToString() );
+                AddConsequence( ConsequenceType.PlanetSpaceJunkRemoved, DoPredictionOnly, this.ParentNode.Name, this.DispatchSpaceJunkRemoved.ToString() );
             if ( this.DispatchUnusableLandConverted > 0 )
-                AddConsequence( ConsequenceType.DispatchLandConvertedLocal, DoPredictionOnly, this.ParentNode.Name, this.DispatchUnusableLandConverted.ToString() );
+                AddConsequence( ConsequenceType.PlanetUnusableLandConverted, DoPredictionOnly, this.ParentNode.Name, this.DispatchUnusableLandConverted.ToString() );
         }
 
         // The preview estimates the dispatch payout from per-day rates scaled by a type-specific
@@ -159,12 +158,12 @@ public partial class Contract
                     // An eternal dispatch shows only a monthly range; a finite one also shows the
                     // totals over the months elapsed so far.
                     if ( TypeData.IsEternalDispatch )
-                        AddConsequence( reward ? ConsequenceType.CreditIncomeFromOutpost_Eternal : ConsequenceType.CreditLossFromOutpost_Eternal, DoPredictionOnly,
+                        AddConsequence( reward ? ConsequenceType.DispatchCreditRangeGained_Eternal : ConsequenceType.DispatchCreditRangeSpent_Eternal, DoPredictionOnly,
                             minValue.ToString( "#,##0.##" ),
                             maxValue.ToString( "#,##0.##" )
                             );
                     else
-                        AddConsequence( reward ? ConsequenceType.CreditDispatchGeneral : ConsequenceType.CreditLossFromOutpost, DoPredictionOnly,
+                        AddConsequence( reward ? ConsequenceType.DispatchCreditRangeGained : ConsequenceType.DispatchCreditRangeSpent, DoPredictionOnly,
                             GetDispatchMonthsElapsedDuringThisSpecificContract().ToString( "#,##0" ),
                             minValue.ToString( "#,##0" ),
                             maxValue.ToString( "#,##0" ),
@@ -233,7 +232,7 @@ public partial class Contract
             if ( !DoPredictionOnly )
                 World.Instance.Credit += value;
 
-            AddConsequence( ConsequenceType.CreditGainedHostileStyle, DoPredictionOnly,
+            AddConsequence( ConsequenceType.GainCreditHostileStyle, DoPredictionOnly,
                 value.ToString(), bonusText );
         }
         else if ( TypeData.GainCreditFriendlyStyle > 0 )
@@ -257,7 +256,7 @@ public partial class Contract
             if ( !DoPredictionOnly )
                 World.Instance.Credit += value;
 
-            AddConsequence( ConsequenceType.CreditGainedFriendlyStyle, DoPredictionOnly,
+            AddConsequence( ConsequenceType.GainCreditFriendlyStyle, DoPredictionOnly,
                 value.ToString(), bonusText );
         }
 
@@ -267,8 +266,8 @@ public partial class Contract
         {
             World.Instance.DoForRacesMeeting( null, ( race =>
             {
-                if ( race.TypeData.Type != World.Instance.CurrentCombat.TargetNode.Owner.Type &&
-                        !race.CurrentCombos.Contains( World.Instance.CurrentCombat.TargetNode ) )
+                if ( race.TypeData.Type != World.Instance.CurrentCombat.RelatedContract.ParentNode.Owner.Type &&
+                        !race.CurrentCombos.Contains( World.Instance.CurrentCombat.RelatedContract.ParentNode ) )
                     return;
                 race.CropTimerMonthsMin = 3f;
                 race.CropTimerMonthsMax = 4f;
@@ -289,7 +288,7 @@ public partial class Contract
                 if ( !DoPredictionOnly )
                     World.Instance.OtherPlayerShips.RemoveAt( i );
 
-                AddConsequence( ConsequenceType.ConsumedShip, DoPredictionOnly, potential.GetData().Name );
+                AddConsequence( ConsequenceType.ConsumesShipType, DoPredictionOnly, potential.GetData().Name );
                 break;
             }
         }
@@ -300,13 +299,13 @@ public partial class Contract
         {
             float realTimeOfCurrentBattle = World.Instance.CurrentCombat.GetDaysSpentInThisCombat();
             float realMonthsOfCurrentBattle = realTimeOfCurrentBattle / 20f;
-            AddConsequence( ConsequenceType.RealTimeSpentOnThisTransaction, DoPredictionOnly,
+            AddConsequence( ConsequenceType.NumberOfMonthsToSuperFastForward, DoPredictionOnly,
                 realMonthsOfCurrentBattle.ToString( "0.##" ), Configuration.ToHoursAndMinutesString( Mathf.RoundToInt( Configuration.GetSecondsForSolarMonths( realMonthsOfCurrentBattle ) ) ) );
         }
         else if ( TypeData.NumberOfMonthsToSuperFastForwardAfterContractComplete > 0 &&
                 GetIsNonCombatMission() )
         {
-            AddConsequence( ConsequenceType.RealTimeSpentOnThisTransaction, DoPredictionOnly,
+            AddConsequence( ConsequenceType.NumberOfMonthsToSuperFastForward, DoPredictionOnly,
                 TypeData.NumberOfMonthsToSuperFastForwardAfterContractComplete.ToString(), Configuration.ToHoursAndMinutesString( Mathf.RoundToInt( Configuration.GetSecondsForSolarMonths( TypeData.NumberOfMonthsToSuperFastForwardAfterContractComplete ) ) ) );
             if ( !DoPredictionOnly )
                 World.Instance.RemainingMonthsToSuperFastForwardAfterContract += TypeData.NumberOfMonthsToSuperFastForwardAfterContractComplete;
@@ -317,14 +316,14 @@ public partial class Contract
         {
             if ( GetCreditCost() > 0 )
             {
-                AddConsequence( ConsequenceType.CreditCostTransaction, DoPredictionOnly, GetCreditCost().ToString( "#,##0" ) );
+                AddConsequence( ConsequenceType.CreditCost, DoPredictionOnly, GetCreditCost().ToString( "#,##0" ) );
                 if ( !DoPredictionOnly )
                     World.Instance.Credit -= GetCreditCost();
             }
 
             if ( GetCostInVotingProxies() > 0 )
             {
-                AddConsequence( ConsequenceType.ProxiesCostThisTransaction, DoPredictionOnly, GetCostInVotingProxies().ToString( "#,##0" ) );
+                AddConsequence( ConsequenceType.PeltianVotingProxiesCost, DoPredictionOnly, GetCostInVotingProxies().ToString( "#,##0" ) );
                 if ( !DoPredictionOnly )
                     ParentNode.PeltianVotingProxies -= GetCostInVotingProxies();
             }
@@ -368,16 +367,16 @@ public partial class Contract
                     {
                         // These are fixed preview figures: 5 resources to the node and 1 to the
                         // player. The real amounts come through the dispatch fields.
-                        AddConsequence( ConsequenceType.DispatchResourcesGainedLocal, DoPredictionOnly,
+                        AddConsequence( ConsequenceType.PlanetGainedRawResources, DoPredictionOnly,
                             this.ParentNode.Name, 5.ToString(), this.RelatedResourceType.GetData().Name );
-                        AddConsequence( ConsequenceType.DispatchResourcesGained, DoPredictionOnly,
+                        AddConsequence( ConsequenceType.PlayerGainedRawResources, DoPredictionOnly,
                             1.ToString(), this.RelatedResourceType.GetData().Name );
                     }
                     break;
                 case ContractType.MineUncolonizedMoon_AtMyPlanet:
                     if ( DoPredictionOnly )
                     {
-                        AddConsequence( ConsequenceType.DispatchResourcesGained, DoPredictionOnly,
+                        AddConsequence( ConsequenceType.PlayerGainedRawResources, DoPredictionOnly,
                  6.ToString(), this.RelatedResourceType.GetData().Name );
                     }
                     break;
@@ -454,20 +453,20 @@ public partial class Contract
                             if ( tech == ShipSystemType.None )
                                 break; //could not unlock any more for some reason
                             actualAbilities++;
-                            AddConsequence( ConsequenceType.TechUnlockedFromHydral, DoPredictionOnly, tech.GetData().Name );
+                            AddConsequence( ConsequenceType.SearchForHydralTechnology, DoPredictionOnly, tech.GetData().Name );
                         }
 
                         int actualCost = actualAbilities * credits;
-                        AddConsequence( ConsequenceType.CreditCostTransaction, DoPredictionOnly, actualCost.ToString() );
+                        AddConsequence( ConsequenceType.CreditCost, DoPredictionOnly, actualCost.ToString() );
                         World.Instance.Credit -= actualCost;
                     }
                     else
                     {
                         int totalCost = intendedAbilities * credits;
-                        AddConsequence( ConsequenceType.CreditCostTransaction, DoPredictionOnly, totalCost.ToString() );
+                        AddConsequence( ConsequenceType.CreditCost, DoPredictionOnly, totalCost.ToString() );
                         // The preview shows the requested count and full price, which can exceed
                         // what a real conclusion unlocks and charges.
-                        AddConsequence( ConsequenceType.TechUnlockedFromHydral, DoPredictionOnly, RelatedNumber1.ToString() );
+                        AddConsequence( ConsequenceType.SearchForHydralTechnology, DoPredictionOnly, RelatedNumber1.ToString() );
                     }
                     break;
                 case ContractType.FindAndDestroyPirateBaseWithHelp:
@@ -477,11 +476,11 @@ public partial class Contract
                     // base being destroyed.
                     World.Instance.DoForRacesMeeting( null, ( race =>
                     {
-                        if ( race.TypeData.IsPirate )
+                        if ( !race.TypeData.IsNotPiratical )
                             return;
                         race.ShiftAttitude( RaceType.None, AttitudeFactorType.DestroyedAPirateBase, 1f, DoPredictionOnly );
                     } ) );
-                    AddConsequence( ConsequenceType.PirateBaseDestroyedNamed, DoPredictionOnly, DoPredictionOnly ? Language.Current.GetValue( "APirate" ) : this.ParentNode.Owner.Name );
+                    AddConsequence( ConsequenceType.PirateBaseDestroyed, DoPredictionOnly, DoPredictionOnly ? Language.Current.GetValue( "APirate" ) : this.ParentNode.Owner.Name );
                     if ( !DoPredictionOnly )
                         World.Instance.RemovePirateBaseOfRace( this.ParentNode.Owner.Type );
                     break;
@@ -499,17 +498,17 @@ public partial class Contract
                         // The signal count is held at zero or above.
                         if ( World.Instance.RemainingHydralTechSignals < 0 ) World.Instance.RemainingHydralTechSignals = 0;
                         ShipSystemType tech = World.Instance.UnlockRandomSpecialAbility( PlayerFlagshipAbilityType.None, false );
-                        AddConsequence( ConsequenceType.TechUnlockedFromHydral, DoPredictionOnly, tech.GetData().Name );
+                        AddConsequence( ConsequenceType.SearchForHydralTechnology, DoPredictionOnly, tech.GetData().Name );
                         tech = World.Instance.UnlockRandomSpecialAbility( PlayerFlagshipAbilityType.None, false );
-                        AddConsequence( ConsequenceType.TechUnlockedFromHydral, DoPredictionOnly, tech.GetData().Name );
+                        AddConsequence( ConsequenceType.SearchForHydralTechnology, DoPredictionOnly, tech.GetData().Name );
                     }
                     else
                     {
-                        AddConsequence( ConsequenceType.TechUnlockedFromHydral, DoPredictionOnly, 2.ToString() );
+                        AddConsequence( ConsequenceType.SearchForHydralTechnology, DoPredictionOnly, 2.ToString() );
                     }
                     break;
                 case ContractType.GiftOutpost:
-                    AddConsequence( ConsequenceType.OutpostBecomesOwnedByOther, DoPredictionOnly, ParentNode.TypeData.NonRaceSpecificName,
+                    AddConsequence( ConsequenceType.GaveOutpost, DoPredictionOnly, ParentNode.TypeData.NonRaceSpecificName,
                         RelatedFirstRace.GetData().Name );
                     if ( !DoPredictionOnly )
                     {
@@ -523,7 +522,7 @@ public partial class Contract
                 case ContractType.CaptureScienceOutpost:
                 case ContractType.CaptureManufacturingOutpost:
                     //This one is easy, we'll just change the is-player-owned flag!
-                    AddConsequence( ConsequenceType.OutpostBecomesOwnedByPlayer, DoPredictionOnly,
+                    AddConsequence( ConsequenceType.CapturedOutpost, DoPredictionOnly,
                         string.Format( ParentNode.TypeData.Name, ParentNode.Owner.Name ) );
                     if ( !DoPredictionOnly )
                     {
@@ -537,13 +536,13 @@ public partial class Contract
                     break;
                 case ContractType.DestroyMilitaryOutpost:
                     //This one is pretty easy, we'll just disable it
-                    AddConsequence( ConsequenceType.OutpostDestroyed, DoPredictionOnly,
+                    AddConsequence( ConsequenceType.DestroyedOutpost, DoPredictionOnly,
                     string.Format( ParentNode.TypeData.Name, ParentNode.Owner.Name ) );
                     if ( !DoPredictionOnly )
                         ParentNode.HasBeenDestroyedByMetaMapAOE = true;
                     break;
                 case ContractType.Skylaxian_PacifyAFADemonstrators:
-                    AddConsequence( ConsequenceType.AFAPacified, DoPredictionOnly, ParentNode.Name,
+                    AddConsequence( ConsequenceType.AFADemonstratorsNeutralized, DoPredictionOnly, ParentNode.Name,
                         Mathf.FloorToInt( ParentNode.Stockpile[StockpileItemType.AntiFederationDemonstrators] ).ToString() );
                     if ( !DoPredictionOnly )
                         ParentNode.Stockpile[StockpileItemType.AntiFederationDemonstrators] = 0f;
@@ -553,25 +552,25 @@ public partial class Contract
                 case ContractType.GiftShipDesign_DeprecatedDoNotRemove:
                     break;
                 case ContractType.BuyInformant:
-                    AddConsequence( ConsequenceType.OutpostBecomesInformantOwned, DoPredictionOnly, ParentNode.Name );
+                    AddConsequence( ConsequenceType.BuyInformant, DoPredictionOnly, ParentNode.Name );
                     if ( !DoPredictionOnly )
                         ParentNode._hasPlayerInformant = true;
                     break;
                 case ContractType.HireDiplomat:
-                    AddConsequence( ConsequenceType.PlayerDiplomatHired, DoPredictionOnly, ParentNode.Owner.NamePlural );
+                    AddConsequence( ConsequenceType.HireDiplomat, DoPredictionOnly, ParentNode.Owner.NamePlural );
                     if ( !DoPredictionOnly )
                         ParentNode.Owner.State.HasPlayerDiplomat = true;
                     break;
                 case ContractType.FireDiplomat:
-                    AddConsequence( ConsequenceType.PlayerDiplomatFired, DoPredictionOnly, ParentNode.Owner.NamePlural );
+                    AddConsequence( ConsequenceType.FireDiplomat, DoPredictionOnly, ParentNode.Owner.NamePlural );
                     if ( !DoPredictionOnly )
                         ParentNode.Owner.State.HasPlayerDiplomat = false;
                     break;
                 case ContractType.CooperativeResearchTechnology:
                     if ( ParentNode.Owner.State.ResearchedTechs.Contains( RelatedTechType ) )
-                        AddConsequence( ConsequenceType.TechAlreadyKnownPlayer, DoPredictionOnly, ParentNode.Owner.NamePlural, RelatedTechType.GetData().Name );
+                        AddConsequence( ConsequenceType.PiggybackResearch, DoPredictionOnly, ParentNode.Owner.NamePlural, RelatedTechType.GetData().Name );
                     else
-                        AddConsequence( ConsequenceType.TechResearchedByOtherRace, DoPredictionOnly, ParentNode.Owner.Name, RelatedTechType.GetData().Name );
+                        AddConsequence( ConsequenceType.HelpResearch, DoPredictionOnly, ParentNode.Owner.Name, RelatedTechType.GetData().Name );
                     if ( !DoPredictionOnly )
                     {
                         // Only a tech new to the owner is announced, through its most compatible
@@ -599,7 +598,7 @@ public partial class Contract
                     }
                     break;
                 case ContractType.LearnTechnologyFromRace:
-                    AddConsequence( ConsequenceType.TechAlreadyKnownPlayer, DoPredictionOnly, ParentNode.Owner.NamePlural, RelatedTechType.GetData().Name );
+                    AddConsequence( ConsequenceType.PiggybackResearch, DoPredictionOnly, ParentNode.Owner.NamePlural, RelatedTechType.GetData().Name );
                     if ( !DoPredictionOnly )
                         if ( !World.Instance.PlayerTechs.Contains( RelatedTechType ) &&
                                 RelatedTechType.GetData().GetDoesPlayerHavePrerequisites() )
@@ -610,7 +609,7 @@ public partial class Contract
                     break;
                 case ContractType.PersonalResearchTechnology_BlackMarket:
                 case ContractType.PersonalResearchTechnology_AtMyPlanet:
-                    AddConsequence( ConsequenceType.TechResearchedForPlayer, DoPredictionOnly, RelatedTechType.GetData().Name );
+                    AddConsequence( ConsequenceType.LoneResearch, DoPredictionOnly, RelatedTechType.GetData().Name );
                     if ( !DoPredictionOnly )
                         if ( !World.Instance.PlayerTechs.Contains( RelatedTechType ) &&
                                 RelatedTechType.GetData().GetDoesPlayerHavePrerequisites() )
@@ -620,7 +619,7 @@ public partial class Contract
                         }
                     break;
                 case ContractType.HelpResearchVaccine:
-                    AddConsequence( ConsequenceType.TechResearchedByOtherRace, DoPredictionOnly, ClientRace.GetData().Name, RelatedTechType.GetData().Name );
+                    AddConsequence( ConsequenceType.HelpResearch, DoPredictionOnly, ClientRace.GetData().Name, RelatedTechType.GetData().Name );
                     if ( !DoPredictionOnly )
                     {
                         if ( !ParentNode.Owner.State.ResearchedTechs.Contains( RelatedTechType ) )
@@ -656,12 +655,12 @@ public partial class Contract
                         // count drops.
                         int difference = Mathf.FloorToInt( oldInfectedPopulation - ParentNode.Stockpile[StockpileItemType.InfectedPopulation] );
 
-                        AddConsequence( ConsequenceType.MetaMapNodeInfectedBio, DoPredictionOnly, ParentNode.Owner.Name,
+                        AddConsequence( ConsequenceType.HireBioTerrorists, DoPredictionOnly, ParentNode.Owner.Name,
                         difference.ToString() );
                     }
                     else
                     {
-                        AddConsequence( ConsequenceType.MetaMapNodeInfectedBio, DoPredictionOnly, ParentNode.Name, 10.ToString() );
+                        AddConsequence( ConsequenceType.HireBioTerrorists, DoPredictionOnly, ParentNode.Name, 10.ToString() );
                     }
                     break;
                 case ContractType.PlantFalseEvidenceOfInternationalConspiracy:
@@ -691,9 +690,9 @@ public partial class Contract
                     }
                     else
                     {
-                        AddConsequence( ConsequenceType.PlantFalseEvidenceOfInternationalConspiracy_ChanceOfSuccess, DoPredictionOnly, chanceOfSuccess.ToString() );
+                        AddConsequence( ConsequenceType.PlantFalseEvidenceOfInternationalConspiracy, DoPredictionOnly, chanceOfSuccess.ToString() );
                     }
-                    AddConsequence( ConsequenceType.PlantFalseEvidenceOfInternationalConspiracy_NextAttempt, DoPredictionOnly, amountOfNewReduction.ToString(), monthsDurationOfNewReduction.ToString() );
+                    AddConsequence( ConsequenceType.ResistanceToFurtherFalseEvidenceOfInternationalConspiracy, DoPredictionOnly, amountOfNewReduction.ToString(), monthsDurationOfNewReduction.ToString() );
                     break;
                 case ContractType.DefendPlanetFromSplinterFaction:
                     if ( ParentNode.CurrentEvent != null &&
@@ -718,13 +717,13 @@ public partial class Contract
                 case ContractType.Skylaxian_InviteIntoFederationWhenMilitarilySupreme:
                 case ContractType.Andor_InviteIntoFederationWhenMilitarilySupreme:
                 case ContractType.Peltian_InviteIntoFederationWhenMilitarilySupreme:
-                    AddConsequence( ConsequenceType.AlreadyInSkylaxianAlliance, DoPredictionOnly, ParentNode.Owner.Name );
+                    AddConsequence( ConsequenceType.JoinFederation, DoPredictionOnly, ParentNode.Owner.Name );
                     if ( !DoPredictionOnly )
                         ParentNode.Owner.State.JoinFederation();
                     break;
                 case ContractType.Skylaxian_AttackAnotherRace:
                     if ( RelatedFirstRace != RaceType.None )
-                        AddConsequence( ConsequenceType.MustFocusMilitaryOnTargetSkylaxian, DoPredictionOnly, ParentNode.Owner.Name, RelatedFirstRace.GetData().Name );
+                        AddConsequence( ConsequenceType.AttackAnotherRace, DoPredictionOnly, ParentNode.Owner.Name, RelatedFirstRace.GetData().Name );
                     if ( !DoPredictionOnly )
                     {
                         // Existing military actions are ended from the front until fewer than 2
@@ -747,7 +746,7 @@ public partial class Contract
                     }
                     break;
                 case ContractType.Skylaxian_StopAttacking:
-                    AddConsequence( ConsequenceType.ConvinceOtherRaceToStop, DoPredictionOnly, ParentNode.Owner.Name, RelatedFirstRace.GetData().Name );
+                    AddConsequence( ConsequenceType.StopAttacking, DoPredictionOnly, ParentNode.Owner.Name, RelatedFirstRace.GetData().Name );
                     if ( !DoPredictionOnly )
                     {
                         this.ParentNode.Owner.State.MonthForcedWarStartedTowardsRace[RelatedFirstRace] = 0f;
@@ -784,8 +783,8 @@ public partial class Contract
                     ParentNode.Owner.State.DoForArmadas( delegate( Armada potentialArmada )
                     {
                         // Only armadas with power that are standing still can take the loss.
-                        if ( potentialArmada.Power < 1 ) return;
-                        if ( potentialArmada.IsMoving() ) return;
+                        if ( potentialArmada.BasePowerLevel < 1 ) return;
+                        if ( potentialArmada.IsInTransit ) return;
                         eligibleTargets.Add( potentialArmada );
                     } );
                     if ( eligibleTargets.Count > 0 )
@@ -797,7 +796,7 @@ public partial class Contract
                         }
                         // A preview names no armada; the loss is announced whenever a candidate
                         // exists.
-                        AddConsequence( ConsequenceType.LostShipsInAttack, DoPredictionOnly, ParentNode.Owner.Name, "" );
+                        AddConsequence( ConsequenceType.LostShip, DoPredictionOnly, ParentNode.Owner.Name, "" );
                         // A pirate base falls only if a candidate armada was found and at least
                         // one base remains.
                         if ( World.Instance.PirateBases.Count > 0 )
@@ -805,7 +804,7 @@ public partial class Contract
                             if ( !DoPredictionOnly )
                             {
                                 int baseIndexToKill = Configuration.PermanentRandom.Next( 0, World.Instance.PirateBases.Count );
-                                AddConsequence( ConsequenceType.PirateBaseDestroyedNamed, DoPredictionOnly, World.Instance.PirateBases[baseIndexToKill].Race.GetData().Name );
+                                AddConsequence( ConsequenceType.PirateBaseDestroyed, DoPredictionOnly, World.Instance.PirateBases[baseIndexToKill].Race.GetData().Name );
                                 World.Instance.PirateBases.RemoveAt( baseIndexToKill );
                                 StatisticSet.RecordPirateBaseDestroyed();
                             }
@@ -817,7 +816,7 @@ public partial class Contract
                 case ContractType.Skylaxian_ConvinceOtherRaceToJoinFederation:
                     if ( RelatedFirstRace != RaceType.None )
                     {
-                        AddConsequence( ConsequenceType.AlreadyInSkylaxianAlliance, DoPredictionOnly, RelatedFirstRace.GetData().Name );
+                        AddConsequence( ConsequenceType.JoinFederation, DoPredictionOnly, RelatedFirstRace.GetData().Name );
                         if ( !DoPredictionOnly )
                             RelatedFirstRace.GetData().State.JoinFederation();
                         RelatedFirstRace.GetData().State.ShiftInfluence( InfluenceFactorType.BenevolentDiplomacy, 30f, DoPredictionOnly );
@@ -832,7 +831,7 @@ public partial class Contract
                     }
                     break;
                 case ContractType.Skylaxian_AccelerateWarshipMobilization:
-                    AddConsequence( ConsequenceType.WarshipProductionShiftIncreased, DoPredictionOnly, ParentNode.Owner.Name, ParentNode.Name );
+                    AddConsequence( ConsequenceType.AccelerateWarshipMobilization, DoPredictionOnly, ParentNode.Owner.Name, ParentNode.Name );
                     if ( !DoPredictionOnly )
                         ParentNode.HasDoubledShipConstructionRateForXMonths += 30;
                     Helper_CheckForHiveQueenOrEvuckCouncilReaction( DoPredictionOnly );
@@ -861,7 +860,7 @@ public partial class Contract
                     Helper_CheckForHiveQueenOrEvuckCouncilReaction( DoPredictionOnly );
                     break;
                 case ContractType.Skylaxian_ShareTechWithOtherRace:
-                    AddConsequence( ConsequenceType.SkylaxianSharedTechnology, DoPredictionOnly, ParentNode.Owner.Name, RelatedFirstRace.GetData().Name, RelatedTechType.GetData().Name );
+                    AddConsequence( ConsequenceType.ShareTechWithOtherRace, DoPredictionOnly, ParentNode.Owner.Name, RelatedFirstRace.GetData().Name, RelatedTechType.GetData().Name );
                     if ( !DoPredictionOnly )
                     {
                         RelatedFirstRace.GetData().State.UnlockTech( RelatedTechType );
@@ -911,13 +910,13 @@ public partial class Contract
                         if ( race != null )
                         {
                             List<NodeBuildingType> eligibles = new List<NodeBuildingType>();
-                            for ( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType.MAX_VALUES; type++ )
+                            for ( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType.Length; type++ )
                                 if ( type.GetData().RelatedAcutianIndustry == this.RelatedAcutianIndustry )
                                     eligibles.Add( type );
                             // If no building matches the industry, eligibles is empty and this
                             // indexing throws.
                             int chosenIndex = Configuration.PermanentRandom.Next( 0, eligibles.Count );
-                            AddConsequence( ConsequenceType.AcutianIndustryBecomesPossessed, DoPredictionOnly,
+                            AddConsequence( ConsequenceType.BuiltBuilding, DoPredictionOnly,
                                 race.Name, eligibles[chosenIndex].GetData().Name );
                             race.Buildings[eligibles[chosenIndex]]++;
                             race.Owner.State.RecalculatePreCyclePerCycleStuff();
@@ -926,13 +925,13 @@ public partial class Contract
                     }
                     else
                     {
-                        AddConsequence( ConsequenceType.AcutianIndustryBecomesPossessed, DoPredictionOnly,
+                        AddConsequence( ConsequenceType.BuiltBuilding, DoPredictionOnly,
                             Language.Current.GetValue( "AcutianIndustryType_" + RelatedAcutianIndustry ) );
                     }
                     break;
                 case ContractType.PropertyDevelopment_NotPlayerOwned:
                 case ContractType.PropertyDevelopment_PlayerOwned:
-                    AddConsequence( ConsequenceType.AcutianIndustryBecomesPossessed, DoPredictionOnly,
+                    AddConsequence( ConsequenceType.BuiltBuilding, DoPredictionOnly,
                         ParentNode.Name, RelatedBuildingType.GetData().Name );
                     if ( !DoPredictionOnly )
                     {
@@ -945,7 +944,7 @@ public partial class Contract
                     }
                     break;
                 case ContractType.HireSaboteurs:
-                    AddConsequence( ConsequenceType.SaboteursBreakTheBuilding, DoPredictionOnly,
+                    AddConsequence( ConsequenceType.HireSaboteurs, DoPredictionOnly,
                         RelatedBuildingType.GetData().Name, RelatedBuildingType.GetData().Description );
                     if ( !DoPredictionOnly )
                         ParentNode.LoseBuildingToSabotage( RelatedBuildingType );
@@ -955,7 +954,7 @@ public partial class Contract
                     // owner loses one influence per fighter.
                     int raisedResistanceFighters = ParentNode.MinorityPopulation[RelatedFirstRace][MinorityPopulationType.Expatriate] +
                                                ParentNode.MinorityPopulation[RelatedFirstRace][MinorityPopulationType.Refugee];
-                    AddConsequence( ConsequenceType.ResistanceRaisedFromInciteResistance, DoPredictionOnly, raisedResistanceFighters.ToString() );
+                    AddConsequence( ConsequenceType.InciteResistance, DoPredictionOnly, raisedResistanceFighters.ToString() );
                     ParentNode.Owner.State.ShiftInfluence( InfluenceFactorType.AidedAResistanceAgainstUs, raisedResistanceFighters, DoPredictionOnly );
                     if ( !DoPredictionOnly )
                     {
@@ -966,7 +965,7 @@ public partial class Contract
                     break;
                 case ContractType.PrisonBreak:
                     raisedResistanceFighters = ParentNode.MinorityPopulation[RelatedFirstRace][MinorityPopulationType.Prisoner];
-                    AddConsequence( ConsequenceType.ResistanceRaisedFromPrisonBreak, DoPredictionOnly, raisedResistanceFighters.ToString() );
+                    AddConsequence( ConsequenceType.PrisonBreak, DoPredictionOnly, raisedResistanceFighters.ToString() );
                     ParentNode.Owner.State.ShiftInfluence( InfluenceFactorType.AidedAResistanceAgainstUs, raisedResistanceFighters, DoPredictionOnly );
                     if ( !DoPredictionOnly )
                     {
@@ -985,7 +984,7 @@ public partial class Contract
                 case ContractType.HireSaboteursAgainstMoonColony:
                     if ( ParentNode.ColonizedMoonsForResources[RelatedResourceType] > 0 )
                     {
-                        AddConsequence( ConsequenceType.SaboteursClearMoon, DoPredictionOnly, RelatedResourceType.GetData().Name );
+                        AddConsequence( ConsequenceType.HireSaboteursAgainstMoonColony, DoPredictionOnly, RelatedResourceType.GetData().Name );
                         if ( !DoPredictionOnly )
                             ParentNode.ColonizedMoonsForResources[RelatedResourceType]--;
                     }
@@ -1010,7 +1009,7 @@ public partial class Contract
                     if ( !ParentNode.GetMayFormTradeRouteWith( partner, out fromPartner, out fromThis ) )
                         break;
 
-                    AddConsequence( ConsequenceType.TradeRouteBroker, DoPredictionOnly,
+                    AddConsequence( ConsequenceType.BrokerTradeRoute, DoPredictionOnly,
                         ParentNode.Name, fromThis.GetData().Name, partner.Name, fromPartner.GetData().Name
                         );
                     if ( !DoPredictionOnly )
@@ -1022,43 +1021,44 @@ public partial class Contract
                     if ( breakOffPartner == null )
                         break; //SHOULDN'T ever happen if the contract was accepted
 
-                    AddConsequence( ConsequenceType.TradeRouteBreakOff, DoPredictionOnly,
+                    AddConsequence( ConsequenceType.BreakOffTradeRoute, DoPredictionOnly,
                         ParentNode.Name, breakOffPartner.Name );
                     if ( !DoPredictionOnly )
-                        ParentNode.DoForTradeRoutes( ( route ) =>
+                        ParentNode.DoForTradeRoutes( ( route, otherPlanet, incoming, outgoing ) =>
                         {
                             // Only routes that start at the partner are removed, so shouldBeParent
                             // is always the partner and shouldBeClient is ParentNode.
                             if ( route.OriginPlanet != breakOffPartner )
-                                return;
+                                return ProcessorDelegateReturnType.Continue;
                             MetaMapNode shouldBeParent = route.OriginPlanet == ParentNode ? ParentNode : breakOffPartner;
                             MetaMapNode shouldBeClient = route.OriginPlanet == ParentNode ? breakOffPartner : ParentNode;
 
                             shouldBeParent.Owner.State.UnlockTech( RelatedTechType );
 
                             RaceAction action = RaceAction.Create( shouldBeParent.Owner.State, RaceActionType.TradeRouteBrokeOffSuccessfully );
-                            action.RelatedNodeID = shouldBeClient.PrimaryKeyID;
+                            action.TargetNode = shouldBeClient;
                             shouldBeParent.Owner.State.PassiveLogAction( action );
 
-                            if ( shouldBeClient.Owner.IsSpacefaring &&
-                                    shouldBeParent.Owner.IsSpacefaring )
+                            if ( shouldBeClient.Owner.State.IsSpacefaring &&
+                                    shouldBeParent.Owner.State.IsSpacefaring )
                             {
                                 action = RaceAction.Create( shouldBeClient.Owner.State, RaceActionType.TradeRouteBrokeOffFromSkylaxianContract );
-                                action.RelatedNodeID = shouldBeParent.PrimaryKeyID;
+                                action.TargetNode = shouldBeParent;
                                 shouldBeClient.Owner.State.PassiveLogAction( action );
                             }
 
                             RaceAction oneTimeOrigin = RaceAction.Create( shouldBeParent.Owner.State, RaceActionType.TradeRouteBrokeOffSensitiveInfo );
-                            oneTimeOrigin.OriginatingEventTargetRaceNodeID = shouldBeClient.PrimaryKeyID;
-                            oneTimeOrigin.RelatedNodeID = shouldBeParent.PrimaryKeyID;
-                            // A one-time forced war action is queued for the partner's owner
-                            // against ParentNode.
-                            shouldBeParent.Owner.State.ForcedWarActions.Add( oneTimeOrigin );
-
-                            shouldBeParent.TradeRoutes.Remove( route );
-                            shouldBeClient.TradeRoutes.Remove( route );
+                            oneTimeOrigin.TargetNode = shouldBeClient;
+                            oneTimeOrigin.RelatedRaceType = shouldBeClient.Owner.Type;
+                            // A one-time record of the sensitive information is logged for the
+                            // partner's owner, naming ParentNode and its race.
+                            shouldBeParent.Owner.State.PassiveLogAction( oneTimeOrigin );
 
                             World.Instance.TradeRoutes.Remove( route );
+                            World.Instance.TradeRoutes.Remove( route );
+
+                            World.Instance.TradeRoutes.Remove( route );
+                            return ProcessorDelegateReturnType.Continue;
                         } );
 
                     break;
@@ -1070,7 +1070,7 @@ public partial class Contract
                     // Adding an existing tariff is a no-op with no consequence shown.
                     if ( !ParentNode.TariffedPlanetIDs.Contains( tariffTarget.PrimaryKeyID ) )
                     {
-                        AddConsequence( ConsequenceType.TariffImposedNoForce, DoPredictionOnly,
+                        AddConsequence( ConsequenceType.ImposeTariffAgainstPlanet, DoPredictionOnly,
                             ParentNode.Name, tariffTarget.Name );
                         if ( !DoPredictionOnly )
                             ParentNode.TariffedPlanetIDs.Add( tariffTarget.PrimaryKeyID );
@@ -1083,7 +1083,7 @@ public partial class Contract
 
                     if ( ParentNode.TariffedPlanetIDs.Contains( eliminateTariffTarget.PrimaryKeyID ) )
                     {
-                        AddConsequence( ConsequenceType.TariffEliminatedNoForce, DoPredictionOnly,
+                        AddConsequence( ConsequenceType.EliminateTariffAgainstPlanet, DoPredictionOnly,
                             ParentNode.Name, eliminateTariffTarget.Name );
                         if ( !DoPredictionOnly )
                             ParentNode.TariffedPlanetIDs.Remove( eliminateTariffTarget.PrimaryKeyID );
@@ -1131,7 +1131,7 @@ public partial class Contract
                         if ( !DoPredictionOnly )
                         {
                             ParentNode.ExtraConstructionProjectType = ParentNode.GetRandomBuildableBuilding( true );
-                            AddConsequence( ConsequenceType.ExtraProjectStarted, DoPredictionOnly,
+                            AddConsequence( ConsequenceType.InvestInInfrastructure, DoPredictionOnly,
                                 ParentNode.Name, ParentNode.ExtraConstructionProjectType.GetData().Name );
                             if ( ParentNode.ExtraConstructionProjectType != NodeBuildingType.None )
                             {
@@ -1143,7 +1143,7 @@ public partial class Contract
                         }
                         else
                         {
-                            AddConsequence( ConsequenceType.ExtraProjectStarted, DoPredictionOnly,
+                            AddConsequence( ConsequenceType.InvestInInfrastructure, DoPredictionOnly,
                                 ParentNode.Name );
                         }
                     }
@@ -1218,7 +1218,7 @@ public partial class Contract
                     break;
                 case ContractType.RaidTraderConvoy:
                     int amount = 800;
-                    AddConsequence( ConsequenceType.GainsFromStolenConvoy, DoPredictionOnly, amount.ToString(), RelatedResourceType.GetData().Name );
+                    AddConsequence( ConsequenceType.RaidTraderConvoy, DoPredictionOnly, amount.ToString(), RelatedResourceType.GetData().Name );
                     if ( !DoPredictionOnly )
                         World.Instance.PlayerResourceCargo[RelatedResourceType] += amount;
                     DoInfluenceFromThieving( ParentNode.Owner.Type, 0.25f, false, DoPredictionOnly );
@@ -1229,18 +1229,18 @@ public partial class Contract
                     // per 100 units. For example, 250 gives 3.
                     if ( World.Instance.PlayerResourceCargo[RelatedResourceType] < amountToTransfer )
                         amountToTransfer = World.Instance.PlayerResourceCargo[RelatedResourceType];
-                    AddConsequence( ConsequenceType.ResourceGiftTransaction, DoPredictionOnly, RelatedResourceType.GetData().Name, amountToTransfer.ToString( "#,##0" ) );
+                    AddConsequence( ConsequenceType.GiftRawResources, DoPredictionOnly, RelatedResourceType.GetData().Name, amountToTransfer.ToString( "#,##0" ) );
                     ParentNode.Owner.State.ShiftInfluence( InfluenceFactorType.Gifts, Mathf.CeilToInt( amountToTransfer / 100f ), DoPredictionOnly );
                     if ( !DoPredictionOnly )
                         World.Instance.PlayerResourceCargo[RelatedResourceType] -= amountToTransfer;
                     ParentNode.DoGivenResourceLogic( RelatedResourceType, amountToTransfer, DoPredictionOnly );
                     break;
                 case ContractType.SellRawResources:
-                    AddConsequence( ConsequenceType.ResourceSaleTransaction, DoPredictionOnly, RelatedResourceType.GetData().Name, RelatedNumber1.ToString() );
+                    AddConsequence( ConsequenceType.SellRawResources, DoPredictionOnly, RelatedResourceType.GetData().Name, RelatedNumber1.ToString() );
                     // Integer arithmetic pays half the amount, rounded down. For example, 7 units
                     // give 3 credits.
                     int creditsGained = RelatedNumber1 * 50 / 100;
-                    AddConsequence( ConsequenceType.CreditGained, DoPredictionOnly, creditsGained.ToString() );
+                    AddConsequence( ConsequenceType.CreditReward, DoPredictionOnly, creditsGained.ToString() );
                     if ( !DoPredictionOnly )
                     {
                         World.Instance.PlayerResourceCargo[RelatedResourceType] -= RelatedNumber1;
@@ -1257,8 +1257,8 @@ public partial class Contract
                     int num = RelatedNumber1;
                     // Despite its name, creditsGained holds the purchase cost here, not a gain.
                     creditsGained = num * RelatedBribeType.GetData().BuyPrice;
-                    AddConsequence( ConsequenceType.CreditCostTransaction, DoPredictionOnly, creditsGained.ToString() );
-                    AddConsequence( ConsequenceType.BribeItemBought, DoPredictionOnly, RelatedBribeType.GetData().Name, RelatedNumber1.ToString() );
+                    AddConsequence( ConsequenceType.CreditCost, DoPredictionOnly, creditsGained.ToString() );
+                    AddConsequence( ConsequenceType.BuyBribeItem, DoPredictionOnly, RelatedBribeType.GetData().Name, RelatedNumber1.ToString() );
                     if ( !DoPredictionOnly )
                     {
                         World.Instance.Credit -= creditsGained;
@@ -1271,8 +1271,8 @@ public partial class Contract
                     if ( num > World.Instance.PlayerBribeItems[RelatedBribeType] )
                         num = World.Instance.PlayerBribeItems[RelatedBribeType];
                     creditsGained = num * RelatedBribeType.GetData().SellPrice;
-                    AddConsequence( ConsequenceType.BribeItemSold, DoPredictionOnly, RelatedBribeType.GetData().Name, num.ToString() );
-                    AddConsequence( ConsequenceType.CreditGained, DoPredictionOnly, creditsGained.ToString() );
+                    AddConsequence( ConsequenceType.SellBribeItem, DoPredictionOnly, RelatedBribeType.GetData().Name, num.ToString() );
+                    AddConsequence( ConsequenceType.CreditReward, DoPredictionOnly, creditsGained.ToString() );
                     if ( !DoPredictionOnly )
                     {
                         World.Instance.PlayerBribeItems[RelatedBribeType] -= num;
@@ -1283,8 +1283,8 @@ public partial class Contract
                 case ContractType.HireSecurity_AtMyOutpost:
                     num = RelatedNumber1;
                     creditsGained = num * 200;
-                    AddConsequence( ConsequenceType.CreditCostTransaction, DoPredictionOnly, creditsGained.ToString() );
-                    AddConsequence( ConsequenceType.BlackSquadronBought, DoPredictionOnly, RelatedNumber1.ToString() );
+                    AddConsequence( ConsequenceType.CreditCost, DoPredictionOnly, creditsGained.ToString() );
+                    AddConsequence( ConsequenceType.HireSecurity, DoPredictionOnly, RelatedNumber1.ToString() );
                     if ( !DoPredictionOnly )
                     {
                         World.Instance.Credit -= creditsGained;
@@ -1295,8 +1295,8 @@ public partial class Contract
                 case ContractType.HireScientists_AtPlanet:
                     num = RelatedNumber1;
                     creditsGained = num * 500;
-                    AddConsequence( ConsequenceType.CreditCostTransaction, DoPredictionOnly, creditsGained.ToString() );
-                    AddConsequence( ConsequenceType.ScientistsBought, DoPredictionOnly, RelatedNumber1.ToString(), TechTypeData.GetMonthsSavedPerScientist().ToString( "0.#" ) );
+                    AddConsequence( ConsequenceType.CreditCost, DoPredictionOnly, creditsGained.ToString() );
+                    AddConsequence( ConsequenceType.HireScientists, DoPredictionOnly, RelatedNumber1.ToString(), TechTypeData.GetMonthsSavedPerScientist().ToString( "0.#" ) );
                     if ( !DoPredictionOnly )
                     {
                         World.Instance.Credit -= creditsGained;
@@ -1307,8 +1307,8 @@ public partial class Contract
                 case ContractType.HireConstructionWorkers_AtPlanet:
                     num = RelatedNumber1;
                     creditsGained = num * 300;
-                    AddConsequence( ConsequenceType.CreditCostTransaction, DoPredictionOnly, creditsGained.ToString() );
-                    AddConsequence( ConsequenceType.ConstructionWorkersBought, DoPredictionOnly, RelatedNumber1.ToString(), NodeBuildingTypeData.GetMonthsSavedPerConstructionWorker().ToString( "0.#" ) );
+                    AddConsequence( ConsequenceType.CreditCost, DoPredictionOnly, creditsGained.ToString() );
+                    AddConsequence( ConsequenceType.HireConstructionWorkers, DoPredictionOnly, RelatedNumber1.ToString(), NodeBuildingTypeData.GetMonthsSavedPerConstructionWorker().ToString( "0.#" ) );
                     if ( !DoPredictionOnly )
                     {
                         World.Instance.Credit -= creditsGained;
@@ -1325,7 +1325,7 @@ public partial class Contract
                     // No more pilots can be sold than are held, so counts never go below zero.
                     if ( actualNumberSold > World.Instance.HomeFleet.CurrentlyHeldPilotsByRace[captivesRace] )
                         actualNumberSold = World.Instance.HomeFleet.CurrentlyHeldPilotsByRace[captivesRace];
-                    AddConsequence( ConsequenceType.PilotsSold, DoPredictionOnly, captivesRace.GetData().Name, actualNumberSold.ToString() );
+                    AddConsequence( ConsequenceType.GivePrisoner, DoPredictionOnly, captivesRace.GetData().Name, actualNumberSold.ToString() );
                     if ( !DoPredictionOnly )
                     {
                         World.Instance.HomeFleet.CurrentlyHeldPilotsByRace[captivesRace] -= actualNumberSold;
@@ -1334,7 +1334,7 @@ public partial class Contract
                     {
                         case ContractType.SellPrisoners:
                             creditsGained = actualNumberSold * 500;
-                            AddConsequence( ConsequenceType.CreditGained, DoPredictionOnly, creditsGained.ToString() );
+                            AddConsequence( ConsequenceType.CreditReward, DoPredictionOnly, creditsGained.ToString() );
                             if ( !DoPredictionOnly )
                                 World.Instance.Credit += creditsGained;
                             World.Instance.DoForRacesMeeting( null, ( race =>
@@ -1348,11 +1348,11 @@ public partial class Contract
                                 }
                                 else if ( race.TypeData.IsFriendlyToSkylaxians )
                                 {
-                                    race.ShiftInfluence( InfluenceFactorType.TerribleHumanControllingOurDestiny, 6f, DoPredictionOnly );
+                                    race.ShiftInfluence( InfluenceFactorType.SlaveTrader_Negative, 6f, DoPredictionOnly );
                                 }
                                 else
                                 {
-                                    race.ShiftInfluence( InfluenceFactorType.PaidPilotsForMilitaryIntel, 3f, DoPredictionOnly );
+                                    race.ShiftInfluence( InfluenceFactorType.SlaveTrader_LikesIt, 3f, DoPredictionOnly );
                                 }
                             } ) );
                             break;
@@ -1363,7 +1363,7 @@ public partial class Contract
                             switch ( TypeData.RequiresRace[0] )
                             {
                                 case RaceType.Peltian:
-                                    AddConsequence( ConsequenceType.ProxyGained, DoPredictionOnly, actualNumberSold.ToString() );
+                                    AddConsequence( ConsequenceType.PeltianVotingProxies, DoPredictionOnly, actualNumberSold.ToString() );
                                     if ( !DoPredictionOnly )
                                         ParentNode.PeltianVotingProxies += actualNumberSold;
                                     break;
@@ -1373,7 +1373,7 @@ public partial class Contract
                                     break;
                                 default:
                                     creditsGained = actualNumberSold * 100;
-                                    AddConsequence( ConsequenceType.CreditGained, DoPredictionOnly, creditsGained.ToString() );
+                                    AddConsequence( ConsequenceType.CreditReward, DoPredictionOnly, creditsGained.ToString() );
                                     if ( !DoPredictionOnly )
                                         World.Instance.Credit += creditsGained;
                                     break;
@@ -1397,12 +1397,12 @@ public partial class Contract
                         // of 10.
                         if ( World.Instance.CurrentCombat != null )
                             rescueSquadCount = World.Instance.CurrentCombat.DeliveriesMade;
-                        AddConsequence( ConsequenceType.ResistanceSquadSmuggled, DoPredictionOnly, RelatedFirstRace.GetData().Name, rescueSquadCount.ToString() );
+                        AddConsequence( ConsequenceType.SmuggleInResistanceFighters, DoPredictionOnly, RelatedFirstRace.GetData().Name, rescueSquadCount.ToString() );
                         ParentNode.MinorityPopulation[RelatedFirstRace][MinorityPopulationType.ResistanceFighter] += rescueSquadCount;
                     }
                     else
                     {
-                        AddConsequence( ConsequenceType.ResistanceSquadSmuggled, DoPredictionOnly, RelatedFirstRace.GetData().Name );
+                        AddConsequence( ConsequenceType.SmuggleInResistanceFighters, DoPredictionOnly, RelatedFirstRace.GetData().Name );
                     }
                     break;
                 case ContractType.RaidPlanetForTechnology:
@@ -1411,7 +1411,7 @@ public partial class Contract
                     if ( !World.Instance.PlayerTechs.Contains( RelatedTechType ) &&
                             RelatedTechType.GetData().GetDoesPlayerHavePrerequisites() )
                     {
-                        AddConsequence( ConsequenceType.TechAlreadyKnownPlayerTookExchange, DoPredictionOnly, RelatedTechType.GetData().Name );
+                        AddConsequence( ConsequenceType.RaidPlanetForTechnology, DoPredictionOnly, RelatedTechType.GetData().Name );
                         ParentNode.Owner.State.ShiftInfluence( InfluenceFactorType.StoleOurTechnology, 20f, DoPredictionOnly );
                         if ( !DoPredictionOnly )
                         {
@@ -1432,7 +1432,7 @@ public partial class Contract
                     //6x influence for every tech gifted
                     for ( int i = 0; i < prereqs.Count; i++ )
                     {
-                        AddConsequence( ConsequenceType.TechGivenSkylaxian, DoPredictionOnly, prereqs[i].GetData().Name );
+                        AddConsequence( ConsequenceType.GiftTechnology, DoPredictionOnly, prereqs[i].GetData().Name );
                         if ( !DoPredictionOnly )
                         {
                             if ( !ParentNode.Owner.State.ResearchedTechs.Contains( prereqs[i] ) )
@@ -1449,7 +1449,7 @@ public partial class Contract
                         }
                         techsGifted++;
                     }
-                    AddConsequence( ConsequenceType.TechGivenSkylaxian, DoPredictionOnly, RelatedTechType.GetData().Name );
+                    AddConsequence( ConsequenceType.GiftTechnology, DoPredictionOnly, RelatedTechType.GetData().Name );
                     if ( !DoPredictionOnly )
                     {
                         if ( !ParentNode.Owner.State.ResearchedTechs.Contains( RelatedTechType ) )
@@ -1498,7 +1498,7 @@ public partial class Contract
                         if ( World.Instance.SkylaxianSpeakerForTheSenate != null &&
                                 Configuration.PermanentRandom.Next( 0, 3 ) == 0 )
                         {
-                            AddConsequence( ConsequenceType.AttackSkylaxianSpeakerForTheSenate, DoPredictionOnly, World.Instance.SkylaxianSpeakerForTheSenate.Name );
+                            AddConsequence( ConsequenceType.AttackSkylaxianSenate_Speaker, DoPredictionOnly, World.Instance.SkylaxianSpeakerForTheSenate.Name );
                             World.Instance.SkylaxianSpeakerForTheSenate.EnsureIsDead();
                             World.Instance.ElectNewSkylaxianSpeaker();
                         }
@@ -1507,7 +1507,7 @@ public partial class Contract
                     {
                         AddConsequence( ConsequenceType.AttackSkylaxianSenate, DoPredictionOnly );
                         if ( World.Instance.SkylaxianSpeakerForTheSenate != null )
-                            AddConsequence( ConsequenceType.AttackSkylaxianSpeakerForTheSenate, DoPredictionOnly, World.Instance.SkylaxianSpeakerForTheSenate.Name );
+                            AddConsequence( ConsequenceType.AttackSkylaxianSenate_Speaker, DoPredictionOnly, World.Instance.SkylaxianSpeakerForTheSenate.Name );
                     }
                     if ( RaceType.Burlust.GetData().State.GetIsStillAlive() &&
                             RaceType.Burlust.GetData().State.GetAttitude( ParentNode.Owner.Type ) < 0f )
@@ -1575,7 +1575,7 @@ public partial class Contract
                         } ) );
                     if ( bestTargetSoFar != null )
                     {
-                        AddConsequence( ConsequenceType.MustFocusMilitaryOnTargetSkylaxian, DoPredictionOnly, ParentNode.Owner.Name, bestTargetSoFar.TypeData.Name );
+                        AddConsequence( ConsequenceType.AttackAnotherRace, DoPredictionOnly, ParentNode.Owner.Name, bestTargetSoFar.TypeData.Name );
                         if ( !DoPredictionOnly )
                         {
                             RaceAction action = RaceAction.Create( ParentNode.Owner.State, RaceActionType.Attack_BoarineBacklashAfterAssassination );
@@ -1603,7 +1603,7 @@ public partial class Contract
                             chosen = EvidenceType.MurderCoverup;
                         else
                             chosen = EvidenceType.MateBetrayal;
-                        this.AddConsequence( ConsequenceType.ItemFound_Evidence, DoPredictionOnly, chosen.GetData().Name );
+                        AddConsequence( ConsequenceType.ItemFound_Evidence, DoPredictionOnly, chosen.GetData().Name );
                         World.Instance.PlayerEvidenceItems[chosen]++;
                         Popup.Instance.Show( chosen.GetData().Name, chosen.GetData().Description );
                     }
@@ -1626,7 +1626,7 @@ public partial class Contract
                             chosen = EvidenceType.MateBetrayal;
                         else
                             chosen = EvidenceType.MinorGossip;
-                        this.AddConsequence( ConsequenceType.ItemFound_Evidence, DoPredictionOnly, chosen.GetData().Name );
+                        AddConsequence( ConsequenceType.ItemFound_Evidence, DoPredictionOnly, chosen.GetData().Name );
                         World.Instance.PlayerEvidenceItems[chosen]++;
                         Popup.Instance.Show( chosen.GetData().Name, chosen.GetData().Description );
                     }
@@ -1647,14 +1647,14 @@ public partial class Contract
                             chosen = EvidenceType.MurderCoverup;
                         else
                             chosen = EvidenceType.MateBetrayal;
-                        this.AddConsequence( ConsequenceType.ItemFound_Evidence, DoPredictionOnly, chosen.GetData().Name );
+                        AddConsequence( ConsequenceType.ItemFound_Evidence, DoPredictionOnly, chosen.GetData().Name );
                         World.Instance.PlayerEvidenceItems[chosen]++;
                         Popup.Instance.Show( chosen.GetData().Name, chosen.GetData().Description );
                         if ( ParentNode.Owner.State.IsSpacefaring &&
                                 Configuration.PermanentRandom.Next( 0, 100 ) < 10 )
                         {
                             //punish the player!
-                            this.AddConsequence( ConsequenceType.HireBurlustSpies, DoPredictionOnly );
+                            AddConsequence( ConsequenceType.HireBurlustSpies, DoPredictionOnly );
                             MetaMapNode enemy = MetaMapNode.CreateNewOnServerOnly( MetaMapNodeType.AssassinFleet, ParentNode.Location, ParentNode.Owner );
                             enemy.PopulateAsPirateEsqueFleet( 1, 10 );
                         }
@@ -1682,11 +1682,11 @@ public partial class Contract
                         World.Instance.RemainingPirateConvoySignals--;
                         if ( World.Instance.RemainingPirateConvoySignals < 0 ) World.Instance.RemainingPirateConvoySignals = 0;
                         var bribeItem = World.Instance.GrantBribeItem();
-                        AddConsequence( ConsequenceType.BribeItemFound, DoPredictionOnly, bribeItem.GetData().Name );
+                        AddConsequence( ConsequenceType.RaidPirateConvoyForLootWithHelp, DoPredictionOnly, bribeItem.GetData().Name );
                     }
                     else
                     {
-                        AddConsequence( ConsequenceType.BribeItemFound, DoPredictionOnly, 100.ToString() );
+                        AddConsequence( ConsequenceType.RaidPirateConvoyForLootWithHelp, DoPredictionOnly, 100.ToString() );
                     }
                     break;
                 case ContractType.DefendYourselfFromAFAFleet:
@@ -1700,11 +1700,11 @@ public partial class Contract
                             Configuration.PermanentRandom.Next( 0, 100 ) < 30 )
                     {
                         var bribeItem = World.Instance.GrantBribeItem();
-                        AddConsequence( ConsequenceType.BribeItemFound, DoPredictionOnly, bribeItem.GetData().Name );
+                        AddConsequence( ConsequenceType.RaidPirateConvoyForLootWithHelp, DoPredictionOnly, bribeItem.GetData().Name );
                     }
                     else
                     {
-                        AddConsequence( ConsequenceType.BribeItemFound, DoPredictionOnly, 30.ToString() );
+                        AddConsequence( ConsequenceType.RaidPirateConvoyForLootWithHelp, DoPredictionOnly, 30.ToString() );
                     }
                     switch ( TypeData.BaseType )
                     {
@@ -1755,7 +1755,7 @@ public partial class Contract
                         // The count includes this new probe, so the first probe scales the effects
                         // by 1. For example, 3 existing probes mean 4 * 10 = 40 RCI lost.
                         int probeCountFinal = dumpedPlanet.SpyProbesByRace[ClientRace] + 1;
-                        AddConsequence( ConsequenceType.HadSpyProbes, DoPredictionOnly, dumpedPlanet.SpyProbesByRace[ClientRace].ToString("#,##0") );
+                        AddConsequence( ConsequenceType.StrengthOfEffectBasedOnSpyProbesAtTarget, DoPredictionOnly, dumpedPlanet.SpyProbesByRace[ClientRace].ToString("#,##0") );
                         switch ( TypeData.BaseType )
                         {
                             case ContractType.UseSpyProbesToEcologicallyDamagePlanet:
@@ -1779,7 +1779,7 @@ public partial class Contract
                                 DoInfluenceFromHorribleDecisions( dumpedPlanet.Owner.Type, probeCountFinal, DoPredictionOnly );
                                 break;
                             case ContractType.UseSpyProbesToDisruptShipbuilding:
-                                AddConsequence( ConsequenceType.DisruptShipbuilding, DoPredictionOnly, dumpedPlanet.Owner.Name, dumpedPlanet.Name, ( probeCountFinal * 2 ).ToString() );
+                                AddConsequence( ConsequenceType.HaltWarshipMobilization, DoPredictionOnly, dumpedPlanet.Owner.Name, dumpedPlanet.Name, ( probeCountFinal * 2 ).ToString() );
                                 if ( !DoPredictionOnly )
                                     dumpedPlanet.HasHaltedShipConstructionRateForXMonths += ( probeCountFinal * 2 );
                                 DoInfluenceFromHorribleDecisions( dumpedPlanet.Owner.Type, ( probeCountFinal * 2 ), DoPredictionOnly );
@@ -1810,7 +1810,7 @@ public partial class Contract
                         }
                         // Once a real launch has already removed a moon, this subtracts one more
                         // for display, so the real and preview figures differ.
-                        AddConsequence( ConsequenceType.PlanetCrackerLaunched, DoPredictionOnly, ( ParentNode.Stockpile[StockpileItemType.UncolonizedMoons] - 1f ).ToString() );
+                        AddConsequence( ConsequenceType.UncolonizedMoonConsumedAtThisPlanet, DoPredictionOnly, ( ParentNode.Stockpile[StockpileItemType.UncolonizedMoons] - 1f ).ToString() );
                         destination.Owner.State.ShiftAttitude( ParentNode.Owner.Type, AttitudeFactorType.ActsOfTerrorism, 200f, DoPredictionOnly );
                         DoInfluenceFromExtremeBrutality( destination.Owner.Type, 100, DoPredictionOnly );
                     }
@@ -1825,7 +1825,7 @@ public partial class Contract
                         for ( int i = 0; i < numToHit; i++ )
                         {
                             eligibles.Clear();
-                            for ( AndorPartyType type = AndorPartyType.Roboticists; type < AndorPartyType.MAX_VALUES; type++ )
+                            for ( AndorPartyType type = AndorPartyType.Roboticists; type < AndorPartyType.Length; type++ )
                             {
                                 // Seats are taken only from parties holding more than 20.
                                 if ( World.Instance.AndorParliament[type] <= 20 )
@@ -1840,13 +1840,13 @@ public partial class Contract
                             World.Instance.AndorParliament[eligibles[Configuration.PermanentRandom.Next( 0, eligibles.Count )]]--;
                             World.Instance.AndorParliament[RelatedAndorParty]++;
                         }
-                        AddConsequence( ConsequenceType.ShiftSeatsInAndorParliament, DoPredictionOnly,
+                        AddConsequence( ConsequenceType.MakeImpassionedSpeechForParty, DoPredictionOnly,
                             Language.Current.GetValue( "AndorPartyType_" + RelatedAndorParty ), numActuallyIterated.ToString(),
                             World.Instance.AndorParliament[RelatedAndorParty].ToString() );
                     }
                     else
                     {
-                        AddConsequence( ConsequenceType.ShiftSeatsInAndorParliament, DoPredictionOnly,
+                        AddConsequence( ConsequenceType.MakeImpassionedSpeechForParty, DoPredictionOnly,
                             Language.Current.GetValue( "AndorPartyType_" + RelatedAndorParty ), 15.ToString(),
                             World.Instance.AndorParliament[RelatedAndorParty].ToString() );
                     }
@@ -1863,7 +1863,7 @@ public partial class Contract
                             if ( World.Instance.AndorParliament[RelatedAndorParty] <= 1 )
                                 break;
                             eligibles.Clear();
-                            for ( AndorPartyType type = AndorPartyType.Roboticists; type < AndorPartyType.MAX_VALUES; type++ )
+                            for ( AndorPartyType type = AndorPartyType.Roboticists; type < AndorPartyType.Length; type++ )
                             {
                                 if ( World.Instance.AndorParliament[type] <= 0 )
                                     continue;
@@ -1877,7 +1877,7 @@ public partial class Contract
                             World.Instance.AndorParliament[RelatedAndorParty]--;
                             World.Instance.AndorParliament[eligibles[Configuration.PermanentRandom.Next( 0, eligibles.Count )]]++;
                         }
-                        AddConsequence( ConsequenceType.LoseSeatsInAndorParliament, DoPredictionOnly,
+                        AddConsequence( ConsequenceType.MakeConvincingArgumentsAgainstParty, DoPredictionOnly,
                             Language.Current.GetValue( "AndorPartyType_" + RelatedAndorParty ), numActuallyIterated.ToString(),
                             World.Instance.AndorParliament[RelatedAndorParty].ToString() );
                     }
@@ -1887,7 +1887,7 @@ public partial class Contract
                         int numActuallyIterated = World.Instance.AndorParliament[RelatedAndorParty] - 1;
                         if ( numActuallyIterated > 15 )
                             numActuallyIterated = 15;
-                        AddConsequence( ConsequenceType.LoseSeatsInAndorParliament, DoPredictionOnly,
+                        AddConsequence( ConsequenceType.MakeConvincingArgumentsAgainstParty, DoPredictionOnly,
                             Language.Current.GetValue( "AndorPartyType_" + RelatedAndorParty ), numActuallyIterated.ToString(),
                             World.Instance.AndorParliament[RelatedAndorParty].ToString() );
                     }
@@ -1925,7 +1925,7 @@ public partial class Contract
                     } ) );
                     for ( int i = 0; i < nodes.Count; i++ )
                     {
-                        AddConsequence( ConsequenceType.WarshipProductionShiftIncreased, DoPredictionOnly, nodes[i].Owner.Name, nodes[i].Name );
+                        AddConsequence( ConsequenceType.AccelerateWarshipMobilization, DoPredictionOnly, nodes[i].Owner.Name, nodes[i].Name );
                         if ( !DoPredictionOnly )
                             nodes[i].HasDoubledShipConstructionRateForXMonths = 30;
                         DoAttitudeForAndorStyleForeignAid( nodes[i].Owner.Type, 1f, DoPredictionOnly );
@@ -1944,7 +1944,7 @@ public partial class Contract
                         if ( !DoPredictionOnly )
                         {
                             nodes[i].ExtraConstructionProjectType = nodes[i].GetRandomBuildableBuilding( true );
-                            AddConsequence( ConsequenceType.ExtraProjectStarted, DoPredictionOnly,
+                            AddConsequence( ConsequenceType.InvestInInfrastructure, DoPredictionOnly,
                                 nodes[i].Name, nodes[i].ExtraConstructionProjectType.GetData().Name );
                             if ( nodes[i].ExtraConstructionProjectType != NodeBuildingType.None )
                             {
@@ -1956,7 +1956,7 @@ public partial class Contract
                         }
                         else
                         {
-                            AddConsequence( ConsequenceType.ExtraProjectStarted, DoPredictionOnly,
+                            AddConsequence( ConsequenceType.InvestInInfrastructure, DoPredictionOnly,
                                 nodes[i].Name );
                         }
                         DoAttitudeForAndorStyleForeignAid( nodes[i].Owner.Type, 1f, DoPredictionOnly );
@@ -1968,7 +1968,7 @@ public partial class Contract
                         var race = World.Instance.Races[i];
                         if ( !ContractTypeData.Helper_GetIsValidTargetForHelpAcutianWarEffort( race ) )
                             continue;
-                        AddConsequence( ConsequenceType.MustFocusMilitaryOnTargetSkylaxian, DoPredictionOnly, ParentNode.Owner.Name, race.TypeData.Name );
+                        AddConsequence( ConsequenceType.AttackAnotherRace, DoPredictionOnly, ParentNode.Owner.Name, race.TypeData.Name );
                         if ( !DoPredictionOnly )
                             ParentNode.Owner.State.DeclareWarOn( race, RaceActionType.Attack_HydralRequest );
                         DoAttitudeForAndorStyleForeignAid( race.TypeData.Type, 2f, DoPredictionOnly );
@@ -2009,7 +2009,7 @@ public partial class Contract
                     } ) );
                     for ( int i = 0; i < nodes.Count; i++ )
                     {
-                        AddConsequence( ConsequenceType.WarshipProductionShiftIncreased, DoPredictionOnly, nodes[i].Owner.Name, nodes[i].Name );
+                        AddConsequence( ConsequenceType.AccelerateWarshipMobilization, DoPredictionOnly, nodes[i].Owner.Name, nodes[i].Name );
                         if ( !DoPredictionOnly )
                             nodes[i].HasDoubledShipConstructionRateForXMonths += 30;
                         DoAttitudeForAndorStyleForeignAid( nodes[i].Owner.Type, 1.4f, DoPredictionOnly );
@@ -2019,7 +2019,7 @@ public partial class Contract
                     var delayedChoice = World.Instance.FindMetaMapNodeByID( RelatedNodeID );
                     if ( delayedChoice != null )
                     {
-                        AddConsequence( ConsequenceType.TradeBoostedTo, DoPredictionOnly, delayedChoice.Name );
+                        AddConsequence( ConsequenceType.BoostTradeFleetsBetweenPlanets, DoPredictionOnly, delayedChoice.Name );
                         for ( int i = 0; i < World.Instance.TradeRoutes.Count; i++ )
                         {
                             TradeRoute route = World.Instance.TradeRoutes[i];
@@ -2068,7 +2068,7 @@ public partial class Contract
                     World.Instance.DoForPlanets( ( node =>
                     {
                         // Only planets whose owners are not spacefaring receive the distribution.
-                        if ( node.Owner.IsSpacefaring )
+                        if ( node.Owner.State.IsSpacefaring )
                             return;
                         eligibleNodes.Add( node );
                     } ) );
@@ -2113,7 +2113,7 @@ public partial class Contract
                     } ) );
                     for ( int i = 0; i < nodes.Count; i++ )
                     {
-                        AddConsequence( ConsequenceType.WarshipProductionStymied, DoPredictionOnly, nodes[i].Name );
+                        AddConsequence( ConsequenceType.StymieAllWarshipProduction, DoPredictionOnly, nodes[i].Name );
                         if ( !DoPredictionOnly )
                             nodes[i].AllShipProductionShutDownForXMonths = 60;
                     }
@@ -2122,7 +2122,7 @@ public partial class Contract
                     var pacifiedPlanet = World.Instance.FindMetaMapNodeByID( RelatedNodeID );
                     if ( pacifiedPlanet != null )
                     {
-                        AddConsequence( ConsequenceType.AFAPacified, DoPredictionOnly, pacifiedPlanet.Name, pacifiedPlanet.Stockpile[StockpileItemType.AntiFederationDemonstrators].ToString( "0" ) );
+                        AddConsequence( ConsequenceType.AFADemonstratorsNeutralized, DoPredictionOnly, pacifiedPlanet.Name, pacifiedPlanet.Stockpile[StockpileItemType.AntiFederationDemonstrators].ToString( "0" ) );
                         if ( !DoPredictionOnly )
                             pacifiedPlanet.Stockpile[StockpileItemType.AntiFederationDemonstrators] = 0f;
                     }
@@ -2138,7 +2138,7 @@ public partial class Contract
                     } ) );
                     for ( int i = 0; i < nodes.Count; i++ )
                     {
-                        AddConsequence( ConsequenceType.ShipConstructionReducedToQuarter, DoPredictionOnly, nodes[i].Name );
+                        AddConsequence( ConsequenceType.SootheWarlust, DoPredictionOnly, nodes[i].Name );
                         if ( !DoPredictionOnly )
                             nodes[i].ShipConstructionSpeedQuarteredForXMonths = 60;
                     }
@@ -2147,8 +2147,8 @@ public partial class Contract
                     if ( RelatedFirstRace != RaceType.None &&
                             RelatedSecondRace != RaceType.None )
                     {
-                        AddConsequence( ConsequenceType.ConvinceOtherRaceToStop, DoPredictionOnly, RelatedFirstRace.GetData().Name, RelatedSecondRace.GetData().Name );
-                        AddConsequence( ConsequenceType.ConvinceOtherRaceToStop, DoPredictionOnly, RelatedSecondRace.GetData().Name, RelatedFirstRace.GetData().Name );
+                        AddConsequence( ConsequenceType.StopAttacking, DoPredictionOnly, RelatedFirstRace.GetData().Name, RelatedSecondRace.GetData().Name );
+                        AddConsequence( ConsequenceType.StopAttacking, DoPredictionOnly, RelatedSecondRace.GetData().Name, RelatedFirstRace.GetData().Name );
                     }
                     if ( !DoPredictionOnly )
                     {
@@ -2205,12 +2205,12 @@ public partial class Contract
                         // Only the first armada with at least 50 power loses 50.
                         if ( foundOne )
                             return;
-                        if ( stillPotentialArmada.Power >= 50 )
+                        if ( stillPotentialArmada.BasePowerLevel >= 50 )
                         {
                             foundOne = true;
-                            AddConsequence( ConsequenceType.PirateBasePacified, DoPredictionOnly, stillPotentialArmada.GetLocation().Name, stillPotentialArmada.Power.ToString(), ( stillPotentialArmada.Power - 50 ).ToString() );
+                            AddConsequence( ConsequenceType.PacifyPirateBase, DoPredictionOnly, stillPotentialArmada.ParentNode.Name, stillPotentialArmada.BasePowerLevel.ToString(), ( stillPotentialArmada.BasePowerLevel - 50 ).ToString() );
                             if ( !DoPredictionOnly )
-                                stillPotentialArmada.LosePower( 50, true );
+                                stillPotentialArmada.LosePower( 50 );
                         }
                     } ) );
                     break;
@@ -2218,7 +2218,7 @@ public partial class Contract
                     MetaMapNode terraformedPlanet = World.Instance.FindMetaMapNodeByID( RelatedNodeID );
                     if ( terraformedPlanet != null )
                     {
-                        AddConsequence( ConsequenceType.EnvironmentalTerraformingKit, DoPredictionOnly, terraformedPlanet.Owner.Name, terraformedPlanet.Name );
+                        AddConsequence( ConsequenceType.DeployTerraformingKit, DoPredictionOnly, terraformedPlanet.Owner.Name, terraformedPlanet.Name );
                         if ( !DoPredictionOnly )
                         {
                             terraformedPlanet.Buildings[World.Instance.GetTerraformingKitForRace( terraformedPlanet.Owner.Type )]++;
@@ -2231,7 +2231,7 @@ public partial class Contract
                 case ContractType.Andor_DestroyAPirateBase:
                     if ( World.Instance.PirateBases.Count > 0 )
                     {
-                        AddConsequence( ConsequenceType.PirateBaseDestroyedNamed, DoPredictionOnly, World.Instance.PirateBases[0].Race.GetData().Name );
+                        AddConsequence( ConsequenceType.PirateBaseDestroyed, DoPredictionOnly, World.Instance.PirateBases[0].Race.GetData().Name );
                         if ( !DoPredictionOnly )
                         {
                             World.Instance.PirateBases.RemoveAt( 0 );
@@ -2241,15 +2241,15 @@ public partial class Contract
                         int numberLeftToKill = 2;
                         ParentNode.Owner.State.DoForArmadas( delegate ( Armada potentialArmada )
                         {
-                            if ( potentialArmada.Power < 1 )
+                            if ( potentialArmada.BasePowerLevel < 1 )
                                 return;
-                            if ( potentialArmada.IsMoving() )
+                            if ( potentialArmada.IsInTransit )
                                 return;
                             if ( numberLeftToKill <= 0 )
                                 return;
                             numberLeftToKill--;
-                            AddConsequence( ConsequenceType.LostShipsInAttack, DoPredictionOnly, ParentNode.Owner.Name, "" );
-                            potentialArmada.LosePower( potentialArmada.Power, false );
+                            AddConsequence( ConsequenceType.LostShip, DoPredictionOnly, ParentNode.Owner.Name, "" );
+                            potentialArmada.LosePower( potentialArmada.BasePowerLevel );
                         } );
                     }
                     break;
@@ -2272,9 +2272,9 @@ public partial class Contract
                         {
                             // The stockpile is reduced by 15 only for races below 15 that are not
                             // harbouring the disease.
-                            if ( race.IsNotHarboringDisease( RelatedDisease ) &&
+                            if ( !race.GetHasDiseaseAnywhere( RelatedDisease ) &&
                                     race.GetDiseaseStockpile( RelatedDisease ) < 15f )
-                                race.ShiftDiseaseStockpile( CauseOfAlienDiseaseGrowth.VaccinationProgramStarted, -15f, DoPredictionOnly );
+                                race.ShiftDiseaseStockpile( RelatedDisease, -15f, DoPredictionOnly );
                         } );
                     break;
                 case ContractType.Burlust_ChallengePrimeWarlordToDuel:
@@ -2325,7 +2325,7 @@ public partial class Contract
                     }
                     break;
                 case ContractType.CooperativeSpaceOutpostDevelopment:
-                    AddConsequence( ConsequenceType.NewOutpostFriendly, DoPredictionOnly, string.Format( RelatedNodeType.GetData().Name, ParentNode.Owner.Name ) );
+                    AddConsequence( ConsequenceType.NewOutpostConstructed, DoPredictionOnly, string.Format( RelatedNodeType.GetData().Name, ParentNode.Owner.Name ) );
                     if ( !DoPredictionOnly )
                     {
                         // If no nearby node is free, the progress is still reset and no outpost
@@ -2345,7 +2345,7 @@ public partial class Contract
                     break;
                 case ContractType.PersonalSpaceOutpostDevelopment_BlackMarket:
                 case ContractType.PersonalSpaceOutpostDevelopment_AtMyPlanet:
-                    AddConsequence( ConsequenceType.NewOutpostFriendly, DoPredictionOnly, string.Format( RelatedNodeType.GetData().Name, RaceType.None.GetData().Name ) );
+                    AddConsequence( ConsequenceType.NewOutpostConstructed, DoPredictionOnly, string.Format( RelatedNodeType.GetData().Name, RaceType.None.GetData().Name ) );
                     if ( !DoPredictionOnly )
                     {
                         MetaMapNode outpost = ParentNode.GetNearbyNodeToBuildNewOutpost();
@@ -2372,7 +2372,7 @@ public partial class Contract
                 int creditGain = GetCreditRewardAfterCommission();
                 if ( !DoPredictionOnly )
                     World.Instance.Credit += creditGain;
-                AddConsequence( ConsequenceType.CreditGained, DoPredictionOnly, creditGain.ToString() );
+                AddConsequence( ConsequenceType.CreditReward, DoPredictionOnly, creditGain.ToString() );
             }
 
             if ( ClientRace != RaceType.None )
@@ -2387,7 +2387,7 @@ public partial class Contract
                         // influence point.
                         if ( ClientRace == RaceType.Peltian && ParentNode.Owner.Type == RaceType.Peltian )
                         {
-                            AddConsequence( ConsequenceType.ProxyGained, DoPredictionOnly, InfluenceToGainWithClient.ToString() );
+                            AddConsequence( ConsequenceType.PeltianVotingProxies, DoPredictionOnly, InfluenceToGainWithClient.ToString() );
                             if ( !DoPredictionOnly )
                                 ParentNode.PeltianVotingProxies += InfluenceToGainWithClient;
                         }
@@ -2444,10 +2444,10 @@ public partial class Contract
                 RaceState spacefaringRace = ClientRace.GetData().State;
                 if ( spacefaringRace.IsNotSpacefaring )
                 {
-                    AddConsequence( ConsequenceType.SpacefaringGained, DoPredictionOnly, spacefaringRace.TypeData.Name );
+                    AddConsequence( ConsequenceType.BecameSpacefaring, DoPredictionOnly, spacefaringRace.TypeData.Name );
                     if ( !DoPredictionOnly )
                     {
-                        spacefaringRace.DoGainedSpacefaringLogic();
+                        spacefaringRace.DoGainedSpacefaringLogic( false, false, true );
                         RaceAction action = RaceAction.Create( spacefaringRace, RaceActionType.BecomeSpacefaringViaSmuggling );
                         spacefaringRace.PassiveLogAction( action );
                         spacefaringRace.CurrentMilitaryActions.Clear();
@@ -2553,14 +2553,14 @@ public partial class Contract
         // The checks from here down run whatever the outcome.
         if ( TypeData.AddedCreditCostFromMeddling > 0 )
         {
-            AddConsequence( ConsequenceType.AddedCostFromPriorMeddling, DoPredictionOnly,
+            AddConsequence( ConsequenceType.AddedCreditCostFromMeddling, DoPredictionOnly,
                 ParentNode.Owner.NamePlural, TypeData.AddedCreditCostFromMeddling.ToString() );
             if ( !DoPredictionOnly )
                 ParentNode.Owner.State.CreditCostFromPriorMeddling += TypeData.AddedCreditCostFromMeddling;
         }
         if ( TypeData.UsesCreditIncreasesFromPriorTechs )
         {
-            AddConsequence( ConsequenceType.ClientInformedOfTechTheft, DoPredictionOnly,
+            AddConsequence( ConsequenceType.AddedCreditCostFromTechThefts, DoPredictionOnly,
                 ParentNode.Owner.NamePlural, ParentNode.Owner.CreditIncreasePerTechTheft.ToString() );
             if ( !DoPredictionOnly )
                 ParentNode.Owner.State.CreditCostFromPriorTechThefts += ParentNode.Owner.CreditIncreasePerTechTheft;
@@ -2580,7 +2580,7 @@ public partial class Contract
                 else
                     TechTypeExtensionMethods.GetData( RelatedTechType ).GetExpectedTechDispatchDurationWithScientists( ParentNode.Owner.Type, ParentNode.TypeData.Type, out scientistsInPay );
                 if ( scientistsInPay > 0f )
-                    AddConsequence( ConsequenceType.ScientistsInPay, DoPredictionOnly, scientistsInPay.ToString( "0.##" ) );
+                    AddConsequence( ConsequenceType.SpentScientists, DoPredictionOnly, scientistsInPay.ToString( "0.##" ) );
                 if ( !DoPredictionOnly )
                     World.Instance.PlayerContractedScientists -= scientistsInPay;
                 break;
@@ -2591,7 +2591,7 @@ public partial class Contract
                 else
                     RelatedBuildingType.GetData().GetExpectedBuildingDispatchDurationWithConstructionWorkers( ParentNode, out constructionWorkersInPay );
                 if ( constructionWorkersInPay > 0f )
-                    AddConsequence( ConsequenceType.ConstructionWorkersInPay, DoPredictionOnly, constructionWorkersInPay.ToString( "0.##" ) );
+                    AddConsequence( ConsequenceType.SpentConstructionWorkers, DoPredictionOnly, constructionWorkersInPay.ToString( "0.##" ) );
                 if ( !DoPredictionOnly )
                     World.Instance.PlayerContractedConstructionWorkers -= constructionWorkersInPay;
                 break;
@@ -2601,7 +2601,7 @@ public partial class Contract
                 else
                     RelatedNodeType.GetData().GetExpectedBuildingDispatchDurationWithConstructionWorkers( ParentNode, false, out constructionWorkersInPay );
                 if ( constructionWorkersInPay > 0f )
-                    AddConsequence( ConsequenceType.ConstructionWorkersInPay, DoPredictionOnly, constructionWorkersInPay.ToString( "0.##" ) );
+                    AddConsequence( ConsequenceType.SpentConstructionWorkers, DoPredictionOnly, constructionWorkersInPay.ToString( "0.##" ) );
                 if ( !DoPredictionOnly )
                     World.Instance.PlayerContractedConstructionWorkers -= constructionWorkersInPay;
                 break;
@@ -2612,7 +2612,7 @@ public partial class Contract
                 else
                     RelatedNodeType.GetData().GetExpectedBuildingDispatchDurationWithConstructionWorkers( ParentNode, true, out constructionWorkersInPay );
                 if ( constructionWorkersInPay > 0f )
-                    AddConsequence( ConsequenceType.ConstructionWorkersInPay, DoPredictionOnly, constructionWorkersInPay.ToString( "0.##" ) );
+                    AddConsequence( ConsequenceType.SpentConstructionWorkers, DoPredictionOnly, constructionWorkersInPay.ToString( "0.##" ) );
                 if ( !DoPredictionOnly )
                     World.Instance.PlayerContractedConstructionWorkers -= constructionWorkersInPay;
                 break;
@@ -2691,7 +2691,7 @@ public partial class Contract
         if ( World.Instance.CurrentCombat != null && !DoPredictionOnly )
         {
             // This loop starts at None, unlike the dispatch loop, which starts at Acutian.
-            for ( RaceType race = RaceType.None; race < RaceType.MAX_VALUES; race++ )
+            for ( RaceType race = RaceType.None; race < RaceType.Length; race++ )
             {
                 int rescuedPilots = World.Instance.CurrentCombat.PlayerRescuedPilotsByRace[race];
                 if ( rescuedPilots <= 0 )
@@ -2701,7 +2701,7 @@ public partial class Contract
                     continue;
                 if ( race.GetData().State.IsObscuraInvadedRace )
                     continue;
-                AddConsequence( ConsequenceType.PilotsRescued, DoPredictionOnly, rescuedPilots.ToString(), race.GetData().Name );
+                AddConsequence( ConsequenceType.RescuedAndOrKilledPilotsOfRace, DoPredictionOnly, rescuedPilots.ToString(), race.GetData().Name );
                 if ( World.Instance.HomeFleet != null )
                 {
                     int toSecurity = 0;
@@ -2750,17 +2750,17 @@ public partial class Contract
                     World.Instance.HomeFleet.RescuedPilotsByRace[race] += rescuedPilots;
                     if ( toSecurity > 0 )
                     {
-                        AddConsequence( ConsequenceType.PilotsRescuedConvertedToSecurity, DoPredictionOnly, toSecurity.ToString(), race.GetData().Name );
+                        AddConsequence( ConsequenceType.RescuedPilotsJoinedAsSecurity, DoPredictionOnly, toSecurity.ToString(), race.GetData().Name );
                         World.Instance.PlayerContractedSecurity += toSecurity;
                     }
                     if ( toScientists > 0 )
                     {
-                        AddConsequence( ConsequenceType.PilotsRescuedConvertedToScientists, DoPredictionOnly, toScientists.ToString(), race.GetData().Name );
+                        AddConsequence( ConsequenceType.RescuedPilotsJoinedAsScientists, DoPredictionOnly, toScientists.ToString(), race.GetData().Name );
                         World.Instance.PlayerContractedScientists += toScientists;
                     }
                     if ( toWorkers > 0 )
                     {
-                        AddConsequence( ConsequenceType.PilotsRescuedConvertedToWorkers, DoPredictionOnly, toWorkers.ToString(), race.GetData().Name );
+                        AddConsequence( ConsequenceType.RescuedPilotsJoinedAsConstructionWorkers, DoPredictionOnly, toWorkers.ToString(), race.GetData().Name );
                         World.Instance.PlayerContractedConstructionWorkers += toWorkers;
                     }
                 }
@@ -2786,5 +2786,21 @@ public partial class Contract
             if ( ConclusionType == ContractConclusionType.Won )
                 GameMechanicTypeData.DoAfterContractSucccessLogic( wereThereAnyCombats, this.TypeData.IsDispatch );
         }
+    }
+}
+
+/// <summary>
+/// Holds the locals that DoCompletionLogic shares with its ship counter when a smuggle-in mission is
+/// withdrawn from: Process counts the troop transports still in the current combat.
+/// </summary>
+public class Contract_DeliveryHelperDelegate
+{
+    public int numberOfTroopTransports;
+    public bool DoPredictionOnly;
+
+    public void Process( Ship ship )
+    {
+        if ( ship.Design.TypeData.Type == ShipType.TroopShip )
+            numberOfTroopTransports++;
     }
 }

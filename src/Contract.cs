@@ -62,7 +62,7 @@ public partial class Contract
         this.TypeData = Type.GetData();
         this.PreloadAllImages();
     }
-    public static Contract CreateNewOnServerOnly( MetaMapNode ParentNode, ContractType Type, Armada EnemyShip )
+    public static Contract CreateNewOnServerOnly( MetaMapNode ParentNode, ContractType Type, Armada EnemyShip = null )
     {
         // Primary keys come from the world counter on the server. A multiplayer client must
         // instead use the ID it receives, through CreateNewWithExistingID.
@@ -126,7 +126,7 @@ public partial class Contract
         // Saves before version 51 stored this flag as an int, where any positive value counts as
         // true. Later saves store a bool, which takes fewer bytes, so the read width has to follow
         // the version.
-        if ( DeserializingWorldVersion < WorldSerializationVersion.R7AP_WorldSerializationVersion51 )
+        if ( DeserializingWorldVersion < WorldSerializationVersion._81_InfluenceOnSpacefaring )
             toReturn.IsInfluenceLostWithAllSpacefaring = InputBuffer.ReadInt32() > 0;
         else
             toReturn.IsInfluenceLostWithAllSpacefaring = InputBuffer.ReadBool();
@@ -134,7 +134,7 @@ public partial class Contract
         toReturn.InfluenceToLoseWithHonorable = InputBuffer.ReadInt32();
         // Saves before version 28 hold an extra int at this position. It must be consumed even
         // though nothing uses it.
-        if ( DeserializingWorldVersion < WorldSerializationVersion.R7AP_WorldSerializationVersion28 )
+        if ( DeserializingWorldVersion < WorldSerializationVersion._58_GoodbyeHullTechStealsAndPilotTypes )
             InputBuffer.ReadInt32(); //pop nothing
         toReturn.RelatedTechType = (TechType)InputBuffer.ReadInt32();
         toReturn.RelatedBuildingType = (NodeBuildingType)InputBuffer.ReadInt32();
@@ -148,65 +148,65 @@ public partial class Contract
         toReturn.RelatedDisease = (DiseaseType)InputBuffer.ReadInt32();
         toReturn.RelatedEvidenceType = (EvidenceType)InputBuffer.ReadInt32();
         // This is the second int that saves before version 28 stored and that is now skipped.
-        if ( DeserializingWorldVersion < WorldSerializationVersion.R7AP_WorldSerializationVersion28 )
+        if ( DeserializingWorldVersion < WorldSerializationVersion._58_GoodbyeHullTechStealsAndPilotTypes )
             InputBuffer.ReadInt32(); //pop nothing
         toReturn.RelatedBribeType = (BribeType)InputBuffer.ReadInt32();
         // Each block below is guarded by the version in which its fields first appeared. Older
         // saves leave those fields at their defaults, such as zero, false or the -1 node IDs.
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.R7AP_WorldSerializationVersion2 )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._32 )
         {
             toReturn.RelatedNumber1 = InputBuffer.ReadInt32();
-            if ( DeserializingWorldVersion >= WorldSerializationVersion.R7AP_WorldSerializationVersion66 )
+            if ( DeserializingWorldVersion >= WorldSerializationVersion._96_HiringEngineers )
                 toReturn.RelatedNumber2 = InputBuffer.ReadInt32();
         }
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.R7AP_WorldSerializationVersion3 )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._33 )
         {
             // Before version 105 credit and month counts were stored as ints. Each is widened into
             // the float field, so a stored 3 loads as 3.0.
-            if ( DeserializingWorldVersion < WorldSerializationVersion.R7AP_WorldSerializationVersion105 )
+            if ( DeserializingWorldVersion < WorldSerializationVersion._135_ScienceAndConstructionGoonsMadeFloat )
                 toReturn.DispatchCreditGained = InputBuffer.ReadInt32();
             else
                 toReturn.DispatchCreditGained = InputBuffer.ReadFloat();
-            if ( DeserializingWorldVersion >= WorldSerializationVersion.R7AP_WorldSerializationVersion77 )
+            if ( DeserializingWorldVersion >= WorldSerializationVersion._107_FloatAttitudeAndInfluence )
                 toReturn.DispatchInfluenceGained = InputBuffer.ReadFloat();
             else
                 toReturn.DispatchInfluenceGained = InputBuffer.ReadInt32();
             toReturn.DispatchInfluenceFactor = (InfluenceFactorType)InputBuffer.ReadInt32();
             toReturn.DispatchClientResourcesGained = InputBuffer.ReadInt32();
             toReturn.DispatchPlayerResourcesGained = InputBuffer.ReadInt32();
-            if ( DeserializingWorldVersion < WorldSerializationVersion.R7AP_WorldSerializationVersion105 )
+            if ( DeserializingWorldVersion < WorldSerializationVersion._135_ScienceAndConstructionGoonsMadeFloat )
                 toReturn.DispatchMonthsElapsed = InputBuffer.ReadInt32();
             else
                 toReturn.DispatchMonthsElapsed = InputBuffer.ReadFloat();
         }
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.R7AP_WorldSerializationVersion8 )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._38 )
         {
             toReturn.RelatedNodeType = (MetaMapNodeType)InputBuffer.ReadInt32();
             toReturn.DispatchSpaceJunkRemoved = InputBuffer.ReadInt32();
             toReturn.DispatchUnusableLandConverted = InputBuffer.ReadInt32();
         }
 
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.R7AP_WorldSerializationVersion15 )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._45_CancellableDispatches )
             toReturn.DispatchHasBeenCancelled = InputBuffer.ReadBool();
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.R7AP_WorldSerializationVersion22 )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._52_MonthsSavedByGoons )
         {
-            if ( DeserializingWorldVersion < WorldSerializationVersion.R7AP_WorldSerializationVersion105 )
+            if ( DeserializingWorldVersion < WorldSerializationVersion._135_ScienceAndConstructionGoonsMadeFloat )
                 toReturn.DispatchMonthsAlreadyElapsedAtBeginningOfDispatch = InputBuffer.ReadInt32();
             else
                 toReturn.DispatchMonthsAlreadyElapsedAtBeginningOfDispatch = InputBuffer.ReadFloat();
         }
 
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.R7AP_WorldSerializationVersion59 )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._89_DispatchRCIGained )
         {
-            if ( DeserializingWorldVersion < WorldSerializationVersion.R7AP_WorldSerializationVersion105 )
+            if ( DeserializingWorldVersion < WorldSerializationVersion._135_ScienceAndConstructionGoonsMadeFloat )
                 toReturn.DispatchRCIGained = InputBuffer.ReadInt32();
             else
                 toReturn.DispatchRCIGained = InputBuffer.ReadFloat();
             toReturn.DispatchInfluenceLostWithOtherRacesFactor = (InfluenceFactorType)InputBuffer.ReadInt32();
         }
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.R7AP_WorldSerializationVersion65 )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._95_DispatchAttitudeShift )
         {
-            if ( DeserializingWorldVersion >= WorldSerializationVersion.R7AP_WorldSerializationVersion77 )
+            if ( DeserializingWorldVersion >= WorldSerializationVersion._107_FloatAttitudeAndInfluence )
             {
                 toReturn.DispatchAttitudeShiftFromClientToRelated = InputBuffer.ReadFloat();
                 toReturn.DispatchAttitudeShiftFromRelatedToClient = InputBuffer.ReadFloat();
@@ -220,10 +220,10 @@ public partial class Contract
 
         // Versions 96 to 104 wrote one extra int here that is no longer used. It is read and
         // dropped only to keep the read position aligned.
-        if (DeserializingWorldVersion >= WorldSerializationVersion.R7AP_WorldSerializationVersion96 && DeserializingWorldVersion < WorldSerializationVersion.R7AP_WorldSerializationVersion105)
+        if (DeserializingWorldVersion >= WorldSerializationVersion._126_DispatchDaysElapsed && DeserializingWorldVersion < WorldSerializationVersion._135_ScienceAndConstructionGoonsMadeFloat)
             InputBuffer.ReadInt32();
 
-        if (DeserializingWorldVersion >= WorldSerializationVersion.R7AP_WorldSerializationVersion105)
+        if (DeserializingWorldVersion >= WorldSerializationVersion._135_ScienceAndConstructionGoonsMadeFloat)
             toReturn.DispatchGoonsToSpend = InputBuffer.ReadFloat ();
         
         bool HasEnemyArmada = InputBuffer.ReadBool();
@@ -232,14 +232,14 @@ public partial class Contract
 
         // Quests were only written from version 53 on. In older saves no presence flag exists
         // here, so reading one would consume the next field.
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.R7AP_WorldSerializationVersion53 )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._83_QuestSerialization )
         {
             bool HasQuest = InputBuffer.ReadBool();
             if ( HasQuest )
                 toReturn.RelatedQuest = Quest.DeserializeFrom( InputBuffer, IsLoadingFromNetwork, DeserializingWorldVersion );
         }
 
-        if (DeserializingWorldVersion >= WorldSerializationVersion.R7AP_WorldSerializationVersion59)
+        if (DeserializingWorldVersion >= WorldSerializationVersion._89_DispatchRCIGained)
         {
             // The count is read from the stream rather than taken from RaceType.Length. Entries
             // past RaceType.Length are read and discarded so the buffer stays aligned, and races
@@ -247,7 +247,7 @@ public partial class Contract
             int iRaceTypeLength = InputBuffer.ReadInt32();
             // Before version 77 these losses were stored as ints, and from version 77 as floats.
             // The width must match the save version or every later read shifts.
-            if (DeserializingWorldVersion >= WorldSerializationVersion.R7AP_WorldSerializationVersion77)
+            if (DeserializingWorldVersion >= WorldSerializationVersion._107_FloatAttitudeAndInfluence)
             {
                 for (int i = 0; i < iRaceTypeLength; i++)
                 {

@@ -18,7 +18,7 @@ public partial class ContractTypeData
     {
         // This adds every race except those listed to RequiresRace, skipping any that are already
         // present so no race appears twice.
-        for (RaceType race = RaceType.Acutian; race <= RaceType.Last; race++)
+        for (RaceType race = RaceType.Acutian; race < RaceType.Length; race++)
             if (!ZenmevelArrayMethods.Contains(types, race))
                 if (!this.RequiresRace.Contains(race))
                     this.RequiresRace.Add(race);
@@ -35,7 +35,7 @@ public partial class ContractTypeData
             return;
         HasInitialized = true;
         ContractTypeData cat;
-        for (ContractType contractType = ContractType.None; contractType <= ContractType.Last; contractType++)
+        for (ContractType contractType = ContractType.None; contractType < ContractType.Length; contractType++)
         {
             cat = new ContractTypeData(contractType);
             Lookup[(int)contractType] = cat;
@@ -145,7 +145,7 @@ public partial class ContractTypeData
         switch (Node.Owner.Type)
         {
             case RaceType.Skylaxian:
-                for (PoliticalIssueType i = PoliticalIssueType.ProWar; i <= PoliticalIssueType.Last; i++)
+                for (PoliticalIssueType i = PoliticalIssueType.ProWar; i < PoliticalIssueType.Length; i++)
                 {
                     // A Skylaxian cost scales by each flagged issue's support fraction. Decreasing
                     // issues use the complement: with support at 0.7, a decreasing issue
@@ -170,7 +170,7 @@ public partial class ContractTypeData
                 }
                 break;
             case RaceType.Evuck:
-                for (EvuckCouncilMemberDisposition i = EvuckCouncilMemberDisposition.Warmonger; i <= EvuckCouncilMemberDisposition.Last; i++)
+                for (EvuckCouncilMemberDisposition i = EvuckCouncilMemberDisposition.Warmonger; i < EvuckCouncilMemberDisposition.Length; i++)
                 {
                     if (this.CreditCostChangesWithEvuckDisposition[i] == 0)
                         continue;
@@ -192,7 +192,7 @@ public partial class ContractTypeData
                 if (this.AppliesBoarinePriorityAfterMin)
                     break;
                 if (Node.BoarineRegent != null)
-                    for (BoarineRegentPriority i = BoarineRegentPriority.Defense; i <= BoarineRegentPriority.Last; i++)
+                    for (BoarineRegentPriority i = BoarineRegentPriority.Defense; i < BoarineRegentPriority.Length; i++)
                     {
                         if (Node.BoarineRegent.BoarinePriority != i)
                             continue;
@@ -300,14 +300,9 @@ public partial class ContractTypeData
                 int raiderCount = 0;
                 raceData.DoForArmadas(delegate (Armada armada)
                 {
-                    if (!armada.IsArmedOnlyWithIntelligenceAgents && armada.Set.ImportantPeople.Count == 0)
-                    {
-                        // Only armadas that carry something other than intelligence agents and
-                        // carry no important people count as raiders. Both the armada's own army
-                        // and the army it is attacking add to the count.
-                        raiderCount += armada.Set.ArmySize;
-                        raiderCount += armada.ArmyToAttack.ArmySize;
-                    }
+                    // Each armada on a raiding priority counts as one raider.
+                    if (armada.CurrentPriority == ShipPriorityType.Raiding)
+                        raiderCount++;
                 });
                 // With no qualifying armadas, raiderCount is 0, so the price drops to
                 // CreditMinimum after the floor.
@@ -439,9 +434,9 @@ public partial class ContractTypeData
                         else
                         {
                             if (race.CurrentAlliance != AllianceType.IndependentProtectorate)
-                                sumOfMulitpliers += raceData.GetMadMultiplierAgainstRace(race.Type, Engine_Universal.PermanentQualityDatabase.GetQuality("HelpAcutianWarEffort_DefaultMultiplier").IntValue);
+                                sumOfMulitpliers += raceData.GetMadMultiplierAgainstRace(race.TypeData.Type, Engine_Universal.PermanentQualityDatabase.GetQuality("HelpAcutianWarEffort_DefaultMultiplier").IntValue);
                             else
-                                sumOfMulitpliers += raceData.GetHappyMultiplierAgainstRace(race.Type, Engine_Universal.PermanentQualityDatabase.GetQuality("HelpAcutianWarEffort_DefaultMultiplier").IntValue);
+                                sumOfMulitpliers += raceData.GetHappyMultiplierAgainstRace(race.TypeData.Type, Engine_Universal.PermanentQualityDatabase.GetQuality("HelpAcutianWarEffort_DefaultMultiplier").IntValue);
                         }
                     });
                 // The sum is floored at 1 so that an empty or low total of other races'
@@ -601,7 +596,7 @@ public partial class ContractTypeData
                 if (!this.AppliesBoarinePriorityAfterMin)
                     break;
                 if (Node.BoarineRegent != null)
-                    for (BoarineRegentPriority i = BoarineRegentPriority.Defense; i <= BoarineRegentPriority.Last; i++)
+                    for (BoarineRegentPriority i = BoarineRegentPriority.Defense; i < BoarineRegentPriority.Length; i++)
                     {
                         if (Node.BoarineRegent.BoarinePriority != i)
                             continue;
@@ -681,5 +676,38 @@ public partial class ContractTypeData
                 return true;
             }
         return false;
+    }
+}
+
+/// <summary>
+/// Named tuning values that are the same in every game (the permanent qualities), read by name
+/// where contract prices are worked out.
+/// </summary>
+public static class Engine_Universal
+{
+    public static class PermanentQualityDatabase
+    {
+        private static readonly Dictionary<string, Quality> Qualities = new Dictionary<string, Quality>
+        {
+            { "HowMuchAMadVsYouCountsForThoraxianFederationJoinCost", new Quality( 10 ) },
+            { "AcutianWarEffort_OFFENSIVE_ONLY_IREALLYWANTYOUTOKNOWTHIS_DEFAULTSFALSE_MAKESAITTRUE", new Quality( 0 ) },
+            { "HelpAcutianWarEffort_DefaultMultiplier", new Quality( 10 ) }
+        };
+
+        public static Quality GetQuality( string Name )
+        {
+            return Qualities[Name];
+        }
+    }
+
+    public class Quality
+    {
+        public readonly int IntValue;
+        public bool BoolValue { get { return IntValue != 0; } }
+
+        public Quality( int IntValue )
+        {
+            this.IntValue = IntValue;
+        }
     }
 }

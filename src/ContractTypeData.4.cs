@@ -6,7 +6,7 @@ public partial class ContractTypeData
         RaceState foundItem = null;
         World.Instance.DoForRacesMeeting(null, delegate(RaceState race)
         {
-            return false;
+            if (foundItem == null && Helper_GetIsValidTargetForHelpAcutianWarEffort(race)) foundItem = race;
         });
         return foundItem;
     }

@@ -400,12 +400,12 @@ public partial class ContractTypeData
                 break;
             case ContractType.BoostTradeFleetsBetweenPlanets:
                 bool anyFound = false;
-                planet.DoForTradeRoutes( delegate ( MetaMapNode connectedPlanet )
+                planet.DoForTradeRoutes( delegate ( TradeRoute Route, MetaMapNode connectedPlanet, PlanetRawResourceType IncomingResource, PlanetRawResourceType OutgoingResource )
                 {
-                    if ( ( connectedPlanet.Type == MetaMapNodeType.Planet || connectedPlanet.Type == MetaMapNodeType.HomePlanet ) && connectedPlanet.Owner == ParentNode.Owner )
+                    if ( ( connectedPlanet.TypeData.Type == MetaMapNodeType.RacialHomeworld || connectedPlanet.TypeData.Type == MetaMapNodeType.RacialHomeworld ) && connectedPlanet.Owner == ParentNode.Owner )
                         anyFound = true;
 
-                    return false;
+                    return ProcessorDelegateReturnType.Continue;
                 } );
                 if ( !anyFound ) //not valid if they have no trade routes with a planet you own
                     return false;
@@ -430,7 +430,7 @@ public partial class ContractTypeData
                 NodeBuildingType kitTypeToUse = World.Instance.GetTerraformingKitForRace(planet.Owner.Type);
                 // Only building types from SolarShield up to EnumEnd are scanned, so any kit
                 // listed before SolarShield is not seen.
-                for ( NodeBuildingType i = NodeBuildingType.SolarShield; i < NodeBuildingType.EnumEnd; i++ )
+                for ( NodeBuildingType i = NodeBuildingType.SolarShield; i < NodeBuildingType.Length; i++ )
                 {
                     if ( !i.GetData().IsTerraformingKit )
                         continue; //don't care about this

@@ -36,7 +36,7 @@ public partial class ContractTypeData
                 if (ParentNode.Owner.Type == Item.Type)
                     InvalidityReasons.Add(AbilityUseResultType.CV_UnspecifiedBlocking);
 
-                if (ParentNode.Owner.State.CurrentAlliance != FederationType.None && ParentNode.Owner.State.CurrentAlliance == Item.State.CurrentAlliance)
+                if (ParentNode.Owner.State.CurrentAlliance != AllianceType.None && ParentNode.Owner.State.CurrentAlliance == Item.State.CurrentAlliance)
                     InvalidityReasons.Add(AbilityUseResultType.CV_PlantFalseEvidenceOfInternationalConspiracy_SameAlliance);
 
                 break;
@@ -295,7 +295,7 @@ public partial class ContractTypeData
                 if (Item == ParentNode.Owner)
                     InvalidityReasons.Add(AbilityUseResultType.CV_UnspecifiedBlocking);
                 
-                if (ParentNode.Owner.State.CurrentAlliance != FederationType.None && ParentNode.Owner.State.CurrentAlliance == Item.State.CurrentAlliance)
+                if (ParentNode.Owner.State.CurrentAlliance != AllianceType.None && ParentNode.Owner.State.CurrentAlliance == Item.State.CurrentAlliance)
                     InvalidityReasons.Add(AbilityUseResultType.CV_AttackPlanetaryDefensiveArmadasWithHelp_TargetIsInSameAllianceAsClient);
                 
                 // Each military contract has its own threshold. This one blocks at -49, while
@@ -312,7 +312,7 @@ public partial class ContractTypeData
                 if (Item == ParentNode.Owner)
                     InvalidityReasons.Add(AbilityUseResultType.CV_UnspecifiedBlocking);
                 
-                if (ParentNode.Owner.State.CurrentAlliance != FederationType.None && ParentNode.Owner.State.CurrentAlliance == Item.State.CurrentAlliance)
+                if (ParentNode.Owner.State.CurrentAlliance != AllianceType.None && ParentNode.Owner.State.CurrentAlliance == Item.State.CurrentAlliance)
                     InvalidityReasons.Add(AbilityUseResultType.CV_AssistOrbitalBombardment_TargetIsInSameAllianceAsClient);
                 
                 if (Item.IsHonorable)
@@ -347,7 +347,7 @@ public partial class ContractTypeData
 
                 // This is blocked only when both races belong to alliances and those alliances
                 // differ. If either race is unaligned, the check passes.
-                if (ParentNode.Owner.State.CurrentAlliance != FederationType.None && Item.State.CurrentAlliance != FederationType.None
+                if (ParentNode.Owner.State.CurrentAlliance != AllianceType.None && Item.State.CurrentAlliance != AllianceType.None
                     && ParentNode.Owner.State.CurrentAlliance != Item.State.CurrentAlliance)
                     InvalidityReasons.Add(AbilityUseResultType.CV_AttitudeDispatch_Increase_TargetIsInDifferentAllianceThanClient);
 
@@ -362,7 +362,7 @@ public partial class ContractTypeData
 
                 // Unlike the Increase case, this only blocks when both races share the same real
                 // alliance.
-                if (ParentNode.Owner.State.CurrentAlliance != FederationType.None && ParentNode.Owner.State.CurrentAlliance == Item.State.CurrentAlliance)
+                if (ParentNode.Owner.State.CurrentAlliance != AllianceType.None && ParentNode.Owner.State.CurrentAlliance == Item.State.CurrentAlliance)
                     InvalidityReasons.Add(AbilityUseResultType.CV_AttitudeDispatch_Decrease_TargetIsInSameAllianceAsClient);
 
                 break;
@@ -374,7 +374,7 @@ public partial class ContractTypeData
                 if (Item == ParentNode.Owner)
                     InvalidityReasons.Add(AbilityUseResultType.CV_UnspecifiedBlocking);
 
-                if (ParentNode.Owner.State.CurrentAlliance != FederationType.None && ParentNode.Owner.State.CurrentAlliance == Item.State.CurrentAlliance)
+                if (ParentNode.Owner.State.CurrentAlliance != AllianceType.None && ParentNode.Owner.State.CurrentAlliance == Item.State.CurrentAlliance)
                     InvalidityReasons.Add(AbilityUseResultType.CV_MustBeFriendlyTowards_InSameAlliance);
 
                 // The attitude checked is the owner's view of the target. Exactly 0 is allowed
@@ -452,7 +452,7 @@ public partial class ContractTypeData
 
     /// <summary>
     /// For vaccine contracts, a disease qualifies only if some tech prevents it and there is at
-    /// least one infected planet whose owner race's Product is that tech.
+    /// least one infected planet whose owner race does not know that tech yet.
     /// </summary>
     public bool GetIsDiseaseSelectionValidForDisplay(MetaMapNode ParentNode, DiseaseTypeData Item)
     {
@@ -470,7 +470,7 @@ public partial class ContractTypeData
                 World.Instance.DoForPlanets(
                     delegate (MetaMapNode Node)
                     {
-                        if (Node.Infected[Item.Type] == true && Node.OwnerRace.Product == Item.PreventedBy)
+                        if (Node.CurrentDisease == Item.Type && !Node.Owner.State.ResearchedTechs.Contains(Item.PreventedBy))
                             foundIt = true;
                     });
 

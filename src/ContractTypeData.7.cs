@@ -5,14 +5,8 @@ using System;
 /// player, or shown greyed out with a localized explanation. One instance describes one contract
 /// type; the two readonly fields are the only per-type inputs that change the outcome.
 /// </summary>
-public class ContractTypeData
+public partial class ContractTypeData
 {
-    public readonly ContractType Type;
-    /// <summary>
-    /// Read only for CV_RequiresValidRaceSelection. When true, that reason keeps the contract
-    /// visible with an explanation instead of hiding it.
-    /// </summary>
-    public readonly bool ShouldShowDespiteLackOfVisibleFirstRelatedRaceOptions;
     /// <summary>
     /// Returns true when the contract must not be displayed at all, and false when it stays
     /// visible. The out parameter is always assigned before any return, as C# requires. When

@@ -15,7 +15,7 @@ public partial class ContractTypeData
     private readonly static List<AbilityUseResultType> tempStatic_WhyThisIsInvalidList = new List<AbilityUseResultType>();
     public void WriteInvalidityReasonsToBuffer(MetaMapNode ParentNode, MetaMapNodeType RelatedNodeType, NodeBuildingType RelatedBuildingType,
         TechType RelatedTechType, RaceType RelatedFirstRaceType, 
-        ZenmevelCharacterBuffer buffer, ContractCategory InterfaceCategoryIfAny, int InfluenceRequired, List<AbilityUseResultType> invalidityReasons, bool SuppressHeader)
+        ZenmevelCharacterBuffer buffer, ContractCategory InterfaceCategoryIfAny, int InfluenceRequired, List<AbilityUseResultType> invalidityReasons, bool SuppressHeader = false)
     {
         // With SuppressHeader set, the numbered lines go straight into the buffer, which lets a
         // caller add them under a header it has already written.
@@ -290,10 +290,10 @@ public partial class ContractTypeData
                         {
                             string priorityList = "";
                             List<BoarineRegentPriority> OkOnes = new List<BoarineRegentPriority>();
-                            // This loop depends on the enum values from Defense through Technology
+                            // This loop depends on the enum values from Defense up to Length
                             // being contiguous. A priority counts as suitable when its credit-cost
                             // change is non-zero.
-                            for (BoarineRegentPriority brp = BoarineRegentPriority.Defense; brp <= BoarineRegentPriority.Technology; brp++)
+                            for (BoarineRegentPriority brp = BoarineRegentPriority.Defense; brp < BoarineRegentPriority.Length; brp++)
                             {
                                 if (this.CreditCostChangesWithBoarinePriority[brp] == 0)
                                     continue;
@@ -328,10 +328,10 @@ public partial class ContractTypeData
                         {
                             string industryList = "";
                             List<AcutianIndustryType> OkOnes = new List<AcutianIndustryType>();
-                            // This loop assumes the enum values from Transportation through
-                            // IntelligenceSupport are contiguous. An industry qualifies when its
+                            // This loop assumes the enum values from Transportation up to
+                            // Length are contiguous. An industry qualifies when its
                             // base credit cost is non-zero.
-                            for (AcutianIndustryType brp = AcutianIndustryType.Transportation; brp <= AcutianIndustryType.IntelligenceSupport; brp++)
+                            for (AcutianIndustryType brp = AcutianIndustryType.Transportation; brp < AcutianIndustryType.Length; brp++)
                             {
                                 if (this.AcutianBaseCreditCosts[brp] == 0)
                                     continue;

@@ -2,173 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-public enum ContractType
-{
-	None = 0,
-	Normal = 1,
-	CaptureScienceOutpost = 101,
-	CaptureManufacturingOutpost = 102,
-	DestroyMilitaryOutpost = 103,
-	GiftOutpost = 104,
-	DeliverSpacefaringTech = 106,
-	DefendYourselfFromAFAFleet = 107,
-	FindAndDestroyPirateBaseWithHelp = 108,
-	ActuallyAttackPirateBase = 109,
-	HelpDefendAgainstInvaderArmadas_NonPlayerPlanet = 110,
-	HelpInvaderArmadasWithAttack = 111,
-	AttackAFAOnFederationPlanet = 112,
-	AttackAFAOnNonFederationPlanet = 113,
-	Skylaxian_PacifyAFADemonstrators = 114,
-	DefendYourselfFromAssassinFleet = 115,
-	RaidPlanetForShipDesign_DeprecatedDoNotRemove = 116,
-	GiftShipDesign_DeprecatedDoNotRemove = 117,
-	BuyInformant = 118,
-	HelpResearchVaccine = 119,
-	HireBioTerrorists = 120,
-	DefendPlanetFromSplinterFaction = 121,
-	BoostScientificResearch = 122,
-	Skylaxian_VoteToJoinExistingFederation = 123,
-	Skylaxian_AttackAnotherRace = 124,
-	Skylaxian_StopAttacking = 125,
-	Skylaxian_DestroyPirateBase = 126,
-	Skylaxian_ConvinceOtherRaceToJoinFederation = 127,
-	Skylaxian_SenatorialElectionRecall = 128,
-	Skylaxian_AccelerateWarshipMobilization = 129,
-	Skylaxian_PrioritizeTheEnvironment = 130,
-	Skylaxian_Industrialize = 131,
-	Skylaxian_InvestInMedicine = 132,
-	Skylaxian_CrackDownOnCrime = 133,
-	Skylaxian_HugeTaxBreaks = 134,
-	Skylaxian_ShareTechWithOtherRace = 135,
-	BoostOutpostAndBuildingConstruction = 136,
-	HireSaboteurs = 137,
-	RepairOutpost = 138,
-	HireSaboteursAgainstMoonColony = 139,
-	Skylaxian_ColonizeMoon = 140,
-	Skylaxian_BrokerTradeRoute = 141,
-	Skylaxian_BreakOffTradeRoute = 142,
-	Skylaxian_ImposeTariffAgainstPlanet = 143,
-	Skylaxian_EliminateTariffAgainstPlanet = 144,
-	Skylaxian_CreateFederationWithOtherRace = 145,
-	Skylaxian_InvestInInfrastructure = 146,
-	RaidTraderConvoy = 147,
-	GiftRawResources = 148,
-	RaidPlanetForTechnology = 149,
-	GiftTechnology = 150,
-	AssassinateHiveQueen = 151,
-	Thoraxian_PrioritizeTheEnvironment = 152,
-	Thoraxian_Industrialize = 153,
-	Thoraxian_PrioritizeWorkerHealth = 154,
-	Thoraxian_PrioritizeProductionOfWorkers = 155,
-	Thoraxian_PrioritizeInfrastructureExpansion = 156,
-	Thoraxian_AccelerateWarshipMobilization = 157,
-	Thoraxian_ColonizeMoon = 158,
-	Thoraxian_AttackAnotherRace = 159,
-	Thoraxian_StopAttacking = 160,
-	Thoraxian_DestroyPirateBase = 161,
-	Thoraxian_RecallRaidShips = 162,
-	Thoraxian_BrokerTradeRoute = 163,
-	Thoraxian_BreakOffTradeRoute = 164,
-	Thoraxian_ImposeTariffAgainstPlanet = 165,
-	Thoraxian_EliminateTariffAgainstPlanet = 166,
-	Thoraxian_JoinExistingFederation = 167,
-	AssassinateEvuckCouncilMember = 168,
-	PlantFalseEvidenceOfInternationalConspiracy = 169,
-	RaidPirateConvoyForLootWithHelp = 170,
-	AssassinateBoarineRegent = 171,
-	SubvertRelationsBetweenRaces = 172,
-	EncourageRelationsBetweenRaces = 173,
-	Acutian_PacifyAFADemonstrators = 174,
-	HelpAcutianWarEffort = 175,
-	PacifyDistantAFADemonstrators = 176,
-	PacifyPirateBase = 177,
-	DeployTerraformingKit = 178,
-	Andor_DestroyAPirateBase = 179,
-	Burlust_ChallengePrimeWarlordToDuel = 180,
-	Burlust_ChallengeFirstNonPrimeWarlordToDuel = 181,
-	Burlust_ChallengeSecondNonPrimeWarlordToDuel = 182,
-	Burlust_BlackmailPrimaryWarlord = 183,
-	Burlust_BlackmailFirstNonPrimeWarlord = 184,
-	Burlust_BlackmailSecondNonPrimeWarlord = 185,
-	Burlust_HandOverIncriminatingEvidenceToPrimeWarlord = 186,
-	Burlust_HandOverIncriminatingEvidenceToFirstNonPrimeWarlord = 187,
-	Burlust_HandOverIncriminatingEvidenceToSecondNonPrimeWarlord = 188,
-	Burlust_PutInAWordWithYourBossFirstNonPrime = 189,
-	Burlust_PutInAWordWithYourBossSecondNonPrime = 190,
-	Burlust_ConvinceToJoinStrongFederation = 191,
-	Burlust_CreateStrongFederation = 192,
-	Burlust_PressureToJoinFederation = 193,
-	Evuck_BuyBlackmailAgainstBurlusts = 194,
-	Burlust_BuyGossip = 195,
-	Burlust_HireBurlustSpies = 196,
-	Peltian_CreateFederationForSafety = 197,
-	SearchNearbyIceBeltForHydralTechnology = 198,
-	ActualFight_SearchNearbyIceBeltForHydralTechnology = 199,
-	SearchNearbyAsteroidBeltForHydralTechnology = 200,
-	BuyHydralTech = 201,
-	LaunchPlanetcrackerAtPlanet = 202,
-	MineUncolonizedMoon_NotPlayerOwned = 203,
-	CooperativeResearchTechnology = 204,
-	CooperativeSpaceOutpostDevelopment = 205,
-	PropertyDevelopment_NotPlayerOwned = 206,
-	HarvestSpaceJunk_NotPlayerOwned = 207,
-	ExpandUsableLandArea_NotPlayerOwned = 208,
-	AssistWithArmadaConstruction = 209,
-	TacticalSupportForResistanceFighters = 210,
-	HireSecurity_AtBlackMarket = 211,
-	HireScientists_AtBlackMarket = 212,
-	HireConstructionWorkers_AtBlackMarket = 213,
-	BuyHydralTech_Weapons = 214,
-	BuyHydralTech_Offensive = 215,
-	BuyHydralTech_Operations = 216,
-	BuyHydralTech_SpecialAbility = 217,
-	SellPrisoners = 218,
-	Skylaxian_PrisonerExchange = 219,
-	Peltian_PrisonerExchange = 220,
-	Skylaxian_ReleasePrisoners = 221,
-	DefendOutpost = 222,
-	RCIDispatch_Economy_Positive = 223,
-	RCIDispatch_Environment_Positive = 224,
-	RCIDispatch_Medical_Positive = 225,
-	RCIDispatch_PublicOrder_Positive = 226,
-	Quest_SpacefaringThroughDestruction = 227,
-	Quest_DeliverTerraformingSpecs = 228,
-	AttitudeDispatch_Increase = 229,
-	AttitudeDispatch_Decrease = 230,
-	DeprecatedDoNotRemove_HireEngineers = 231,
-	Skylaxian_PressureToJoinFederationDueToOverwhelmingAttacks = 232,
-	Skylaxian_JoinFederationDueToDesperatePublicOrder = 233,
-	Peltian_JoinFederationDueToDesperatePublicOrder = 234,
-	Acutian_JoinFederationDueToDesperateEconomy = 235,
-	Burlust_JoinFederationDueToDesperateEconomy = 236,
-	Andor_JoinFederationDueToDesperateEnvironmental = 237,
-	Boarine_JoinFederationDueToDesperateEnvironmental = 238,
-	Evuck_JoinFederationDueToDesperateMedical = 239,
-	Thoraxian_JoinFederationDueToDesperateMedical = 240,
-	HireDiplomat = 241,
-	FireDiplomat = 242,
-	SupportGroundInvasion = 243,
-	ExpandUsableLandArea_PlayerOwned = 244,
-	HelpDefendAgainstInvaderArmadas_PlayerPlanet = 245,
-	Evuck_InviteIntoFederationWhenMilitarilySupreme = 246,
-	Acutian_InviteIntoFederationWhenMilitarilySupreme = 247,
-	Boarine_InviteIntoFederationWhenMilitarilySupreme = 248,
-	Skylaxian_InviteIntoFederationWhenMilitarilySupreme = 249,
-	Andor_InviteIntoFederationWhenMilitarilySupreme = 250,
-	Peltian_InviteIntoFederationWhenMilitarilySupreme = 251,
-	MineUncolonizedMoon_AtMyPlanet = 252,
-	RCIDispatch_Economy_Negative = 253,
-	RCIDispatch_Environment_Negative = 254,
-	RCIDispatch_Medical_Negative = 255,
-	RCIDispatch_PublicOrder_Negative = 256,
-	HarvestSpaceJunk_PlayerOwned = 257,
-	Skylaxian_DenounceRace = 258,
-	Skylaxian_LaudRace = 259,
-	PropertyDevelopment_PlayerOwned = 260,
-	PersonalSpaceOutpostDevelopment_AtMyPlanet = 261,
-	PersonalResearchTechnology_AtMyPlanet = 262
-}
-
 public partial class ContractTypeData
 {
 	public List<AbilityUseResultType> CheckForInvalidatingReasons(MetaMapNode Node, RaceType Race1, RaceType Race2, int RelatedNodeID, AndorPartyType AndorParty, int InfluenceRequired, bool IsForAddingToContractsWindow)
@@ -376,14 +209,14 @@ public partial class ContractTypeData
 		}
 
 		// Outsourcing needs two things: the player must hold an outpost of that type that can be
-		// outsourced, and no node anywhere may already carry an outsourced contract that produces
+		// outsourced, and no node anywhere may already carry an outsourced contract that needs
 		// that outpost type. Only one outsourcing per outpost type can run at a time.
 		if(RequiresOutsourcingType != MetaMapNodeType.None)
 		{
 			if (!World.Instance.GetDoesPlayerHaveOutsourceableOutpostOfType(RequiresOutsourcingType)) tempStatic_WhyThisIsInvalidList.Add(AbilityUseResultType.CV_RequiresOutsourceablePlayerOutpost);
 			if (World.Instance.GetDoesAnyNodeMeet((MetaMapNode node) =>
 			{
-				return node.OutsourcedContract != null && node.OutsourcedContract.TypeData.NewOutpostType == RequiresOutsourcingType;
+				return node.OutsourcedContract != null && node.OutsourcedContract.TypeData.RequiresOutsourcingType == RequiresOutsourcingType;
 			})) tempStatic_WhyThisIsInvalidList.Add(AbilityUseResultType.CV_ThatOutsourcingNeedIsAlreadyBeingMet);
 		}
 
@@ -856,7 +689,7 @@ public partial class ContractTypeData
 					// A route needs another owned planet where both races rate each other at 60 or
 					// more, and the two ends must not both be science outposts or both be
 					// manufacturing outposts. It also needs a third race that rates both sides
-					// above 0, has a free economy and does not follow an introvert doctrine.
+					// above 0, is not anti-trade and whose navy is not set only to defend its own planets.
 					bool foundAnyPotentialTradeRoutes = false;
 					World.Instance.DoForPlanets((MetaMapNode potentialNode) =>
 					{
@@ -865,8 +698,8 @@ public partial class ContractTypeData
 							if (potentialNode.Owner.Type == RaceType.None) return;
 							if (potentialNode.Owner.State.GetAttitude(Node.Owner.Type) < 60) return;
 							if (Node.Owner.State.GetAttitude(potentialNode.Owner.Type) < 60) return;
-							if (Node.TypeData.IsScienceOutpost && potentialNode.TypeData.IsScienceOutpost) return;
-							if (Node.TypeData.IsManufacturingOutpost && potentialNode.TypeData.IsManufacturingOutpost) return;
+							if (Node.TypeData.Type == MetaMapNodeType.ScienceOutpost && potentialNode.TypeData.Type == MetaMapNodeType.ScienceOutpost) return;
+							if (Node.TypeData.Type == MetaMapNodeType.ManufacturingOutpost && potentialNode.TypeData.Type == MetaMapNodeType.ManufacturingOutpost) return;
 							for(RaceType otherRace = RaceType.Acutian; otherRace < RaceType.Length; otherRace++)
 							{
 								// The node's own race may act as the third race only when the
@@ -875,8 +708,8 @@ public partial class ContractTypeData
 								if(otherRace == potentialNode.Owner.Type) continue;
 								if(RaceTypeExtensionMethods.GetData(otherRace).State.GetAttitude(Node.Owner.Type) <= 0) continue;
 								if(RaceTypeExtensionMethods.GetData(otherRace).State.GetAttitude(potentialNode.Owner.Type) <= 0) continue;
-								if(RaceTypeExtensionMethods.GetData(otherRace).State.CurrentEconomyType != EconomyType.Free) continue;
-								if(RaceTypeExtensionMethods.GetData(otherRace).State.DefensiveDoctrine == DefensiveDoctrineType.Introvert) continue;
+								if(RaceTypeExtensionMethods.GetData(otherRace).IsAntiTrade) continue;
+								if(RaceTypeExtensionMethods.GetData(otherRace).State.CurrentNavalPriority == NavyPriorityType.DefendPlanets) continue;
 								foundAnyPotentialTradeRoutes = true;
 								break;
 							}
@@ -893,9 +726,8 @@ public partial class ContractTypeData
 						if (potentialNode != Node)
 						{
 							if (potentialNode.Owner.Type == RaceType.None) return;
-							// A route effectiveness below 1 toward the other planet's race counts
-							// as an existing route that can be broken off.
-							if (Node.GetRouteEffectiveness(potentialNode.Owner.Type) >= 1f) return;
+							// Only an existing route to the other planet can be broken off.
+							if (!Node.GetMayBreakTradeRouteWith(potentialNode)) return;
 							foundAnyPotentialTradeRoutes = true;
 						}
 					});
@@ -910,10 +742,9 @@ public partial class ContractTypeData
 						if (potentialNode != Node)
 						{
 							if (potentialNode.Owner.Type == RaceType.None) return;
-							// A remaining tariff count of 0 or more means that race is already
-							// tariffed, so only a count below 0 leaves a route open to a new
-							// tariff. The eliminate check uses the opposite test.
-							if (Node.MonthsOfRemainingTariffedFor_byRace_IncludingSavedOnes(potentialNode.Owner.Type) >= 0) return;
+							// Only a route to the other planet without a tariff yet is open to a
+							// new tariff. The eliminate check needs a tariff in place.
+							if (!Node.GetMayAddTariffAgainst(potentialNode)) return;
 							foundAnyPotentialTradeRoutes = true;
 						}
 					});
@@ -928,7 +759,7 @@ public partial class ContractTypeData
 						if (potentialNode != Node)
 						{
 							if (potentialNode.Owner.Type == RaceType.None) return;
-							if (Node.MonthsOfRemainingTariffedFor_byRace_IncludingSavedOnes(potentialNode.Owner.Type) < 0) return;
+							if (!Node.GetMayLiftTariffAgainst(potentialNode)) return;
 							foundAnyPotentialTradeRoutes = true;
 						}
 					});
@@ -1063,15 +894,15 @@ public partial class ContractTypeData
 			case ContractType.Thoraxian_RecallRaidShips:
 				{
 					// Recalling raid ships needs raid behaviour that is not already suppressed and
-					// at least one owned armada set to raid or pillage. Armadas with no owner race
+					// at least one owned armada set to raid. Armadas with no owner race
 					// are skipped.
 					if (Node.Owner.State.SuppressRaidBehaviorForXMonths > 0) tempStatic_WhyThisIsInvalidList.Add(AbilityUseResultType.CV_RaidBehaviorAlreadySuppressed);
 					bool foundRaider = false;
 					Node.Owner.State.DoForArmadas((Armada tempArmada) =>
 					{
-						if (tempArmada.OwnerRace == null) return;
-						if (tempArmada.OwnerRace.Type == RaceType.None) return;
-						if (tempArmada.BehaviorType != ArmadaBehaviorType.Raid && tempArmada.BehaviorType != ArmadaBehaviorType.Pillage) return;
+						if (tempArmada.ParentNode.Owner == null) return;
+						if (tempArmada.ParentNode.Owner.Type == RaceType.None) return;
+						if (tempArmada.CurrentPriority != ShipPriorityType.Raiding) return;
 						foundRaider = true;
 					});
 					if (!foundRaider) tempStatic_WhyThisIsInvalidList.Add(AbilityUseResultType.CV_NoRaidingShips);
@@ -1223,9 +1054,10 @@ public partial class ContractTypeData
 				int otherRacesInFed = 0;
 				World.Instance.DoForRacesMeeting(null, (rState) =>
 				{
-					// This counts living federation members other than the owner and the Burlusts.
+					// This counts living federation members other than the owner, the Burlusts and the
+					// Peltians.
 					// More than one of them blocks the contract.
-					if (rState.GetIsStillAlive(true) && rState.TypeData.Type != Node.Owner.Type && rState.TypeData.Type != RaceType.Burlust && rState.TypeData.Type != rState.TypeData.PeltID && rState.CurrentAlliance == AllianceType.Federation) otherRacesInFed++;
+					if (rState.GetIsStillAlive(true) && rState.TypeData.Type != Node.Owner.Type && rState.TypeData.Type != RaceType.Burlust && rState.TypeData.Type != RaceType.Peltian && rState.CurrentAlliance == AllianceType.Federation) otherRacesInFed++;
 				});
 				if (otherRacesInFed > 1) tempStatic_WhyThisIsInvalidList.Add(AbilityUseResultType.CV_RequiresNoMoreThanOneNonStrongRaceInFederation);
 				Node.Owner.State.GetCanJoinFederation(tempStatic_WhyThisIsInvalidList, InfluenceRequired, IsDirectPlayerAction);

@@ -86,8 +86,8 @@ public class CustomAxisData
     }
     public static void CheckStatusForKeyBind( CustomAxis Type, KeyBind Bind, int AxisNoiseCancelingIndex )
     {
-        // Keeps None and OutOfBounds from being used as indexes.
-        if ( Type <= CustomAxis.None || Type >= CustomAxis.OutOfBounds )
+        // Keeps None and Length from being used as indexes.
+        if ( Type <= CustomAxis.None || Type >= CustomAxis.Length )
             return;
         if ( Lookup == null )
             return; //an occasional crash during build
@@ -140,9 +140,9 @@ public class CustomAxisData
     }
 
     /// <summary>
-    /// Indexed by (int)CustomAxis, with one slot for every value below OutOfBounds.
+    /// Indexed by (int)CustomAxis, with one slot for every value below Length.
     /// </summary>
-    public static CustomAxisData[] Lookup = new CustomAxisData[(int)CustomAxis.OutOfBounds];
+    public static CustomAxisData[] Lookup = new CustomAxisData[(int)CustomAxis.Length];
     /// <summary>
     /// Also creates the None entry. Needs Language.Current for the labels and the internal lookup
     /// for the axis data.
@@ -150,7 +150,7 @@ public class CustomAxisData
     public static void Initialize()
     {
         CustomAxisData NewData = null;
-        for ( CustomAxis Type = CustomAxis.None; Type < CustomAxis.OutOfBounds; Type++ )
+        for ( CustomAxis Type = CustomAxis.None; Type < CustomAxis.Length; Type++ )
         {
             NewData = new CustomAxisData( Type );
             Lookup[(int)Type] = NewData;
@@ -203,11 +203,11 @@ public class CustomAxisInternalData
     /// <summary>
     /// Indexed by (int)CustomAxisInternal.
     /// </summary>
-    public static CustomAxisInternalData[] Lookup = new CustomAxisInternalData[(int)CustomAxis.OutOfBounds];
+    public static CustomAxisInternalData[] Lookup = new CustomAxisInternalData[(int)CustomAxisInternal.Length];
     public static void Initialize()
     {
         CustomAxisInternalData NewData = null;
-        for ( CustomAxisInternal Type = CustomAxisInternal.None; Type < CustomAxisInternal.OutOfBounds; Type++ )
+        for ( CustomAxisInternal Type = CustomAxisInternal.None; Type < CustomAxisInternal.Length; Type++ )
         {
             NewData = new CustomAxisInternalData( Type );
             Lookup[(int)Type] = NewData;
@@ -219,7 +219,7 @@ public class CustomAxisInternalData
         CustomAxisInternalData InternalAxis = null;
         // Starts after None, which has no axis to read.
         for ( CustomAxisInternal Type = CustomAxisInternal.Horizontal;
-                Type < CustomAxisInternal.OutOfBounds; Type++ )
+                Type < CustomAxisInternal.Length; Type++ )
         {
             InternalAxis = Lookup[(int)Type];
             if ( InternalAxis != null )

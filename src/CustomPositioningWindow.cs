@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -568,4 +568,14 @@ public partial class Cutscene {
 	public static GameImage LoadImageRaw( string TextureLookupName, int SideLength, TextureWrapMode WrapMode ) {
 		return Game.Instance.LoadImage( TextureLookupName, SideLength, CompressionType.None, WrapMode );
 	}
+
+	/// <summary>
+	/// Wraps the frames loaded from AnimatorPath in an animator with the default timings.
+	/// </summary>
+	public static GameImageAnimator LoadAnimator( string AnimatorPath, List<GameImage> Images, bool IsGlobal ) {
+		GameImageAnimator Animator = GameImageAnimator.GetNextFree( IsGlobal );
+		Animator.BaseImageName = AnimatorPath;
+		Animator.AssignImageList( Images );
+		return Animator;
+	}
 }

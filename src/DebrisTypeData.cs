@@ -57,6 +57,12 @@ public class DebrisTypeData
 	public readonly SpaceJunkSize SpaceJunkSize; //only valid if IsSpaceJunk is true!
 	public readonly RaceType RelatedRace = RaceType.None;
 	public readonly int CountOfRelatedRace = 0;
+	/// <summary>
+	/// How far from ships and from other debris a new piece is seeded. Both follow the radius set
+	/// in the constructor: ships keep 300 plus the radius clear, other debris twice the radius.
+	/// </summary>
+	public readonly int MinDistFromShips;
+	public readonly int MinDistFromDebris;
 	
 	/// <summary>
 	/// Builds the fixed data for one type; every enum value up to and including Length needs a case
@@ -641,6 +647,9 @@ public class DebrisTypeData
 				RemovedIfOutsidePlayArea = true;
 				RotationSpeedRadiansMax = 0.17453294f;
 			}
+			
+			MinDistFromShips = 300 + Radius;
+			MinDistFromDebris = Radius * 2;
 			
 			// The size passed here is the same value the radius was derived from, so image and
 			// collision size stay matched.

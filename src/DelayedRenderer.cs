@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zenmevel.Universal;
 using UnityEngine;
 
 /// <summary>
@@ -527,12 +526,12 @@ public class DelayedRenderer
 			if ( UseDrawMeshNow )
 			{
 				// Skipping, rather than stopping, lets the loop reach the later immediate layers.
-				if ( Layer > DrawLayer.End_of_Instant_Drawings )
+				if ( Layer > DrawLayer.DivisorBelowWhichSprite9PartsAndVectorBatchesCannotBeUsed )
 					continue;
 			}
 			else
 			{
-				if ( Layer < DrawLayer.End_of_Instant_Drawings )
+				if ( Layer < DrawLayer.DivisorBelowWhichSprite9PartsAndVectorBatchesCannotBeUsed )
 					return; //ends when we finish itme stuff
 			}
 
@@ -549,7 +548,7 @@ public class DelayedRenderer
 					sp9Part.RenderUseDrawMeshNow( CurrentZIndex );
 					CurrentZIndex--;
 				}
-				if ( Layer < DrawLayer.End_of_Instant_Drawings )
+				if ( Layer < DrawLayer.DivisorBelowWhichSprite9PartsAndVectorBatchesCannotBeUsed )
 					Game.Instance.DebugText = "Sprite9Parts at layer " + Layer + " -- these will flicker!";
 			}
 			CurrentRenderQueue++;
@@ -561,7 +560,7 @@ public class DelayedRenderer
 					RenderVectorLineBatchViaDrawMeshNow( vectorBatch, CurrentZIndex );
 					CurrentZIndex--;
 				}
-				if ( Layer < DrawLayer.End_of_Instant_Drawings )
+				if ( Layer < DrawLayer.DivisorBelowWhichSprite9PartsAndVectorBatchesCannotBeUsed )
 					Game.Instance.DebugText = "LineBatches at layer " + Layer + " -- these will flicker!";
 			}
 

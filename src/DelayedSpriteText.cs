@@ -109,6 +109,7 @@ public class DelayedSpriteText
         
         //make sure that the pixel - uv map is always up to date
         if ( !this.sprite.hasEverSetPixelToUV ) this.sprite.SetPixelToUV();
+        this.sprite.RecordDrawn( this.X, this.Y );
         
     
         //These two have basically identical code,

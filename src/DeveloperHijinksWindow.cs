@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using Lidgren.Network;
 using Steamworks;
 using UnityEngine;
 using System.Diagnostics;
@@ -78,9 +77,9 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow
 			MetaMapNode node = World.Instance.GetHomeFleetDockedNode( false, false );
 			if ( node == null ) return;
 
-			// The upper bound is exclusive, so AlienBioTech and every type after it get nothing;
-			// only Cesium up to the type before it receive 100000.
-			for ( PlanetRawResourceType type = PlanetRawResourceType.Cesium; type < PlanetRawResourceType.AlienBioTech; type++ )
+			// The upper bound is exclusive, so every real type from Cesium on
+			// receives 100000.
+			for ( PlanetRawResourceType type = PlanetRawResourceType.Cesium; type < PlanetRawResourceType.Length; type++ )
 			{
 				node.AddToStoredResourceAmount( type, 100000 );
 			}
@@ -124,7 +123,7 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow
 		{
 			BeginRow();
 			List<RaceType> raceList = new List<RaceType>();
-			for ( RaceType type = RaceType.Acutian; type < RaceType.Z_END; type++ )
+			for ( RaceType type = RaceType.Acutian; type < RaceType.Length; type++ )
 				raceList.Add( type );
 			ZenmevelSingleSelectDropdown<RaceType> maxAttitudeSelect = this.AddSingleSelect<RaceType>( 200, 26, raceList );
 			maxAttitudeSelect.SetSelectionToFirstItemIfCurrentlyNull();
@@ -148,7 +147,7 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow
 		{
 			BeginRow();
 			List<RaceType> raceList = new List<RaceType>();
-			for ( RaceType type = RaceType.Acutian; type < RaceType.Z_END; type++ )
+			for ( RaceType type = RaceType.Acutian; type < RaceType.Length; type++ )
 				raceList.Add( type );
 			ZenmevelSingleSelectDropdown<RaceType> maxAttitudeSelect = this.AddSingleSelect<RaceType>( 200, 26, raceList );
 			maxAttitudeSelect.SetSelectionToFirstItemIfCurrentlyNull();
@@ -171,7 +170,7 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow
 		{
 			BeginRow();
 			List<RaceType> raceList = new List<RaceType>();
-			for ( RaceType type = RaceType.Acutian; type < RaceType.Z_END; type++ )
+			for ( RaceType type = RaceType.Acutian; type < RaceType.Length; type++ )
 				raceList.Add( type );
 			ZenmevelSingleSelectDropdown<RaceType> switchDockedOwnerSelect = this.AddSingleSelect<RaceType>( 200, 26, raceList );
 			switchDockedOwnerSelect.SetSelectionToFirstItemIfCurrentlyNull();
@@ -192,7 +191,7 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow
 		{
 			BeginRow();
 			List<NodeBuildingType> buildingList = new List<NodeBuildingType>();
-			for ( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType.Z_END; type++ )
+			for ( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType.Length; type++ )
 				buildingList.Add( type );
 			// Sorted by enum name so the dropdown is alphabetical rather than in declaration
 			// order.
@@ -221,7 +220,7 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow
 		{
 			BeginRow();
 			List<NodeEventType> eventList = new List<NodeEventType>();
-			for ( NodeEventType type = NodeEventType.PatritotismRises; type < NodeEventType.Z_END; type++ )
+			for ( NodeEventType type = NodeEventType.PatritotismRises; type < NodeEventType.Length; type++ )
 				eventList.Add( type );
 			eventList.Sort( delegate ( NodeEventType Left, NodeEventType Right )
 			{
@@ -248,7 +247,7 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow
 		{
 			BeginRow();
 			List<DiseaseType> diseaseList = new List<DiseaseType>();
-			for ( DiseaseType type = DiseaseType.MaggotPox; type < DiseaseType.Z_END; type++ )
+			for ( DiseaseType type = DiseaseType.MaggotPox; type < DiseaseType.Length; type++ )
 				diseaseList.Add( type );
 			diseaseList.Sort( delegate ( DiseaseType Left, DiseaseType Right )
 			{
@@ -325,7 +324,7 @@ public class DeveloperHijinksWindow : AbstractZenmevelWindow
 		{
 			// Completes the first unfinished achievement in enum order and stops; once all are
 			// done the press does nothing.
-			for ( AchievementType type = AchievementType.OPCombatDifficulty; type < AchievementType.Z_END; type++ )
+			for ( AchievementType type = AchievementType.OPCombatDifficulty; type < AchievementType.Length; type++ )
 			{
 				if ( !Achievement.GetIsAlreadyComplete( type ) )
 				{

@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using Ionic.Zip;
-using Zenmevel.Universal;
-using Zenmevel.HyperCore.Universal;
-using Zenmevel.HyperCore.Unity;
 
 public class DiseaseTypeData {
     public readonly DiseaseType Type;
@@ -610,7 +606,7 @@ public class QueuedAbilityUse {
                             if ( !NoResponseNeeded ) {
                                 this.IsWaitingOnResponseFromServer = true;
                             }
-                            NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_NotifyOfClientRequestingAbilityUse, Result.ToString() );
+                            NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_RequestAbilityUse, Result.ToString() );
                         } finally {
                             ZenmevelSerializationBuffer.ReleaseTemporaryBuffer();
                         }

@@ -93,6 +93,7 @@ public enum DrawLayer {
     GUI_LoadingScreenImages,
     DebugText,
     GUI_MessagesWindow,
+    UnitLayer_01,
 
     /// <summary>
     /// Length stays last so it equals the layer count.

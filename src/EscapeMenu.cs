@@ -174,7 +174,7 @@ public class EscapeMenu : AbstractZenmevelWindow
 	}
 	
 	private static bool GetShouldNotShow() {
-		bool shouldNotShow = Game.Instance.RunStatus == RunStatus.NoGameLoaded || Game.Instance.CurrentMultiStageProcess != MultiStageProcessType.None;
+		bool shouldNotShow = Game.Instance.RunStatus == RunStatus.GameStart || Game.Instance.CurrentMultiStageProcess != MultiStageProcessType.None;
 		return shouldNotShow;
 	}
 	
@@ -326,7 +326,7 @@ public class EscapeMenu : AbstractZenmevelWindow
 		// exit ability runs.
 		NetworkClientWrapper.Instance.ShutDown(ExitToOS);
 		NetworkServerWrapper.Instance.ShutDown(ExitToOS);
-		QueuedAbilityUse obj = QueuedAbilityUse.Create(ExitToOS ? AbilityType.ExitToOS : AbilityType.ExitToMainMenu);
+		QueuedAbilityUse obj = QueuedAbilityUse.Create(ExitToOS ? AbilityType.QuitGameAndExitToOS : AbilityType.QuitGame);
 		Game.Instance.CancelAllQueuedAbilityUses();
 		Game.Instance.QueueAbilityUse(obj);
 	}

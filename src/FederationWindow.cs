@@ -424,7 +424,7 @@ public class FederationWindow : AbstractZenmevelWindow
                     {
                         //Now process the race's actual contracts
                         ContractType contractType = ContractType.SurpriseAttackFleet;
-                        for (; contractType < ContractType.COUNT; contractType++)
+                        for (; contractType < ContractType.Length; contractType++)
                         {
                             if (isFed)
                             {
@@ -448,7 +448,7 @@ public class FederationWindow : AbstractZenmevelWindow
                         }
 
                         //Now we handle all the other races to get contracts that require that
-                        for (RaceType otherRace = RaceType.Acutian; otherRace < RaceType.COUNT; otherRace++)
+                        for (RaceType otherRace = RaceType.Acutian; otherRace < RaceType.Length; otherRace++)
                         {
                             if (otherRace == race) //can't convince them to join themselves to the fed!
                                 continue;
@@ -456,7 +456,7 @@ public class FederationWindow : AbstractZenmevelWindow
                                 continue; //no point in this race trying to join the federation
 
                             contractType = ContractType.SurpriseAttackFleet;
-                            for (; contractType < ContractType.COUNT; contractType++)
+                            for (; contractType < ContractType.Length; contractType++)
                             {
                                 if (isFed)
                                 {

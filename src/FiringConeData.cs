@@ -6,7 +6,6 @@ using UnityEngine;
 using BigInteger = System.Numerics.BigInteger;
 
 using System.Net.Sockets;
-using Zenmevel.Universal;
 
 #region FiringConeExtensionMethods
 public static class FiringConeExtensionMethods

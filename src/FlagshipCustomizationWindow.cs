@@ -141,7 +141,7 @@ public class FlagshipCustomizationWindow : AbstractZenmevelWindow
             // Starts after None, so None is never offered as a swap-in choice. Direct fire weapons
             // and abilities with no flagship type are left out, as are abilities the player has
             // not unlocked.
-            for (ShipSystemType i = ShipSystemType.SingleBulletWeak; i < ShipSystemType.MAX; i++)
+            for (ShipSystemType i = ShipSystemType.SingleBulletWeak; i < ShipSystemType.Length; i++)
             {
                 switch (i.GetData().FlagshipAbilityType)
                 {
@@ -255,7 +255,7 @@ public class FlagshipCustomizationWindow : AbstractZenmevelWindow
 
 
         //Do disallowed-for-swaps
-        for (ShipSystemType i = ShipSystemType.None; i < ShipSystemType.MAX; i++)
+        for (ShipSystemType i = ShipSystemType.None; i < ShipSystemType.Length; i++)
         {
             World.Instance.HomeFleet.DisallowedForSwapIn[i] = false;
             if ( !DisallowedForSwapInToggles.GetItems().Contains(i) )
@@ -359,7 +359,7 @@ public class FlagshipCustomizationWindow : AbstractZenmevelWindow
 
         //This fills the specialAbilities with all ship abilities that the player has unlocked
         specialAbilities.Clear();
-        for (ShipSystemType i = ShipSystemType.SingleBulletWeak; i < ShipSystemType.MAX; i++)
+        for (ShipSystemType i = ShipSystemType.SingleBulletWeak; i < ShipSystemType.Length; i++)
         {
             if (i.GetData().FlagshipAbilityType != RelevantAbilityType)
                 continue;

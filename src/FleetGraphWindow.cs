@@ -3,10 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Zenmevel.Universal;
-using Zenmevel.HotM.EarthGUI;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.External;
 
 /// <summary>
 /// Singleton window that charts each race's historical fleet data as one line series, on the scale

@@ -23,6 +23,21 @@ public class Flock {
 	public bool IsHuntingPlayer;
 
     public readonly List<FlockOrder> QueuedOrders = new List<FlockOrder>();
+    /// <summary>
+    /// Set by the side-wide AI each frame from the flock's current target, and by the orbital
+    /// bomber override. Not saved: it is rebuilt on the next frame.
+    /// </summary>
+    public Flock TargetFlockAtTimeOfLastAttackOrder;
+    /// <summary>
+    /// The standing order the side-wide AI gave this flock when it sent it after the player. Not
+    /// saved.
+    /// </summary>
+    public SquadronOrder CurrentOrder = SquadronOrder.None;
+    /// <summary>
+    /// Set once the side-wide AI has sent this flock after the player or the player's bomber. Not
+    /// saved.
+    /// </summary>
+    public bool AlertedToPlayerPresence;
 
 
     public readonly ZenmevelCharacterBuffer debugAILog = new ZenmevelCharacterBuffer();
@@ -442,19 +457,19 @@ public class Flock {
             }
         }
 
-        if ( World.DoProfilingLevel >= ProfilingLevel.Medium ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ReevaluateAIOrders: get current valid order" );
+        if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ReevaluateAIOrders: get current valid order" );
         // This also removes invalid orders from the front of the queue as a side effect.
         FlockOrder first = GetCurrentValidOrder();
-        if ( World.DoProfilingLevel >= ProfilingLevel.Medium ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ReevaluateAIOrders: get current valid order" );
+        if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ReevaluateAIOrders: get current valid order" );
 
-        if ( World.DoProfilingLevel >= ProfilingLevel.Medium ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ReevaluateAIOrders: get effective ship ai type" );
+        if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ReevaluateAIOrders: get effective ship ai type" );
         // The switch works on the effective behavior, which may differ from Behavior, for example
         // when attackers are restrained.
         FlockBehaviorType shipAIType = CalculateFlockBehavior();
-        if ( World.DoProfilingLevel >= ProfilingLevel.Medium ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ReevaluateAIOrders: get effective ship ai type" );
+        if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ReevaluateAIOrders: get effective ship ai type" );
 
         if (Game.Instance.DebugOutputOn) debugAILog.Add(":switch=").Add(shipAIType.ToString());
-        if ( World.DoProfilingLevel >= ProfilingLevel.Medium ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ReevaluateAIOrders: ShipAIType." + shipAIType );
+        if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ReevaluateAIOrders: ShipAIType." + shipAIType );
         switch ( shipAIType ) {
             case FlockBehaviorType.None:
                 //no movement
@@ -517,7 +532,7 @@ public class Flock {
 
                 if ( needToBreakWander ) {
                     // The lead's race is recorded as alerted once. The list never gets duplicates.
-                    if ( leadShip.Design.CreatedByRace != RaceGenerationType.None &&
+                    if ( leadShip.Design.CreatedByRace != RaceType.None &&
                          !Combat.RacesAlerted.Contains( leadShip.Design.CreatedByRace ) )
                         Combat.RacesAlerted.Add( leadShip.Design.CreatedByRace );
                     Behavior = FlockBehaviorType.Attacker;
@@ -917,7 +932,7 @@ public class Flock {
                 QueueOrder( moveOut );
                 break;
         }
-        if ( World.DoProfilingLevel >= ProfilingLevel.Medium ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ReevaluateAIOrders: ShipAIType." + shipAIType );
+        if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ReevaluateAIOrders: ShipAIType." + shipAIType );
         if (Game.Instance.DebugOutputOn) debugAILog.Add(":end");
     }//ReevaluateAIOrders
 
@@ -1043,7 +1058,7 @@ public class Flock {
                                                  Ship alphaShip;
                                                  if ( flock.CalculateFlockBehavior() == FlockBehaviorType.Buddy ) {
                                                      if ( flock.AIRelatedPoint != ZenmevelPoint.ZeroZeroPoint ) {
-                                                         if ( flock.AIRelatedPoint.GetDistanceTo( Point ) <= 900 ) {
+                                                         if ( flock.AIRelatedPoint.GetDistanceTo( Point, false ) <= 900 ) {
                                                              foundSomethingTooClose = true;
                                                              return;
                                                          }
@@ -1062,12 +1077,12 @@ public class Flock {
                                                  if ( other != null ) {
                                                      if ( other.RelatedPoint != ZenmevelPoint.ZeroZeroPoint ) {
                                                          if ( otherLead.Design.TypeData.IsFlagshipType ) {
-                                                             if ( other.RelatedPoint.GetDistanceTo( Point ) <= 1200 ) {
+                                                             if ( other.RelatedPoint.GetDistanceTo( Point, false ) <= 1200 ) {
                                                                  foundSomethingTooClose = true;
                                                                  return;
                                                              }
                                                          } else {
-                                                             if ( other.RelatedPoint.GetDistanceTo( Point ) <= 900 ) {
+                                                             if ( other.RelatedPoint.GetDistanceTo( Point, false ) <= 900 ) {
                                                                  foundSomethingTooClose = true;
                                                                  return;
                                                              }
@@ -1199,6 +1214,83 @@ public class Flock {
         return toReturn;
     }
 
+    /// <summary>
+    /// Where the flock is: its lead ship's location, or the combat centre for an empty flock.
+    /// </summary>
+    public Vector2 WorldLocation {
+        get {
+            Ship leadShip = GetLeadShip();
+            if ( leadShip == null ) return Configuration.CombatCenter.ToVector2();
+            return leadShip.WorldLocation;
+        }
+    }
+    /// <summary>
+    /// The ship this flock is going after: its current combat target, or with
+    /// IncludeQueuedAttackOrder also the target of its current attack order. Null when there is
+    /// none or it is gone.
+    /// </summary>
+    public Ship GetFindTargetO( bool IncludeQueuedAttackOrder ) {
+        if ( CombatTargetID >= 0 ) {
+            Ship target = Combat.GetShipByID( CombatTargetID );
+            if ( target != null ) return target;
+        }
+        if ( !IncludeQueuedAttackOrder ) return null;
+        FlockOrder order = GetCurrentValidOrder();
+        if ( order == null || order.TypeData.Type != FlockOrderType.Attack ) return null;
+        return Combat.GetShipByID( order.RelatedShipID );
+    }
+    /// <summary>
+    /// Makes the flock guard the lead ship of the nearest flock that is not friendly to its side.
+    /// With no such flock the guard target is cleared.
+    /// </summary>
+    public void SetTargetToGuardToClosestNonAlly() {
+        Ship leadShip = GetLeadShip();
+        this.AIRelatedShipID = -1;
+        if ( leadShip == null ) return;
+        int bestDistance = -1;
+        Combat.DoForFlocks( delegate( Flock otherFlock ) {
+            if ( otherFlock == this ) return;
+            if ( otherFlock.Side.GetIsFriendlyTowards( this.Side ) ) return;
+            Ship otherLead = otherFlock.GetLeadShip();
+            if ( otherLead == null || otherLead.Design.TypeData.NeverRenders || otherLead.IsCompletelyHiddenAndDisabled ) return;
+            int distance = leadShip.GetDistanceTo( otherLead );
+            if ( bestDistance != -1 && distance >= bestDistance ) return;
+            bestDistance = distance;
+            this.AIRelatedShipID = otherLead.PrimaryKeyID;
+        } );
+    }
+    /// <summary>
+    /// Makes the flock guard its own lead ship.
+    /// </summary>
+    public void SetTargetToGuardToSelf() {
+        Ship leadShip = GetLeadShip();
+        this.AIRelatedShipID = leadShip == null ? -1 : leadShip.PrimaryKeyID;
+    }
+    /// <summary>
+    /// Moves the whole flock so that its lead sits Radius away from Center, keeping every ship's
+    /// offset from the lead. The lead goes out along the line from the combat centre through
+    /// Center, or from the player ship when AwayFromPlayer is set; a lead already on that line's
+    /// start keeps its own heading instead. With OnlyIfCloser, a lead already Radius or more away
+    /// stays put.
+    /// </summary>
+    public void SertForwardBySizeToRadius( Vector2 Center, int Radius, bool OnlyIfCloser, bool AwayFromPlayer ) {
+        Ship leadShip = GetLeadShip();
+        if ( leadShip == null || Radius <= 0 ) return;
+        if ( OnlyIfCloser && leadShip.WorldLocation.GetDistanceTo( Center, true ) >= Radius ) return;
+        Vector2 from = Configuration.CombatCenter.ToVector2();
+        if ( AwayFromPlayer && Combat.PlayerShip != null && Combat.PlayerShip != leadShip )
+            from = Combat.PlayerShip.WorldLocation;
+        float angleDegrees;
+        if ( from.x == Center.x && from.y == Center.y )
+            angleDegrees = Mat.RadiansToDegrees( (float)leadShip.CurrentAngleRadians );
+        else
+            angleDegrees = from.GetAngleToDegrees( Center.ToZenmevelPoint() );
+        Vector2 newLeadLocation = Center.GetPointAtAngleAndDistance( angleDegrees, Radius ).ToVector2();
+        Vector2 shift = newLeadLocation - leadShip.WorldLocation;
+        for ( int i = 0; i < Ships.Count; i++ )
+            Ships[ i ].SetWorldLocation( Ships[ i ].WorldLocation + shift );
+    }
+
     public delegate void ProcessorDelegate( Flock Item );
     public void DoForShips( Ship.ProcessorDelegate Processor ) {
         for ( int i = 0; i < Ships.Count; i++ ) {
@@ -1291,3 +1383,12 @@ public class Flock {
         }
     }
 }//Flock class
+/// <summary>
+/// The standing orders the side-wide AI gives a flock it sends after the player.
+/// </summary>
+public enum SquadronOrder {
+    None,
+    Defend,
+    AttackMove,
+    AttackFull
+}

@@ -17,6 +17,18 @@ public enum FlockBehaviorType
 	PerimeterGuard,
 	CowardlyFlight,
 	StayAwayFromThePlayer,
+	DoNothingUnlessAttackedDontShootBack,
+	FormationFighting,
+	Normal,
+	Aggressor,
+	Defensive,
+	FleetDefenseFormation,
+	AssaultCarrierPlay,
+	Blitzer,
+	StrategicAssaultCarrier,
+	BeamCarrierPlay,
+	ScenarioRush,
+	BlitzCarrierPlay,
 	/// <summary>
 	/// Sentinel, not a real behaviour; add new members above it.
 	/// </summary>

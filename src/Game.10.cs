@@ -359,7 +359,7 @@ public partial class Game {
             Game.Instance.GameSettings.SaveToDisk();
 
         // No ironman autosave is made before the game has launched or in developer mode.
-        if ( Game.Instance.RunStatus != RunStatus.BeforeGameLaunch && World.Instance.IsIronman && !Game.Instance.IsDeveloperMode ) {
+        if ( Game.Instance.RunStatus != RunStatus.GameStart && World.Instance.IsIronman && !Game.Instance.IsDeveloperMode ) {
             SaveGameWindow.Instance.DoSave( World.Instance.AutosaveIronmanName, false, true );
         }
 

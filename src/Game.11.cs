@@ -19,7 +19,7 @@ public partial class Game {
     if ( this.CurrentMultiStageProcess != MultiStageProcessType.GameInit ) return false;
     switch (this.CurrentMultiStageProcessStep) {
       case 0:
-        this.StretchTheGC( this.VIEWPORT_SCROLL_CUTOFF );
+        this.StretchTheGC( VIEWPORT_SCROLL_CUTOFF );
         break;
       case 1:
         try {
@@ -69,11 +69,11 @@ public partial class Game {
             // A missing expansion leaves its slot in expansionLogos as it was, so code reading
             // these logos must allow for that.
             if ( Game.Instance.GetExpansionStatus( expansion ) == ExpansionsStatus.Missing ) continue;
-            this.expansionLogos[ (int)expansion ] = Game.Instance.LoadImage( "Logo", 256, CompressionType.None, TextureWrapMode.Clamp, expansion, true );
+            expansionLogos[ (int)expansion ] = Game.Instance.LoadImage( "Logo", 256, CompressionType.None, TextureWrapMode.Clamp, expansion, true );
           }
           // A new array is made on each pass through this step, so the main menu always holds
           // exactly ten ship images.
-          this.mainMenuShipImages = new GameImage[10];
+          mainMenuShipImages = new GameImage[10];
           // The paths are rebuilt relative to the Images folder, without an extension, because
           // that is the form LoadImage takes.
           string[] shipImageFiles = Directory.GetFiles( Configuration.CurrentDirectory + "Images/Ships/Sideview", "*.png" );
@@ -85,11 +85,11 @@ public partial class Game {
           // fewer, the pool runs dry, Next(0, 0) returns 0, and ShipsLeftToDo[0] throws. The catch
           // at the end of this step then stops every load that follows, including all the GUI
           // parts.
-          for ( int index = 0 ; index < this.mainMenuShipImages.Length; index++ ) {
+          for ( int index = 0 ; index < mainMenuShipImages.Length; index++ ) {
             // Next's upper bound is exclusive, so roll is always a valid index into the pool that
             // remains.
             int roll = Configuration.PermanentRandom.Next( 0, ShipsLeftToDo.Count );
-            this.mainMenuShipImages[ index ] = Game.Instance.LoadImage( ShipsLeftToDo[ roll ], 256, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, true );
+            mainMenuShipImages[ index ] = Game.Instance.LoadImage( ShipsLeftToDo[ roll ], 256, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, true );
             ShipsLeftToDo.RemoveAt( roll );
           }
           this.mainMenuPortraitImage = Game.Instance.LoadImage( "Misc/MainMenuHydralImage", 256, CompressionType.None, TextureWrapMode.Clamp, true );
@@ -166,7 +166,7 @@ public partial class Game {
           // in that order, within one try.
           ScreenResolutionData.Initialize();
           Game.Instance.GameForm_Load();
-          this.SetScreenResolution();
+          SetScreenResolution();
           // The audio check follows the screen setup in the same try. If any earlier call here
           // throws, the audio check is skipped for this run.
           Game.Instance.CheckAudio( Game.Instance.GameSettings.AudioCheck );
@@ -184,17 +184,17 @@ public partial class Game {
           // Picks one PNG in BattleBackgrounds at random as the main menu background. An empty
           // folder makes Next(0, 0) return 0, and files[0] then throws. The catch for this step is
           // empty, so that would skip every image below with nothing logged.
-          this.imgMainMenu = Game.Instance.LoadImage( "BattleBackgrounds/" + Path.GetFileNameWithoutExtension( files[ Configuration.FrivolousRandom.Next( 0, files.Length ) ] ), MIN_WIDTH, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, true );
+          imgMainMenu = Game.Instance.LoadImage( "BattleBackgrounds/" + Path.GetFileNameWithoutExtension( files[ Configuration.FrivolousRandom.Next( 0, files.Length ) ] ), MIN_WIDTH, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, true );
           // Every PNG in LightColored is loaded, so LightStarfieldMenus always has one entry per
           // file. An empty folder gives an empty array.
           files = Directory.GetFiles( Configuration.CurrentDirectory + "Images/BattleBackgrounds/LightColored", "*.png" );
-          this.LightStarfieldMenus = new GameImage[files.Length];
+          LightStarfieldMenus = new GameImage[files.Length];
           for ( int i = 0; i < files.Length ; i++ )
-            this.LightStarfieldMenus[i] = Game.Instance.LoadImage( "BattleBackgrounds/LightColored/" + Path.GetFileNameWithoutExtension( files[ i ] ), MIN_WIDTH, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, false );
-          this.animSpyDroneRange = OtherAnimator.Create( "Misc/SpyDroneRange", 64, true, 30f, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, 512, SpriteDict.d2048_2048_2048_2048, false );
-          this.imgAbilityExplosion_Orange = Game.Instance.LoadImage( "Misc/AbilityExplosion_Orange", MIN_WIDTH, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, true );
-          this.imgAbilityExplosion_Inner = Game.Instance.LoadImage( "Misc/AbilityExplosion_Inner", MIN_WIDTH, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, true );
-          this.imgAbilityExplosion_Outer = Game.Instance.LoadImage( "Misc/AbilityExplosion_Outer", MIN_WIDTH, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, true );
+            LightStarfieldMenus[i] = Game.Instance.LoadImage( "BattleBackgrounds/LightColored/" + Path.GetFileNameWithoutExtension( files[ i ] ), MIN_WIDTH, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, false );
+          animSpyDroneRange = OtherAnimator.Create( "Misc/SpyDroneRange", 64, true, 30f, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, 512, SpriteDict.d2048_2048_2048_2048, false );
+          imgAbilityExplosion_Orange = Game.Instance.LoadImage( "Misc/AbilityExplosion_Orange", MIN_WIDTH, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, true );
+          imgAbilityExplosion_Inner = Game.Instance.LoadImage( "Misc/AbilityExplosion_Inner", MIN_WIDTH, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, true );
+          imgAbilityExplosion_Outer = Game.Instance.LoadImage( "Misc/AbilityExplosion_Outer", MIN_WIDTH, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, true );
           this.imgMainMenuOverlay = Game.Instance.LoadImage( "MainMenuOverlay", 512, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, true );
           this.imgStarfield = Game.Instance.LoadImage( "Starfield", 512, CompressionType.AlwaysCompressed, TextureWrapMode.Repeat, true );
           this.imgChatter = Game.Instance.LoadImage( "Misc/Chatter", 64, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
@@ -227,7 +227,7 @@ public partial class Game {
           this.imgCredits = Game.Instance.LoadImage( "Misc/ButtonCredits", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgAchievements = Game.Instance.LoadImage( "Misc/ButtonAchievements", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgChangelog = Game.Instance.LoadImage( "Misc/ButtonChangelog", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgInfo = Game.Instance.LoadImage( "Misc/Info", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgInfo = Game.Instance.LoadImage( "Misc/Info", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
           this.imgButtonAdvancedStart = Game.Instance.LoadImage( "Misc/ButtonAdvancedStart", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgButtonCancel = Game.Instance.LoadImage( "Misc/ButtonCancel", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgButtonVersionBeta = Game.Instance.LoadImage( "Misc/ButtonVersionBeta", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
@@ -238,8 +238,8 @@ public partial class Game {
           this.imgButtonQuickStart = Game.Instance.LoadImage( "Misc/ButtonQuickStart", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgButtonStartNewGame = Game.Instance.LoadImage( "Misc/ButtonStartNewGame", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgButtonCustomizeFlagship = Game.Instance.LoadImage( "MetaMap/HUD/ButtonCustomizeFlagship", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgButtonLogbook = Game.Instance.LoadImage( "MetaMap/HUD/ButtonYourLogbook", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgButtonAdviser = Game.Instance.LoadImage( "MetaMap/HUD/ButtonAdviser", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgButtonLogbook = Game.Instance.LoadImage( "MetaMap/HUD/ButtonYourLogbook", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgButtonAdviser = Game.Instance.LoadImage( "MetaMap/HUD/ButtonAdviser", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgButtonNegotiateWithMercenaries = Game.Instance.LoadImage( "MetaMap/HUD/ButtonNegotiateWithMercenaries", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgButtonFriendlyActs = Game.Instance.LoadImage( "MetaMap/HUD/ButtonFriendlyActs", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgButtonHostileActs = Game.Instance.LoadImage( "MetaMap/HUD/ButtonHostileActs", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
@@ -252,11 +252,11 @@ public partial class Game {
           this.imgButtonPeltianCollective = Game.Instance.LoadImage( "MetaMap/HUD/ButtonPeltianCollective", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgButtonBurlustWarlords = Game.Instance.LoadImage( "MetaMap/HUD/ButtonBurlustWarlords", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgButtonInventory = Game.Instance.LoadImage( "MetaMap/HUD/ButtonInventory", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgButtonRaceRelations = Game.Instance.LoadImage( "MetaMap/HUD/ButtonRaceRelations", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgButtonFederation = Game.Instance.LoadImage( "MetaMap/HUD/ButtonFederation", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgButtonRacialPowerGrid = Game.Instance.LoadImage( "MetaMap/HUD/ButtonRacialPowerGrid", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgButtonTechProgress = Game.Instance.LoadImage( "MetaMap/HUD/ButtonTechProgress", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgButtonArmadaManagement = Game.Instance.LoadImage( "MetaMap/HUD/ButtonArmadaManagement", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgButtonRaceRelations = Game.Instance.LoadImage( "MetaMap/HUD/ButtonRaceRelations", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgButtonFederation = Game.Instance.LoadImage( "MetaMap/HUD/ButtonFederation", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgButtonRacialPowerGrid = Game.Instance.LoadImage( "MetaMap/HUD/ButtonRacialPowerGrid", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgButtonTechProgress = Game.Instance.LoadImage( "MetaMap/HUD/ButtonTechProgress", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgButtonArmadaManagement = Game.Instance.LoadImage( "MetaMap/HUD/ButtonArmadaManagement", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgButtonPlanetDetails = Game.Instance.LoadImage( "MetaMap/HUD/ButtonPlanetDetails", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgButtonOutpostDetails = Game.Instance.LoadImage( "MetaMap/HUD/ButtonOutpostDetails", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgButtonEnablePlanetOverlays = Game.Instance.LoadImage( "MetaMap/HUD/ButtonEnablePlanetOverlays", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
@@ -267,26 +267,26 @@ public partial class Game {
           this.imgButtonDisableArmada = Game.Instance.LoadImage( "MetaMap/HUD/ButtonDisableArmada", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
           this.imgButtonDisableClickToAttack = Game.Instance.LoadImage( "MetaMap/HUD/ButtonDisableClickToAttack", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
           this.imgButtonEnableClickToAttack = Game.Instance.LoadImage( "MetaMap/HUD/ButtonEnableClickToAttack", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgButtonPopulationGraphs = Game.Instance.LoadImage( "MetaMap/HUD/ButtonPopulationGraphs", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgButtonPlanetHealthGraphs = Game.Instance.LoadImage( "MetaMap/HUD/ButtonPlanetHealthGraphs", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgButtonPopulationGraphs = Game.Instance.LoadImage( "MetaMap/HUD/ButtonPopulationGraphs", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgButtonPlanetHealthGraphs = Game.Instance.LoadImage( "MetaMap/HUD/ButtonPlanetHealthGraphs", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgButtonPlanetInventories = Game.Instance.LoadImage( "MetaMap/HUD/ButtonPlanetInventories", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgButtonArmadaGraphs = Game.Instance.LoadImage( "MetaMap/HUD/ButtonArmadaGraphs", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgPlayerOwned = Game.Instance.LoadImage( "Misc/PlayerOwned", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgPirateIcon = Game.Instance.LoadImage( "Misc/Pirate", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgSatellite = Game.Instance.LoadImage( "Ships/MetaMap/Satellite", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgSelectedRaceIcon = Game.Instance.LoadImage( "Misc/SelectedRaceIcon", 48, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgUnusedEnergy = Game.Instance.LoadImage( "Misc/Battle/UnusedEnergy", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgPower_EnginesChunk = Game.Instance.LoadImage( "Misc/Battle/Power_Engines", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgPower_ShieldsChunk = Game.Instance.LoadImage( "Misc/Battle/Power_Shields", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgPower_WeaponsChunk = Game.Instance.LoadImage( "Misc/Battle/Power_Weapons", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgHullBarChunk = Game.Instance.LoadImage( "Misc/Battle/Hull", 32, CompressionType.OptionalCompressed, TextureWrapMode.Repeat, true );
-          this.HullPartial = OtherAnimator.Create( "Misc/Battle/HullPartial", 11, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, 32, SpriteDict.d128, true );
-          this.imgShieldBarChunk = Game.Instance.LoadImage( "Misc/Battle/Shields", 32, CompressionType.OptionalCompressed, TextureWrapMode.Repeat, true );
-          this.ShieldPartial = OtherAnimator.Create( "Misc/Battle/ShieldsPartial", 10, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, 32, SpriteDict.d128, true );
-          this.imgPlayerHullShieldBarBackground = Game.Instance.LoadImage( "Misc/Battle/PlayerHealth", 512, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgCombatGUI_CornerBottomLeft = Game.Instance.LoadImage( "Misc/Battle/CornerBottomLeft", 300, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgCombatGUI_CornerTopRight = Game.Instance.LoadImage( "Misc/Battle/CornerTopRight", 256, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgCombatGUI_LeftSide = Game.Instance.LoadImage( "Misc/Battle/LeftSide", 128, CompressionType.OptionalCompressed, TextureWrapMode.Repeat, true );
+          imgButtonArmadaGraphs = Game.Instance.LoadImage( "MetaMap/HUD/ButtonArmadaGraphs", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgPlayerOwned = Game.Instance.LoadImage( "Misc/PlayerOwned", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgPirateIcon = Game.Instance.LoadImage( "Misc/Pirate", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgSatellite = Game.Instance.LoadImage( "Ships/MetaMap/Satellite", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgSelectedRaceIcon = Game.Instance.LoadImage( "Misc/SelectedRaceIcon", 48, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgUnusedEnergy = Game.Instance.LoadImage( "Misc/Battle/UnusedEnergy", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgPower_EnginesChunk = Game.Instance.LoadImage( "Misc/Battle/Power_Engines", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgPower_ShieldsChunk = Game.Instance.LoadImage( "Misc/Battle/Power_Shields", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgPower_WeaponsChunk = Game.Instance.LoadImage( "Misc/Battle/Power_Weapons", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgHullBarChunk = Game.Instance.LoadImage( "Misc/Battle/Hull", 32, CompressionType.OptionalCompressed, TextureWrapMode.Repeat, true );
+          HullPartial = OtherAnimator.Create( "Misc/Battle/HullPartial", 11, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, 32, SpriteDict.d128, true );
+          imgShieldBarChunk = Game.Instance.LoadImage( "Misc/Battle/Shields", 32, CompressionType.OptionalCompressed, TextureWrapMode.Repeat, true );
+          ShieldPartial = OtherAnimator.Create( "Misc/Battle/ShieldsPartial", 10, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, 32, SpriteDict.d128, true );
+          imgPlayerHullShieldBarBackground = Game.Instance.LoadImage( "Misc/Battle/PlayerHealth", 512, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgCombatGUI_CornerBottomLeft = Game.Instance.LoadImage( "Misc/Battle/CornerBottomLeft", 300, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgCombatGUI_CornerTopRight = Game.Instance.LoadImage( "Misc/Battle/CornerTopRight", 256, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgCombatGUI_LeftSide = Game.Instance.LoadImage( "Misc/Battle/LeftSide", 128, CompressionType.OptionalCompressed, TextureWrapMode.Repeat, true );
           this.imgBackgroundBase = Game.Instance.LoadImage( "Misc/Battle/BackgroundBase", 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgBackgroundBase_Attack = Game.Instance.LoadImage( "Misc/Battle/BackgroundBase_Attack", 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgBackgroundBase_NoAbilities = Game.Instance.LoadImage( "Misc/Battle/BackgroundBase_NoAbilities", 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
@@ -299,23 +299,23 @@ public partial class Game {
           this.imgMenuMetamap = Game.Instance.LoadImage( "Misc/Battle/Menu", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
           this.imgMenuCombat = Game.Instance.LoadImage( "Misc/Battle/Menu2", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
           this.imgAutoResolve = Game.Instance.LoadImage( "Misc/Battle/AutoResolve", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgPausePopup = Game.Instance.LoadImage( "Misc/Battle/PausePopup", 400, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgEndCombat = Game.Instance.LoadImage( "Misc/Battle/EndCombat", 256, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgPausePopup = Game.Instance.LoadImage( "Misc/Battle/PausePopup", 400, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgEndCombat = Game.Instance.LoadImage( "Misc/Battle/EndCombat", 256, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
           this.imgWithdraw = Game.Instance.LoadImage( "Misc/Battle/Withdraw", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgWithdraw_Active = Game.Instance.LoadImage( "Misc/Battle/Withdraw_Active", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgWithdraw_Disabled = Game.Instance.LoadImage( "Misc/Battle/Withdraw_Disabled", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgWithdrawingPopup = Game.Instance.LoadImage( "Misc/Battle/WithdrawingPopup", 400, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgWithdrawingPopup = Game.Instance.LoadImage( "Misc/Battle/WithdrawingPopup", 400, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
           this.imgShipList = Game.Instance.LoadImage( "Misc/Battle/ShipList", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgMinimap_Large = Game.Instance.LoadImage( "Misc/Battle/Minimap/BG_Large", 512, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgMinimap_Middle = Game.Instance.LoadImage( "Misc/Battle/Minimap/BG_Middle", 512, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgMinimap_Small = Game.Instance.LoadImage( "Misc/Battle/Minimap/BG_Small", 256, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgMinimapBorder_Large = Game.Instance.LoadImage( "Misc/Battle/Minimap/Box_Large", 512, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgMinimapBorder_Middle = Game.Instance.LoadImage( "Misc/Battle/Minimap/Box_Middle", 512, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgMinimapBorder_Small = Game.Instance.LoadImage( "Misc/Battle/Minimap/Box_Small", 256, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgMinimapEnlarge = Game.Instance.LoadImage( "Misc/Battle/Minimap/Enlarge", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgMinimapShrink = Game.Instance.LoadImage( "Misc/Battle/Minimap/Shrink", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgMinimapViewByRaceColor = Game.Instance.LoadImage( "Misc/Battle/Minimap/ViewByRaceColor", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgMinimapViewBySideColor = Game.Instance.LoadImage( "Misc/Battle/Minimap/ViewBySideColor", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgMinimap_Large = Game.Instance.LoadImage( "Misc/Battle/Minimap/BG_Large", 512, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgMinimap_Middle = Game.Instance.LoadImage( "Misc/Battle/Minimap/BG_Middle", 512, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgMinimap_Small = Game.Instance.LoadImage( "Misc/Battle/Minimap/BG_Small", 256, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgMinimapBorder_Large = Game.Instance.LoadImage( "Misc/Battle/Minimap/Box_Large", 512, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgMinimapBorder_Middle = Game.Instance.LoadImage( "Misc/Battle/Minimap/Box_Middle", 512, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgMinimapBorder_Small = Game.Instance.LoadImage( "Misc/Battle/Minimap/Box_Small", 256, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgMinimapEnlarge = Game.Instance.LoadImage( "Misc/Battle/Minimap/Enlarge", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgMinimapShrink = Game.Instance.LoadImage( "Misc/Battle/Minimap/Shrink", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgMinimapViewByRaceColor = Game.Instance.LoadImage( "Misc/Battle/Minimap/ViewByRaceColor", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgMinimapViewBySideColor = Game.Instance.LoadImage( "Misc/Battle/Minimap/ViewBySideColor", 32, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgFlagshipFlockBlip = Game.Instance.LoadImage( "Misc/Battle/Minimap/FlagshipFlockBlip", 8, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
           this.imgNormalFlockBlip = Game.Instance.LoadImage( "Misc/Battle/Minimap/NormalFlockBlip", 2, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
           this.imgOutpostOrCivilianGoodieBlip = Game.Instance.LoadImage( "Misc/Battle/Minimap/OutpostOrCivilianGoodieBlip", 16, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
@@ -325,41 +325,41 @@ public partial class Game {
           this.imgAttack_HoldFire = Game.Instance.LoadImage( "Misc/Battle/Attack_HoldFire", 64, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
           this.imgAttack_TargetPoint = Game.Instance.LoadImage( "Misc/Battle/Attack_TargetPoint", 64, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
           this.imgAttack_TargetShip = Game.Instance.LoadImage( "Misc/Battle/Attack_TargetShip", 64, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgOrders_SetMovementPopup = Game.Instance.LoadImage( "Misc/Battle/Orders_SetMovementPopup", 400, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgOrders_HoldFirePopup = Game.Instance.LoadImage( "Misc/Battle/Orders_HoldFirePopup", 400, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgOrders_TargetShipsPopup = Game.Instance.LoadImage( "Misc/Battle/Orders_TargetShipsPopup", 400, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgOrders_AttackPointPopup = Game.Instance.LoadImage( "Misc/Battle/Orders_AttackPointPopup", 400, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgOrders_AutofirePopup = Game.Instance.LoadImage( "Misc/Battle/Orders_AutofirePopup", 400, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgTargetPointDisplay = Game.Instance.LoadImage( "Misc/Battle/TargetPointDisplay", 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgCursor_Autofire = Game.Instance.LoadImage( "Misc/Battle/Cursor_Autofire", 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgCursor_HoldFire = Game.Instance.LoadImage( "Misc/Battle/Cursor_HoldFire", 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgAttackRing800 = Game.Instance.LoadImage( "Misc/Battle/AttackRing800", 128, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, false );
-          this.imgSpeedControlOverlay = Game.Instance.LoadImage( "Misc/Battle/SpeedControlOverlay", 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgOrders_SetMovementPopup = Game.Instance.LoadImage( "Misc/Battle/Orders_SetMovementPopup", 400, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgOrders_HoldFirePopup = Game.Instance.LoadImage( "Misc/Battle/Orders_HoldFirePopup", 400, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgOrders_TargetShipsPopup = Game.Instance.LoadImage( "Misc/Battle/Orders_TargetShipsPopup", 400, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgOrders_AttackPointPopup = Game.Instance.LoadImage( "Misc/Battle/Orders_AttackPointPopup", 400, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgOrders_AutofirePopup = Game.Instance.LoadImage( "Misc/Battle/Orders_AutofirePopup", 400, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgTargetPointDisplay = Game.Instance.LoadImage( "Misc/Battle/TargetPointDisplay", 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgCursor_Autofire = Game.Instance.LoadImage( "Misc/Battle/Cursor_Autofire", 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgCursor_HoldFire = Game.Instance.LoadImage( "Misc/Battle/Cursor_HoldFire", 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgAttackRing800 = Game.Instance.LoadImage( "Misc/Battle/AttackRing800", 128, CompressionType.AlwaysCompressed, TextureWrapMode.Clamp, false );
+          imgSpeedControlOverlay = Game.Instance.LoadImage( "Misc/Battle/SpeedControlOverlay", 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
           this.imgObjective_Left = Game.Instance.LoadImage( "Misc/Battle/Objective_Left", 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgObjective_Center = Game.Instance.LoadImage( "Misc/Battle/Objective_Center", 128, CompressionType.OptionalCompressed, TextureWrapMode.Repeat, true );
           this.imgObjective_Right = Game.Instance.LoadImage( "Misc/Battle/Objective_Right", 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgArmadaAttack = Game.Instance.LoadImage( "Misc/SolarIndicators/ArmadaAttack", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgArmadaDefense = Game.Instance.LoadImage( "Misc/SolarIndicators/ArmadaDefense", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgArmadaPowerAttack = Game.Instance.LoadImage( "Misc/SolarIndicators/ArmadaPowerAttack", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgArmadaPowerDefense = Game.Instance.LoadImage( "Misc/SolarIndicators/ArmadaPowerDefense", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgPopulation = Game.Instance.LoadImage( "Misc/SolarIndicators/Population", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgTimeTillSpaceFaring = Game.Instance.LoadImage( "Misc/SolarIndicators/TimeTillSpaceFaring", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgInfluence = Game.Instance.LoadImage( "Misc/SolarIndicators/Influence", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgPlanetCompatibility = Game.Instance.LoadImage( "Misc/SolarIndicators/PlanetCompatibility", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgSoldiers = Game.Instance.LoadImage( "Misc/SolarIndicators/Soldiers", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgSoldiersAttack = Game.Instance.LoadImage( "Misc/SolarIndicators/SoldiersAttack", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgBetrayalControlledArmada = Game.Instance.LoadImage( "Ships/MetaMap/Armada_Robotic", 48, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgObscuraArmada = Game.Instance.LoadImage( "Ships/MetaMap/Armada_Obscura", 48, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgBlowingDustFast = Game.Instance.LoadImage( "Misc/Battle/BlowingDust/Fast", MIN_WIDTH, CompressionType.OptionalCompressed, TextureWrapMode.Repeat, false );
-          this.imgBlowingDustSlow = Game.Instance.LoadImage( "Misc/Battle/BlowingDust/Slow", MIN_WIDTH, CompressionType.OptionalCompressed, TextureWrapMode.Repeat, false );
-          this.imgCloseButton = Game.Instance.LoadImage( "Misc/ButtonClose", 48, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgBoundingBox = Game.Instance.LoadImage( "BoundingBox", MAX_OPTIMAL_WIDTH, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgPlayerOwnedCrest = Game.Instance.LoadImage( "Misc/PlayerOwnedCrest", 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgObscuraCrest = Game.Instance.LoadImage( "Misc/ObscuraCrest", 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgObscura = Game.Instance.LoadImage( "Misc/Obscura", 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
-          this.imgBarGraphPositive = Game.Instance.LoadImage( "Misc/BarGraphBlue", 512, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgBarGraphNegative = Game.Instance.LoadImage( "Misc/BarGraphRed", 512, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgPlayerHalfBackground = Game.Instance.LoadImage( "Aliens/HalfBackgrounds/Hydral", 960, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgArmadaAttack = Game.Instance.LoadImage( "Misc/SolarIndicators/ArmadaAttack", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgArmadaDefense = Game.Instance.LoadImage( "Misc/SolarIndicators/ArmadaDefense", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgArmadaPowerAttack = Game.Instance.LoadImage( "Misc/SolarIndicators/ArmadaPowerAttack", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgArmadaPowerDefense = Game.Instance.LoadImage( "Misc/SolarIndicators/ArmadaPowerDefense", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgPopulation = Game.Instance.LoadImage( "Misc/SolarIndicators/Population", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgTimeTillSpaceFaring = Game.Instance.LoadImage( "Misc/SolarIndicators/TimeTillSpaceFaring", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgInfluence = Game.Instance.LoadImage( "Misc/SolarIndicators/Influence", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgPlanetCompatibility = Game.Instance.LoadImage( "Misc/SolarIndicators/PlanetCompatibility", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgSoldiers = Game.Instance.LoadImage( "Misc/SolarIndicators/Soldiers", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgSoldiersAttack = Game.Instance.LoadImage( "Misc/SolarIndicators/SoldiersAttack", 24, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgBetrayalControlledArmada = Game.Instance.LoadImage( "Ships/MetaMap/Armada_Robotic", 48, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgObscuraArmada = Game.Instance.LoadImage( "Ships/MetaMap/Armada_Obscura", 48, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgBlowingDustFast = Game.Instance.LoadImage( "Misc/Battle/BlowingDust/Fast", MIN_WIDTH, CompressionType.OptionalCompressed, TextureWrapMode.Repeat, false );
+          imgBlowingDustSlow = Game.Instance.LoadImage( "Misc/Battle/BlowingDust/Slow", MIN_WIDTH, CompressionType.OptionalCompressed, TextureWrapMode.Repeat, false );
+          imgCloseButton = Game.Instance.LoadImage( "Misc/ButtonClose", 48, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgBoundingBox = Game.Instance.LoadImage( "BoundingBox", MAX_OPTIMAL_WIDTH, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgPlayerOwnedCrest = Game.Instance.LoadImage( "Misc/PlayerOwnedCrest", 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgObscuraCrest = Game.Instance.LoadImage( "Misc/ObscuraCrest", 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgObscura = Game.Instance.LoadImage( "Misc/Obscura", 128, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, false );
+          imgBarGraphPositive = Game.Instance.LoadImage( "Misc/BarGraphBlue", 512, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgBarGraphNegative = Game.Instance.LoadImage( "Misc/BarGraphRed", 512, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgPlayerHalfBackground = Game.Instance.LoadImage( "Aliens/HalfBackgrounds/Hydral", 960, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgHomeFleetInnerRing = Game.Instance.LoadImage( "MetaMap/MyShip_InnerRing", 256, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgHomeFleetMiddleRing = Game.Instance.LoadImage( "MetaMap/MyShip_NonRotatingDetail", 256, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           this.imgHomeFleetOuterRing = Game.Instance.LoadImage( "MetaMap/MyShip_OuterRing", 256, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
@@ -372,15 +372,15 @@ public partial class Game {
           UnityRenderer.imgLineDashed = Game.Instance.LoadImage( "LineDashed", 8, CompressionType.None, TextureWrapMode.Clamp, true );
           UnityRenderer.imgBasicLine = Game.Instance.LoadImage( "BasicLine", 2, CompressionType.None, TextureWrapMode.Repeat, true );
           UnityRenderer.imgDottedLine = Game.Instance.LoadImage( "DottedLine", 8, CompressionType.None, TextureWrapMode.Repeat, true );
-          this.imgRelationsAttack = Game.Instance.LoadImage( "Misc/Battle/Relations/Attack", 48, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-          this.imgRelationsNotAttack = Game.Instance.LoadImage( "Misc/Battle/Relations/NotAttack", 48, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgRelationsAttack = Game.Instance.LoadImage( "Misc/Battle/Relations/Attack", 48, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+          imgRelationsNotAttack = Game.Instance.LoadImage( "Misc/Battle/Relations/NotAttack", 48, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           // Loads the five ally, enemy and neutral relation images, named 1Ally to 5Ally and so
           // on. The three arrays must already exist with room for at least five entries. Otherwise
           // the throw is swallowed by the empty catch and the rest of this step is skipped.
           for ( int i = 0; i < 5; i++ ) {
-            this.imgRelationsAlly[i] = Game.Instance.LoadImage( "Misc/Battle/Relations/" + (i+1) + "Ally", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-            this.imgRelationsEnemy[i] = Game.Instance.LoadImage( "Misc/Battle/Relations/" + (i+1) + "Enemy", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
-            this.imgRelationsNeutral[i] = Game.Instance.LoadImage( "Misc/Battle/Relations/" + (i+1) + "Neutral", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+            imgRelationsAlly[i] = Game.Instance.LoadImage( "Misc/Battle/Relations/" + (i+1) + "Ally", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+            imgRelationsEnemy[i] = Game.Instance.LoadImage( "Misc/Battle/Relations/" + (i+1) + "Enemy", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
+            imgRelationsNeutral[i] = Game.Instance.LoadImage( "Misc/Battle/Relations/" + (i+1) + "Neutral", 96, CompressionType.OptionalCompressed, TextureWrapMode.Clamp, true );
           }
 
           // Works out how far the main menu image may be shifted sideways. With a 1280 wide
@@ -389,7 +389,7 @@ public partial class Game {
           // the offset is 0. Above 2048 the lower bound is greater than the upper one, so Next
           // throws ArgumentOutOfRangeException. The empty catch below swallows it and
           // MainMenuImageOffset keeps its earlier value.
-          int maxOffset = ( 2048 - this.GetScreenWidth() ) >> 1;
+          int maxOffset = ( 2048 - GetScreenWidth() ) >> 1;
           // This comes after step 4 has run SetScreenResolution, so GetScreenWidth reads the width
           // set during this startup.
           this.MainMenuImageOffset = Configuration.PermanentRandom.Next( -maxOffset, maxOffset );

@@ -127,7 +127,7 @@ public partial class Game {
             // The run status becomes GameStart only once all data is loaded, which switches on
             // main menu music and the menu image pan.
             SetRunStatus(RunStatus.GameStart);
-            if ( Game.Instance.GameSettings.AutomaticallyCheckForUpdates) Game.CheckForUpdates( MainCameraLogic.Instance );
+            if ( Game.Instance.GameSettings.AutomaticallyCheckForUpdates) Game.Instance.CheckForUpdates( MainCameraLogic.Instance );
         }
     }
 
@@ -552,7 +552,7 @@ public partial class Game {
                 // A queued narrative page sets the music first, then the main menu, then the
                 // campaign result, combat and finally the docked or nearest node.
                 if ( World.Instance.QueuedNarrativePages.Count > 0 ) currentMusicTypeData = World.Instance.QueuedNarrativePages[0].Music;
-                else if ( this.RunStatus == global::RunStatus.GameStart ) currentMusicTypeData = MusicTypeData.Lookup[(int)MusicType.MainMenu];
+                else if ( this.RunStatus == global::RunStatus.GameStart ) currentMusicTypeData = MusicTypeData.Lookup[(int)MusicType.TitleTheme];
                 else {
                     MusicType Type = MusicType.None;
                     switch( World.Instance.ConclusionType ) {

@@ -21,41 +21,41 @@ public partial class Game
     // -------------------- main menu images
     public static GameImage[] LightStarfieldMenus = null;
     public static GameImage imgMainMenu = null;
-    public static GameImage imgMainMenuOverlay = null;
-    public static GameImage imgStarfield = null;
+    public GameImage imgMainMenuOverlay = null;
+    public GameImage imgStarfield = null;
 
 
     public static float BackgroundAlpha = 0f;
 
-    public static float MainMenuImageOffset = 0f;
+    public float MainMenuImageOffset = 0f;
     public static bool MainMenuImageIsMovingLeft = false;
 
     // -------------------- race data icons
-    public static GameImage imgChatter = null;
-    public static GameImage imgChatterBar = null;
-    public static GameImage imgCredit = null;
+    public GameImage imgChatter = null;
+    public GameImage imgChatterBar = null;
+    public GameImage imgCredit = null;
     public static GameImage imgPlayerOwned = null;
     public static GameImage imgSatellite = null;
     public static GameImage imgSelectedRaceIcon = null;
 
     // -------------------- calendar
-    public static GameImage imgCalendar_BarFaceplate = null;
-    public static GameImage imgCalendar_BarLine = null;
+    public GameImage imgCalendar_BarFaceplate = null;
+    public GameImage imgCalendar_BarLine = null;
 
-    public static GameImage imgCalendar_HeliaBackground = null;
-    public static GameImage imgCalendar_HeliaIcon = null;
+    public GameImage imgCalendar_HeliaBackground = null;
+    public GameImage imgCalendar_HeliaIcon = null;
 
-    public static GameImage imgCalendar_ProtoBackground = null;
-    public static GameImage imgCalendar_ProtoIcon = null;
+    public GameImage imgCalendar_ProtoBackground = null;
+    public GameImage imgCalendar_ProtoIcon = null;
 
-    public static GameImage imgCalendar_PyranBackground = null;
-    public static GameImage imgCalendar_PyranIcon = null;
+    public GameImage imgCalendar_PyranBackground = null;
+    public GameImage imgCalendar_PyranIcon = null;
 
-    public static GameImage imgCalendar_ThermoBackground = null;
-    public static GameImage imgCalendar_ThermoIcon = null;
+    public GameImage imgCalendar_ThermoBackground = null;
+    public GameImage imgCalendar_ThermoIcon = null;
 
-    public static GameImage imgCalendar_UltraBackground = null;
-    public static GameImage imgCalendar_UltraIcon = null;
+    public GameImage imgCalendar_UltraBackground = null;
+    public GameImage imgCalendar_UltraIcon = null;
 
     // -------------------- player ship bars
     public static GameImage imgHullBarChunk = null;
@@ -68,7 +68,7 @@ public partial class Game
     public static GameImage imgUnusedEnergy = null;
 
     // -------------------- other hud items
-    public static GameImage imgCredits = null;
+    public GameImage imgCredits = null;
 
     public static GameImage imgCursor_Autofire = null;
     public static GameImage imgCursor_HoldFire = null;
@@ -76,17 +76,17 @@ public partial class Game
     public static GameImage imgAttackRing800 = null;
 
     public static GameImage imgSpeedControlOverlay = null;
-    public static GameImage imgObjective_Left = null;
-    public static GameImage imgObjective_Center = null;
-    public static GameImage imgObjective_Right = null;
+    public GameImage imgObjective_Left = null;
+    public GameImage imgObjective_Center = null;
+    public GameImage imgObjective_Right = null;
 
     public static GameImage imgCombatGUI_CornerBottomLeft = null;
     public static GameImage imgCombatGUI_CornerTopRight = null;
     public static GameImage imgCombatGUI_LeftSide = null;
 
-    public static GameImage imgHomeFleetInnerRing = null;
-    public static GameImage imgHomeFleetMiddleRing = null;
-    public static GameImage imgHomeFleetOuterRing = null;
+    public GameImage imgHomeFleetInnerRing = null;
+    public GameImage imgHomeFleetMiddleRing = null;
+    public GameImage imgHomeFleetOuterRing = null;
 
     public static GameImage[] imgRelationsAlly = new GameImage[5];
     public static GameImage[] imgRelationsEnemy = new GameImage[5];
@@ -122,7 +122,7 @@ public partial class Game
 
     // ================ textboxes
     public static GameImage guiTextBox = null;
-    public static GameImage guiTextboxActive = null;
+    public GameImage guiTextboxActive = null;
 
     public static GameImage guiToggle = null;
     public static GameImage guiToggleOn = null;
@@ -162,9 +162,9 @@ public partial class Game
 
 
     public static GameImage[] mainMenuShipImages = null;
-    public static GameImage mainMenuPortraitImage = null;
+    public GameImage mainMenuPortraitImage = null;
 
-    public static GameImage emptySpacePortrait = null;
+    public GameImage emptySpacePortrait = null;
 
     #endregion
     private static int drawCycleNonSim = 0;
@@ -212,8 +212,8 @@ public partial class Game
     public static int LoadedUpdateWWWs = 0;
     public static int LoadedUpdateWWWErrors = 0;
 
-    public static string[] VendorLines = null;
-    public static string VendorURL = "http://www.gamestudio.example/w/index.php/tlf-features";
+    public string[] VendorLines = null;
+    public string VendorURL = "http://www.gamestudio.example/w/index.php/tlf-features";
 
     // ============================ miscellaneous game flags/tooling/etc
     public static bool DEBUG_MODE = true;
@@ -703,14 +703,14 @@ public partial class Game
             buffer.Add( Environment.NewLine );
             buffer.Add( node.Name );
             buffer.Add( "," ).Add( node.Owner.Type.ToString() );
-            for ( RCIBarType rType = RCIBarType.Economic; rType < RCIBarType.Count; rType++ )
+            for ( RCIBarType rType = RCIBarType.Economic; rType < RCIBarType.Length; rType++ )
                 buffer.Add( "," ).Add( node.GetRCIImpact( rType, RCIImpact.DisplayOnly_LiteralValue ) );
         }
         public void AppendEventLikelihoods( MetaMapNode node )
         {
             // Appends one CSV row for each event type with a likelihood above zero. Zero and
             // negative values are left out.
-            for ( NodeEventType nodeEventType = NodeEventType.PatritotismRises; nodeEventType < NodeEventType.Count; nodeEventType++ )
+            for ( NodeEventType nodeEventType = NodeEventType.PatritotismRises; nodeEventType < NodeEventType.Length; nodeEventType++ )
             {
                 int Likelihood = nodeEventType.GetData().GetLikelihoodFor( node );
                 if ( Likelihood <= 0 ) continue;

@@ -11,7 +11,7 @@ public partial class Game : MonoBehaviour {
     #region CheckForUpdates
     public bool isCheckingForUpdate = false;
 
-    public IEnumerator CheckForUpdates() {
+    public IEnumerator CheckForUpdatesInner() {
         isCheckingForUpdate = true;
         OfficialUpdates.Clear();
         BetaUpdates.Clear();
@@ -42,7 +42,7 @@ public partial class Game : MonoBehaviour {
     #endregion
 
     #region DownloadUpdates
-    public IEnumerator DownloadUpdates() {
+    public IEnumerator StartDownloadingNextUpdateInner() {
         if(UpdatesToDownload.Count > 0) {
             if (UpdateWWW == null) {
                 VersionData currentUpdateVersionData = UpdatesToDownload[0];
@@ -81,6 +81,9 @@ public partial class Game : MonoBehaviour {
     #endregion
 
     private sealed partial class py {
+        public int tooltipX;
+        public int tooltipY;
+
         public bool HandleQuestOfferZone( ZenmevelMouseInput input ) {
             if ( World.Instance.CurrentCombat != null )
                 return false;

@@ -4,9 +4,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using Ionic.Zip;
 using Steamworks;
-using Lidgren.Network;
 
 public partial class Game
 {
@@ -172,7 +170,7 @@ public partial class Game
                     // Observer mode can only be toggled outside combat, in developer mode, with a
                     // run loaded. The message reports the resulting state read back from the
                     // world.
-                    if (Instance.RunStatus != RunStatus.NotLoaded && Instance.IsDeveloperMode && World.Instance.CurrentCombat == null)
+                    if (Instance.RunStatus != RunStatus.GameStart && Instance.IsDeveloperMode && World.Instance.CurrentCombat == null)
                     {  //Not allowed in combat - would have to have a queued ability for that and such to set the status back
                         if (World.Instance.EnabledConducts.Contains(ConductType.ObserverMode))
                             World.Instance.EnabledConducts.Remove(ConductType.ObserverMode);
@@ -457,7 +455,7 @@ public partial class Game
                                     // added, and the second argument passes double that range. The
                                     // list is cleared first, so the result is exactly the ships in
                                     // range.
-                                    if (World.Instance.CurrentCombat.PlayerShip.IsWithinTurnAdjustedDistance(Other.CurrentLocation, attackRange, attackRange * 2f, true))
+                                    if (World.Instance.CurrentCombat.PlayerShip.IsWithinTurnAdjustedDistance(Other.WorldLocation, attackRange, attackRange * 2f, true))
                                     {
                                         World.Instance.CurrentCombat.NextTurn_PlayerFiringAtShips.Add(Other);
                                     }
@@ -467,13 +465,13 @@ public partial class Game
                     }
                     break;
                 case KeyBind.SolarMap_TogglePlanetOverlays:
-                    if (Instance.RunStatus != RunStatus.NotLoaded && World.Instance.CurrentCombat == null)
+                    if (Instance.RunStatus != RunStatus.GameStart && World.Instance.CurrentCombat == null)
                     {
                         Instance.DisplayingExtraSolarMapData = !Instance.DisplayingExtraSolarMapData;
                     }
                     break;
                 case KeyBind.SolarMap_TogglePlanetSidebar:
-                    if (Instance.RunStatus != RunStatus.NotLoaded && World.Instance.CurrentCombat == null)
+                    if (Instance.RunStatus != RunStatus.GameStart && World.Instance.CurrentCombat == null)
                     {
                         // The planet sidebar toggles between the advanced node details overlay and
                         // no overlay. From any other overlay, it switches to node details.
@@ -514,7 +512,7 @@ public partial class Game
                     Instance.GameSettings.SaveToDisk();
                     break;
                 case KeyBind.ShowShipDetailedStats:
-                    if ( Instance.RunStatus != RunStatus.NotLoaded && World.Instance.CurrentCombat != null )
+                    if ( Instance.RunStatus != RunStatus.GameStart && World.Instance.CurrentCombat != null )
                     {
                         ShipTypeDetailsWindow.Instance.Show();
                     }
@@ -577,8 +575,8 @@ public partial class Game
                                 if (!overlayWindow.ShouldBeDrawnNextGUIFrame)
                                     continue;
                                 else if (overlayWindow.HandleKeyboardNavigation(
-                                    Instance.RunStatus == RunStatus.NotLoaded ? 
-                                    KeyBind.Cancel : KeyBind.CloseIngameWindow ) )
+                                    Instance.RunStatus == RunStatus.GameStart ? 
+                                    KeyBind.Cancel : KeyBind.Cancel ) )
                                 {
                                     someWindowHandledIt = true;
                                     EscapeMenu.Instance.LastTimeAWindowCanceled = DateTime.Now;
@@ -755,7 +753,7 @@ public partial class Game
                   case KeyBind.DecreaseShieldPower:
                   case KeyBind.IncreaseEnginePower:
                   case KeyBind.DecreaseEnginePower:
-                    if (Instance.RunStatus != RunStatus.NotLoaded && World.Instance.CurrentCombat != null && World.Instance.HomeFleet != null && 
+                    if (Instance.RunStatus != RunStatus.GameStart && World.Instance.CurrentCombat != null && World.Instance.HomeFleet != null && 
                         GameMechanicType.FlagshipPowerManagement.GetData().GetIsEnabled())
                     {
                         // The three flagship power levels share a budget of 12 points, so the

@@ -244,9 +244,9 @@ public partial class Game
         {
             buffer.Add( "Planet" );
             buffer.Add( "," ).Add( "Race" );
-            for ( RCIBarType barType = RCIBarType.Economic; barType < RCIBarType.COUNT; barType++ )
+            for ( RCIBarType barType = RCIBarType.Economic; barType < RCIBarType.Length; barType++ )
                 buffer.Add( "," ).Add( barType.ToString() );
-            World.Instance.DoForPlanets( delegate ( MetaMapNode meta, Planet p )
+            World.Instance.DoForPlanets( delegate ( MetaMapNode meta )
             {
                 buffer.Add( System.Environment.NewLine );
             } );
@@ -256,10 +256,10 @@ public partial class Game
             buffer.Add( "," ).Add( "Race" );
             buffer.Add( "," ).Add( "EventType" );
             buffer.Add( "," ).Add( "Likelihood" );
-            World.Instance.DoForPlanets( delegate ( MetaMapNode meta, Planet p )
+            World.Instance.DoForPlanets( delegate ( MetaMapNode meta )
             {
             } );
-            this.ClearErrorFileIfExists( "EventsExport.csv" );
+            ClearErrorFileIfExists( "EventsExport.csv" );
             Configuration.WriteToInfoFile( "EventsExport.csv", buffer.ToString(), false );
         }
     }
@@ -458,7 +458,7 @@ public partial class Game
                     if ( World.Instance.GetIsLoaded() == false )
                         return; //should never happen, but protect in case it does happen somehow
                     string UserCD = "";
-                    GameVersion ReceivedGameVersion = GameVersion._UNSET;
+                    GameVersion ReceivedGameVersion = GameVersion.None;
                     bool WillNeedCredentials = false;
                     using ( ZenmevelDeserializationBuffer buffer = ZenmevelDeserializationBuffer.AcquireTemporaryBuffer() )
                     {

@@ -27,7 +27,7 @@ public void ClientReceivingData(NetworkMessageType Type, string Message) {
         } finally {
           ZenmevelSerializationBuffer.ReleaseTemporaryBuffer();
         }
-        NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.C_SendCustomerID, returnString );
+        NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_ReceiveCustomerID, returnString );
         break;
       }
       case NetworkMessageType.C_NotifyOfRefusedLoginDueToPlayerAccountAlreadyInUse: {
@@ -258,7 +258,7 @@ public void SendIngameChat(ZenmevelSerializationBuffer Buffer) {
             string firstWord = words[0];
             AdminCommandType adminType = AdminCommandType.None;
             AdminCommandType type = AdminCommandType.None;
-            while ( type < AdminCommandType.END ) {
+            while ( type < AdminCommandType.Length ) {
               if ( firstWord.Equals( type.ToString() ) ) {
                 adminType = type;
                 break;
@@ -328,7 +328,7 @@ public void SendIngameChat(ZenmevelSerializationBuffer Buffer) {
       break;
     }
     case ProcessMode.MultiplayerClient: {
-      NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType._UNUSED, Buffer.ToString() );
+      NetworkClientWrapper.Instance.SendMessageToServer( NetworkMessageType.S_ChatMessage, Buffer.ToString() );
       break;
     }
   }
@@ -485,7 +485,7 @@ public void UnloadAllTextures() {
 }
 
 public void UpdateDisplay(bool IsFullVisualUpdate) { //THIS STUFF HAPPENS ON FRAME! And main thread!
-  if ( this.IsUILess ) return;
+  if ( IsUILess ) return;
   IncrementDrawCycle();
   CrossChunkEffect.SetRenderVariablesFromLastCrossChunkEffect();
   NonWindowFadeDisplayTypeData.IncrementDrawCycle();

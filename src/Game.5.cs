@@ -120,7 +120,7 @@ public partial class Game {
                 bool DoSkyBackgroundLogic = false;
 				// The menu sky is drawn only when no loading or multi-stage process is running,
 				// both images are loaded, and the GUI is enabled.
-				if ((Instance.RunStatus == RunStatus.MainMenu || IsBlockOfMenusShowing ) &&
+				if ((Instance.RunStatus == RunStatus.GameStart || IsBlockOfMenusShowing ) &&
                     (!LoadingWindow.Instance.ShouldBeDrawnNextGUIFrame && 
                     Instance.CurrentMultiStageProcess == MultiStageProcessType.None &&
                     !imgMainMenu.CheckIfNeedsToLoad() &&
@@ -237,7 +237,7 @@ public partial class Game {
 						}
 					}
 				}
-				else if ( Instance.RunStatus != RunStatus.MainMenu && !IsBlockOfMenusShowing)
+				else if ( Instance.RunStatus != RunStatus.GameStart && !IsBlockOfMenusShowing)
 				{
                     //Don't update this stuff during the preloader loading
                     ZenmevelMouseInput.Instance.UpdateWorldPointFromScreenPoint();
@@ -310,17 +310,17 @@ public partial class Game {
                         NonSimEffect effect = NonSimEffectsBackground[i];
                         // Each effect list maps to a metamap layer outside combat and to its own
                         // combat layer during battle.
-                        effect.Render(renderer, World.Instance.CurrentCombat == null ? DrawLayer.MetaMapNodeDecorationsUnsorted : DrawLayer.Combat_ShipExteriorDecorationsUnsorted );
+                        effect.Render(renderer, World.Instance.CurrentCombat == null ? DrawLayer.MetaMapNodeDecorationsUnsorted : DrawLayer.NonSimEffects_Background );
 					}
 					for ( int i = 0; i < NonSimEffectsPreCentral.Count; i++ )
 					{
 						NonSimEffect effect = NonSimEffectsPreCentral[i];
-						effect.Render(renderer, World.Instance.CurrentCombat == null ? DrawLayer.MetaMapNodeDecorationsUnsorted : DrawLayer.Combat_ShotsAndMissilesUnsorted );
+						effect.Render(renderer, World.Instance.CurrentCombat == null ? DrawLayer.MetaMapNodeDecorationsUnsorted : DrawLayer.NonSimEffects_PreCenterEntities );
 					}
                     for ( int i = 0; i < NonSimEffectsPreForeground.Count; i++ )
 					{
 						NonSimEffect effect = NonSimEffectsPreForeground[i];
-						effect.Render(renderer, World.Instance.CurrentCombat == null ? DrawLayer.MetaMapNodeDecorationsUnsorted : DrawLayer.Combat_HUDAndForeground );
+						effect.Render(renderer, World.Instance.CurrentCombat == null ? DrawLayer.MetaMapNodeDecorationsUnsorted : DrawLayer.NonSimEffects_PreCentralTileLayers );
 					}
 
 
@@ -516,7 +516,7 @@ public partial class Game {
 
 		// The profiling start and stop calls are guarded by the same level check, so they stay
 		// paired.
-		if ( World.DoProfilingLevel >= World.ProfileStrictness.Medium )
+		if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff )
 			World.ProfilingStopwatchSet.StartRecordingAgainstSample( "DrawMetaMap:AllMetaMapNodes" );
         for ( int i = 0; i < World.Instance.AllMetaMapNodes.Count; i++ )
         {
@@ -525,7 +525,7 @@ public partial class Game {
 				continue;
             node.RenderNode(renderer, hasOpenWindowOrMouseIsOverWindow);
         }
-        if ( World.DoProfilingLevel >= World.ProfileStrictness.Medium )
+        if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff )
             World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "DrawMetaMap:AllMetaMapNodes" );
 
         if ( Instance.DebugRanges )

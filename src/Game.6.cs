@@ -48,7 +48,7 @@ public partial class Game
 				StringBuilder stringBuilder = new StringBuilder();
 				stringBuilder.AppendLine();
 				stringBuilder.AppendLine("------------- GAME SPEED -----------------");
-				stringBuilder.Append("FPS: ").Append(this.AverageFramesPerSecond.ToString("0.0")).Append(" Delta Time: ").Append(this.GameDeltaTime.ToString("0.0000")).Append(" Indirect Draws: ").Append((DelayedRenderer.LastIndirect_RendererCount + DelayedRenderer.LastIndirect_TextCount).ToString()).Append(" Direct Draws: ").Append((DelayedRenderer.LastDirect_RendererCount + DelayedRenderer.LastDirect_TextCount).ToString()).Append(" Direct Texture Swaps: ").AppendLine(DelayedRenderer.LastDirect_MaterialSetCount.ToString());
+				stringBuilder.Append("FPS: ").Append(AverageFramesPerSecond.ToString("0.0")).Append(" Delta Time: ").Append(this.GameDeltaTime.ToString("0.0000")).Append(" Indirect Draws: ").Append((DelayedRenderer.LastIndirect_RendererCount + DelayedRenderer.LastIndirect_TextCount).ToString()).Append(" Direct Draws: ").Append((DelayedRenderer.LastDirect_RendererCount + DelayedRenderer.LastDirect_TextCount).ToString()).Append(" Direct Texture Swaps: ").AppendLine(DelayedRenderer.LastDirect_MaterialSetCount.ToString());
 				stringBuilder.Append("NonSimDebris:").Append(this.NonSimDebris.Count);
 				stringBuilder.Append(",NonSimEffectsBackground:").Append(this.NonSimEffectsBackground.Count);
 				stringBuilder.Append(",NonSimEffectsPreCentral:").Append(this.NonSimEffectsPreCentral.Count);
@@ -59,18 +59,15 @@ public partial class Game
 				if (World.Instance.CurrentCombat != null)
 				{
 					int num5 = 0;
-					// The counting callbacks always return Continue, so every ship and flock is
-					// visited.
+					// The counting callbacks visit every ship and flock.
 					World.Instance.CurrentCombat.DoForShips(delegate(Ship ship)
 					{
 						num5++;
-						return ZenmevelDoForEntitiesReturnEnum.Continue;
 					});
 					int num6 = 0;
 					World.Instance.CurrentCombat.DoForFlocks(delegate(Flock flock)
 					{
 						num6++;
-						return ZenmevelDoForEntitiesReturnEnum.Continue;
 					});
 					int count = World.Instance.CurrentCombat.Shots.Count;
 					int count2 = World.Instance.CurrentCombat.DebrisObjects.Count;
@@ -87,7 +84,7 @@ public partial class Game
 				stringBuilder.Append("Active Images In Unmanaged Mem: ").Append(num.ToString("#,##0")).Append(" / Inactive: ").Append(num2.ToString("#,##0")).Append(" / Custom: ").Append(num3.ToString("#,##0")).Append(" / Permanent: ").Append(num4.ToString("#,##0")).Append(" / Texture Loads: ").AppendLine(GameImage.LoadedTextureCallCounts.ToString("#,##0"));
 				stringBuilder.Append("NV: ").Append(DelayedRenderer.matNormalVectors.Count.ToString("#,##0")).Append(" ND: ").Append(DelayedRenderer.matNormalDelayeds.Count.ToString("#,##0")).Append(" NI: ").Append(DelayedRenderer.matNormalImmediates.Count.ToString("#,##0")).Append(" A: ").Append(DelayedRenderer.matAdditives.Count.ToString("#,##0")).Append(" E: ").Append(DelayedRenderer.matExperimentals.Count.ToString("#,##0")).Append(" H: ").Append(DelayedRenderer.matHSVs.Count.ToString("#,##0")).Append(" HA: ").Append(DelayedRenderer.matHSVAdditives.Count.ToString("#,##0")).Append(" IA: ").Append(DelayedRenderer.matInverseAdditives.Count.ToString("#,##0")).Append(" IAA: ").Append(DelayedRenderer.matInverseAdditiveWithAlphas.Count.ToString("#,##0")).Append(" IS: ").Append(DelayedRenderer.matInverseSubtractives.Count.ToString("#,##0")).Append(" M: ").Append(DelayedRenderer.matMultiplicatives.Count.ToString("#,##0")).Append(" PB: ").Append(DelayedRenderer.matPartialBlends.Count.ToString("#,##0")).AppendLine();
 				stringBuilder.AppendLine("------------- COMMANDS -----------------");
-				stringBuilder.Append("Total Ability Uses: ").Append(Game.TotalQueuedAbilityUsesThisSession.ToString("#,##0")).Append(" / Current Queue: ").Append(this.queuedAbilityUses.Count.ToString("#,##0")).Append(" / Current Waiting-on-response: ").AppendLine(this.queuedAbilityUsesThisProcessHasSentAndIsWaitingOnResponse.Count.ToString("#,##0"));
+				stringBuilder.Append("Total Ability Uses: ").Append(this.TotalQueuedAbilityUsesThisSession.ToString("#,##0")).Append(" / Current Queue: ").Append(this.queuedAbilityUses.Count.ToString("#,##0")).Append(" / Current Waiting-on-response: ").AppendLine(this.queuedAbilityUsesThisProcessHasSentAndIsWaitingOnResponse.Count.ToString("#,##0"));
 				stringBuilder.Append("Run status: ").Append(this.RunStatus.ToString());
 				stringBuilder.AppendLine("------------- MISC STATS -----------------");
 				if (Game.NumberSkippedCallsWhileApplicationDoesNotHaveFocus > 0L)
@@ -965,13 +962,13 @@ public partial class Game
 	public void DrawSingleWholeScreenBackgroundImage(UnityRenderer R, IGameImage background, Color Diffuse, DrawLayer DrawLayer)
 	{
 		// The background fades in at 1 alpha per second of game time, then holds at 1.
-		if (this.BackgroundAlpha >= 1f)
+		if (BackgroundAlpha >= 1f)
 		{
-			this.BackgroundAlpha = 1f;
+			BackgroundAlpha = 1f;
 		}
 		else
 		{
-			this.BackgroundAlpha += this.GameDeltaTime * 1f;
+			BackgroundAlpha += this.GameDeltaTime * 1f;
 		}
 		// The image is scaled to cover the whole screen at a 1920x1080 base, using the larger of
 		// the width and height ratios. For example, 2560x1440 gives 1.333, and 1920x1200 gives
@@ -981,6 +978,6 @@ public partial class Game
 		{
 			num = (float)this.ActualHeight / 1080f;
 		}
-		R.DrawImageScaled(background, 0, 0, ColorMath.FromAlphaAndColor(Diffuse, this.BackgroundAlpha), ShaderType.Normal, 0f, 0f, num, DrawFrom.UpperLeftScreen, DrawLayer);
+		R.DrawImageScaled(background, 0, 0, ColorMath.FromAlphaAndColor(Diffuse, BackgroundAlpha), ShaderType.Normal, 0f, 0f, num, DrawFrom.UpperLeftScreen, DrawLayer);
 	}
 }

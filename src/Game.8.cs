@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;//for lists
 using System.ComponentModel;//for sorting
 using System.Xml; //used for serialization
-using RedBlackTree;
 using System.Diagnostics; //for stack traces
 using UnityEngine; //for mathf
 
@@ -139,6 +138,13 @@ public partial class Game {
         RawGUIMouseEventHandler hiddenHandler = null;
         RawGUIMouseEventHandler hiddenHandler2 = null;
         RawGUIMouseEventHandler hiddenHandler3 = null;
+        // The button handlers anchor their tooltips where the solar map tooltip sits.
+        HudButtonScope hudButtons = new HudButtonScope();
+        hudButtons.tooltipX = this.SolarMapTooltipX;
+        hudButtons.tooltipY = this.SolarMapTooltipY;
+        TechnologyButtonHandler technologyButton = new TechnologyButtonHandler();
+        technologyButton.tooltipX = this.SolarMapTooltipX;
+        technologyButton.tooltipY = this.SolarMapTooltipY;
         int x1 = basicInfoX - 36;
         int y1 = basicInfoY + 3;
         int initialX = x1;
@@ -250,16 +256,16 @@ public partial class Game {
 
         y1 += 34;
         Helper_AddNonSystemButton( R, x1, y1, 64, 17, 126, 32,
-                                         this.imgButtonLogbook, ColorMath.White,
-                                         new RawGUIMouseEventHandler( this
-                                                                          .PerformRenderMetamapHUD_WhateverBtnLogbook ), DrawLayer.GUI_ButtonsUnsorted );
+                                         imgButtonLogbook, ColorMath.White,
+                                         new RawGUIMouseEventHandler( hudButtons
+                                                                          .HandleLogbookButton ), DrawLayer.GUI_ButtonsUnsorted );
         // Buttons in the grid are spaced 130 pixels apart horizontally and 34 pixels vertically;
         // the same spacing is used in the Detailed Intel tab and the docked panel.
         x1 += 130;
         Helper_AddNonSystemButton( R, x1, y1, 64, 17, 126, 32,
-                                         this.imgButtonAdviser, ColorMath.White,
-                                         new RawGUIMouseEventHandler( this
-                                                                          .PerformRenderMetamapHUD_WhateverBtnAdviser ), DrawLayer.GUI_ButtonsUnsorted );
+                                         imgButtonAdviser, ColorMath.White,
+                                         new RawGUIMouseEventHandler( hudButtons
+                                                                          .HandleAdviserButton ), DrawLayer.GUI_ButtonsUnsorted );
         x1 += 130;
         // In Betrayal mode the third slot always holds Armada Management. Otherwise the Federation
         // button appears there only when alliances are enabled, and the slot stays empty when they
@@ -267,40 +273,40 @@ public partial class Game {
         if ( World.Instance.GameMode != GameModeType.Betrayal_EXP1 ) {
           if (GameMechanicType.AlliancesIncludingFederation.GetData().GetIsEnabled())
           Helper_AddNonSystemButton( R, x1, y1, 64, 17, 126, 32,
-                                           this.imgButtonFederation,
+                                           imgButtonFederation,
                                            ColorMath.White,
                                            hiddenHandler =
-                                             new RawGUIMouseEventHandler( this
-                                                                            .PerformRenderMetamapHUD_WhateverBtnFederation ), DrawLayer.GUI_ButtonsUnsorted );
+                                             new RawGUIMouseEventHandler( hudButtons
+                                                                            .HandleFederationButton ), DrawLayer.GUI_ButtonsUnsorted );
         }
         else
           Helper_AddNonSystemButton( R, x1, y1, 64, 17, 126, 32,
-                                           this.imgButtonArmadaManagement,
+                                           imgButtonArmadaManagement,
                                            ColorMath.White,
                                            hiddenHandler2 =
-                                             new RawGUIMouseEventHandler( this
-                                                                            .PerformRenderMetamapHUD_WhateverBtnArmadaManagement ), DrawLayer.GUI_ButtonsUnsorted );
+                                             new RawGUIMouseEventHandler( hudButtons
+                                                                            .HandleArmadaManagementButton ), DrawLayer.GUI_ButtonsUnsorted );
         x1 = initialX;
         y1 += 34;
         Helper_AddNonSystemButton( R, x1, y1, 64, 17, 126, 32,
-                                         this.imgButtonRacialPowerGrid,
+                                         imgButtonRacialPowerGrid,
                                          ColorMath.White,
-                                         new RawGUIMouseEventHandler( this
-                                                                          .PerformRenderMetamapHUD_WhateverBtnRacialPowerGrid ), DrawLayer.GUI_ButtonsUnsorted );
+                                         new RawGUIMouseEventHandler( hudButtons
+                                                                          .HandleRacialPowerGridButton ), DrawLayer.GUI_ButtonsUnsorted );
         x1 += 130;
         Helper_AddNonSystemButton( R, x1, y1, 64, 17, 126, 32,
-                                         this.imgButtonRaceRelations,
+                                         imgButtonRaceRelations,
                                          ColorMath.White,
-                                         new RawGUIMouseEventHandler( this
-                                                                          .PerformRenderMetamapHUD_WhateverBtnRaceRelations ), DrawLayer.GUI_ButtonsUnsorted );
+                                         new RawGUIMouseEventHandler( hudButtons
+                                                                          .HandleRaceRelationsButton ), DrawLayer.GUI_ButtonsUnsorted );
         x1 += 130;
         if (GameMechanicType.TechnologyTree.GetData().GetIsEnabled())
          Helper_AddNonSystemButton
-            ( R, x1, y1, 64, 17, 126, 32, this.imgButtonTechProgress,
+            ( R, x1, y1, 64, 17, 126, 32, imgButtonTechProgress,
               ColorMath.White,
               hiddenHandler3 = new RawGUIMouseEventHandler
-                                 ( this
-                                     .PerformRenderMetamapHUD_WhateverBtnTechProgress ), DrawLayer.GUI_ButtonsUnsorted );
+                                 ( technologyButton
+                                     .OnTechnologyButton ), DrawLayer.GUI_ButtonsUnsorted );
 
         break;
       }
@@ -308,6 +314,10 @@ public partial class Game {
         RawGUIMouseEventHandler hiddenHandler1 = null;
         RawGUIMouseEventHandler hiddenHandler2 = null;
         RawGUIMouseEventHandler hiddenHandler3 = null;
+        // The graph buttons anchor their tooltips where the solar map tooltip sits.
+        EmpireButtonsHandler empireButtons = new EmpireButtonsHandler();
+        empireButtons.tooltipX = this.SolarMapTooltipX;
+        empireButtons.tooltipY = this.SolarMapTooltipY;
         int startX = basicInfoX - 36;
         int startY = basicInfoY + 3;
         int firstX = startX;
@@ -356,26 +366,26 @@ public partial class Game {
         // overlay toggles still start one row lower.
         if ( allowGraphs_RCI) {
           Helper_AddNonSystemButton
-            ( R, firstX, firstY, 64, 17, 126, 32, this.imgButtonArmadaGraphs,
+            ( R, firstX, firstY, 64, 17, 126, 32, imgButtonArmadaGraphs,
               ColorMath.White,
               hiddenHandler1 = new RawGUIMouseEventHandler
-                                 ( this
-                                     .PerformRenderMetamapHUD_WhateverBtnArmadaGraphs ), DrawLayer.GUI_ButtonsUnsorted );
+                                 ( empireButtons
+                                     .OnFleetGraphButton ), DrawLayer.GUI_ButtonsUnsorted );
           firstX += 130;
           Helper_AddNonSystemButton( R, firstX, firstY, 64, 17, 126, 32,
-                                           this.imgButtonPopulationGraphs,
+                                           imgButtonPopulationGraphs,
                                            ColorMath.White,
                                            hiddenHandler2 =
-                                             new RawGUIMouseEventHandler( this
-                                                                             .PerformRenderMetamapHUD_WhateverBtnPopulationGraphs ), DrawLayer.GUI_ButtonsUnsorted );
+                                             new RawGUIMouseEventHandler( empireButtons
+                                                                             .OnPopulationGraphButton ), DrawLayer.GUI_ButtonsUnsorted );
           firstX += 130;
           if (GameMechanicType.RCIData.GetData().GetIsEnabled())
             Helper_AddNonSystemButton
               ( R, firstX, firstY, 64, 17, 126, 32,
-                this.imgButtonPlanetHealthGraphs, ColorMath.White,
+                imgButtonPlanetHealthGraphs, ColorMath.White,
                 hiddenHandler3 = new RawGUIMouseEventHandler
-                                   ( this
-                                       .PerformRenderMetamapHUD_WhateverBtnPlanetHealthGraphs ), DrawLayer.GUI_ButtonsUnsorted );
+                                   ( empireButtons
+                                       .OnPlanetHealthGraphButton ), DrawLayer.GUI_ButtonsUnsorted );
         }
 
         firstX = basicInfoX - 36;
@@ -615,15 +625,12 @@ public partial class Game {
                                          new RawGUIMouseEventHandler( delegate(
                                                                            ZenmevelMouseInput
                                                                              input ) {
-          // The fleet windows are refreshed and shown before the mouse-down check, so they open on
-          // any event routed to this zone, and both return paths report the event as handled.
           this.ButtonImageToDrawTwice = detailsImage;
-          FleetQuickInfoWindow.InstanceIfExists.RefreshViewedFleets();
-          FleetDetailsWindow.Instance.Show();
           if ( !input
                .RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
             return
               true; //we didn't handle it - let it fall through to the next zone
+          NodeSummaryWindow.Instance.Show( oldDockedNode );
           return true;
         } ), DrawLayer.GUI_ButtonsUnsorted );
         y1 += 34;
@@ -712,7 +719,7 @@ public partial class Game {
                  .RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
               return
                 true; //we didn't handle it - let it fall through to the next zone
-            PopupsWindow.instance.Show_Parliament();
+            PoliticsWindow.Instance.Show();
             return true;
           } ), DrawLayer.GUI_ButtonsUnsorted );
         }
@@ -738,7 +745,7 @@ public partial class Game {
                                                                        ZenmevelMouseInput
                                                                          input ) {
       Instance.ButtonImageToDrawTwice = this.imgMenuMetamap;
-      Instance.SolarMapTooltipTextForStandardAnchoring = this.GetButtonTooltip_Menu();
+      Instance.SolarMapTooltipTextForStandardAnchoring = GetButtonTooltip_Menu();
       if ( !input
            .RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
         return
@@ -763,7 +770,7 @@ public partial class Game {
       // its own, and it sets its tooltip before checking the event, so hovering alone is enough to
       // show the pause tooltip.
       this.ButtonImageToDrawTwice = this.imgMenuMetamap;
-      this.SolarMapTooltipTextForStandardAnchoring = this.GetButtonTooltip_MenuPause();
+      this.SolarMapTooltipTextForStandardAnchoring = GetButtonTooltip_Pause( true );
       if ( !input
            .RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
         return
@@ -796,7 +803,7 @@ public partial class Game {
     // The paused popup is drawn 80 pixels above the button row, and the dispatching popup is
     // raised another 70 pixels when paused, so the two do not overlap.
     if ( World.Instance.IsSimulationPaused )
-      R.DrawImage( this.imgPausePopup, -10 + leftOffset,
+      R.DrawImage( imgPausePopup, -10 + leftOffset,
                          Instance.ActualHeight - bottomOffset - 80,
                          DrawFrom.UpperLeftScreen,
                          DrawLayer.GUI_ButtonsUnsorted );
@@ -920,6 +927,25 @@ public partial class Game {
         return true;
       } ), DrawLayer.GUI_ButtonsUnsorted );
     }
+  }
+
+  /// <summary>
+  /// Settles at once what the solar map shows beside the map after an overlay toggle: the planet
+  /// sidebar decides again whether it is drawn, instead of waiting for the next GUI pass.
+  /// </summary>
+  private void SoftRender_MetaMap() {
+    AdvancedNodeDetailsSidebar.Instance.PerformPreGUILogic();
+  }
+
+  /// <summary>
+  /// Picks again the node the idle solar map shows a tooltip for, under the current hover
+  /// setting: an armada stops being that node once armadas may not be hovered over.
+  /// </summary>
+  private void DetermineNodeToDisplayWhenSolarMapIdle() {
+    if ( this.MetaMapNodeBeingHoveredOver_Tooltip != null &&
+         this.MetaMapNodeBeingHoveredOver_Tooltip.TypeData.IsFleetNode &&
+         !World.Instance.AllowHoveringOverArmadas )
+      this.MetaMapNodeBeingHoveredOver_Tooltip = null;
   }
 
   /// <summary>

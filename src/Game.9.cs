@@ -576,7 +576,6 @@ public partial class Game
     public int inProgressWWWCount = 0;
 
 
-    bool isCheckingForUpdate = false;
     bool hasExternalBeenRun = false;
     /// <summary>
     /// Used to deal with a hack I have to have when two versions of mono are present. Exists this way so that it can be

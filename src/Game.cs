@@ -16,7 +16,7 @@ public partial class Game {
     public Shot ShotBeingHoveredOver = null;
     public Debris DebrisBeingHoveredOver = null;
     public ShipSystem SystemBeingHoveredOver = null;
-    public ZenmevelPoint BoxSelectFirstPoint = null;
+    public ZenmevelPoint BoxSelectFirstPoint = ZenmevelPoint.ZeroZeroPoint;
     public bool HomeFleetMovedSinceLastRecalculateViewport;
 
     public bool DebugRanges = false;
@@ -52,40 +52,40 @@ public partial class Game {
     #region Public Vars
     public static GameImage imgPirateEmpireIcon;
 
-    public static GameImage imgBackgroundBase;
-    public static GameImage imgBackgroundBase_Attack;
-    public static GameImage imgBackgroundBase_NoAbilities;
+    public GameImage imgBackgroundBase;
+    public GameImage imgBackgroundBase_Attack;
+    public GameImage imgBackgroundBase_NoAbilities;
 
     public static GameImage imgRelationsAttack;
     public static GameImage imgRelationsNotAttack;
-    public static GameImage imgPause;
-    public static GameImage imgPause_Actve;
-    public static GameImage imgFF;
-    public static GameImage imgFF_Active;
-    public static GameImage imgFF2;
-    public static GameImage imgFF2_Active;
-    public static GameImage imgCancelDispatch;
-    public static GameImage imgDispatchingPopup;
-    public static GameImage imgQuit;
-    public static GameImage imgSettings;
-    public static GameImage imgAchievements;
-    public static GameImage imgChangelog;
+    public GameImage imgPause;
+    public GameImage imgPause_Actve;
+    public GameImage imgFF;
+    public GameImage imgFF_Active;
+    public GameImage imgFF2;
+    public GameImage imgFF2_Active;
+    public GameImage imgCancelDispatch;
+    public GameImage imgDispatchingPopup;
+    public GameImage imgQuit;
+    public GameImage imgSettings;
+    public GameImage imgAchievements;
+    public GameImage imgChangelog;
 
-    public static GameImage imgLeftFrame;
-    public static GameImage imgRightFrame;
-    public static GameImage imgPanelLarge;
-    public static GameImage imgPanelUpperMidsize;
-    public static GameImage imgPanelSmallTall;
-    public static GameImage imgPanelSmallShort;
-    public static GameImage imgPanelUpperUpperMidsizeTall;
-    public static GameImage imgOlderNotificationsButton;
+    public GameImage imgLeftFrame;
+    public GameImage imgRightFrame;
+    public GameImage imgPanelLarge;
+    public GameImage imgPanelUpperMidsize;
+    public GameImage imgPanelSmallTall;
+    public GameImage imgPanelSmallShort;
+    public GameImage imgPanelUpperUpperMidsizeTall;
+    public GameImage imgOlderNotificationsButton;
 
-    public static GameImage imgTab1;
-    public static GameImage imgTab2;
+    public GameImage imgTab1;
+    public GameImage imgTab2;
 
-    public static GameImage imgAutoResolve;
-    public static GameImage imgMenuCombat;
-    public static GameImage imgMenuMetamap;
+    public GameImage imgAutoResolve;
+    public GameImage imgMenuCombat;
+    public GameImage imgMenuMetamap;
     public static GameImage imgPausePopup;
     public static GameImage imgEndCombat;
     public static GameImage imgCloseButton;
@@ -99,65 +99,65 @@ public partial class Game {
     public static GameImage imgBarGraphNegative;
     public static GameImage imgPlayerHalfBackground;
     public static GameImage imgPirateIcon;
-    public static GameImage imgCheckMark, imgCheckMarkBlank, imgCheckMarkEmpty, imgPlayerFlagship;
-    public static GameImage imgWithdraw;
-    public static GameImage imgWithdraw_Active;
-    public static GameImage imgWithdraw_Disabled;
-    public static GameImage imgShipList;
+    public GameImage imgCheckMark, imgCheckMarkBlank, imgCheckMarkEmpty, imgPlayerFlagship;
+    public GameImage imgWithdraw;
+    public GameImage imgWithdraw_Active;
+    public GameImage imgWithdraw_Disabled;
+    public GameImage imgShipList;
     public static GameImage imgWithdrawingPopup;
     public static GameImage imgMinimap_Large, imgMinimap_Middle, imgMinimap_Small;
     public static GameImage imgMinimapBorder_Large, imgMinimapBorder_Middle, imgMinimapBorder_Small;
     public static GameImage imgMinimapEnlarge, imgMinimapShrink;
     public static GameImage imgMinimapViewByRaceColor, imgMinimapViewBySideColor;
-    public static GameImage imgFlagshipFlockBlip;
-    public static GameImage imgNormalFlockBlip;
-    public static GameImage imgOutpostOrCivilianGoodieBlip;
+    public GameImage imgFlagshipFlockBlip;
+    public GameImage imgNormalFlockBlip;
+    public GameImage imgOutpostOrCivilianGoodieBlip;
     public static GameImage imgInfo;
-    public static GameImage imgAttack_AutoFire, imgAttack_HoldFire, imgAttack_TargetPoint, imgAttack_TargetShip;
+    public GameImage imgAttack_AutoFire, imgAttack_HoldFire, imgAttack_TargetPoint, imgAttack_TargetShip;
     public static GameImage imgOrders_SetMovementPopup;
     public static GameImage imgOrders_HoldFirePopup;
     public static GameImage imgOrders_TargetShipsPopup;
     public static GameImage imgOrders_AttackPointPopup;
     public static GameImage imgOrders_AutofirePopup;
 
-    public static GameImage imgButtonAdvancedStart;
-    public static GameImage imgButtonCancel;
-    public static GameImage imgButtonVersionBeta;
-    public static GameImage imgButtonVersionOfficial;
-    public static GameImage imgButtonLoadGame;
-    public static GameImage imgButtonProfile;
-    public static GameImage imgButtonQuickLoad;
-    public static GameImage imgButtonQuickStart;
-    public static GameImage imgButtonStartNewGame;
-    public static GameImage imgButtonCustomizeFlagship;
+    public GameImage imgButtonAdvancedStart;
+    public GameImage imgButtonCancel;
+    public GameImage imgButtonVersionBeta;
+    public GameImage imgButtonVersionOfficial;
+    public GameImage imgButtonLoadGame;
+    public GameImage imgButtonProfile;
+    public GameImage imgButtonQuickLoad;
+    public GameImage imgButtonQuickStart;
+    public GameImage imgButtonStartNewGame;
+    public GameImage imgButtonCustomizeFlagship;
     public static GameImage imgButtonLogbook;
     public static GameImage imgButtonAdviser;
-    public static GameImage imgButtonNegotiateWithMercenaries;
-    public static GameImage imgButtonFriendlyActs;
-    public static GameImage imgButtonHostileActs;
-    public static GameImage imgButtonSkylaxianSenate;
-    public static GameImage imgButtonAndorParliament;
-    public static GameImage imgButtonAcutianCEOs;
-    public static GameImage imgButtonBoarineRegent;
-    public static GameImage imgButtonEvuckElders;
-    public static GameImage imgButtonThoraxianQueen;
-    public static GameImage imgButtonPeltianCollective;
-    public static GameImage imgButtonBurlustWarlords;
-    public static GameImage imgButtonInventory;
+    public GameImage imgButtonNegotiateWithMercenaries;
+    public GameImage imgButtonFriendlyActs;
+    public GameImage imgButtonHostileActs;
+    public GameImage imgButtonSkylaxianSenate;
+    public GameImage imgButtonAndorParliament;
+    public GameImage imgButtonAcutianCEOs;
+    public GameImage imgButtonBoarineRegent;
+    public GameImage imgButtonEvuckElders;
+    public GameImage imgButtonThoraxianQueen;
+    public GameImage imgButtonPeltianCollective;
+    public GameImage imgButtonBurlustWarlords;
+    public GameImage imgButtonInventory;
     public static GameImage imgButtonRaceRelations;
     public static GameImage imgButtonRacialPowerGrid;
     public static GameImage imgButtonTechProgress;
     public static GameImage imgButtonFederation;
     public static GameImage imgButtonArmadaManagement;
-    public static GameImage imgButtonPlanetDetails;
-    public static GameImage imgButtonOutpostDetails;
-    public static GameImage imgButtonEnablePlanetOverlays, imgButtonDisablePlanetOverlays;
-    public static GameImage imgButtonDisablePlanetSidebar, imgButtonEnablePlanetSidebar;
-    public static GameImage imgButtonEnableArmada, imgButtonDisableArmada;
-    public static GameImage imgButtonEnableClickToAttack, imgButtonDisableClickToAttack;
+    public GameImage imgButtonPlanetDetails;
+    public GameImage imgButtonOutpostDetails;
+    public GameImage imgButtonEnablePlanetOverlays, imgButtonDisablePlanetOverlays;
+    public GameImage imgButtonDisablePlanetSidebar, imgButtonEnablePlanetSidebar;
+    public GameImage imgButtonEnableArmada, imgButtonDisableArmada;
+    public GameImage imgButtonEnableClickToAttack, imgButtonDisableClickToAttack;
     public static GameImage imgButtonPopulationGraphs;
     public static GameImage imgButtonPlanetHealthGraphs;
-    public static GameImage imgButtonPlanetInventories;
+    public GameImage imgButtonPlanetInventories;
     public static GameImage imgButtonArmadaGraphs;
     public static GameImage imgArmadaAttack, imgArmadaDefense;
     public static GameImage imgArmadaPowerAttack, imgArmadaPowerDefense;
@@ -243,22 +243,22 @@ public Camera MainCameraCamera;
         //don't check all this on gamestart or at the very beginning while we're still loading!
         if (Instance.GameSettings == null || Instance.GameSettings.Bindings == null) return;
 
-        // Every context starts false each call so a context from the last frame, such as Windowed
+        // Every context starts false each call so a context from the last frame, such as OnKeyboardNavigableMenu
         // after a window closed, never lingers.
         for ( int i = 0; i < InputBindings.ActiveInputContexts.Length; i++ ) {
             InputBindings.ActiveInputContexts[i] = false;
         }
         //reference how CheckKeys works to see how these let us test the input in context of what situation we're in!
-        InputBindings.ActiveInputContexts[(int)InputContext.Blank] = true;
-        InputBindings.ActiveInputContexts[(int)InputContext.Windowed] = (ZenmevelGUIManager.Instance.WindowTakingKeyboardInput != null);
-        // At GameStart only Blank and Windowed can be active, so in-game bindings stay quiet on
+        InputBindings.ActiveInputContexts[(int)InputContext.UtilityAnytime] = true;
+        InputBindings.ActiveInputContexts[(int)InputContext.OnKeyboardNavigableMenu] = (ZenmevelGUIManager.Instance.WindowTakingKeyboardInput != null);
+        // At GameStart only UtilityAnytime and OnKeyboardNavigableMenu can be active, so in-game bindings stay quiet on
         // the start screen.
         if ( Instance.RunStatus != RunStatus.GameStart ) {
             InputBindings.ActiveInputContexts[(int)InputContext.InGame] = true;
-            // Combat and MetaMap are only active in game with no window taking keyboard input.
+            // InGame and InGameOrOnMultiplayerServer are only active in game with no window taking keyboard input.
             // Typing into a textbox then never fires map or combat binds.
-            InputBindings.ActiveInputContexts[(int)InputContext.Combat] = ( InputBindings.ActiveInputContexts[(int)InputContext.InGame] && !InputBindings.ActiveInputContexts[(int)InputContext.Windowed] );
-            InputBindings.ActiveInputContexts[(int)InputContext.MetaMap] = InputBindings.ActiveInputContexts[(int)InputContext.Combat];
+            InputBindings.ActiveInputContexts[(int)InputContext.InGame] = ( InputBindings.ActiveInputContexts[(int)InputContext.InGame] && !InputBindings.ActiveInputContexts[(int)InputContext.OnKeyboardNavigableMenu] );
+            InputBindings.ActiveInputContexts[(int)InputContext.InGameOrOnMultiplayerServer] = InputBindings.ActiveInputContexts[(int)InputContext.InGame];
         }
     
         //stores active keys to be run once per FixedUpdate step from Game.Instance.ActiveKeyBinds, has no return as such
@@ -306,7 +306,7 @@ public Camera MainCameraCamera;
         }
 
         //handle middle mouse drag-positioning around
-        if ( Instance.ActiveKeyBinds[(int)GameInputs.MiddleMouseDragForCamera] != InputSource.None ) { 
+        if ( Instance.ActiveKeyBinds[(int)KeyBind.HoldToPanViaMouse] != InputSource.None ) { 
             // Only pan once a previous drag point exists; X of -9999 marks the first frame of a
             // drag, so that frame just records the point and never jumps the camera by the full
             // cursor position.
@@ -338,7 +338,7 @@ public Camera MainCameraCamera;
             // The mouse-up listeners only run for a real click type that no zone has already
             // taken.
             if (ZenmevelMouseInput.Instance.ExtendedUseEvent.type == EventType.mouseUp
-            && ZenmevelMouseInput.Instance.ForGUI_GetClickType() != ClickType.None && !zoneConsumedInput) {
+            && ZenmevelMouseInput.Instance.ForGUI_GetClickType() != ClickType.Unrecognized && !zoneConsumedInput) {
                 //let any more special mouse listeners before we give up on it
                 if (ZenmevelRawGUIManager.Instance.LetNextMouseUpListenersProcessMouseUp(ZenmevelMouseInput.Instance)) return;
             }
@@ -348,7 +348,7 @@ public Camera MainCameraCamera;
         // The last step's state is copied before clearing so press and release edges can be found
         // by comparing the two arrays. Reversing these two lines would make every bind look
         // released last step.
-        for (int i = 0; i < (int)GameInputs.InputBinds_MAX_VALUE; i++) {
+        for (int i = 0; i < (int)KeyBind.Length; i++) {
             KeyBindsActiveLastStep[i] = ActiveKeyBinds[i];
             //use this to clear yourself at the start of each Step
             ActiveKeyBinds[i] = InputSource.None;
@@ -462,7 +462,7 @@ public void OnRightMouseDownFirst() {
                                     // hostile ship in or out of the target list without confirming
                                     // the attack. A plain click replaces the list with that one
                                     // ship and confirms.
-                                    if ( Instance.ActiveKeyBinds[(int)GameInputs.ControlSelectionOfShips] != InputSource.None ) { 
+                                    if ( Instance.ActiveKeyBinds[(int)KeyBind.SelecteTargets_SelectMoreThanOne_Combat] != InputSource.None ) { 
                                         if ( World.Instance.CurrentCombat.NextTurn_PlayerFiringAtShips.Contains( this.ShipBeingHoveredOver ) )
                                             World.Instance.CurrentCombat.NextTurn_PlayerFiringAtShips.Remove( this.ShipBeingHoveredOver );
                                         else
@@ -490,7 +490,7 @@ public void OnRightMouseDownFirst() {
                         // While the queue waypoints bind is held, each click adds another waypoint
                         // and movement stays unconfirmed. A click without it adds the final point
                         // and confirms.
-                        if ( Instance.ActiveKeyBinds[(int)GameInputs.Combat_QueueWaypoints] == InputSource.None )
+                        if ( Instance.ActiveKeyBinds[(int)KeyBind.AddMovementWayPoints] == InputSource.None )
                             World.Instance.CurrentCombat.NextTurn_HasSetMovement = true;
                     }
                 } else {

@@ -579,6 +579,11 @@ public enum AllianceType : int
     TheBetrayed = 7,
     SmugglerEmpire = 8,
     Length = 9,
+    /// <summary>
+    /// Named by the code for an alliance this game does not have. It sits past Length, so it has no
+    /// AllianceTypeData and no race is ever in it.
+    /// </summary>
+    IndependentProtectorate = 10,
 }
 
 public enum AndorPartyType : int

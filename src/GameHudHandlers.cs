@@ -1,5 +1,8 @@
 public partial class Game {
 	private sealed partial class TechnologyButtonHandler {
+		public int tooltipX;
+		public int tooltipY;
+
 		public bool OnTechnologyButton( ZenmevelMouseInput input ) {
 			Game.Instance.ButtonImageToDrawTwice = Game.imgButtonTechProgress;
 			ZenmevelGUIManager.Instance.AddLineToNextTooltip( Language.Current.GetValue( "TechnologyGridTooltip" ), TooltipLinePriorityType.Normal, tooltipX, tooltipY, TooltipAnchoringType.BottomLeftAlign );
@@ -87,7 +90,7 @@ public partial class Game {
 	}
 
 	private sealed class NodeDetailsButtonHandler {
-		public SolarMapHudContext Context;
+		public DockedNodeScope Context;
 		public GameImage detailsImage;
 
 		public bool OnNodeDetailsButton( ZenmevelMouseInput input ) {
@@ -159,6 +162,7 @@ public partial class Game {
 	}
 
 	private sealed class WithdrawButtonHandler {
+		public CombatHudState Hud;
 		public bool isDisabled;
 
 		/// <summary>

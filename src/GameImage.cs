@@ -379,7 +379,7 @@ public class GameImage : IGameImage
       this.FailedToLoad = false;
     try
     {
-      if (Game.Instance.GameSettings != null && Game.Instance.GameSettings.ShowImagesLoadingDuringGameplayInChatLog && !LoadingWindow.Instance.ShouldBeDrawnNextGUIFrame && Game.Instance.RunStatus != RunStatus.OptionsMenu && this.Filename != null && this.Filename != "" && Game.Instance.LocalPlayerAccount != null)
+      if (Game.Instance.GameSettings != null && Game.Instance.GameSettings.ShowImagesLoadingDuringGameplayInChatLog && !LoadingWindow.Instance.ShouldBeDrawnNextGUIFrame && Game.Instance.RunStatus != RunStatus.GameStart && this.Filename != null && this.Filename != "" && Game.Instance.LocalPlayerAccount != null)
       {
         ZenmevelGUIManager.Instance.AddLocalMessage("Loaded texture:" + this.Filename, UnityEngine.Color.white);
       }

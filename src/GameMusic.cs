@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Collections;
 using UnityEngine;
-using Zenmevel.Universal;
 
 /// <summary>
 /// One music track. It loads a file asynchronously, fades in by a fixed step per EnsurePlaying

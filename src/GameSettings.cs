@@ -120,7 +120,7 @@ public class GameSettings
     public string GetHumanReadableBindingDescription(KeyBind Bind)
     {
         string Result = "";
-        if (Bindings.Bindings[Bind] != null) Result = Game.Instance.GameSettings.Bindings.Bindings[Bind].GetHumanReadableDescription(ReturnBlankIfUnbound: true, BindForMouseKey: false, DisplayPurpose: BindingDisplayPurpose.None, ForControlSchemeTooltip: true, ResponseType: ResponseType.Short);
+        if (Bindings.Bindings[Bind] != null) Result = Game.Instance.GameSettings.Bindings.Bindings[Bind].GetHumanReadableDescription(GetFirstOnly: true, GetMouseAndGamepadOnly: false, BindingDisplayPurpose: BindingDisplayPurpose.None, ShouldObeyControlMode: true, ResponseType: ResponseType.Short);
 
         if (Result == null || Result == "") Result = Language.Current.GetValue("Unbound");
         return Result;
@@ -128,7 +128,7 @@ public class GameSettings
     public string GetSecondKeyboardHumanReadableBindingDescription(KeyBind Bind)
     {
         string Result = "";
-        if (Bindings.Bindings[Bind] != null) Result = Game.Instance.GameSettings.Bindings.Bindings[Bind].GetHumanReadableDescription(ReturnBlankIfUnbound: true, BindForMouseKey: false, DisplayPurpose: BindingDisplayPurpose.SecondaryKeyboardDisplay, ForControlSchemeTooltip: true, ResponseType: ResponseType.Short);
+        if (Bindings.Bindings[Bind] != null) Result = Game.Instance.GameSettings.Bindings.Bindings[Bind].GetHumanReadableDescription(GetFirstOnly: true, GetMouseAndGamepadOnly: false, BindingDisplayPurpose: BindingDisplayPurpose.SecondaryKeyboardDisplay, ShouldObeyControlMode: true, ResponseType: ResponseType.Short);
 
         if (Result == null || Result == "") Result = Language.Current.GetValue("Unbound");
         return Result;
@@ -136,7 +136,7 @@ public class GameSettings
     public string GetHumanReadableBindingDescription(KeyBind Bind, ResponseType ResponseType)
     {
         string Result = "";
-        if (Bindings.Bindings[Bind] != null) Result = Game.Instance.GameSettings.Bindings.Bindings[Bind].GetHumanReadableDescription(ReturnBlankIfUnbound: true, BindForMouseKey: false, DisplayPurpose: BindingDisplayPurpose.None, ForControlSchemeTooltip: true, ResponseType: ResponseType);
+        if (Bindings.Bindings[Bind] != null) Result = Game.Instance.GameSettings.Bindings.Bindings[Bind].GetHumanReadableDescription(GetFirstOnly: true, GetMouseAndGamepadOnly: false, BindingDisplayPurpose: BindingDisplayPurpose.None, ShouldObeyControlMode: true, ResponseType: ResponseType);
 
         if (Result == null || Result == "") Result = Language.Current.GetValue("Unbound");
         return Result;
@@ -148,7 +148,7 @@ public class GameSettings
     public string GetHumanReadableMouseBindingDescription(KeyBind Bind, bool ReturnEmptyStringForUnbound, BindingDisplayPurpose BindingDisplayPurpose)
     {
         string Result = "";
-        if (Bindings.Bindings[Bind] != null) Result = Game.Instance.GameSettings.Bindings.Bindings[Bind].GetHumanReadableDescription(ReturnBlankIfUnbound: true, BindForMouseKey: true, DisplayPurpose: BindingDisplayPurpose, ForControlSchemeTooltip: false, ResponseType: ResponseType.Short);
+        if (Bindings.Bindings[Bind] != null) Result = Game.Instance.GameSettings.Bindings.Bindings[Bind].GetHumanReadableDescription(GetFirstOnly: true, GetMouseAndGamepadOnly: true, BindingDisplayPurpose: BindingDisplayPurpose, ShouldObeyControlMode: false, ResponseType: ResponseType.Short);
 
         if (Result == null || Result == "")
         {

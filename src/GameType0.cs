@@ -45,7 +45,7 @@ public partial class Game
         }), DrawLayer.Combat_ShipSystemButtonsUnsorted);
         Helper_AddNonSystemButton(R, -20, Instance.ActualHeight - 68, 33, 28, 50, 34, imgAutoResolve, ColorMath.White, (RawGUIMouseEventHandler)(input =>
         {
-            var autoResolve = new AutoResolveState();
+            var autoResolve = new AutoResolveCheck();
             Instance.GUIStringHeaderToDrawForTooltip = Language.Current.GetValue("HUDTooltip_AutoResolveHeader");
             Instance.GUIStringToDrawForTooltip = Language.Current.GetValue("HUDTooltip_AutoResolve");
             if (!input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
@@ -54,7 +54,7 @@ public partial class Game
             // chooses between a confirm popup and a plain notice.
             string body = World.Instance.CurrentCombat.CalculateAutoResolveResultsNonSim(true, out autoResolve.canBeDone);
             if (autoResolve.canBeDone)
-                ConfirmPopup.Instance.Show(Language.Current.GetValue("AutoResolve_Header"), body, new ZenmevelButtonClickDelegate(autoResolve.OnConfirm), null, Language.Current.GetValue("AutoResolve_Yes"), Language.Current.GetValue("AutoResolve_No"));
+                ConfirmPopup.Instance.Show(Language.Current.GetValue("AutoResolve_Header"), body, new ZenmevelButtonClickDelegate(autoResolve.OnCalculate), null, Language.Current.GetValue("AutoResolve_Yes"), Language.Current.GetValue("AutoResolve_No"));
             else
                 Popup.Instance.Show(Language.Current.GetValue("AutoResolve_WouldTakeTooManyTurns_Header"), body, false, OptOutType.None);
             return true;
@@ -66,12 +66,12 @@ public partial class Game
         // list.
         if (World.Instance.CurrentCombat != null)
         {
-            var withdraw = new WithdrawButtonState();
+            var withdraw = new WithdrawButtonHandler();
             withdraw.Hud = hud;
             withdraw.isDisabled = !World.Instance.CurrentCombat.GetMayWithdraw();
             // The disabled image takes priority over the active-withdrawal image.
             GameImage drawImg = withdraw.isDisabled ? imgWithdraw_Disabled : World.Instance.CurrentCombat.IsPlayerWithdrawing ? imgWithdraw_Active : imgWithdraw;
-            Helper_AddNonSystemButton(R, x1, num1, 42, 20, 44, 30, drawImg, ColorMath.White, new RawGUIMouseEventHandler(withdraw.OnClick), DrawLayer.Combat_ShipSystemButtonsUnsorted);
+            Helper_AddNonSystemButton(R, x1, num1, 42, 20, 44, 30, drawImg, ColorMath.White, new RawGUIMouseEventHandler(withdraw.OnWithdrawButton), DrawLayer.Combat_ShipSystemButtonsUnsorted);
         }
         int x2 = x1 + width;
         int y1 = num1;
@@ -110,13 +110,13 @@ public partial class Game
             int num5 = hud.isInAttackMode ? 0 : 3;
             while (num5 < (hud.isInAttackMode ? 3 : 9))
             {
-                var ability = new SpecialAbilityState();
+                var ability = new SystemHolder();
                 ability.system = World.Instance.CurrentCombat.PlayerShip.GetNthSpecialAbility(num5);
                 if (ability.system != null)
                 {
-                    var button = new SpecialAbilityButtonState();
-                    button.Ability = ability;
-                    button.Hud = hud;
+                    var button = new SpecialAbilityButtonHandler();
+                    button.Holder = ability;
+                    button.HudState = hud;
                     button.iForTooltip = num5;
                     // Drone bays report drones remaining rather than ammunition, and both values
                     // go into the same field.
@@ -149,7 +149,7 @@ public partial class Game
                     }
                     // Tint priority is: generally disabled gives gray; an ammo weapon with nothing
                     // left gives darker gray; still charging gives light gray; otherwise white.
-                    Helper_AddNonSystemButton(R, num3, num4, 10, 10, 38, 38, ability.system.TypeData.SpecialAbilityIcon, button.isGenerallyDisabled ? ColorMath.Gray : button.weaponUsesAmmo && (button.ammoRemaining <= 0) ? ColorMath.DarkerGray : (double)button.chargeTimeRemaining > 0.0 ? ColorMath.LightGray : ColorMath.White, new RawGUIMouseEventHandler(button.OnClick), DrawLayer.Combat_ShipSystemButtonsUnsorted);
+                    Helper_AddNonSystemButton(R, num3, num4, 10, 10, 38, 38, ability.system.TypeData.SpecialAbilityIcon, button.isGenerallyDisabled ? ColorMath.Gray : button.weaponUsesAmmo && (button.ammoRemaining <= 0) ? ColorMath.DarkerGray : (double)button.chargeTimeRemaining > 0.0 ? ColorMath.LightGray : ColorMath.White, new RawGUIMouseEventHandler(button.OnSpecialAbilityButton), DrawLayer.Combat_ShipSystemButtonsUnsorted);
                     // While a replacement fade-in is running, an enlarged copy of the icon is
                     // drawn over the button. At a fade time of 1 it is drawn at twice the size,
                     // shrinking back toward normal as the time runs down.
@@ -219,8 +219,8 @@ public partial class Game
         }
         if (hud.isInAttackMode)
         {
-            var attackModes = new AttackModeButtonsState();
-            attackModes.Hud = hud;
+            var attackModes = new AttackModeButtonsHandler();
+            attackModes.HudState = hud;
             int x5 = 197;
             // The attack-mode row sits above the background bar, 191 pixels up from the bottom of
             // the screen.
@@ -232,7 +232,7 @@ public partial class Game
             // chosen attack mode.
             if (World.Instance.CurrentCombat.NextTurn_PlayerAttackMode == PlayerAttackMode.Autofire)
                 ButtonImageToDrawTwiceExtra = attackModes.attack_AutoFire;
-            Helper_AddNonSystemButton(R, x5, num3, 4, 4, 40, 40, attackModes.attack_AutoFire, ColorMath.White, new RawGUIMouseEventHandler(attackModes.OnAutoFireClick), DrawLayer.Combat_ShipSystemButtonsUnsorted);
+            Helper_AddNonSystemButton(R, x5, num3, 4, 4, 40, 40, attackModes.attack_AutoFire, ColorMath.White, new RawGUIMouseEventHandler(attackModes.OnAutoFireButton), DrawLayer.Combat_ShipSystemButtonsUnsorted);
             if ((double)World.Instance.CurrentCombat.NonSimWeaponsModeFadeInTime > 0.0)
                 Helper_DrawScaledRectForSystemButton(R, x5, num3, 4, 4, 40, 40, attackModes.attack_AutoFire, ColorMath.White, -1f, DrawLayer.Combat_ShipSystemButtonsUnsorted, 1f + World.Instance.CurrentCombat.NonSimWeaponsModeFadeInTime * 0.5f, 3);
             // The four attack-mode buttons sit 60 pixels apart, starting at x 197.
@@ -240,21 +240,21 @@ public partial class Game
             attackModes.attack_TargetShip = imgAttack_TargetShip;
             if (World.Instance.CurrentCombat.NextTurn_PlayerAttackMode == PlayerAttackMode.SelectedTargets)
                 ButtonImageToDrawTwiceExtra = attackModes.attack_TargetShip;
-            Helper_AddNonSystemButton(R, x7, num3, 4, 4, 40, 40, attackModes.attack_TargetShip, ColorMath.White, new RawGUIMouseEventHandler(attackModes.OnTargetShipClick), DrawLayer.Combat_ShipSystemButtonsUnsorted);
+            Helper_AddNonSystemButton(R, x7, num3, 4, 4, 40, 40, attackModes.attack_TargetShip, ColorMath.White, new RawGUIMouseEventHandler(attackModes.OnTargetShipButton), DrawLayer.Combat_ShipSystemButtonsUnsorted);
             if ((double)World.Instance.CurrentCombat.NonSimWeaponsModeFadeInTime > 0.0)
                 Helper_DrawScaledRectForSystemButton(R, x7, num3, 4, 4, 40, 40, attackModes.attack_TargetShip, ColorMath.White, -1f, DrawLayer.Combat_ShipSystemButtonsUnsorted, 1f + World.Instance.CurrentCombat.NonSimWeaponsModeFadeInTime * 0.5f, 3);
             int x8 = x7 + x6;
             attackModes.attack_TargetPoint = imgAttack_TargetPoint;
             if (World.Instance.CurrentCombat.NextTurn_PlayerAttackMode == PlayerAttackMode.TargetPoint)
                 ButtonImageToDrawTwiceExtra = attackModes.attack_TargetPoint;
-            Helper_AddNonSystemButton(R, x8, num3, 4, 4, 40, 40, attackModes.attack_TargetPoint, ColorMath.White, new RawGUIMouseEventHandler(attackModes.OnTargetPointClick), DrawLayer.Combat_ShipSystemButtonsUnsorted);
+            Helper_AddNonSystemButton(R, x8, num3, 4, 4, 40, 40, attackModes.attack_TargetPoint, ColorMath.White, new RawGUIMouseEventHandler(attackModes.OnTargetPointButton), DrawLayer.Combat_ShipSystemButtonsUnsorted);
             if ((double)World.Instance.CurrentCombat.NonSimWeaponsModeFadeInTime > 0.0)
                 Helper_DrawScaledRectForSystemButton(R, x8, num3, 4, 4, 40, 40, attackModes.attack_TargetPoint, ColorMath.White, -1f, DrawLayer.Combat_ShipSystemButtonsUnsorted, 1f + World.Instance.CurrentCombat.NonSimWeaponsModeFadeInTime * 0.5f, 3);
             int x9 = x8 + x6;
             attackModes.attack_HoldFire = imgAttack_HoldFire;
             if (World.Instance.CurrentCombat.NextTurn_PlayerAttackMode == PlayerAttackMode.HoldFire)
                 ButtonImageToDrawTwiceExtra = attackModes.attack_HoldFire;
-            Helper_AddNonSystemButton(R, x9, num3, 4, 4, 40, 40, attackModes.attack_HoldFire, ColorMath.White, new RawGUIMouseEventHandler(attackModes.OnHoldFireClick), DrawLayer.Combat_ShipSystemButtonsUnsorted);
+            Helper_AddNonSystemButton(R, x9, num3, 4, 4, 40, 40, attackModes.attack_HoldFire, ColorMath.White, new RawGUIMouseEventHandler(attackModes.OnHoldFireButton), DrawLayer.Combat_ShipSystemButtonsUnsorted);
             if ((double)World.Instance.CurrentCombat.NonSimWeaponsModeFadeInTime > 0.0)
                 Helper_DrawScaledRectForSystemButton(R, x9, num3, 4, 4, 40, 40, attackModes.attack_HoldFire, ColorMath.White, -1f, DrawLayer.Combat_ShipSystemButtonsUnsorted, 1f + World.Instance.CurrentCombat.NonSimWeaponsModeFadeInTime * 0.5f, 3);
         }
@@ -266,7 +266,7 @@ public partial class Game
         int menuBarBGY,
         DrawLayer Layer)
     {
-        var relations = new RelationsRenderState();
+        var relations = new MenuBarDrawState();
         relations.R = R;
         relations.menuBarBGX = menuBarBGX;
         relations.menuBarBGY = menuBarBGY;
@@ -274,12 +274,12 @@ public partial class Game
         relations.Owner = this;
         if (World.Instance.CurrentCombat != null)
         {
-            var sideState = new RelationsSideState();
-            sideState.Render = relations;
+            var sideState = new RelationsDrawer();
+            sideState.DrawState = relations;
             sideState.i = 0;
             // The counter starts at 0 and is carried by the side state through DoForSides, which
             // calls the processor once per combat side.
-            World.Instance.CurrentCombat.DoForSides(new CombatSide.ProcessorDelegate(sideState.ProcessSide));
+            World.Instance.CurrentCombat.DoForSides(new CombatSide.ProcessorDelegate(sideState.DrawSideRelations));
         }
     }
 
@@ -307,7 +307,7 @@ public partial class Game
 
     private static string GetButtonTooltip_FastForward(bool IsForSolar)
     {
-        return string.Format(Language.Current.GetValue("HUDTooltip_HotKey"), Instance.GameSettings.GetHumanReadableBindingDescription(IsForSolar ? KeyBind.FastForward_SolarMap : KeyBind.FastForward_Combat_UKB1)) + "\n" + Language.Current.GetValue((IsForSolar ? "Solar" : "HUD") + "Tooltip_FastForward");
+        return string.Format(Language.Current.GetValue("HUDTooltip_HotKey"), Instance.GameSettings.GetHumanReadableBindingDescription(IsForSolar ? KeyBind.FastForward_SolarMap_UKB1 : KeyBind.IncreaseSpeed_Combat_UKB2)) + "\n" + Language.Current.GetValue((IsForSolar ? "Solar" : "HUD") + "Tooltip_FastForward");
     }
 
     public void Helper_AddNonSystemButton(

@@ -56,6 +56,7 @@ public enum GameVersion
 	_0904,
 	_0905,
 	_0906,
+	Version_0_91_23,
 	_0990,
 	_1000,
 	_1001,

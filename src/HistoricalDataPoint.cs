@@ -30,7 +30,7 @@ public class HistoricalDataPoint
         toReturn.SolarMonth = InputBuffer.ReadInt32();
         // Older saves stored the month in units 20 times finer, so it is divided down here. For
         // example, a stored 245 becomes month 12.
-        if ( DeserializingWorldVersion < WorldSerializationVersion.Dates2 )
+        if ( DeserializingWorldVersion < WorldSerializationVersion._99_DeserializeMonthsInHistorical )
             toReturn.SolarMonth = toReturn.SolarMonth / 20;
 
         return toReturn;

@@ -148,6 +148,9 @@ public enum InfluenceFactorType
 	RCIDispatchesForUs,
 	RCIDispatchesAgainstUs,
 	RCIDispatchesAgainstMyFriends,
+	ActingLikeGoodGuys,
+	PeaceNotViolated,
+	AtrocityLevel_Minor,
 	/// <summary>
 	/// Length is the count of all factors before it; new factors must be added above it.
 	/// </summary>

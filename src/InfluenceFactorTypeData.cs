@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Zenmevel.Universal;
 
 public static class InfluenceFactorTypeExtensionMethods
 {

@@ -1,7 +1,6 @@
 #pragma warning disable 0168
 using System;
 using System.Xml.Serialization;
-using Lidgren.Network;
 using Steamworks;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zenmevel.Universal;
 
 public class LogBookPage : ILogBookLineItem
 {
@@ -69,7 +68,7 @@ public class LogBookPage : ILogBookLineItem
         // Older saves held four ints in this position; they are read and dropped so the rest of
         // the stream stays aligned, leaving the enum fields at their defaults and ResultStrings
         // empty.
-        if (DeserializingWorldVersion < WorldSerializationVersion._040_StartOfSpanishAndPortugueseAndFrenchInterludeAlmostInterval)
+        if (DeserializingWorldVersion < WorldSerializationVersion._70_NewLogBook)
         {
             //Load/discard old data
             InputBuffer.ReadInt32();

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 using UnityEngine;
 
 
@@ -105,7 +104,7 @@ public class MainMenu : AbstractZenmevelWindow
 		World.Instance.EnabledExpansions.Clear();
 		// Walks every expansion from BetrayedHope up to but not including _Max, enabling only
 		// those reported Installed.
-		for ( Expansion i = Expansion.BetrayedHope; i < Expansion._Max; i++ )
+		for ( Expansion i = Expansion.BetrayedHope; i < Expansion.Length; i++ )
 		{
 			if ( Game.Instance.GetExpansionStatus( i ) == ExpansionsStatus.Installed )
 				World.Instance.EnabledExpansions.Add( i );
@@ -274,8 +273,8 @@ public class MainMenu : AbstractZenmevelWindow
     {
 		// The menu shows only before a game runs, with no multi-stage process, nothing loading, no
 		// loading window, and init already started.
-		bool shouldBeHidden = !(Game.Instance.RunStatus == RunStatus.NotStarted &&
-		    Game.Instance.CurrentMultiStageProcess == MultiStageProcess.None &&
+		bool shouldBeHidden = !(Game.Instance.RunStatus == RunStatus.GameStart &&
+		    Game.Instance.CurrentMultiStageProcess == MultiStageProcessType.None &&
 		    Game.Instance.LoadingItems <= 0 &&
 		    !LoadingWindow.Instance.ShouldBeDrawnNextGUIFrame) || !Game.Instance.HasStartedInit;
 

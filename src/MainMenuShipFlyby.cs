@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Zenmevel.Universal;
 
 /// <summary>
 /// Everything in this file is flavor text, old code, or base gameplay settings, so ##PGST

@@ -225,7 +225,7 @@ public static class Mat
 	/// Return value is in some ways analogous with the actual distance between points,
 	/// but this will be inaccurate when they're close.
 	/// </summary>
-	public static int ApproxDistanceBetweenPointsFast( Vector2 P1, Vector2 P2, int ShortcutsBeyond )
+	public static int ApproxDistanceBetweenPointsFast( Vector2 P1, Vector2 P2, int ShortcutsBeyond = -1 )
 	{
 		// Coordinates are rounded to ints first, so sub-unit offsets are lost before the
 		// approximation runs.
@@ -237,7 +237,7 @@ public static class Mat
 			ShortcutsBeyond
 			);
 	}
-    public static int ApproxDistanceBetweenPointsFast( ZenmevelPoint P1, ZenmevelPoint P2, int ShortcutsBeyond )
+    public static int ApproxDistanceBetweenPointsFast( ZenmevelPoint P1, ZenmevelPoint P2, int ShortcutsBeyond = -1 )
 	{
 		int DeltaX = P1.X - P2.X;
 		int DeltaY = P1.Y - P2.Y;

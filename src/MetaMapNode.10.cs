@@ -110,25 +110,16 @@ public partial class MetaMapNode
 
     Owner.State.DoForActions( delegate (RaceAction action )
     {
-      foreach ( LocalTransformation args in action.EffectArgs )
+      // An action whose type halves defense ship construction (ReinvestmentPeriod, GreenRevolution)
+      // halves the multiplier once per such action.
+      if ( action.TypeData.HalvesEffectivenessOfDefenseShipConstruction )
       {
-        if ( args.GetType() == UnitDataExtensionMethods.GetData( args.TargetUnitType ).Components_BackingType )
+        workingMultiplier = 0.5f;
+        finalMultiplier *= workingMultiplier;
+        if ( WriteString ) DefenseConstructionMultiplierParts += "\n" + string.Format( Language.Current.GetValue("ConstructionMultiplier_RaceAction"), workingMultiplier.ToString("#,##0.##"), action.GetFormattedName() );
+        if ( debugging )
         {
-          // Each call draws a fresh value from the shared combat generator, so a race action can
-          // apply on one call and not on the next, and every call advances that generator. Calling
-          // this only for display therefore still changes later rolls drawn from the same
-          // generator.
-          float random = CombatCalculator.SharedGenerator.NextFloat();
-          if ( random <= args.ChanceToFire )
-          {
-            workingMultiplier = args.Multiplier;
-            finalMultiplier *= workingMultiplier;
-            if ( WriteString ) DefenseConstructionMultiplierParts += "\n" + string.Format( Language.Current.GetValue("ConstructionMultiplier_RaceAction"), args.Multiplier.ToString("#,##0.##"), action.GetDisplayName() );
-            if ( debugging )
-            {
-              loggingBuffer.Add(System.Environment.NewLine).Add("from race action ").Add(action.Type.ToString() ).Add(", result *= action.EffectArgs.Multiplier = ").Add(workingMultiplier);
-            }
-          }
+          loggingBuffer.Add(System.Environment.NewLine).Add("from race action ").Add(action.TypeData.Type.ToString() ).Add(", result *= 0.5 (HalvesEffectivenessOfDefenseShipConstruction) = ").Add(workingMultiplier);
         }
       }
     } );
@@ -142,7 +133,7 @@ public partial class MetaMapNode
           // The factor is the other race's multiplier minus one. A meeting race at 1.5 gives 0.5
           // here, and one at exactly 1 gives 0, which zeroes the whole result. Each race reported
           // by DoForRacesMeeting multiplies in its own factor.
-          workingMultiplier = state.ShipConstructionMultiplier - 1f;
+          workingMultiplier = state.TypeData.ShipConstructionMultiplier - 1f;
           finalMultiplier *= workingMultiplier;
           if ( WriteString ) DefenseConstructionMultiplierParts += "\n" + string.Format( Language.Current.GetValue( "ConstructionMultiplier_ThoraxianProtectorateShipConstruction" ), workingMultiplier.ToString( "#,##0.##" ) );
           if ( debugging )

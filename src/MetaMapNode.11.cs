@@ -1,11 +1,6 @@
 using System;
-using Zenmevel.Universal;
-using Zenmevel.Types;
-using Zenmevel.Debugging;
-using Zenmevel.Playback.Compared;
 using System.Linq;
 using Steamworks;
-using Zenmevel.Networking;
 using UnityEngine;
 
 public partial class MetaMapNode
@@ -19,21 +14,21 @@ public partial class MetaMapNode
 
 		if ( ScheduledAutoResolveCombatWithNodeID != -1 )
 		{
-			if ( World.DoProfilingLevel >= ProfilingLevel.Expensive ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "Processing Autoresolve" );
+			if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "Processing Autoresolve" );
 
-			if ( World.DoProfilingLevel >= ProfilingLevel.Granular ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "Finding Node" );
+			if ( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "Finding Node" );
 			MetaMapNode Opponent = GetNodeIsAutoresolvingAgainst();
-			if ( World.DoProfilingLevel >= ProfilingLevel.Granular ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Finding Node" );
+			if ( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Finding Node" );
 			
 			// The opponent counts as gone when it is null or has become one we must be friendly
 			// towards; either way the scheduled combat is dropped.
 			bool OpponentActuallyNull = true;
 			if ( Opponent != null )
 			{
-				if ( World.DoProfilingLevel >= ProfilingLevel.Granular ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "Checking for must-be-friendly" );
+				if ( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "Checking for must-be-friendly" );
 				if ( !GetMustBeFriendlyTowards( Opponent ) )
 					OpponentActuallyNull = false;
-				if ( World.DoProfilingLevel >= ProfilingLevel.Granular ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Checking for must-be-friendly" );
+				if ( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Checking for must-be-friendly" );
 			}
 			if ( OpponentActuallyNull )
 			{
@@ -58,11 +53,11 @@ public partial class MetaMapNode
 						// also uses up its turn.
 						if ( Opponent.Owner.State.RemainingMonthsOfBurlustTurmoil <= 0 ) //planets half-disabled by burlust don't get the boon on top of it either
 						{
-							if ( World.DoProfilingLevel >= ProfilingLevel.Granular )
+							if ( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
 								World.ProfilingStopwatchSet.StartRecordingAgainstSample( "Checking For Planetary Defensive Fire" );
 							float TotalDamage = 0;
 							//do the damage
-							for ( NodeBuildingType b = NodeBuildingType.SolarShield ; b < NodeBuildingType.MAX_VALUE_PLUS_ONE ; b++ )
+							for ( NodeBuildingType b = NodeBuildingType.SolarShield ; b < NodeBuildingType.Length ; b++ )
 							{
 								if ( b.GetData().DamageDoneToLocalEnemyArmadasEveryDay <= 0 ) //shortcut
 									continue;
@@ -87,7 +82,7 @@ public partial class MetaMapNode
 
 								World.Instance.CleanUpShipLists( false ); //we're in autoresolve, just do the cleanup
 							}
-							if ( World.DoProfilingLevel >= ProfilingLevel.Granular )
+							if ( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
 								World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Checking For Planetary Defensive Fire" );
 						}
 					}
@@ -99,10 +94,10 @@ public partial class MetaMapNode
 						//if there's no defenders, if we've arrived, this is a direct assault on an outpost we own
 						if ( Opponent.GetTotalAutoresolveDefendingArmadaCount() > 0 )
 						{
-							if ( World.DoProfilingLevel >= ProfilingLevel.Granular )
+							if ( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
 								World.ProfilingStopwatchSet.StartRecordingAgainstSample( "DoOneDayOfAutoresolveCombatAgainst" );
 							Autoresolve_WasDefenderDestroyed_Armadas = DoOneDayOfAutoresolveCombatAgainst( Opponent );
-							if ( World.DoProfilingLevel >= ProfilingLevel.Granular )
+							if ( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
 								World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "DoOneDayOfAutoresolveCombatAgainst" );
 						}
 						if ( Autoresolve_WasDefenderDestroyed_Armadas )
@@ -114,20 +109,20 @@ public partial class MetaMapNode
 							{
 								if ( Opponent.GetIsPlayerOwned( true ) && World.Instance.PlayerContractedSecurity > 0 )
 								{
-									if ( World.DoProfilingLevel >= ProfilingLevel.Granular )
+									if ( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
 										World.ProfilingStopwatchSet.StartRecordingAgainstSample( "DoOneDayOfAutoresolveCombatAgainstPlayerSecurityGoons" );
 									DoOneDayOfAutoresolveCombatAgainstPlayerSecurityGoons( Opponent );
 									// With no attacking fleet left after this day, the player is
 									// credited with defending the outpost this month.
 									if ( Opponent.GetFirstAttackingFleet( false ) == null )
 										Opponent.LastDateSuccessfullyDefendedByPlayer = World.Instance.SolarMonths;
-									if ( World.DoProfilingLevel >= ProfilingLevel.Granular )
+									if ( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
 										World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "DoOneDayOfAutoresolveCombatAgainstPlayerSecurityGoons" );
 								}
 								else if ( Opponent.TypeData.IsMajorDockableNode && TypeData.Type == MetaMapNodeType.AttackFleet )
 								{
 									//ground attack
-									if ( World.DoProfilingLevel >= ProfilingLevel.Granular )
+									if ( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
 										World.ProfilingStopwatchSet.StartRecordingAgainstSample( "DoOneDayOfGroundAttackAgainst" );
 									
 									// Surrender is checked before bombardment and again after a
@@ -136,7 +131,7 @@ public partial class MetaMapNode
 										if ( !DoOneDayOfOrbitalBombardment( Opponent ) )
 											Opponent.CheckForSurrender( this );
 									
-									if ( World.DoProfilingLevel >= ProfilingLevel.Granular )
+									if ( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
 										World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "DoOneDayOfGroundAttackAgainst" );
 								}
 								else
@@ -146,10 +141,10 @@ public partial class MetaMapNode
 									//and then do the arrival logic
 									//the autoresolve would have put us at the destination location, so this will be fine
 									Destination = Opponent;
-									if ( World.DoProfilingLevel >= ProfilingLevel.Granular )
+									if ( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
 										World.ProfilingStopwatchSet.StartRecordingAgainstSample( "DoArrivalLogic" );
 									DoArrivalLogic( Opponent.DefenseArmadas.Count <= 0 );
-									if ( World.DoProfilingLevel >= ProfilingLevel.Granular )
+									if ( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
 										World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "DoArrivalLogic" );
 								}
 							}
@@ -160,7 +155,7 @@ public partial class MetaMapNode
 				//if the autoresolve is still going on, do not move, just show the combat
 				if ( ScheduledAutoResolveCombatWithNodeID != -1 )
 				{
-					if ( World.DoProfilingLevel >= ProfilingLevel.Granular )
+					if ( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
 						World.ProfilingStopwatchSet.StartRecordingAgainstSample( "DoDecorationStep" );
 					Opponent.ScheduledAutoResolveCombatBlockingMovement = true;
 					// Decoration runs only on the first loop so that the extra loops in a tick do
@@ -173,15 +168,15 @@ public partial class MetaMapNode
 							DefenseArmadas[ i ].Decoration.DoDecorationStep( effectiveDeltaTime, 30f, (float)Math.PI / 2f, Opponent.TypeData.IsDockableNode );
 						}
 					}
-					if ( World.DoProfilingLevel >= ProfilingLevel.Granular )
+					if ( World.DoProfilingLevel >= ProfilingLevel.AdvancedPerNodeOrPerShipStuff )
 						World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "DoDecorationStep" );
 
-					if ( World.DoProfilingLevel >= ProfilingLevel.Expensive )
+					if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff )
 						World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Processing Autoresolve" );
 					return;
 				}
 			}
-			if ( World.DoProfilingLevel >= ProfilingLevel.Expensive )
+			if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff )
 				World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Processing Autoresolve" );
 		}
 
@@ -221,7 +216,7 @@ public partial class MetaMapNode
 					    !Destination.TypeData.IsFleetNode ||
 					    Destination.Owner == this.Owner )
 					{
-						if ( World.DoProfilingLevel >= ProfilingLevel.Expensive )
+						if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff )
 							World.ProfilingStopwatchSet.StartRecordingAgainstSample( "Picket Checking For New Orders" );
 						World world = World.Instance;
 						MetaMapNode NewDest = world.GetRandomNodeThatMeets( delegate( MetaMapNode Node )
@@ -255,7 +250,7 @@ public partial class MetaMapNode
 
 						if ( NewDest != null )
 							SetDestination( NewDest );
-						if ( World.DoProfilingLevel >= ProfilingLevel.Expensive )
+						if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff )
 							World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Picket Checking For New Orders" );
 					}
 				}
@@ -282,10 +277,10 @@ public partial class MetaMapNode
 			                            HadDestination //if we had a fleet move last turn
 			    ) )
 			{
-				if ( World.DoProfilingLevel >= ProfilingLevel.Expensive )
+				if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff )
 					World.ProfilingStopwatchSet.StartRecordingAgainstSample( "Getting New Destination" );
 				GetNewFleetDestination();
-				if ( World.DoProfilingLevel >= ProfilingLevel.Expensive )
+				if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff )
 					World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Getting New Destination" );
 			}
 			if ( TypeData.Type == MetaMapNodeType.HomeFleet &&
@@ -372,7 +367,7 @@ public partial class MetaMapNode
 			}
 			else
 			{
-				if ( World.DoProfilingLevel >= ProfilingLevel.Expensive )
+				if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff )
 					World.ProfilingStopwatchSet.StartRecordingAgainstSample( "Node Movement" );
 				//get the angle from here to there
 				double DestAngleRadians = Mat.AngleBetweenPointsRadiansDouble( Location.x, Location.y, DestLoc.x, DestLoc.y );
@@ -522,7 +517,7 @@ public partial class MetaMapNode
 						closestPlanet.Owner.State.PassiveLogAction( action );
 					}
 				}
-				if ( World.DoProfilingLevel >= ProfilingLevel.Expensive )
+				if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff )
 					World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Node Movement" );
 			}
 		}
@@ -647,8 +642,8 @@ public partial class MetaMapNode
 
 										RaceAction action = RaceAction.Create( Owner.State,
 										                                      Destination.GetIsPlayerOwned( true ) ? 
-										                                      RaceActionType.DestroyedOutpost_WasPlayerOwned :
-										                                      RaceActionType.DestroyedOutpost_WasNotPlayerOwned );
+										                                      RaceActionType.DestroyedPlayerOutpost :
+										                                      RaceActionType.DestroyedOutpost );
 										action.TargetNode = Destination;
 										Owner.State.PassiveLogAction( action );
 										Destination.HasBeenDestroyedByMetaMapAOE = true;
@@ -948,7 +943,7 @@ public partial class MetaMapNode
 		// the minimum. It stays at 1 during turmoil.
 		if ( Owner.State.RemainingMonthsOfBurlustTurmoil <= 0 ) //entirely disabled during burlust turmoil
 		{
-			for ( NodeBuildingType b = NodeBuildingType.SolarShield ; b < NodeBuildingType.MAX_VALUE_PLUS_ONE ; b++ )
+			for ( NodeBuildingType b = NodeBuildingType.SolarShield ; b < NodeBuildingType.Length ; b++ )
 			{
 				// Skipping any value that is not above the current best also drops multipliers
 				// below 1, so the result is never under 1.
@@ -975,7 +970,7 @@ public partial class MetaMapNode
 				)
 		)
 		{
-			for ( NodeBuildingType b = NodeBuildingType.SolarShield ; b < NodeBuildingType.MAX_VALUE_PLUS_ONE ; b++ )
+			for ( NodeBuildingType b = NodeBuildingType.SolarShield ; b < NodeBuildingType.Length ; b++ )
 			{
 				if ( b.GetData().LocalCitizenBombingResistance_Multiplier <= best )
 					continue; //already got it, or we don't have it
@@ -993,7 +988,7 @@ public partial class MetaMapNode
 		// A shared static list is reused to avoid allocating each call, and it is cleared on both
 		// sides of use, so this must not be re-entered.
 		tempStatic_DestroyRandomBuilding.Clear();
-		for ( NodeBuildingType b = NodeBuildingType.SolarShield ; b < NodeBuildingType.MAX_VALUE_PLUS_ONE ; b++ )
+		for ( NodeBuildingType b = NodeBuildingType.SolarShield ; b < NodeBuildingType.Length ; b++ )
 			if ( Buildings[b] > 0 )
 			{
 				// Buildings that cannot be sabotaged are never picked; if none can be picked,
@@ -1014,7 +1009,7 @@ public partial class MetaMapNode
 	public int GetTotalNumberOfBuildings()
 	{
 		int total = 0;
-		for ( NodeBuildingType b = NodeBuildingType.SolarShield ; b < NodeBuildingType.MAX_VALUE_PLUS_ONE ; b++ )
+		for ( NodeBuildingType b = NodeBuildingType.SolarShield ; b < NodeBuildingType.Length ; b++ )
 			total += Buildings[b];
 		return total;
 	}

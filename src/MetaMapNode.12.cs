@@ -290,12 +290,12 @@ public partial class MetaMapNode
     {
         // Relies on enum order: every value from the first member up to EndOfEnumRange is a valid
         // key.
-        for ( ProfessionType type = ProfessionType.Children1; type < ProfessionType.EndOfEnumRange; type++ )
+        for ( ProfessionType type = ProfessionType.Children1; type < ProfessionType.Length; type++ )
         {
             Other.Population[type] += this.Population[type];
             this.Population[type] = 0;
         }
-        for ( StockpileItemType type = StockpileItemType.UncolonizedMoons; type < StockpileItemType.EndOfEnumRange; type++ )
+        for ( StockpileItemType type = StockpileItemType.UncolonizedMoons; type < StockpileItemType.Length; type++ )
         {
             Other.Stockpile[type] += this.Stockpile[type];
             // Amounts are added to the other node, not overwritten, and this node is left at zero.
@@ -340,6 +340,23 @@ public partial class MetaMapNode
         SetDestination( InnerGetNewFleetDestination() );
         PickRandomDestinationOffset();
 	}
+    /// <summary>
+    /// Where this node ends up: its destination's location plus its offset there while it has a
+    /// destination, else its own location.
+    /// </summary>
+    public Vector2 GetMergedLocation()
+    {
+        if ( this.Destination == null )
+            return this.Location;
+        return this.Destination.Location + this.DestinationOffset;
+    }
+    /// <summary>
+    /// How far from Position this node comes to rest, measured from its merged location.
+    /// </summary>
+    public int GetTravelRadiusAroundPosition( Vector2 Position )
+    {
+        return Mathf.RoundToInt( Vector2.Distance( this.GetMergedLocation(), Position ) );
+    }
     private void PickRandomDestinationOffset()
     {
         // No offset when there is no destination, the destination has no radius, or this type
@@ -371,7 +388,7 @@ public partial class MetaMapNode
             {
                 // Nodes that always collide, and dockable nodes with zero radius, never count as
                 // blocking.
-                if ( node.TypeData.UsesCollisionAlways )
+                if ( node.TypeData.UsesCollisionInsteadDockingLogic )
                 {
                     return;
                 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zenmevel.Universal;
 using UnityEngine;
 
 public partial class MetaMapNode {
@@ -98,16 +97,16 @@ public partial class MetaMapNode {
         AcutianCEOs.Clear();
         BoarineRegent = null;
         // These loops start at 0 and cover every enum slot below ArrayLength.
-        for ( PlanetaryBudgetCategory type = 0; type < PlanetaryBudgetCategory.ArrayLength; type++ ) {
+        for ( PlanetaryBudgetCategory type = 0; type < PlanetaryBudgetCategory.Length; type++ ) {
             BudgetPercentages[type] = 0;
             BudgetPriorities[type] = PlanetaryBudgetPriority.None;
         }
-        for ( NodeBuildingType buildingType = 0; buildingType < NodeBuildingType.ArrayLength; buildingType++ )
+        for ( NodeBuildingType buildingType = 0; buildingType < NodeBuildingType.Length; buildingType++ )
             Buildings[buildingType] = 0;
         BurlustWarlords.Clear();
-        for ( PlanetRawResourceType resource = 0; resource < PlanetRawResourceType.ArrayLength; resource++ )
+        for ( PlanetRawResourceType resource = 0; resource < PlanetRawResourceType.Length; resource++ )
             ColonizedMoonsForResources[resource] = 0;
-        for ( RaceType race = 0; race < RaceType.ArrayLength; race++ )
+        for ( RaceType race = 0; race < RaceType.Length; race++ )
             SpyProbesByRace[race] = 0;
         Contracts.Clear();
         CurrentAngleRadians = 0;
@@ -123,7 +122,7 @@ public partial class MetaMapNode {
         HasHaltedShipConstructionRateForXMonths = 0;
         HasHadDiseases.Clear();
         HiveQueen = null;
-        for ( ContractType dealType = 0; dealType < ContractType.ArrayLength; dealType++ )
+        for ( ContractType dealType = 0; dealType < ContractType.Length; dealType++ )
             HiveQueenDealCostMultipliers[dealType] = 1f;
         HiveQueenLocalAssassinations = 0;
         HiveQueenMonthsUntilNextMoodSwing = 0;
@@ -132,8 +131,8 @@ public partial class MetaMapNode {
         BaseIsPlayerOwned = false;
         LastDX = 0f;
         LastDY = 0f;
-        for ( RaceType raceType = 0; raceType < RaceType.ArrayLength; raceType++ ) {
-            for ( MinorityPopulationType minorityType = 0; minorityType < MinorityPopulationType.ArrayLength; minorityType++ )
+        for ( RaceType raceType = 0; raceType < RaceType.Length; raceType++ ) {
+            for ( MinorityPopulationType minorityType = 0; minorityType < MinorityPopulationType.Length; minorityType++ )
                 MinorityPopulation[raceType][minorityType] = 0;
         }
         MonthsSinceDiseaseBegan = 0;
@@ -154,10 +153,10 @@ public partial class MetaMapNode {
         PeltianVotingProxies = 0f;
         // Population clearing starts at Children1, and stockpile clearing below starts at
         // UncolonizedMoons. Slots below those start values are not reset.
-        for ( ProfessionType professionType = ProfessionType.Children1; professionType < ProfessionType.ArrayLength; professionType++ )
+        for ( ProfessionType professionType = ProfessionType.Children1; professionType < ProfessionType.Length; professionType++ )
             Population[professionType] = 0;
         ProgressTowardsNextUnitOfUsableLand = 0f;
-        for ( RCIBarType rciType = RCIBarType.Economic; rciType < RCIBarType.ArrayLength; rciType++ )
+        for ( RCIBarType rciType = RCIBarType.Economic; rciType < RCIBarType.Length; rciType++ )
             doNotDirectlyReference_RCIValues[rciType] = 0f;
         RemainingCiviliansLeftToKillBeforePOW = 0f;
         SatelliteDecorations.Clear();
@@ -166,7 +165,7 @@ public partial class MetaMapNode {
         SpaceJunkBuildup = 0;
         SpecialImageType = NodeImageType.None;
         Spokespeltian = null;
-        for ( StockpileItemType stockpileType = StockpileItemType.UncolonizedMoons; stockpileType < StockpileItemType.ArrayLength; stockpileType++ )
+        for ( StockpileItemType stockpileType = StockpileItemType.UncolonizedMoons; stockpileType < StockpileItemType.Length; stockpileType++ )
             Stockpile[stockpileType] = 0;
         TrendingPositive = false;
         TrendingRCIValue = RCIBarType.None;
@@ -251,7 +250,7 @@ public partial class MetaMapNode {
         // across calls.
         tempStatic_GetEligibleDiseases.Clear();
         // This starts at MaggotPox, so enum values below it are never eligible.
-        for ( DiseaseType type = DiseaseType.MaggotPox; type < DiseaseType.ArrayLength; type++ ) {
+        for ( DiseaseType type = DiseaseType.MaggotPox; type < DiseaseType.Length; type++ ) {
             if ( !type.GetData().GetIsEligibleFor( this, false ) )
                 continue;
             if ( RequireHasHadDiseasePreviously && !HasHadDiseases.Contains( type ) )
@@ -274,14 +273,11 @@ public partial class MetaMapNode {
     
     public bool GetHasQuarantineInEffect() {
         bool foundQuarantine = false;
-        // The first Quarantine action with CloseEventBeganCounter above zero sets the flag and
-        // stops the scan.
-        this.Owner.State.DoForActions( delegate( RaceAction Action, int Index ) {
-            if ( Action.Type == RaceActionType.Quarantine && Action.CloseEventBeganCounter > 0 ) {
+        // Any current action of the owner with a quarantine effect (Quarantine, Antivirus) sets the
+        // flag.
+        this.Owner.State.DoForActions( delegate( RaceAction Action ) {
+            if ( Action.TypeData.HasQuarantineEffect )
                 foundQuarantine = true;
-                return ProcessorDelegateReturnType.RemoveAndBreak;
-            }
-            return ProcessorDelegateReturnType.Continue;
         } );
         return foundQuarantine;
     }
@@ -289,7 +285,7 @@ public partial class MetaMapNode {
     public float GetWellbeingMultiplier() {
         // Wellbeing starts from a 0.5 base, and each RCI bar adds its signed impact.
         float result = 0.5f;
-        for ( RCIBarType type = RCIBarType.Economic; type < RCIBarType.ArrayLength; type++ )
+        for ( RCIBarType type = RCIBarType.Economic; type < RCIBarType.Length; type++ )
             result += GetRCIImpact(type, RCIImpact.WellbeingMultiplier);
         return result;
     }
@@ -298,7 +294,7 @@ public partial class MetaMapNode {
         eligibleBuildingTypes.Clear();
         BuildingPriority highestPriority = BuildingPriority.None;
         // This starts at SolarShield, so enum values below it are never offered.
-        for ( NodeBuildingType buildingType = NodeBuildingType.SolarShield; buildingType < NodeBuildingType.ArrayLength; buildingType++ ) {
+        for ( NodeBuildingType buildingType = NodeBuildingType.SolarShield; buildingType < NodeBuildingType.Length; buildingType++ ) {
             if ( !buildingType.GetData().GetIsValidFor( this, IsForRandomBuildingConstruction, false ) )
                 continue;
             this.eligibleBuildingTypes.Add( buildingType );
@@ -322,7 +318,7 @@ public partial class MetaMapNode {
             return NodeBuildingType.None;
         
         eligibleBuildingTypes.Clear();
-        for ( NodeBuildingType buildingType = NodeBuildingType.SolarShield; buildingType < NodeBuildingType.ArrayLength; buildingType++ ) {
+        for ( NodeBuildingType buildingType = NodeBuildingType.SolarShield; buildingType < NodeBuildingType.Length; buildingType++ ) {
             if ( buildingType.GetData().NotEligibleForAIInitiatedPaidConstruction )
                 continue;
             if ( buildingType.GetData().ResourceTypeRequiredForPaidConstruction != Resource )
@@ -345,7 +341,7 @@ public partial class MetaMapNode {
             return TechType.None;
         
         eligibleTechTypes.Clear();
-        for ( NodeBuildingType buildingType = NodeBuildingType.SolarShield; buildingType < NodeBuildingType.ArrayLength; buildingType++ ) {
+        for ( NodeBuildingType buildingType = NodeBuildingType.SolarShield; buildingType < NodeBuildingType.Length; buildingType++ ) {
             if ( buildingType.GetData().TechPrereq == TechType.None )
                 continue;
             if ( buildingType.GetData().NotEligibleForAIInitiatedPaidConstruction )
@@ -416,11 +412,11 @@ public partial class MetaMapNode {
     
     public NodeBuildingType GetAcutianIndustryBuildingToBuild() {
         eligibleBuildingTypes.Clear();
-        for ( AcutianIndustryType type = AcutianIndustryType.Transportation; type < AcutianIndustryType.ArrayLength; type++ ) {
+        for ( AcutianIndustryType type = AcutianIndustryType.Transportation; type < AcutianIndustryType.Length; type++ ) {
             // This shared list is refilled for each industry and only holds buildings of the
             // current one.
             tempStatic_GetAcutianIndustryBuildingToBuild.Clear();
-            for ( NodeBuildingType buildingType = NodeBuildingType.SolarShield; buildingType < NodeBuildingType.ArrayLength; buildingType++ ) {
+            for ( NodeBuildingType buildingType = NodeBuildingType.SolarShield; buildingType < NodeBuildingType.Length; buildingType++ ) {
                 if ( buildingType.GetData().RelatedAcutianIndustry != type )
                     continue;
                 tempStatic_GetAcutianIndustryBuildingToBuild.Add( buildingType );
@@ -505,7 +501,7 @@ public partial class MetaMapNode {
             tempList_DoColonizeMoon.Clear();
             // Every resource from Cesium upward is a candidate, so the choice is uniformly random
             // across them.
-            for ( PlanetRawResourceType type = PlanetRawResourceType.Cesium; type < PlanetRawResourceType.ArrayLength; type++ )
+            for ( PlanetRawResourceType type = PlanetRawResourceType.Cesium; type < PlanetRawResourceType.Length; type++ )
                 tempList_DoColonizeMoon.Add(type);
             if ( tempList_DoColonizeMoon.Count <= 0 )
                 return; //nothing to colonize
@@ -648,14 +644,14 @@ public partial class MetaMapNode {
         if ( Other.Owner.IsAntiTrade )
             return false;
         
-        for ( PlanetRawResourceType outgoing = PlanetRawResourceType.Cesium; outgoing < PlanetRawResourceType.ArrayLength; outgoing++ ) {
+        for ( PlanetRawResourceType outgoing = PlanetRawResourceType.Cesium; outgoing < PlanetRawResourceType.Length; outgoing++ ) {
             // A negative or zero maximum means no capacity, so low-income resources are skipped.
             if ( this.GetOutgoingTradeRouteMax(outgoing) <= this.GetOutgoingTradeRouteCount(outgoing) )
                 continue; //no capacity left
             if ( !Other.GetWillAcceptIncomingTradeRoutesOfType(outgoing) )
                 continue; //the other side does not want more of this
             
-            for ( PlanetRawResourceType incoming = PlanetRawResourceType.Cesium; incoming < PlanetRawResourceType.ArrayLength; incoming++ ) {
+            for ( PlanetRawResourceType incoming = PlanetRawResourceType.Cesium; incoming < PlanetRawResourceType.Length; incoming++ ) {
                 // This returns the first valid outgoing/incoming pair in enum order, not the best
                 // pair.
                 if ( !World.Instance.GetIsTradeRouteValid(this,Other,outgoing,incoming,true) )
@@ -712,7 +708,7 @@ public partial class MetaMapNode {
         // In prediction mode no state changes. Only the consequences and influence shifts are
         // reported with the prediction flag.
         if ( !DoPredictionOnly ) {
-            for ( ContractType dealType = ContractType.SurpriseAttackFleet; dealType < ContractType.ArrayLength; dealType++ )
+            for ( ContractType dealType = ContractType.SurpriseAttackFleet; dealType < ContractType.Length; dealType++ )
                 HiveQueenDealCostMultipliers[dealType] = 1f;
             HiveQueenMonthsUntilNextMoodSwing = 0;
             HiveQueenMood = ThoraxianHiveQueenMood.None;
@@ -748,7 +744,7 @@ public partial class MetaMapNode {
     }
     
     public void DoHiveQueenInstallationLogic() {
-        for ( ContractType dealType = ContractType.SurpriseAttackFleet; dealType < ContractType.ArrayLength; dealType++ )
+        for ( ContractType dealType = ContractType.SurpriseAttackFleet; dealType < ContractType.Length; dealType++ )
             HiveQueenDealCostMultipliers[dealType] = 1f;
         HiveQueenLocalAssassinations = 0;
         HiveQueenMonthsUntilNextMoodSwing = 0;

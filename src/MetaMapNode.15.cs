@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zenmevel.Universal;
 using UnityEngine;
 
 public partial class MetaMapNode
@@ -175,6 +174,94 @@ public partial class MetaMapNode
         }
 
         return StrongestArmadaSoFar;
+    }
+
+    public Armada GetStrongestDefenseArmada()
+    {
+        return GetStrongestDefenseArmadaIfStrongerThan( null );
+    }
+
+    /// <summary>
+    /// The strongest armada after the strongest one, or null when this node has fewer than two.
+    /// </summary>
+    public Armada GetSecondStrongestDefenseArmada()
+    {
+        Armada strongest = GetStrongestDefenseArmada();
+        if ( strongest == null )
+            return null;
+        return GetStrongestDefenseArmadaNotIn( new List<Armada> { strongest } );
+    }
+
+    /// <summary>
+    /// True when no armada of Race other than ArmadaToSpare is based here. The armadas of a node
+    /// belong to its owner, so a node owned by another race holds none of Race's.
+    /// </summary>
+    public bool GetIsEmptyOf( Armada ArmadaToSpare, RaceType Race )
+    {
+        if ( this.Owner.Type != Race )
+            return true;
+        for ( int index = 0; index < DefenseArmadas.Count; index++ )
+        {
+            if ( DefenseArmadas[index] != ArmadaToSpare )
+                return false;
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// With IncludeUnderConstruction, a building that is one of this node's current construction
+    /// projects counts as well.
+    /// </summary>
+    public bool DoesPlanetHaveBuilding( NodeBuildingType BuildingType, bool IncludeUnderConstruction )
+    {
+        if ( this.Buildings[BuildingType] > 0 )
+            return true;
+        if ( !IncludeUnderConstruction )
+            return false;
+        return this.NormalConstructionProjectType == BuildingType || this.ExtraConstructionProjectType == BuildingType
+            || this.NormalAcutianIndustrialBuildingUnderConstruction == BuildingType || this.ExtraAcutianIndustrialBuildingUnderConstruction == BuildingType;
+    }
+
+    /// <summary>
+    /// A node can be the subject of a quest of this kind while it still stands and can be hurt.
+    /// </summary>
+    public bool CanGiveQuest( QuestType Type )
+    {
+        if ( this.GetHasBeenDestroyed() )
+            return false;
+        return !this.GetIsInvincible();
+    }
+
+    /// <summary>
+    /// Planets and outposts of other races are worth raiding for Race's pirates; the black market
+    /// and Race's own holdings are not.
+    /// </summary>
+    public bool GetIsSortaImportantToPirates( RaceType Race )
+    {
+        if ( !this.TypeData.IsDockableNode || this.TypeData.IsMarketDockable )
+            return false;
+        return this.Owner.Type != Race;
+    }
+
+    private readonly List<MetaMapNode> neighbors = new List<MetaMapNode>();
+    /// <summary>
+    /// The solar map has no lanes, so every other planet is a neighbour, as in the expatriate
+    /// spread between planets. The list is refilled on each read.
+    /// </summary>
+    public List<MetaMapNode> Neighbors
+    {
+        get
+        {
+            neighbors.Clear();
+            for ( int i = 0; i < World.Instance.AllPlanets.Count; i++ )
+            {
+                MetaMapNode planet = World.Instance.AllPlanets[i];
+                if ( planet == this || !planet.TypeData.IsMajorDockableNode )
+                    continue;
+                neighbors.Add( planet );
+            }
+            return neighbors;
+        }
     }
 
     public int GetNumberOfArmadasAttackingMe()
@@ -551,10 +638,9 @@ public partial class MetaMapNode
             if ( this.TypeData.IsFleetNode && this.DefenseArmadas.Count > 0 )
             {
                 ConfirmPopup.Instance.Show( Language.Current.GetValue( "Confirm_SurpriseAttackFleet_Header" ), Language.Current.GetValue( "Confirm_SurpriseAttackFleet_Body" ),
-                    delegate()
+                    delegate( bool WasRightClick )
                     {
                         Game.Instance.Inner_DoSetHomeFleetDestinationTo( this );
-                        return true;
                     }, null );
             }
             else
@@ -565,7 +651,7 @@ public partial class MetaMapNode
     public void LogRCIShift( RCIBarType Bar, float Amount, bool DoPredictionOnly )
     {
         // An amount of exactly zero is logged as an increase.
-        ConsequenceType type = ( Amount >= 0) ? ConsequenceType.NodeRCIUp : ConsequenceType.NodeRCIDown;
+        ConsequenceType type = ( Amount >= 0) ? ConsequenceType.ShiftRCIValue_Positive : ConsequenceType.ShiftRCIValue_Negative;
 
         float RCIValue = this.GetRCIImpact(Bar, RCIImpact.DisplayOnly_LiteralValue);
 
@@ -692,8 +778,8 @@ public partial class MetaMapNode
 
     #region Island Things
 
-    private readonly static List<NodeBuildingType> eligibleBuildingTypes = new List<NodeBuildingType>();
-    private readonly static List<TechType> eligibleTechTypes = new List<TechType>();
+    private readonly List<NodeBuildingType> eligibleBuildingTypes = new List<NodeBuildingType>();
+    private readonly List<TechType> eligibleTechTypes = new List<TechType>();
 
     private static readonly List<NodeBuildingType> tempStatic_GetAcutianIndustryBuildingToBuild = new List<NodeBuildingType>();
 

@@ -1,10 +1,7 @@
 using System;
 using System.Linq;
-using Zenmevel.Universal;
 using UnityEngine;
-using Lidgren.Network;
 
-using MiscUtil;
 
 public partial class MetaMapNode
 {
@@ -27,7 +24,7 @@ public partial class MetaMapNode
     private bool GetHasTradeRouteForResource(PlanetRawResourceType Resource)
     {
         bool foundIt = false;
-        TradeRouteProcessors(delegate(TradeRoute Route, MetaMapNode Other, PlanetRawResourceType Incoming, PlanetRawResourceType Outgoing)
+        DoForTradeRoutes(delegate(TradeRoute Route, MetaMapNode Other, PlanetRawResourceType Incoming, PlanetRawResourceType Outgoing)
         {
             if (Incoming == Resource)
             {
@@ -46,7 +43,7 @@ public partial class MetaMapNode
     private int GetShipsToSendTradeRouteForResource(PlanetRawResourceType Resource)
     {
         int result = 0;
-        TradeRouteProcessors(delegate(TradeRoute Route, MetaMapNode Other, PlanetRawResourceType Incoming, PlanetRawResourceType Outgoing)
+        DoForTradeRoutes(delegate(TradeRoute Route, MetaMapNode Other, PlanetRawResourceType Incoming, PlanetRawResourceType Outgoing)
         {
             if (Outgoing == Resource)
                 result++;
@@ -58,7 +55,7 @@ public partial class MetaMapNode
     private int GetShipsToReceiveTradeRouteForResource(PlanetRawResourceType Resource)
     {
         int result = 0;
-        TradeRouteProcessors(delegate(TradeRoute Route, MetaMapNode Other, PlanetRawResourceType Incoming, PlanetRawResourceType Outgoing)
+        DoForTradeRoutes(delegate(TradeRoute Route, MetaMapNode Other, PlanetRawResourceType Incoming, PlanetRawResourceType Outgoing)
         {
             if (Incoming == Resource)
                 result++;
@@ -74,7 +71,7 @@ public partial class MetaMapNode
     private int GetCreditsPerMonthForTradeRouteForResource(PlanetRawResourceType Resource)
     {
         int result = 0;
-        TradeRouteProcessors(delegate(TradeRoute Route, MetaMapNode Other, PlanetRawResourceType Incoming, PlanetRawResourceType Outgoing)
+        DoForTradeRoutes(delegate(TradeRoute Route, MetaMapNode Other, PlanetRawResourceType Incoming, PlanetRawResourceType Outgoing)
         {
             if (Outgoing == Resource) result += 200;
             return ProcessorDelegateReturnType.Continue;
@@ -85,7 +82,7 @@ public partial class MetaMapNode
     private int GetResourcesPerMonthForTradeRouteForResource(PlanetRawResourceType Resource)
     {
         int result = 0;
-        TradeRouteProcessors(delegate(TradeRoute Route, MetaMapNode Other, PlanetRawResourceType Incoming, PlanetRawResourceType Outgoing)
+        DoForTradeRoutes(delegate(TradeRoute Route, MetaMapNode Other, PlanetRawResourceType Incoming, PlanetRawResourceType Outgoing)
         {
             // A route with RateTripledForXMonths above zero brings 600 instead of 200, so one
             // tripled and one normal route give 800.
@@ -101,7 +98,7 @@ public partial class MetaMapNode
     private bool GetIsTradeRouteTo(MetaMapNode Other)
     {
         bool foundIt = false;
-        TradeRouteProcessors(delegate(TradeRoute Route, MetaMapNode Partner, PlanetRawResourceType Incoming, PlanetRawResourceType Outgoing)
+        DoForTradeRoutes(delegate(TradeRoute Route, MetaMapNode Partner, PlanetRawResourceType Incoming, PlanetRawResourceType Outgoing)
         {
             if (Partner == Other)
             {

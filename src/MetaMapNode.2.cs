@@ -47,7 +47,7 @@ public partial class MetaMapNode {
 
     NodeToReturn.HasBeenDestroyedByMetaMapAOE = InputBuffer.ReadBool();
 
-    if ( DeserializingWorldVersion < WorldSerializationVersion.ResistanceBoost )
+    if ( DeserializingWorldVersion < WorldSerializationVersion._127_GroundInvasionAndResistanceFighterRedesign )
       InputBuffer.ReadBool();//UpgradedConstructionProjectLagWarningFromYellowToRedForPlayer1
 
     NodeToReturn.OutpostTypeToConstruct     = ( MetaMapNodeType ) InputBuffer.ReadInt32();
@@ -119,13 +119,13 @@ public partial class MetaMapNode {
     NodeToReturn.SpecialImageType = ( NodeImageType ) InputBuffer.ReadInt32();
     NodeToReturn.SpaceJunkBuildup = InputBuffer.ReadInt32();
 
-    if ( DeserializingWorldVersion < WorldSerializationVersion.ResistanceBoost )
+    if ( DeserializingWorldVersion < WorldSerializationVersion._127_GroundInvasionAndResistanceFighterRedesign )
       InputBuffer.ReadFloat();//Resistance members
 
     NodeToReturn.OriginalOwner = ( RaceType ) InputBuffer.ReadInt32();
 
     NodeToReturn.ScheduledAutoResolveCombatWithNodeID = InputBuffer.ReadInt32();
-    if ( DeserializingWorldVersion < WorldSerializationVersion.ImprovedAutoresolve ) {
+    if ( DeserializingWorldVersion < WorldSerializationVersion._62_AutoResolveNowInDailySteps ) {
       float IgnoredDelaySeconds = InputBuffer.ReadFloat();
     } else {
       NodeToReturn.ScheduledAutoResovleDoNextStepAfterGameSecond = InputBuffer.ReadInt32();
@@ -135,20 +135,20 @@ public partial class MetaMapNode {
     NodeToReturn.SecondsUntilNextSkirmisherSpawn = InputBuffer.ReadFloat();
     NodeToReturn.ShouldBeRemovedWhenContractIDNoLongerPresent = InputBuffer.ReadInt32();
 
-    if ( DeserializingWorldVersion >= WorldSerializationVersion.EmergencyReserveSquadrons ) {
+    if ( DeserializingWorldVersion >= WorldSerializationVersion._48_EmergencyReserveSquadrons ) {
       NodeToReturn.EmergencyReserveSquadrons = InputBuffer.ReadFloat();
     }
 
-    if ( DeserializingWorldVersion >= WorldSerializationVersion.PlanetaryAutoresolveShiftChanges ) {
+    if ( DeserializingWorldVersion >= WorldSerializationVersion._65_AutoresolveGranularity ) {
       NodeToReturn.ScheduledAutoResovleStartedOnGameSecond = InputBuffer.ReadInt32();
       NodeToReturn.PlayerOutpostsOnly_AutoresolveProgressTowardsTakingPowerDamage = InputBuffer.ReadFloat();
       NodeToReturn.AutoresolveProgressTowardsTakingPopulationDamage = InputBuffer.ReadFloat();
     }
 
-    if ( DeserializingWorldVersion >= WorldSerializationVersion.BalanceMineralUseByShips )
+    if ( DeserializingWorldVersion >= WorldSerializationVersion._73_IonCannonFiringInterval )
       NodeToReturn.GameSecondOfLastDefensiveBuildingFire = InputBuffer.ReadInt32();
 
-    if ( DeserializingWorldVersion >= WorldSerializationVersion.ImprovedConstructionLimits ) {
+    if ( DeserializingWorldVersion >= WorldSerializationVersion._85_ConstructionTotalMonthsRequired ) {
       NodeToReturn.NormalConstructionProjectTotalMonthsRequired = InputBuffer.ReadFloat();
       NodeToReturn.ExtraConstructionProjectTotalMonthsRequired = InputBuffer.ReadFloat();
       NodeToReturn.NormalAcutianIndustrialBuildingTotalMonthsRequired = InputBuffer.ReadFloat();
@@ -164,13 +164,13 @@ public partial class MetaMapNode {
       NodeToReturn.ArmadaImprovementMonthsTotalMonthsRequired = NodeToReturn.ArmadaImprovementMonthsRemaining;
     }
 
-    if ( DeserializingWorldVersion >= WorldSerializationVersion.UnifiedAutoresolveGuardMechanic )
+    if ( DeserializingWorldVersion >= WorldSerializationVersion._98_LastDateSuccessfullyAttackedByPlayer )
       NodeToReturn.LastDateSuccessfullyAttackedByPlayer = InputBuffer.ReadFloat();
 
-    if ( DeserializingWorldVersion >= WorldSerializationVersion.UnifiedAutoresolveGuardMechanicPart2 )
+    if ( DeserializingWorldVersion >= WorldSerializationVersion._101_LastDateSuccessfullyDefendedByPlayer )
       NodeToReturn.LastDateSuccessfullyDefendedByPlayer = InputBuffer.ReadFloat();
 
-    if ( DeserializingWorldVersion >= WorldSerializationVersion.YPlusOne )
+    if ( DeserializingWorldVersion >= WorldSerializationVersion._119_LastDateSabotaged )
       NodeToReturn.LastDateSabotaged = InputBuffer.ReadFloat();
 
     int Count = InputBuffer.ReadInt32();
@@ -209,7 +209,7 @@ public partial class MetaMapNode {
 
     Count = InputBuffer.ReadInt32();
     for ( int i = 0 ; i < Count ; i++ ) {
-      if ( DeserializingWorldVersion >= WorldSerializationVersion.DoNotDirectlyReferenceRCIValues ) {
+      if ( DeserializingWorldVersion >= WorldSerializationVersion._108_RCIs ) {
         NodeToReturn.doNotDirectlyReference_RCIValues[ ( RCIBarType ) i ] = InputBuffer.ReadFloat();
       } else {
         NodeToReturn.doNotDirectlyReference_RCIValues[ ( RCIBarType ) i ] = InputBuffer.ReadInt32();
@@ -294,19 +294,19 @@ public partial class MetaMapNode {
     for ( int i = 0 ; i < Count ; i++ )
       NodeToReturn.SpyProbesByRace[ ( RaceType ) i ] = InputBuffer.ReadInt32();
 
-    if ( DeserializingWorldVersion >= WorldSerializationVersion.PartialConstruction ) {
+    if ( DeserializingWorldVersion >= WorldSerializationVersion._67_DispatchPartialProgressForBuildingsAndOutposts ) {
       Count = InputBuffer.ReadInt32();
       for ( int i = 0 ; i < Count ; i++ )
-        if ( DeserializingWorldVersion < WorldSerializationVersion.ReworkFailuresIntoResistanceBoosters )
+        if ( DeserializingWorldVersion < WorldSerializationVersion._135_ScienceAndConstructionGoonsMadeFloat )
           NodeToReturn.PartialConstructionDispatchProgress[ ( NodeBuildingType ) i ] = InputBuffer.ReadInt32();
         else
           NodeToReturn.PartialConstructionDispatchProgress[ ( NodeBuildingType ) i ] = InputBuffer.ReadFloat();
     }
 
-    if ( DeserializingWorldVersion >= WorldSerializationVersion.BalanceProtectors )
+    if ( DeserializingWorldVersion >= WorldSerializationVersion._122_NPCCombatRecord )
       NodeToReturn.MostRecentDay_NPCCombatRecord = NPCCombatRecord.DeserializeFrom( InputBuffer, IsLoadingFromNetwork, DeserializingWorldVersion );
 
-    if ( DeserializingWorldVersion >= WorldSerializationVersion.PowerDamageFromGuards ) {
+    if ( DeserializingWorldVersion >= WorldSerializationVersion._127_GroundInvasionAndResistanceFighterRedesign ) {
       Count = InputBuffer.ReadInt32();
       for ( int i = 0 ; i < Count ; i++ )
         NodeToReturn.AutoresolveProgressTowardsTakingResistanceFighterAndInvadingTroopDamage[ ( RaceType ) i ] = InputBuffer.ReadFloat();
@@ -351,9 +351,6 @@ public partial class MetaMapNode {
     return true;
   }
 
-  float nextHueShift;
-  bool useHSV = true;
-
   public void SetHueVariables() {
     useHSV = true;
     if ( TypeData.IsHQNode ) {
@@ -391,7 +388,7 @@ public partial class MetaMapNode {
           else
             R.NextHueShift = nextHueShift;
           R.DrawImageScaled( ArmadaIn.GetImage(), Mathf.RoundToInt(ClosestNode.Location.x + D.CurrentOffset.x ), Mathf.RoundToInt(ClosestNode.Location.y + D.CurrentOffset.y), ColorMath.White,
-              useHSV ? ShaderType.ColorCorrectByReplacingChannelColors : ShaderType.Normal, ( float )Mat.SafeAngleAddDegrees( 90, Mat.RadiansToDegrees( ( float ) D.CurrentAngleRadians ) ),
+              useHSV ? ShaderType.HSV : ShaderType.Normal, ( float )Mat.SafeAngleAddDegrees( 90, Mat.RadiansToDegrees( ( float ) D.CurrentAngleRadians ) ),
               0f, 0.5f, //This is actually 1, but halve it so that it doesn't stack when autoresolve is under way
               DrawFrom.CenterGameUnits, DrawLayer.MetaMapNodeDecorationsUnsorted );
           ArmadaIn.RenderNonSimBeamShots();
@@ -430,7 +427,7 @@ public partial class MetaMapNode {
 
       R.NextHueShift = nextHueShift;
       R.DrawImageScaled( Img, Bounds.CenterX + ShakeOffset.X, Bounds.CenterY + ShakeOffset.Y, GreyishTint,
-        useHSV ? ShaderType.ColorCorrectByReplacingChannelColors : ShaderType.Normal, AngleToUse, 0f, Scale, false, false, false, DrawFrom.CenterGameUnits, AnchorLocation.Center,
+        useHSV ? ShaderType.HSV : ShaderType.Normal, AngleToUse, 0f, Scale, false, false, false, DrawFrom.CenterGameUnits, AnchorLocation.Center,
         TypeData.IsFleetNode ? DrawLayer.MetaMapFleetNodesUnsorted : DrawLayer.MetaMapNodesUnsorted );
 
       if ( ScheduledAutoResolveCombatBlockingMovement ) {
@@ -514,7 +511,7 @@ public partial class MetaMapNode {
 
             Game.Instance.Helper_AddNonSystemButton(
               R, FirstPoint.X - factionIcon.SpriteHalfWidth, FirstPoint.Y - factionIcon.SpriteHalfHeight,
-              0, 0, factionIcon.SpriteWidth, factionIcon.SpriteHeight, factionIcon, ColorMath.White, delegate( UnityRenderer T ) { return; }, DrawLayer.MetaMapNodeFactionIconsUnsorted );
+              0, 0, factionIcon.SpriteWidth, factionIcon.SpriteHeight, factionIcon, ColorMath.White, delegate( ZenmevelMouseInput T ) { return false; }, DrawLayer.MetaMapNodeFactionIconsUnsorted );
 
             Game.Instance.ApplyZoomTransform();
           }
@@ -610,7 +607,7 @@ public partial class MetaMapNode {
 
 
     R.DrawImageScaled( armada.GetImage(), Mathf.RoundToInt( this.Location.x + D.CurrentOffset.x ), Mathf.RoundToInt( this.Location.y + D.CurrentOffset.y ), ColorMath.White,
-      useHSV ? ShaderType.ColorCorrectByReplacingChannelColors : ShaderType.Normal, ( float )Mat.SafeAngleAddDegrees( 90, Mat.RadiansToDegrees( ( float ) D.CurrentAngleRadians ) ),
+      useHSV ? ShaderType.HSV : ShaderType.Normal, ( float )Mat.SafeAngleAddDegrees( 90, Mat.RadiansToDegrees( ( float ) D.CurrentAngleRadians ) ),
       0f, 0.5f, //This is actually 1, but halve it so that it doesn't stack when autoresolve is under way
       DrawFrom.CenterGameUnits, DrawLayer.MetaMapNodeDecorationsUnsorted );
     armada.RenderNonSimBeamShots();

@@ -28,7 +28,7 @@ public partial class MetaMapNode
         // from centre-100 to centre+100.
         R.Draw9PartSprite(Game.defPanelTextDarker, x, rciIconY, Mathf.RoundToInt(totalRciBarWidth + totalRciBarWidth), rciIconHeight, false, DrawIn.ScreenUnits, ColorMath.White, DrawLayer);
 
-        for (RCIBarType bar = RCIBarType.Economic; bar < RCIBarType.Index_Max; bar++)
+        for (RCIBarType bar = RCIBarType.Economic; bar < RCIBarType.Length; bar++)
         {
             GameImage icon = bar.GetData().IconStable;
 
@@ -70,31 +70,32 @@ public partial class MetaMapNode
             // The loop variable is copied into a local so each mouse zone's closure keeps its own
             // bar and does not see the loop's final value.
             RCIBarType indexForDelegate = bar;
-            Game.Instance.AddMouseZone_ThisFrameOnly(rect, delegate(UnityGUIWindow theWindow, ZenmevelRectangle zoneRelativeToPage, ZenmevelPoint cursor, Action clickTrigger)
+            Game.Instance.AddMouseZone_ThisFrameOnly(rect, delegate(ZenmevelMouseInput input)
                 {
                     RCIBarType Bar = indexForDelegate;
-                    ZenmevelCharacterBuffer cacheBuffer = Engine.CacheBuffer;
+                    ZenmevelCharacterBuffer cacheBuffer = new ZenmevelCharacterBuffer();
                     GameImage iconColor = icon;
-                    cacheBuffer.Add(Language.Current.GetValue("TooltipHeader_For")).Add(" ").AddWord(Language.Current.GetValue("TopBar_Tooltip_RCICommon_Prefix")).Add(" ").Add(iconColor.Tooltip_BlockImageReference)
+                    cacheBuffer.Add(Language.Current.GetValue("TooltipHeader_For")).Add(" ").Add(Language.Current.GetValue("TopBar_Tooltip_RCICommon_Prefix")).Add(" ").Add(iconColor.ImageDisplayName)
                         .Add(" ")
-                        .Add(Bar.GetData().TypeNameCapitalized)
+                        .Add(Bar.GetData().Name)
                         .Add(Language.Current.GetValue("TopBar_Tooltip_RCICommon_Suffix"));
                     // The tooltip names the node currently being viewed, which may differ from the
                     // node whose bar was hovered.
-                    if (Game.Instance.CurrentNode != null) {
-                        if (Game.Instance.CurrentNode != this) {
-                            cacheBuffer.Add(" ").AddWord(Game.Instance.CurrentNode.TypeData.LabelForThisNode);
+                    if (AdvancedNodeDetailsSidebar.Instance.GetRelatedNode() != null) {
+                        if (AdvancedNodeDetailsSidebar.Instance.GetRelatedNode() != this) {
+                            cacheBuffer.Add(" ").Add(AdvancedNodeDetailsSidebar.Instance.GetRelatedNode().TypeData.Name);
                         } else {
-                            cacheBuffer.Add(" ").AddWord(Language.Current.GetValue("TopBar_Tooltip_RCICommon_ForThisNode"));
+                            cacheBuffer.Add(" ").Add(Language.Current.GetValue("TopBar_Tooltip_RCICommon_ForThisNode"));
                         }
                     }
 
                     cacheBuffer.Add("\n\n").Add(Language.Current.GetValue("MetaMapNode_Tooltip_RCI_SpecificVals_Desc")).Add("\n");
                     cacheBuffer.Add(Language.Current.GetValue("MetaMapNode_Tooltip_RCI_Resulting_Phrase"));
 
-                    Game.Instance.CurrentNode.WriteSpecificRCIImpactsToBuffer(Bar, cacheBuffer);
+                    AdvancedNodeDetailsSidebar.Instance.GetRelatedNode().WriteSpecificRCIImpactsToBuffer(Bar, cacheBuffer);
 
-                    Game.Instance.WriteTooltip(cacheBuffer, World.Instance.LastKnownMouseX, World.Instance.LastKnownMouseY, Layout.RightOfMouseX);
+                    ZenmevelGUIManager.Instance.AddLineToNextTooltip(cacheBuffer.ToString(), TooltipLinePriorityType.Normal);
+                    return true;
                 });
 
             x += rect.Width;
@@ -110,7 +111,7 @@ public partial class MetaMapNode
     public void WriteSpecificRCIImpactsToBuffer(RCIBarType Bar, ZenmevelCharacterBuffer Buffer)
     {
         bool first = true;
-        for (RCIImpact impact = RCIImpact.DisplayOnly_LiteralValue; impact < RCIImpact.Index_Max; impact++)
+        for (RCIImpact impact = RCIImpact.DisplayOnly_LiteralValue; impact < RCIImpact.Length; impact++)
         {
             // This first switch filters impacts by relevance to this node: display-only, niche and
             // multiplier entries are never listed. Race-, alliance- and budget-specific entries
@@ -314,15 +315,16 @@ public partial class MetaMapNode
             // The tooltip text and delegate are copied into locals so each zone's closure keeps
             // this entry's values.
             string figTooltipText = fig.TooltipText;
-            GetFiguresTooltip figTooltipDelegate = fig.TooltipDelegate;
-            Game.Instance.AddMouseZone_ThisFrameOnly(rect, delegate(UnityGUIWindow theWindow, ZenmevelRectangle zoneRelativeToPage, ZenmevelPoint cursor, Action clickTrigger)
+            ZenmevelControlMouseoverDelegate figTooltipDelegate = fig.TooltipDelegate;
+            Game.Instance.AddMouseZone_ThisFrameOnly(rect, delegate(ZenmevelMouseInput input)
             {
-                ZenmevelCharacterBuffer cacheBuffer = Engine.CacheBuffer;
+                ZenmevelCharacterBuffer cacheBuffer = new ZenmevelCharacterBuffer();
                 cacheBuffer.Add(figTooltipText);
                 if (figTooltipDelegate != null) {
-                    figTooltipDelegate(cacheBuffer);
+                    figTooltipDelegate();
                 }
-                Game.Instance.WriteTooltip(cacheBuffer, World.Instance.LastKnownMouseX, World.Instance.LastKnownMouseY, Layout.RightOfMouseX);
+                ZenmevelGUIManager.Instance.AddLineToNextTooltip(cacheBuffer.ToString(), TooltipLinePriorityType.Normal);
+                return true;
             });
 
             x += rect.Width;
@@ -412,7 +414,7 @@ public partial class MetaMapNode
     /// flags given now. HQ nodes never reuse it and always rescan. The cache is overwritten on
     /// every scan, including with null.
     /// </summary>
-    public MetaMapNode GetNodeIsDockedAt(bool RequireMajorNode, bool RequireMarketNode)
+    public MetaMapNode GetNodeIsDockedAt(bool RequireMajorNode = false, bool RequireMarketNode = false)
     {
         if (!TypeData.IsFleetNode)
             return null;
@@ -646,20 +648,17 @@ public partial class MetaMapNode
     }
 
     /// <summary>
-    /// If the owner has a soldier-forcing civilian action targeting this node, all matured children
+    /// If the owner runs an action that prevents new soldiers for its race, all matured children
     /// become civilians, clamped to between 0 and the Children9 count. Otherwise children are
     /// placed one at a time to steer the population toward the desired soldier/civilian split.
     /// </summary>
     public void MatureThisManyChildren9(int NumberToMature)
     {
         bool foundCivForcer = false;
-        this.Owner.State.DoForActions(delegate(RaceActionState state, RaceAction action)
+        this.Owner.State.DoForActions(delegate(RaceAction action)
         {
-            if (action.Type != RaceActionType.Civilian_SoldierForcing)
-                return RunResult.Success_Continue;
-            if (state.GetHasActionWithSelectableTarget(action, this))
+            if (action.TypeData.PreventsNewSoldiersFor.Contains(this.Owner.Type))
                 foundCivForcer = true;
-            return RunResult.Success_Continue;
         }
         );
         if(foundCivForcer)
@@ -675,7 +674,7 @@ public partial class MetaMapNode
         {
             // Targets are read once per call. Only GroundSoldiers and Civilians get non-zero
             // targets, and the two sum to 1.
-            for (ProfessionType pType = ProfessionType.Children1; pType < ProfessionType.Index_Max; pType++)
+            for (ProfessionType pType = ProfessionType.Children1; pType < ProfessionType.Length; pType++)
                 tempStatic_MaturationTargetByProfession[(int)pType] = GetDesiredPortion(pType);
 
             for (int i = 0; i < NumberToMature; i++)
@@ -688,7 +687,7 @@ public partial class MetaMapNode
                 ProfessionType bestProfessionCurrentCount = ProfessionType.None;
                 int bestPopulationUnderRatio = 0;
 
-                for (ProfessionType pType = ProfessionType.Children1; pType < ProfessionType.Index_Max; pType++)
+                for (ProfessionType pType = ProfessionType.Children1; pType < ProfessionType.Length; pType++)
                 {
                     float maxPercentForThisProfession = tempStatic_MaturationTargetByProfession[(int)pType];
                     if (maxPercentForThisProfession <= 0)
@@ -763,7 +762,7 @@ public partial class MetaMapNode
                 total *= 1f - GetInfectionMagnitude(true);
         }
 
-        for (NodeBuildingType building = NodeBuildingType.SolarShield; building < NodeBuildingType.Index_Max; building++)
+        for (NodeBuildingType building = NodeBuildingType.SolarShield; building < NodeBuildingType.Length; building++)
         {
             if (Buildings[building] <= 0)
                 continue;
@@ -776,11 +775,11 @@ public partial class MetaMapNode
         return Mathf.RoundToInt(total);
     }
 
-    public int GetTotalPopulation(bool IncludeRacialMinorities)
+    public int GetTotalPopulation(bool IncludeRacialMinorities = false)
     {
         int toReturn = 0;
         // This counts every profession, including None and all child brackets.
-        for (ProfessionType pType = ProfessionType.None; pType < ProfessionType.Index_Max; pType++)
+        for (ProfessionType pType = ProfessionType.None; pType < ProfessionType.Length; pType++)
             toReturn += Population[pType];
         if (IncludeRacialMinorities)
         {
@@ -793,11 +792,11 @@ public partial class MetaMapNode
     {
         int total = 0;
         // Races with no minority table are skipped. Every lookup below relies on that null check.
-        for (RaceType race = RaceType.Acutian; race < RaceType.Index_ACTUAL_MAX; race++)
+        for (RaceType race = RaceType.Acutian; race < RaceType.Length; race++)
         {
             if (MinorityPopulation[race] == null)
                 continue;
-            for (MinorityPopulationType mType = MinorityPopulationType.Expatriate; mType < MinorityPopulationType.Index_Max; mType++)
+            for (MinorityPopulationType mType = MinorityPopulationType.Expatriate; mType < MinorityPopulationType.Length; mType++)
             {
                 total += MinorityPopulation[race][mType];
             }
@@ -807,7 +806,7 @@ public partial class MetaMapNode
     public int GetTotalMinorityPopulation(MinorityPopulationType MinorityType)
     {
         int total = 0;
-        for (RaceType race = RaceType.Acutian; race < RaceType.Index_ACTUAL_MAX; race++)
+        for (RaceType race = RaceType.Acutian; race < RaceType.Length; race++)
         {
             if (MinorityPopulation[race] == null)
                 continue;
@@ -820,7 +819,7 @@ public partial class MetaMapNode
         int total = 0;
         if (MinorityPopulation[Race] != null)
         {
-            for (MinorityPopulationType mType = MinorityPopulationType.Expatriate; mType < MinorityPopulationType.Index_Max; mType++)
+            for (MinorityPopulationType mType = MinorityPopulationType.Expatriate; mType < MinorityPopulationType.Length; mType++)
             {
                 total += MinorityPopulation[Race][mType];
             }
@@ -842,7 +841,7 @@ public partial class MetaMapNode
         int toReturn = 0;
         // Adults are everything except the nine child brackets, including None and any unlisted
         // professions.
-        for (ProfessionType pType = ProfessionType.None; pType < ProfessionType.Index_Max; pType++)
+        for (ProfessionType pType = ProfessionType.None; pType < ProfessionType.Length; pType++)
         {
             switch (pType)
             {
@@ -868,7 +867,7 @@ public partial class MetaMapNode
 
 
     /// <returns>Return the actual number of things killed, which may be higher or lower than what was requested.</returns>
-    public int KillPopulation(int Count, bool CanKillLastPopulation, bool CanReduceInfectedAndAFACounts, bool CanKillMinorities, bool FromExternalSource)
+    public int KillPopulation(int Count, bool CanKillLastPopulation, bool CanReduceInfectedAndAFACounts, bool CanKillMinorities = false, bool FromExternalSource = false)
     {
         // Routes through the profession-taking overload with ProfessionType.None, passing every
         // flag unchanged.

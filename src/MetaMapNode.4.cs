@@ -7,8 +7,8 @@ public partial class MetaMapNode
     /// Returns how many were killed, could be more or less than the count requested depending on various factors
     /// </summary>
     public int KillPopulation( ProfessionType ForceTargetType, int Count,
-bool CanKillLastPopulation, bool CanReduceInfectedAndAFACounts,
-bool CanKillMinorities, bool FromExternalSource )
+bool CanKillLastPopulation = false, bool CanReduceInfectedAndAFACounts = true,
+bool CanKillMinorities = false, bool FromExternalSource = false )
     {
         int toReturn = 0;
         // Invincible settlements ignore outside attacks and report zero kills. Internal causes
@@ -53,7 +53,7 @@ bool CanKillMinorities, bool FromExternalSource )
                 tempStatic_eligibleRaces.Clear();
                 // The race, and then the minority type within it, are each picked uniformly among
                 // those with anyone left, not weighted by their size.
-                for ( RaceType rt = RaceType.Acutian; rt < RaceType.Max; rt++ )
+                for ( RaceType rt = RaceType.Acutian; rt < RaceType.Length; rt++ )
                 {
                     if ( this.GetTotalMinorityPopulation( rt ) <= 0 )
                     {
@@ -66,7 +66,7 @@ bool CanKillMinorities, bool FromExternalSource )
                     //do we have a race with a minority?
                     RaceType selectedRace = tempStatic_eligibleRaces[Configuration.PermanentRandom.Next( 0, tempStatic_eligibleRaces.Count )];
                     for ( MinorityPopulationType mp = MinorityPopulationType.Expatriate;
-    mp < MinorityPopulationType.Max;
+    mp < MinorityPopulationType.Length;
     mp++ )
                     {
                         if ( this.GetTotalMinorityPopulation( selectedRace, mp ) <= 0 )
@@ -114,7 +114,7 @@ bool CanKillMinorities, bool FromExternalSource )
                     break;
                 }
                 tempStatic_eligibleProfessions.Clear();
-                for ( ProfessionType pt = ProfessionType.Children1; pt < ProfessionType.Max; pt++ )
+                for ( ProfessionType pt = ProfessionType.Children1; pt < ProfessionType.Length; pt++ )
                 {
                     if ( this.Population[pt] <= 0 )
                     {

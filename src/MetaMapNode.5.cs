@@ -56,7 +56,7 @@ public partial class MetaMapNode
       for (index = 0; index < Owner.State.ResearchedTechs.Count; index++)
         Owner.State.ResearchedTechs[ index ].GetData().DoTechMonthLogic( this, Month );
 
-      for ( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType.COUNT; type++ )
+      for ( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType.Length; type++ )
       {
         // The building hook runs once for each copy of the building type, so three copies apply
         // its effect three times.
@@ -69,7 +69,7 @@ public partial class MetaMapNode
         this.PickNewNormalConstructionProject();
 
       #region ConstantRCIEffects
-      for ( NodeBuildingType buildingType = NodeBuildingType.SolarShield; buildingType < NodeBuildingType.COUNT; buildingType++ )
+      for ( NodeBuildingType buildingType = NodeBuildingType.SolarShield; buildingType < NodeBuildingType.Length; buildingType++ )
       {
         if ( this.Buildings[ buildingType ] <= 0 )
           continue;
@@ -114,7 +114,7 @@ public partial class MetaMapNode
       }
       #endregion
       #region AttitudeResults
-      for (NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType.COUNT; type++)
+      for (NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType.Length; type++)
       {
         if (this.Buildings[type] <= 0)
           continue;//can't do the following logic unless exists
@@ -270,15 +270,15 @@ public partial class MetaMapNode
 
       #region Actions
       // The value -1 marks that no action applied, so the base death roll is left untouched.
-      // Action percents multiply together: two actions at 0.5 give a multiplier of 2.25.
+      // Action multipliers multiply together: two actions at 3 give a multiplier of 9.
       float actionDeathRateMultiplier = -1.0f;
       this.Owner.State.DoForActions( delegate( RaceAction raceAction )
         {
-          if ( raceAction.TypeData.DeathRateMultiplierPercent > 0 )
+          if ( raceAction.TypeData.DeathRateMultiplier > 0 )
           {
             if ( actionDeathRateMultiplier < 0 )
               actionDeathRateMultiplier = 1.0f;
-            actionDeathRateMultiplier *= 1.0f + raceAction.TypeData.DeathRateMultiplierPercent;
+            actionDeathRateMultiplier *= raceAction.TypeData.DeathRateMultiplier;
           }
         } );
       if ( actionDeathRateMultiplier >= 0 )
@@ -289,7 +289,7 @@ public partial class MetaMapNode
       deaths = this.KillPopulation( deaths, false, true );
 
       #region MinorityDeath
-      for (RaceType race = RaceType.Acutian; race < RaceType.Terminator; race++)
+      for (RaceType race = RaceType.Acutian; race < RaceType.Length; race++)
       {
         if (this.GetTotalMinorityPopulation(race) <= 0)
           continue;
@@ -336,7 +336,7 @@ public partial class MetaMapNode
 
       #region SpokesFederationMigration
 
-      for ( RaceType race = RaceType.Acutian; race < RaceType.Terminator; race++ )
+      for ( RaceType race = RaceType.Acutian; race < RaceType.Length; race++ )
       {
         if ( GetTotalMinorityPopulation( race ) <= 0 )
           continue;
@@ -463,7 +463,7 @@ public partial class MetaMapNode
         {
           if (this.GetTotalPopulation( true ) < this.GetEquilibriumPopulation())//only repopulate with minorities if we're not already full up
           {
-            for (RaceType race = RaceType.Acutian; race < RaceType.Terminator; race++)
+            for (RaceType race = RaceType.Acutian; race < RaceType.Length; race++)
             {
               if ( this.GetTotalMinorityPopulation( race ) <= 0 )//this way the refug/exp count is only restored a little bit more rapidly if everyone left
                 continue;
@@ -780,7 +780,7 @@ public partial class MetaMapNode
               }
             }
 
-            for ( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType.COUNT; type++ )
+            for ( NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType.Length; type++ )
             {
               if ( this.Buildings[ type ] <= 0 )
                 continue;
@@ -959,7 +959,7 @@ public partial class MetaMapNode
       }
       #endregion BuyBuildingsAndTechs
       #region SendSpies
-      for (RaceType race = RaceType.Acutian; race < RaceType.Terminator; race++)
+      for (RaceType race = RaceType.Acutian; race < RaceType.Length; race++)
       {
         if ( SpyProbesByRace[ race ] <= 0 )
           continue;

@@ -157,9 +157,9 @@ using System.IO;
 				//if there's already an existing trend, there are consequences for switching to a different category
 				float impact = this.GetRCIImpact( this.TrendingRCIValue, RCIImpact.DisplayOnly_LiteralValue );
 				if ( this.TrendingPositive ) {
-					Contract.AddConsequence( ConsequenceType.DisruptedCoatedBetrayalTrend, DoPredictionOnly, this.Name, this.TrendingRCIValue.GetData().Name, impact.ToString(), RCIRangeTypeData.GetRangeFor( impact ).GetData().Name );
+					Contract.AddConsequence( ConsequenceType.RCITrendEnd_Positive, DoPredictionOnly, this.Name, this.TrendingRCIValue.GetData().Name, impact.ToString(), RCIRangeTypeData.GetRangeFor( impact ).GetData().Name );
 				} else {
-					Contract.AddConsequence( ConsequenceType.DisruptedSuppressedBetrayalTrend, DoPredictionOnly, this.Name, this.TrendingRCIValue.GetData().Name, impact.ToString(), RCIRangeTypeData.GetRangeFor( impact ).GetData().Name );
+					Contract.AddConsequence( ConsequenceType.RCITrendEnd_Negative, DoPredictionOnly, this.Name, this.TrendingRCIValue.GetData().Name, impact.ToString(), RCIRangeTypeData.GetRangeFor( impact ).GetData().Name );
 				}
 			}
 
@@ -173,20 +173,19 @@ using System.IO;
 			}
 			float impact2 = this.GetRCIImpact( trendType, RCIImpact.DisplayOnly_LiteralValue );
 			if ( trendDirection ) {
-				Contract.AddConsequence( ConsequenceType.ImmediateRCITrendPositive, DoPredictionOnly, this.Name, trendType.GetData().Name, impact2.ToString(), RCIRangeTypeData.GetRangeFor( impact2 ).GetData().Name );
+				Contract.AddConsequence( ConsequenceType.ImmediatelyChangeRCITrend_Positive, DoPredictionOnly, this.Name, trendType.GetData().Name, impact2.ToString(), RCIRangeTypeData.GetRangeFor( impact2 ).GetData().Name );
 			} else {
-				Contract.AddConsequence( ConsequenceType.ImmediateRCITrendNegative, DoPredictionOnly, this.Name, trendType.GetData().Name, impact2.ToString(), RCIRangeTypeData.GetRangeFor( impact2 ).GetData().Name );
+				Contract.AddConsequence( ConsequenceType.ImmediatelyChangeRCITrend_Negative, DoPredictionOnly, this.Name, trendType.GetData().Name, impact2.ToString(), RCIRangeTypeData.GetRangeFor( impact2 ).GetData().Name );
 			}
 		}
 		public bool GetHasTrendStopper() {
 			if ( this.Owner.State.IsBetrayalControlledRace ) return true; //can't get trend changes after BT is in
 			if ( World.Instance.EnabledConducts.Contains( ConductType.DisableRCITrends ) ) return true;
 			bool foundTrendStopper = false;
-			// Only an active biowar crisis with no target node stops trends.
+			// Any current action of the owner that halts RCI trends stops them.
 			this.Owner.State.DoForActions( delegate ( RaceAction action ) {
-				if ( action.Type == RaceActionType.Crisis_Biowar && action.TargetNode == null && action.IsActive )
+				if ( action.TypeData.HaltsRCITrends )
 					foundTrendStopper = true;
-				return DelReturn.Continue;
 			} );
 			return foundTrendStopper;
 		}
@@ -212,7 +211,6 @@ using System.IO;
 				return true;
 			}, delegate ( MetaMapNode node ) {
 				eligibleTargets.AddRange( node.DefenseArmadas );
-				return ProcessorReturn.Continue;
 			} );
 			Armada targetArmada = null;
 			if ( eligibleTargets.Count > 0 )
@@ -344,9 +342,9 @@ using System.IO;
 			bool DoesResistanceWinHonorably = false;
 			RaceType LeadingResistanceRace = RaceType.None;
 			int LeadingResistanceFids = 0;
-			// Totals every race except the owner, from Acutian up to but not including Resistance,
+			// Totals every race except the owner, from Acutian up to but not including Length,
 			// weighted by that race's ground combat multiplier.
-			for ( RaceType r = RaceType.Acutian; r < RaceType.Resistance; r++ ) {
+			for ( RaceType r = RaceType.Acutian; r < RaceType.Length; r++ ) {
 				if ( r == Target.Owner.Type ) continue;
 				int val = Target.MinorityPopulation[r][MinorityPopulationType.ResistanceFighter] + Target.MinorityPopulation[r][MinorityPopulationType.InvadingGroundTroop];
 				if ( val <= 0 ) continue;
@@ -459,7 +457,7 @@ using System.IO;
 							if ( ( node.Stockpile[StockpileItemType.PersonnelTransports] < 1
 								&& node.Stockpile[StockpileItemType.PersonnelTransports] > 0 )
 								|| node.Population[ProfessionType.GroundSoldiers] < 1 )
-								return ProcessorReturn.Continue;
+								return;
 							// The first node that passes the filter is always taken, and so is any
 							// node with no destination or one headed to a player node; after that,
 							// a node replaces the current pick only by having more ground
@@ -469,7 +467,6 @@ using System.IO;
 								( this.Destination != null &&
 								node.Population[ProfessionType.GroundSoldiers] > bestPlanetToDrawFrom.Population[ProfessionType.GroundSoldiers] ) )
 								bestPlanetToDrawFrom = node;
-							return ProcessorReturn.Continue;
 						} );
 						if ( bestPlanetToDrawFrom == null ) {
 							//we've already tried to pull from all the connected planets, and none of them have troops and transports saved up

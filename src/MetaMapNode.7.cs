@@ -29,7 +29,7 @@ public partial class MetaMapNode {
             // positive impact; bars at zero or below are never picked.
             if (Configuration.PermanentRandom.Next(0, 100) < 10) {
                 List<RCIBarType> candidateBars = new List<RCIBarType>();
-                for (RCIBarType bar = RCIBarType.Economic; bar < RCIBarType.IndexCount; bar++) {
+                for (RCIBarType bar = RCIBarType.Economic; bar < RCIBarType.Length; bar++) {
                     if (this.GetRCIImpact(bar, RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue) > 0f) {
                         candidateBars.Add(bar);
                     }
@@ -109,12 +109,12 @@ public partial class MetaMapNode {
         }
         // The attacker's minority groups have become the resident population above, so they are
         // cleared to avoid counting them twice.
-        for (MinorityPopulationType minorityType = MinorityPopulationType.Expatriate; minorityType < MinorityPopulationType.IndexCount; minorityType++) {
+        for (MinorityPopulationType minorityType = MinorityPopulationType.Expatriate; minorityType < MinorityPopulationType.Length; minorityType++) {
             Target.MinorityPopulation[AttackingRace][minorityType] = 0;
         }
         // Satisfaction restarts from zero with a random shift of -10 to -1 per bar, still subject
         // to the new owner's floor and immunities.
-        for (RCIBarType bar = RCIBarType.Economic; bar < RCIBarType.IndexCount; bar++) {
+        for (RCIBarType bar = RCIBarType.Economic; bar < RCIBarType.Length; bar++) {
             Target.SetRCIValue(bar, 0f, false);
             Target.ShiftRCIValue(bar, (float)Configuration.PermanentRandom.Next(-10, 0), false);
         }
@@ -183,7 +183,7 @@ public partial class MetaMapNode {
         return (double)troopCount * (double)OtherRace.GetData().State.GetGroundCombatMultiplier();
     }
 
-    public void ShiftRCIValue(RCIBarType Bar, float Amount, bool DoPredictionOnly) {
+    public void ShiftRCIValue(RCIBarType Bar, float Amount, bool DoPredictionOnly = false) {
         // Immunity to both directions pins the bar at zero. Immunity to one direction drops
         // changes in that direction and clears any existing value on that side, but only when this
         // is not a prediction.
@@ -249,7 +249,7 @@ public partial class MetaMapNode {
         }
     }
 
-    public float GetRCIImpact(RCIBarType Bar, RCIImpact Impact) {
+    public float GetRCIImpact(RCIBarType Bar, RCIImpact Impact = RCIImpact.TooNicheToCareAboutIndividuallyReporting_LiteralValue) {
         RCIImpactResult ignoredResult;
         return this.GetRCIImpact(Bar, Impact, NodeEventType.None, out ignoredResult);
     }

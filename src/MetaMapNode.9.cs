@@ -148,7 +148,7 @@ public partial class MetaMapNode
       {
         // Enumeration starts at SolarShield and stops before LAST, so building types outside that
         // range never affect the rate.
-        for (NodeBuildingType b = NodeBuildingType.SolarShield; b < NodeBuildingType.LAST; ++b)
+        for (NodeBuildingType b = NodeBuildingType.SolarShield; b < NodeBuildingType.Length; ++b)
         {
           if (this.Buildings[b] > 0)
           {
@@ -160,7 +160,7 @@ public partial class MetaMapNode
       }
       else
       {
-        for (NodeBuildingType b = NodeBuildingType.SolarShield; b < NodeBuildingType.LAST; ++b)
+        for (NodeBuildingType b = NodeBuildingType.SolarShield; b < NodeBuildingType.Length; ++b)
         {
           if (this.Buildings[b] > 0)
           {
@@ -330,15 +330,13 @@ public partial class MetaMapNode
         int bestDistance = -1;
         World.Instance.DoForPlanets(delegate (MetaMapNode planet) {
           if (planet.Owner.Type == RaceType.None)
-            return false;
-          int distance = World.Instance.GetDistanceBetween(this, planet, true, true);
+            return;
+          int distance = this.GetDistanceTo(planet, true);
           if (bestPlanet == null || distance < bestDistance) {
             bestPlanet = planet;
             bestDistance = distance;
            
           }
-
-          return false;
         });
         if (bestPlanet != null )
           this.SwitchOwnerTo( bestPlanet.Owner.Type );

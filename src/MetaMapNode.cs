@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using UnityEngine;
-using Zenmevel.Universal;
 
 public partial class MetaMapNode {
         private const int SPACING_FOR_RCI_TEXT = 40;
@@ -92,7 +91,7 @@ public partial class MetaMapNode {
         #region Thorax stuff
         public int MonthsSinceDiseaseBegan = 0;
         public bool DiseaseIsInRemission = false;
-        public    ThoraxianHiveQueenMood HiveQueenMood     = ThoraxianHiveQueenMood.Contented;
+        public    ThoraxianHiveQueenMood HiveQueenMood     = ThoraxianHiveQueenMood.Neutral;
         public    int HiveQueenLocalAssassinations         = 0;
         public    int HiveQueenMonthsUntilNextMoodSwing    = 3;
         public    int MonthsUntilNextHiveQueen             = 0;
@@ -224,6 +223,10 @@ public partial class MetaMapNode {
         #region automove calcluations
         public int CurrentlyUnderAttackBy_ArmadaCount = 0;
         public float CurrentlyUnderAttackBy_ArmadaPower = 0;
+        /// <summary>
+        /// Set each month by the world, from 1 for the first planet down to a floor of 0.2.
+        /// </summary>
+        public float CurrentFleetRate = 1;
         #endregion
 
 
@@ -338,7 +341,7 @@ public partial class MetaMapNode {
         /// When CanIncludeSecondaryFactors is true, a betrayal-controlled owner counts as player
         /// owned even if BaseIsPlayerOwned is false.
         /// </summary>
-        public bool GetIsPlayerOwned( bool CanIncludeSecondaryFactors ) {
+        public bool GetIsPlayerOwned( bool CanIncludeSecondaryFactors = true ) {
             if ( CanIncludeSecondaryFactors ) {
                 if ( Owner.State.IsBetrayalControlledRace )
                     return true;

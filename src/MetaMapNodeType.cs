@@ -34,5 +34,13 @@ public enum MetaMapNodeType
 	/// <summary>
 	/// New node types must be added above this sentinel.
 	/// </summary>
-	Length
+	Length,
+	/// <summary>
+	/// Names the code compares against for node types this game does not have. They sit past
+	/// Length, so they have no MetaMapNodeTypeData and no node carries them.
+	/// </summary>
+	ConstructionFactory,
+	ResearchInstitute,
+	TerraformingNode,
+	IceBelt,
 }

@@ -310,6 +310,25 @@ public class MetaMapNodeTypeData {
   /// Sets the same build months for AI and player; only the resource count differs, the player
   /// paying half, rounded up.
   /// </summary>
+  /// <summary>
+  /// A fleet type that docks (rather than collides) can dock at any dockable node.
+  /// </summary>
+  public bool CanDockAt( MetaMapNode Node ) {
+    return this.IsFleetNode && !this.UsesCollisionInsteadDockingLogic && Node.TypeData.IsDockableNode;
+  }
+  /// <summary>
+  /// The distance from Node within which a node of this type overlaps it; it is the same reach
+  /// as docking, the node's effective radius plus 50.
+  /// </summary>
+  public int GetOverlapRadiusAt( MetaMapNode Node ) {
+    return Node.GetEffectiveRadius() + 50;
+  }
+  /// <summary>
+  /// Pirates leave their own fleets and the black market alone.
+  /// </summary>
+  public bool IsIgnoredByAIPirates {
+    get { return this.IsPirateFleet || this.IsMarketDockable; }
+  }
   public void SetResourcesRequiredForPaidConstruction( int MonthsRequiredForPlayer, PlanetRawResourceType ResourceType, int Count ) {
     MonthsRequiredForPaidConstruction_Player = MonthsRequiredForPlayer;
     ResourceTypeRequiredForPaidConstruction = ResourceType;

@@ -2,9 +2,6 @@ using System;
 
 using UnityEngine;
 
-using Zenmevel.Universal;
-using Zenmevel.HotM.ExternalVis;
-using Zenmevel.HotM.Core;
 
 /// <summary>
 /// This file is something of a performance hack, designed to avoid setting up massive switch statements.  It gives the ability to enumerate data definitions, and to get the data from some element faster in a runtime-efficient way, by just exposing what are basically global instances from a static class.  These then have references to the other pieces of data which are related, thus skipping out on the need for any lookup tables.

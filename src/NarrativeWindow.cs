@@ -86,7 +86,7 @@ public class NarrativeWindow : AbstractZenmevelWindow
         NarrativeGUILayoutStyle layoutStyle = World.Instance.QueuedNarrativePages[0].GUILayout;
         switch (layoutStyle)
         {
-            case NarrativeGUILayoutStyle.LeftSideCharacterPicLeftDirection:
+            case NarrativeGUILayoutStyle.Normal:
                 break;
             case NarrativeGUILayoutStyle.Center:
                 // Centre layout places the text area horizontally centred, so its right edge is

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ZenmevelTypes;
 /// <summary>
 /// Advanced new-game setup window. The saved "Last" settings prefill every control, and OK writes
 /// them back before starting the game.

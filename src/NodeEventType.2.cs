@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Values are implicit ints numbered in declaration order, so inserting or reordering members
@@ -79,4 +78,9 @@ public enum NodeEventType {
 	/// by this enum.
 	/// </summary>
 	Length,
+	/// <summary>
+	/// Named by the code for an event this game does not have. It sits past Length, so it has no
+	/// NodeEventTypeData and no event of this type occurs.
+	/// </summary>
+	Sanctum,
 }

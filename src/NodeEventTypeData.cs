@@ -1448,8 +1448,8 @@ public class NodeEventTypeData {
 							int randomShift = Configuration.PermanentRandom.Next( -5, 5 );
 							World.Instance.DoForRacesMeeting( null, delegate( RaceState Race ) {
 								Node.Owner.State.ShiftAttitude( Race.TypeData.Type,
-										randomShift >= 0 ? AttitudeFactorType.GovernmentTypeMatch :
-										AttitudeFactorType.GovernmentTypeMismatch, randomShift );
+										randomShift >= 0 ? AttitudeFactorType.OurCoupPositive :
+										AttitudeFactorType.OurCoupNegative, randomShift );
 							} );
 							Node.KillPopulation( ProfessionType.GroundSoldiers, 1, false, true, false, false );
 							Node.KillPopulation( 2, false, true, true, false );

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// None is zero; new images go before Length so existing numbering is kept.

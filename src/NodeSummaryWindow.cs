@@ -2,10 +2,6 @@ using System;
 
 using UnityEngine;
 
-using Zenmevel.Universal;
-using Zenmevel.HotM.EarthGUI;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.External;
 
 /// <summary>
 /// Singleton popup that summarizes one map node; it is shown through Show and hidden through Close,

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// No None or Length member, so the first level is zero.

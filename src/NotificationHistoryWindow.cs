@@ -118,7 +118,7 @@ public class NotificationHistoryWindow : AbstractZenmevelWindow
 				float hueShift = Item.HueShift;
 				R.NextHueShift = hueShift;
 				// A negative hue shift selects the colored shader variant.
-				R.DrawImageScaled(Item.GetIcon(), point.X - 8, point.Y - 18, c, hueShift < 0 ? ShaderType.ResourceUGCColoredSciImage : ShaderType.ResourceUGCImage, 0, 0, 0.7f, DrawFrom.UpperLeftScreen, DrawLayer);
+				R.DrawImageScaled(Item.GetIcon(), point.X - 8, point.Y - 18, c, hueShift < 0 ? ShaderType.HSV : ShaderType.Normal, 0, 0, 0.7f, DrawFrom.UpperLeftScreen, DrawLayer);
 
 				point.X += 60;
 				R.DrawImage( Item.RelatedRace == RaceType.None ? Game.imgPlayerOwned : Item.RelatedRace.GetData().Icon,  point.X, point.Y + 8, c, ShaderType.Normal, 0, 0, DrawFrom.UpperLeftScreen, DrawLayer );

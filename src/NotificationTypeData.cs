@@ -3,7 +3,6 @@ using System.Xml.XPath;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Lidgren.Network;
 using Steamworks;
 using System.Runtime.CompilerServices;
 
@@ -250,8 +249,8 @@ public class NotificationTypeData {
 
 
     public static void Hook_RaceJoinsFederation( RaceType NewMemberRace, bool IsFormation ) {
-        // The founding race gets FederationWasFormed. Later joiners get RaceJoinedFederation.
-        NewMemberRace.GetData().State.PassiveLogAction( IsFormation ? RaceActionType.FederationWasFormed : RaceActionType.RaceJoinedFederation );
+        // The founding race gets FormedFederation. Later joiners get JoinedFederation.
+        NewMemberRace.GetData().State.PassiveLogAction( IsFormation ? RaceActionType.FormedFederation : RaceActionType.JoinedFederation );
     }
 
     public static void Hook_FederationFormed( List<RaceState> FoundingRaces ) {

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Members before Length keep their numbers only while new entries are appended before it.

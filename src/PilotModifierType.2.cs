@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Order gives each member its implicit value, so renumbering changes any stored value; Length must

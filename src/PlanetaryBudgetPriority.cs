@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Priorities rise in declaration order, so comparing values ranks them only while this order

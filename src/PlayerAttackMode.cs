@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// No None member, so a default value means SelectedTargets.

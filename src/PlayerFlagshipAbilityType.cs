@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// No Length member; None is the default value zero.

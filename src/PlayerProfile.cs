@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Zenmevel.Universal;
 
 /// <summary>
 /// This class stores all the metadata stuff for a given player profile. The profile is the thing
@@ -48,8 +47,8 @@ public class PlayerProfile
         if ( this.ProfileName == "" ) this.ProfileName = Guid.NewGuid().ToString();
         this.ProfileName = Configuration.MakeValidFilename( this.ProfileName );
 
-        string SavesFolder = Configuration.GetLocalApplicationDataFolder() + "Save/";
-        string BackupFolder = Configuration.GetLocalApplicationDataFolder() + "Save/Backup/";
+        string SavesFolder = Configuration.CurrentDirectory + "Save/";
+        string BackupFolder = Configuration.CurrentDirectory + "Save/Backup/";
         if (!Directory.Exists(SavesFolder))
             Directory.CreateDirectory(SavesFolder);
         if (!Directory.Exists(BackupFolder))
@@ -98,8 +97,7 @@ public class PlayerProfile
     {
         PlayerProfile returnThis = null;
 
-        // This path has an extra "/" before "Save/" that SaveToDisk does not use.
-        string Path = Configuration.GetLocalApplicationDataFolder() + "/Save/" + ProfileName + ".profile";
+        string Path = Configuration.CurrentDirectory + "Save/" + ProfileName + ".profile";
 
         if ( File.Exists( Path ) )
         {
@@ -199,7 +197,7 @@ public class PlayerProfile
 
             // Profiles before Version_2 stored three string lists here that are now read and
             // discarded to keep the read position aligned.
-            if ( profileVersion < PlayerProfileSerializationVersion.Version_2 )
+            if ( profileVersion < PlayerProfileSerializationVersion._2_GoodbyCombatPractice )
             {
                 tempCount = (int)InputBuffer.ReadInt32();
                 for ( i = 0; i < tempCount; i++ ) InputBuffer.ReadString();

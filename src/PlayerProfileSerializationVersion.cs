@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Next comes after the newest version, so it is one higher than the latest real version.

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zenmevel.Universal;
 
 
 /// <summary>
@@ -92,7 +91,7 @@ public class PlayerShipMetaGameData
         returnThis.LostHullHealth = InputBuffer.ReadInt32();
         // Saves before Version_27 lack weapon indices and power levels, which then keep their
         // defaults of 0 and 4.
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.Version_27 )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._57_PlayerPowerLevels )
         {
             returnThis.LastDirectFireWeaponIndex = InputBuffer.ReadInt32();
             returnThis.NextDirectFireWeaponIndex = InputBuffer.ReadInt32();
@@ -107,7 +106,7 @@ public class PlayerShipMetaGameData
         for ( int i = 0; i < Count; i++ )
             returnThis.SpecialAbilities.Add( PlayerShipMetaGameData_SpecialAbility.DeserializeFrom( InputBuffer, IsLoadingFromNetwork, DeserializingWorldVersion ) );
 
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.Version_36 )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._66_EscapePodPilotTracking )
         {
             Count = InputBuffer.ReadInt32();
             for ( int i = 0; i < Count; i++ )
@@ -135,7 +134,7 @@ public class PlayerShipMetaGameData
         }
         // DisallowedForSwapIn is present only from Version_100; older saves leave every entry
         // false.
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.Version_100 )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._130_DisallowedForSwapIn )
         {
             Count = InputBuffer.ReadInt32();
             for ( int i = 0; i < Count; i++ )

@@ -5,11 +5,6 @@ using System.Text; //for StringBuilder
 using System.Linq; //for .ToList().GetRange()
 using UnityEngine; //for Input and such
 
-using Zenmevel.Universal;
-using Zenmevel.Types;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.External;
-using Zenmevel.HotM.ExternalVis;
 
 
 public class PoliticsWindow : AbstractZenmevelWindow
@@ -136,7 +131,7 @@ public class PoliticsWindow : AbstractZenmevelWindow
                     if (dockedNode2 == null) return;
 
                     ContractCategory contractCategoryType = (ContractCategory)Item.Tag;
-                    ContractsOrPoliticalDealsWindow.Instance.Show(contractCategoryType, ContractDivision.None);
+                    ContractsOrPoliticalDealsWindow.Instance.Show(contractCategoryType, ContractDivision.None, false);
                 }
             },
             delegate(TextLine Item)
@@ -190,7 +185,7 @@ public class PoliticsWindow : AbstractZenmevelWindow
         bool hasBribes = false;
         // Bribe targets exist only when the player holds at least one bribe item that has a
         // positive effect on the docked race; the loop stops at the first such item.
-        for (BribeType i = BribeType.RoboticPersonalAssistant; i < BribeType.MAX; i++)
+        for (BribeType i = BribeType.RoboticPersonalAssistant; i < BribeType.Length; i++)
         {
             if (World.Instance.PlayerBribeItems[i] <= 0) continue;
             if (i.GetData().Effectiveness[dockedNode.Owner.Type] <= 0) continue;
@@ -228,7 +223,7 @@ public class PoliticsWindow : AbstractZenmevelWindow
         if (dockedNode == null) return null;
 
         bool hasBribes = false;
-        for (BribeType i = BribeType.RoboticPersonalAssistant; i < BribeType.MAX; i++)
+        for (BribeType i = BribeType.RoboticPersonalAssistant; i < BribeType.Length; i++)
         {
             if (World.Instance.PlayerBribeItems[i] <= 0) continue;
             if (i.GetData().Effectiveness[dockedNode.Owner.Type] <= 0) continue;
@@ -460,7 +455,7 @@ public class PoliticsWindow : AbstractZenmevelWindow
             case RaceType.Skylaxian:
                 this.IssueStancesLabel.SetText(Language.Current.GetValue("PoliticsWindow_IssueStances_Skylaxians"));
 
-                for (PoliticalIssueType i = PoliticalIssueType.ProWar; i < PoliticalIssueType.MAX; i++)
+                for (PoliticalIssueType i = PoliticalIssueType.ProWar; i < PoliticalIssueType.Length; i++)
                 {
                     int numForProposal = 0;
                     int total = 0;
@@ -525,7 +520,7 @@ public class PoliticsWindow : AbstractZenmevelWindow
 
                 {
                     List<AcutianIndustryType> sortingList = new List<AcutianIndustryType>();
-                    for (AcutianIndustryType i = AcutianIndustryType.Transportation; i < AcutianIndustryType.MAX; i++)
+                    for (AcutianIndustryType i = AcutianIndustryType.Transportation; i < AcutianIndustryType.Length; i++)
                     {
                         int value = dockedNode.GetAcutianIndustryValue(i);
                         if (value <= 0) continue;
@@ -721,7 +716,7 @@ public class PoliticsWindow : AbstractZenmevelWindow
         if (dockedNode.Owner.Type == RaceType.Acutian)
         {
             List<AcutianIndustryType> sortingList = new List<AcutianIndustryType>();
-            for (AcutianIndustryType i = AcutianIndustryType.Transportation; i < AcutianIndustryType.MAX; i++)
+            for (AcutianIndustryType i = AcutianIndustryType.Transportation; i < AcutianIndustryType.Length; i++)
             {
                 sortingList.Add(i);
             }

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// No None member; Population is the default value zero.

@@ -104,7 +104,7 @@ public class Popup : AbstractZenmevelWindow
         return base.SubclassPreRender();
     }
 
-    public bool Show(string Caption, string Content, bool ApplyDoNotWorryConditions, OptOutType OptOutType)
+    public bool Show(string Caption, string Content, bool ApplyDoNotWorryConditions = false, OptOutType OptOutType = OptOutType.None)
     {
         return this.Show(Caption, Content, ApplyDoNotWorryConditions, OptOutType, null, null, false);
     }

@@ -1,5 +1,4 @@
 using System;
-using ZenmevelTypes;
 using UnityEngine;
 public class PostContractResultsWindow : AbstractZenmevelWindow
 {

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Only two modes exist, so a process is either the host side or a client, never both.

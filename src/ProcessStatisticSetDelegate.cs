@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <param name="Stats">The statistic values being checked.</param>
 public delegate void ProcessStatisticSetDelegate( StatisticSet Stats );

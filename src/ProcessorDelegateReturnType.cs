@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Only RemoveAndBreak removes the item, and it also stops the iteration; there is no member for

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Civilians sits between Children1 and Children2, so child members are not numbered consecutively.

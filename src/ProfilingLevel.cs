@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Levels grow finer in declaration order, so comparing values only works while the order is kept.

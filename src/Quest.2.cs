@@ -837,7 +837,7 @@ public class Quest
                         // The prediction shows only the per-freighter range. The real amounts are
                         // rolled one by one below.
                         if (DoPredictionOnly)
-                            Contract.AddConsequence(ConsequenceType.GainCargoForBlockade, DoPredictionOnly, new string[] { small.ToString( "#,##0"), large.ToString("#,##0") });
+                            Contract.AddConsequence(ConsequenceType.ResourceGiftedFromGratefulFreighter, DoPredictionOnly, new string[] { small.ToString( "#,##0"), large.ToString("#,##0") });
                         else
                         {
                             // One cargo reward is rolled for each freighter counted in the combat,
@@ -852,7 +852,7 @@ public class Quest
                                 // example 3 freighters give 750 to 1,125 in total, spread over
                                 // random resource types.
                                 int toAdd = Configuration.PermanentRandom.NextInclus(small, large);
-                                Contract.AddConsequence(ConsequenceType.GainCargoForBlockade, DoPredictionOnly, new string[] { toAdd.ToString("#,##0"), type.GetData().Name });
+                                Contract.AddConsequence(ConsequenceType.ResourceGiftedFromGratefulFreighter, DoPredictionOnly, new string[] { toAdd.ToString("#,##0"), type.GetData().Name });
                                 if (!DoPredictionOnly) World.Instance.PlayerResourceCargo[type] += toAdd;
                             }
                         }
@@ -863,7 +863,7 @@ public class Quest
                         TechType type = ClientRace.GetData().State.GetRandomTechTypeThatPlayerAndRaceCouldLearnTogether();
                         if (type != TechType.None)
                         {
-                            Contract.AddConsequence(ConsequenceType.GainTechOwnedBySecretAllyOnWin, DoPredictionOnly, new string[] { ClientRace.GetData().ColorHex + ClientRace.GetData().NamePlural, type.GetData().Name });
+                            Contract.AddConsequence(ConsequenceType.PiggybackResearch, DoPredictionOnly, new string[] { ClientRace.GetData().ColorHex + ClientRace.GetData().NamePlural, type.GetData().Name });
                             if (!DoPredictionOnly)
                             {
                                 // The joint-research action is logged only when the client race
@@ -981,7 +981,7 @@ public class Quest
                                             // round to 5 and kill 6. The squadrons are used up
                                             // afterward.
                                             int amountToKill = 1 + Mathf.RoundToInt(planet.EmergencyReserveSquadrons);
-                                            Contract.AddConsequence(ConsequenceType.ShipsFromSecretPartnerKillTargetPlanetPopulations, DoPredictionOnly, new string[] { race.GetData().ColorHex + race.GetData().Name,
+                                            Contract.AddConsequence(ConsequenceType.BombPlanetWithEmergencyReserves, DoPredictionOnly, new string[] { race.GetData().ColorHex + race.GetData().Name,
                                                                                                                                             Mathf.RoundToInt(planet.EmergencyReserveSquadrons).ToString("#,##0"), planet.Name,
                                                                                                                                             enemyPrimary.Owner.ColorHex + enemyPrimary.Owner.NamePlural,
                                                                                                                                             amountToKill.ToString("#,##0"), enemyPrimary.Name});
@@ -1002,7 +1002,7 @@ public class Quest
                                         // sends 29.
                                         int toMove = 50;
                                         if (toMove > clientPlanet.Population[ProfessionType.GroundSoldiers] - 1) toMove = clientPlanet.Population[ProfessionType.GroundSoldiers] - 1;
-                                        Contract.AddConsequence(ConsequenceType.ShipsFromSecretPartnerInvadeTargetPlanets, DoPredictionOnly, new string[] { race.GetData().ColorHex + race.GetData().Name,
+                                        Contract.AddConsequence(ConsequenceType.LandGroundTroopsAsResistanceFighters, DoPredictionOnly, new string[] { race.GetData().ColorHex + race.GetData().Name,
                                                                                                                                         toMove.ToString("#,##0"), clientPlanet.Name,
                                                                                                                                         enemyPrimary.Owner.ColorHex + enemyPrimary.Owner.Name,
                                                                                                                                         enemyPrimary.Name});
@@ -1103,7 +1103,7 @@ public class Quest
                     // long as the client race is still not spacefaring.
                     if (SC.IsNotSpacefaring)
                     {
-                        Contract.AddConsequence(ConsequenceType.ClientRaceBecomesSpacefaringViaSmuggled, DoPredictionOnly, new string[] { SC.TypeData.Name });
+                        Contract.AddConsequence(ConsequenceType.BecameSpacefaring, DoPredictionOnly, new string[] { SC.TypeData.Name });
                         if (!DoPredictionOnly)
                         {
                             SC.DoGainedSpacefaringLogic(false, false, true);
@@ -1124,7 +1124,7 @@ public class Quest
                         MetaMapNode planet = ClientRace.GetData().State.GetRandomPlanet();
                         if (planet != null && type != NodeBuildingType.None)
                         {
-                            Contract.AddConsequence(ConsequenceType.UnlockTerraforming, DoPredictionOnly, new string[] { planet.Name, type.GetData().Name, "5" });
+                            Contract.AddConsequence(ConsequenceType.ConstructionFromSpecs, DoPredictionOnly, new string[] { planet.Name, type.GetData().Name, "5" });
                             if (!DoPredictionOnly)
                             {
                                 // Five kits are added at once, matching the "5" shown in the
@@ -1147,10 +1147,10 @@ public class Quest
 
                         ClientRace.GetData().State.ShiftInfluence( InfluenceFactorType.StoleOurTechnology, 15 * numToSteal, DoPredictionOnly);
                         
-                        Contract.AddConsequence(ConsequenceType.BonusDefectionFromKillingEnough, DoPredictionOnly, new string[] { "1", TechTypeData.GetMonthsSavedPerScientist().ToString("0.#") });
+                        Contract.AddConsequence(ConsequenceType.HireScientists, DoPredictionOnly, new string[] { "1", TechTypeData.GetMonthsSavedPerScientist().ToString("0.#") });
 
                         if (DoPredictionOnly)
-                            Contract.AddConsequence(ConsequenceType.ScientistDefectionTechsStolen, DoPredictionOnly, new string[] { ClientRace.GetData().Name, numToSteal.ToString(), techs.Count.ToString() });
+                            Contract.AddConsequence(ConsequenceType.ScientistDefectsWithTechnology, DoPredictionOnly, new string[] { ClientRace.GetData().Name, numToSteal.ToString(), techs.Count.ToString() });
                         else
                         {
                             World.Instance.PlayerContractedScientists++;
@@ -1161,7 +1161,7 @@ public class Quest
 
                                 int index = Configuration.PermanentRandom.Next(0, techs.Count);
 
-                                Contract.AddConsequence(ConsequenceType.ScientistDefectionTechsStolen, DoPredictionOnly, new string[] { ClientRace.GetData().Name, techs[index].GetData().Name });
+                                Contract.AddConsequence(ConsequenceType.ScientistDefectsWithTechnology, DoPredictionOnly, new string[] { ClientRace.GetData().Name, techs[index].GetData().Name });
 
                                 World.Instance.PlayerTechs.Add(techs[index]);
                                 // Each stolen tech is removed from the candidate list, so the same
@@ -1214,7 +1214,7 @@ public class Quest
         int postNothingHappensCountIfIsTwo = -1;
         if (EndType == QuestEndType.OptionNotChosen)
         {
-            Contract.AddConsequence(ConsequenceType.QuestMayHappenAgainButWillBeExpired, DoPredictionOnly, new string[] { GetQuestName() });
+            Contract.AddConsequence(ConsequenceType.QuestNotChosen, DoPredictionOnly, new string[] { GetQuestName() });
             // This stores how many consequences there are right after the "may happen again" line,
             // so the check at the end can tell whether anything was added after it.
             postNothingHappensCountIfIsTwo = Contract.LastCompletionLogicCall_Consequences.Count;
@@ -1265,7 +1265,7 @@ public class Quest
                         // Half the population is killed, using whole-number division. For example,
                         // 1,001 people means 500 are killed.
                         toKill /= 2;
-                        Contract.AddConsequence(ConsequenceType.BiologicalTerroristsKillHalf, DoPredictionOnly, new string[] { toKill.ToString("#,##0"), planetToKill.Name });
+                        Contract.AddConsequence(ConsequenceType.PopulationDiesInTerroristAttack, DoPredictionOnly, new string[] { toKill.ToString("#,##0"), planetToKill.Name });
                         if (!DoPredictionOnly) planetToKill.KillPopulation(toKill, false, true, true, false);
                     }
                     break;

@@ -75,7 +75,7 @@ public class QuestTypeData {
     public float MaxSolarMonthsForQuestToLast = 40*1.5f;
 
     /// <summary>
-    /// Five slots, one per RaceConditionIndex value. A start needs a planet whose value is no
+    /// Five slots, one per RCIBarType value. A start needs a planet whose value is no
     /// higher than this.
     /// </summary>
     public int[] MustHavePlanetWithRCIValueAtMostToStart = new int[5];
@@ -112,14 +112,14 @@ public class QuestTypeData {
                 GotStrings = false;
                 break;
             case QuestType.FreighterDistressCall:
-                MustHavePlanetWithRCIValueAtLeastToStart[(int)RaceConditionIndex.Wealth] = 20;
-                RCIChangeOnAllRacePlanetsIfFailed[(int)RaceConditionIndex.Wealth] = -20;
+                MustHavePlanetWithRCIValueAtLeastToStart[(int)RCIBarType.Economic] = 20;
+                RCIChangeOnAllRacePlanetsIfFailed[(int)RCIBarType.Economic] = -20;
                 InfluenceToGainWithClientRaceOnWin = 15;
                 InfluenceTypeToGainWithClientRaceOnWin = InfluenceFactorType.ProtectingOurCivilians;
                 ValidClientRaces.AddRange( new RaceType[] { RaceType.Acutian, RaceType.Andor, RaceType.Boarine, RaceType.Evuck, RaceType.Peltian, RaceType.Skylaxian } );
                 break;
             case QuestType.ExamineHydralTechToGainNewTech:
-                MustHavePlanetWithRCIValueAtLeastToStart[(int)RaceConditionIndex.Medical] = 100;
+                MustHavePlanetWithRCIValueAtLeastToStart[(int)RCIBarType.Medical] = 100;
                 InfluenceToGainWithClientRaceOnWin = 4;
                 InfluenceTypeToGainWithClientRaceOnWin = InfluenceFactorType.AnsweredOurCallForHelp;
                 InfluenceToLoseWithClientRaceOnLoss = 12;
@@ -129,7 +129,7 @@ public class QuestTypeData {
             case QuestType.TransferRCI_Economic:
                 // A value of -100 or lower is needed: the request only comes from a planet that is
                 // badly off in this area.
-                MustHavePlanetWithRCIValueAtMostToStart[(int)RaceConditionIndex.Wealth] = -100;
+                MustHavePlanetWithRCIValueAtMostToStart[(int)RCIBarType.Economic] = -100;
                 InfluenceToGainWithClientRaceOnWin = 12;
                 InfluenceTypeToGainWithClientRaceOnWin = InfluenceFactorType.AnsweredOurCallForHelp;
                 InfluenceToLoseWithClientRaceOnLoss = 8;
@@ -137,7 +137,7 @@ public class QuestTypeData {
                 ValidClientRaces.AddRange( new RaceType[] { RaceType.Acutian, RaceType.Burlust, RaceType.Boarine, RaceType.Evuck, RaceType.Peltian, RaceType.Thoraxian } );
                 break;
             case QuestType.TransferRCI_Medical:
-                MustHavePlanetWithRCIValueAtMostToStart[(int)RaceConditionIndex.Medical] = -100;
+                MustHavePlanetWithRCIValueAtMostToStart[(int)RCIBarType.Medical] = -100;
                 InfluenceToGainWithClientRaceOnWin = 12;
                 InfluenceTypeToGainWithClientRaceOnWin = InfluenceFactorType.AnsweredOurCallForHelp;
                 InfluenceToLoseWithClientRaceOnLoss = 8;
@@ -145,7 +145,7 @@ public class QuestTypeData {
                 ValidClientRaces.AddRange( new RaceType[] { RaceType.Acutian, RaceType.Burlust, RaceType.Boarine, RaceType.Evuck, RaceType.Peltian, RaceType.Thoraxian } );
                 break;
             case QuestType.TransferRCI_Environmental:
-                MustHavePlanetWithRCIValueAtMostToStart[(int)RaceConditionIndex.Environment] = -100;
+                MustHavePlanetWithRCIValueAtMostToStart[(int)RCIBarType.Environmental] = -100;
                 InfluenceToGainWithClientRaceOnWin = 12;
                 InfluenceTypeToGainWithClientRaceOnWin = InfluenceFactorType.AnsweredOurCallForHelp;
                 InfluenceToLoseWithClientRaceOnLoss = 8;
@@ -153,7 +153,7 @@ public class QuestTypeData {
                 ValidClientRaces.AddRange( new RaceType[] { RaceType.Acutian, RaceType.Burlust, RaceType.Boarine, RaceType.Evuck, RaceType.Peltian, RaceType.Thoraxian } );
                 break;
             case QuestType.TransferRCI_PublicOrder:
-                MustHavePlanetWithRCIValueAtMostToStart[(int)RaceConditionIndex.Stability] = -100;
+                MustHavePlanetWithRCIValueAtMostToStart[(int)RCIBarType.PublicOrder] = -100;
                 InfluenceToGainWithClientRaceOnWin = 12;
                 InfluenceTypeToGainWithClientRaceOnWin = InfluenceFactorType.AnsweredOurCallForHelp;
                 InfluenceToLoseWithClientRaceOnLoss = 8;
@@ -173,13 +173,13 @@ public class QuestTypeData {
             case QuestType.ScientistDefection:
                 // 99 in practice removes the flagship cap that the other quest types keep at 4.
                 MaxFlagshipsPerSide = 99;
-                MustHavePlanetWithRCIValueAtMostToStart[(int)RaceConditionIndex.Wealth] = -80;
+                MustHavePlanetWithRCIValueAtMostToStart[(int)RCIBarType.Economic] = -80;
                 ValidClientRaces.AddRange( new RaceType[] { RaceType.Acutian, RaceType.Boarine, RaceType.Burlust, RaceType.Evuck } );
                 break;
             case QuestType.BioTerroristPlottingEscapeAndAttack:
                 MaxFlagshipsPerSide = 99;
                 MustBeInFederation = true;
-                MustHavePlanetWithRCIValueAtMostToStart[(int)RaceConditionIndex.Stability] = -80;
+                MustHavePlanetWithRCIValueAtMostToStart[(int)RCIBarType.PublicOrder] = -80;
                 ValidClientRaces.AddRange( new RaceType[] { RaceType.Evuck, RaceType.Peltian, RaceType.Skylaxian } );
                 break;
             case QuestType.SpacefaringThroughDestruction:

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// No member for success; Failed is the default value zero.

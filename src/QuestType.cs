@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Length counts None plus every quest before it; new quests go just before it.
@@ -18,4 +17,9 @@ public enum QuestType {
 	JointBombingRun,
 	JointGroundInvasion,
 	Length,
+	/// <summary>
+	/// Named by the code for a quest this game does not have. It sits past Length, so it has no
+	/// QuestTypeData and no quest of this type is ever offered.
+	/// </summary>
+	Destroy_NodeType_Generic,
 }

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// No None member, so the default value is DisplayOnly_LiteralValue.

@@ -1,5 +1,4 @@
 using System;
-using Zenmevel.Universal;
 
 /// <summary>
 /// None is the default value zero, so an unset result reads as no impact.

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Bad9 through Bad1, then Good1 through Good10, so values rise from worst to best with no neutral

@@ -87,7 +87,7 @@ public class RaceAction
 
         // RelatedInt2 is written last by SerializeTo, so older saves simply end before it; it
         // stays 0 when loading a world older than AddedRelatedInt2ToRaceActions.
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.AddedRelatedInt2ToRaceActions )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._53_RaceActionRelatedInt2 )
             result.RelatedInt2 = InputBuffer.ReadInt32();
 
         result.PreloadAllImages();
@@ -100,6 +100,15 @@ public class RaceAction
     public void PreloadAllImages()
     {
         TypeData.PreloadAllImages();
+    }
+
+    /// <summary>
+    /// The game seconds left until this action completes, for display only. A month lasts 20
+    /// seconds of game time.
+    /// </summary>
+    public int GetSecondsToTargetDisplayOnly()
+    {
+        return RemainingMonths * 20;
     }
 
     /// <summary>
@@ -360,7 +369,7 @@ public class RaceAction
         //do not remove this!!! it is marked obsolete because it needs to stay, but forces us to jump through hoops to stay this way.  Also do not remove the #pragma lines around this...
 #pragma warning disable 618
         if ( TypeData.Type == RaceActionType.DevelopSpacefaringTechnology )
-            Race.DoGainedSpacefaringLogic( false, true );
+            Race.DoGainedSpacefaringLogic( false, true, false );
 
 #pragma warning restore 618
 
@@ -683,9 +692,9 @@ public class RaceAction
             case RaceActionType.Andor_SendInAssistance:
                 {
                     RCIBarType lowestBar = RCIBarType.None;
-                    // Picks the worst bar between Economic and UnrestCombinedResult, not counting
+                    // Picks the worst bar between Economic and Length, not counting
                     // that bar itself. Ties keep the earlier bar.
-                    for(RCIBarType bar = RCIBarType.Economic; bar < RCIBarType.UnrestCombinedResult; bar++ )
+                    for(RCIBarType bar = RCIBarType.Economic; bar < RCIBarType.Length; bar++ )
                     {
                         if ( lowestBar == RCIBarType.None || TargetNode.GetRCIImpact( bar ) < TargetNode.GetRCIImpact( lowestBar ) )
                             lowestBar = bar;
@@ -711,7 +720,7 @@ public class RaceAction
                 }
                 break;
             case RaceActionType.Andor_SpreadFederationPropaganda:
-                World.Instance.DoForPlanets( null, delegate ( MetaMapNode planet )
+                World.Instance.DoForPlanetsMeeting( null, delegate ( MetaMapNode planet )
                 {
                     // Affects planets of RelatedRaceType and of any race whose attitude toward us
                     // is at least 50. Each month one insurgent is demoted to a demonstrator and
@@ -922,7 +931,7 @@ public class RaceAction
                             {
                                 if ( foundValidOtherPlanet )
                                     return;
-                                for ( RCIBarType bar = RCIBarType.Economic; bar < RCIBarType.UnrestCombinedResult; bar++ )
+                                for ( RCIBarType bar = RCIBarType.Economic; bar < RCIBarType.Length; bar++ )
                                 {
                                     if ( planet.GetRCIImpact( bar ) >= -100 )
                                         continue;
@@ -939,7 +948,7 @@ public class RaceAction
                     {
                         OtherRace.DoForPlanets( delegate ( MetaMapNode planet )
                         {
-                            for ( RCIBarType bar = RCIBarType.Economic; bar < RCIBarType.UnrestCombinedResult; bar++ )
+                            for ( RCIBarType bar = RCIBarType.Economic; bar < RCIBarType.Length; bar++ )
                                 planet.ShiftRCIValue( bar, 0.01f );
                         } );
                     }

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Deprecated and Old members keep their slots so every later member keeps its numeric value;
@@ -146,6 +145,9 @@ public enum RaceActionType {
 	PirateBaseFormed_TerribleEconomy,
 	PirateBaseFormed_TerribleMedical,
 	PirateBaseFormed_TerribleEnvironmental,
+	TradeRouteBrokeOffSuccessfully,
+	TradeRouteBrokeOffFromSkylaxianContract,
+	TradeRouteBrokeOffSensitiveInfo,
 	/// <summary>
 	/// Length counts None plus all actions, deprecated ones included; new actions go just before
 	/// it.

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.Code;
 
 /// <summary>
 /// One immutable definition per RaceActionType, built once by Initialize and read through Lookup by
@@ -401,6 +400,13 @@ public class RaceActionTypeData
                     AddsPirateBaseEveryXMonths = UnityEngine.Mathf.CeilToInt( 300f );
                     LogType = RaceActionLogType.OnBegin;
                     GoesInMilitaryActionSlots = true;
+                }
+                break;
+            case RaceActionType.TradeRouteBrokeOffSuccessfully:
+            case RaceActionType.TradeRouteBrokeOffFromSkylaxianContract:
+            case RaceActionType.TradeRouteBrokeOffSensitiveInfo:
+                {
+                    LogType = RaceActionLogType.PassiveLoggedOnly;
                 }
                 break;
             case RaceActionType.Andor_DestroyAssassins:

@@ -1,6 +1,5 @@
 using System;
 
-using Zenmevel.Universal;
 
 public partial class RaceState
 {
@@ -253,9 +252,9 @@ public partial class RaceState
 		// Techs whose MinYearForResearchStart is later than the current rough year don't count as
 		// missing, so a group can read as complete early in the game.
 		float roughYear = Configuration.GetYearsForSolarMonths( World.Instance.SolarMonths );
-		// Walks the enum range from SolettaArray to Repeatable_FactionAssimilation. Tech types
-		// declared outside that range are never checked.
-		for ( TechType type = TechType.SolettaArray; type <= TechType.Repeatable_FactionAssimilation; type++ )
+		// Walks every tech from SolettaArray up to Length; None, before that range, is
+		// never checked.
+		for ( TechType type = TechType.SolettaArray; type < TechType.Length; type++ )
 		{
 			if ( type.GetData().PriorityGroup != PriorityGroup ) continue;
 			if ( type.GetData().RacesWillNotChooseToResearchOnTheirOwn ) continue;
@@ -497,7 +496,7 @@ public partial class RaceState
 			}
 		}
 
-		for ( NodeBuildingType i = NodeBuildingType.SolarShield; i <= NodeBuildingType.Repeatable_IndustrialKit; i++ )
+		for ( NodeBuildingType i = NodeBuildingType.SolarShield; i < NodeBuildingType.Length; i++ )
 		{
 			if ( Node.Buildings[i] <= 0 )
 				continue;
@@ -630,7 +629,7 @@ public partial class RaceState
                 // This compares the owner's type data by reference, unlike the other methods,
                 // which compare Owner.Type.
                 if (P.Owner != this.TypeData) return;
-                result += P.Population[ProfessionType.GroundForce] * 2.0 * World.Instance.BalancingAndInflationFactor_GroundCombat;
+                result += P.Population[ProfessionType.GroundSoldiers] * 2.0 * this.GetGroundCombatMultiplier();
             });
         return result;
     }

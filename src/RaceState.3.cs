@@ -126,7 +126,7 @@ public partial class RaceState  {
 					attitudeThreshold -= 200;
 					break;
 				}
-				int myPowerThreshold = GetTotalEffectiveArmadaPower()*TypeData.AttacksOfOpportunity_MustOutnumberBy;
+				float myPowerThreshold = GetTotalEffectiveArmadaPower()*TypeData.AttacksOfOpportunity_MustOutnumberBy;
 				bestTargetOfOpportunity = null;
 				bestTargetPower = 0;
 				World.Instance.DoForRacesMeeting( null, delegate( RaceState race ) {
@@ -142,11 +142,11 @@ public partial class RaceState  {
 						return; //obviously not my ally!
 
 					int targetStrength = race.GetTotalEffectiveArmadaPower();
-					// myPowerThreshold is our own armada power times the outnumber factor, so the
-					// target's power is scaled by it before comparing with CurrentMilitaryPower.
-					// Example: our power 10, factor 3 and target power 5 give 150, and the target
-					// is skipped unless CurrentMilitaryPower is at least 150.
-					if ( targetStrength * myPowerThreshold > CurrentMilitaryPower ) return; 
+					// myPowerThreshold is our own armada power times the outnumber factor; the
+					// target's power is scaled by it before comparing with our own armada power.
+					// Example: our power 10, factor 0.5 and target power 2 give 10, which still
+					// qualifies, while target power 3 gives 15 and is skipped.
+					if ( targetStrength * myPowerThreshold > GetTotalEffectiveArmadaPower() ) return; 
 					if ( targetStrength < bestTargetPower ) return;
 					bestTargetPower = race.GetTotalEffectiveArmadaPower();
 					bestTargetOfOpportunity = race;
@@ -219,26 +219,20 @@ public partial class RaceState  {
 		}
 
 		//peaceable
-		actionType = RaceActionTypeExtensionMethods.GetData( TypeData.IsRobotic ? RaceActionType.RobotGeneratePeaceableAction : RaceActionType.FleshGeneratePeaceableAction );
+		actionType = RaceActionTypeExtensionMethods.GetData( TypeData.IsRobotic ? RaceActionType.SelfAssemblyProgram : RaceActionType.BreedingFrenzy );
 		if ( CurrentPeaceableActions.Count < 2 && !GetHasCurrentActionOfType( actionType.Type ) ) {
 			DiseaseType firstDiseaseFound = DiseaseType.None;
 			int counter = 0;
 			DoForPlanets( delegate( MetaMapNode node ) { //called for every planet owned by the race, not star nodes
-				counter += node.CountOfAstro_Obscura;
-				// Only the first peaceable-event disease found is recorded, because the action
-				// carries a single related disease.
-				if ( firstDiseaseFound == DiseaseType.None && node.CountOfAstro_Obscura > 0 ) {
-					foreach ( RaceActionDisease thisDisease in node.GetCurrentAgents( false ) ) {
-						if ( thisDisease.CodexTypeData.IsForPeaceableEvents ) {
-							firstDiseaseFound = thisDisease.Type;
-							break;
-						}
-					}
-				}
+				if ( node.CurrentDisease == DiseaseType.None ) return;
+				// Each diseased planet adds 25; the disease kept is the last one visited, because
+				// the action carries a single related disease.
+				firstDiseaseFound = node.CurrentDisease;
+				counter += 25;
 			} );
 			if ( counter > 0 ) {
-				// The total obscura count across all owned planets acts as a percent chance. 30
-				// gives a 30 percent chance, and 100 or more always triggers.
+				// The count across all owned planets acts as a percent chance: one diseased planet
+				// gives 25 percent, and four or more always trigger.
 				if ( Configuration.PermanentRandom.Next(0,100) < counter ) {
 					RaceAction newAction = RaceAction.Create( this, actionType.Type );
 					newAction.RelatedDiseaseType = firstDiseaseFound;
@@ -256,8 +250,8 @@ public partial class RaceState  {
 		int minPeaceableAction = -999;
 		int minMilitaryAction = -999;
 		// These loops rely on the RaceActionType values running contiguously from
-		// BuildManufacturingOutpost up to Max_DoNotUse.
-		for ( RaceActionType actionTypeLoop = RaceActionType.BuildManufacturingOutpost; actionTypeLoop < RaceActionType.Max_DoNotUse; actionTypeLoop++ ) {
+		// BuildManufacturingOutpost up to Length.
+		for ( RaceActionType actionTypeLoop = RaceActionType.BuildManufacturingOutpost; actionTypeLoop < RaceActionType.Length; actionTypeLoop++ ) {
 			RaceActionTypeData typeData = actionTypeLoop.GetData();
 			if ( typeData.NeverPickRandomly ) continue;
 			int weight = typeData.GetChoiceWeight( this, false, false );
@@ -270,14 +264,14 @@ public partial class RaceState  {
 				if ( minPeaceableAction < typeData.PriorityTier ) minPeaceableAction = typeData.PriorityTier;
 			}
 		}
-		for ( RaceActionType actionTypeLoop = RaceActionType.BuildManufacturingOutpost; actionTypeLoop < RaceActionType.Max_DoNotUse; actionTypeLoop++ ) {
+		for ( RaceActionType actionTypeLoop = RaceActionType.BuildManufacturingOutpost; actionTypeLoop < RaceActionType.Length; actionTypeLoop++ ) {
 			RaceActionTypeData typeData = actionTypeLoop.GetData();
 			// Every action below the top tier is dropped, so only the highest available tier
 			// competes in the weighted pick.
 			if ( typeData.PriorityTier >= minPeaceableAction ) continue;
 			tempStatic_ChoosePeaceableActions.RemoveAnyItemsMatching( actionTypeLoop );
 		}
-		for ( RaceActionType actionTypeLoop = RaceActionType.BuildManufacturingOutpost; actionTypeLoop < RaceActionType.Max_DoNotUse; actionTypeLoop++ ) {
+		for ( RaceActionType actionTypeLoop = RaceActionType.BuildManufacturingOutpost; actionTypeLoop < RaceActionType.Length; actionTypeLoop++ ) {
 			RaceActionTypeData typeData = actionTypeLoop.GetData();
 			if ( typeData.PriorityTier >= minMilitaryAction ) continue;
 			tempStatic_ChooseMilitaryActions.RemoveAnyItemsMatching( actionTypeLoop );
@@ -393,7 +387,7 @@ public partial class RaceState  {
 	public int GetCurrentNumberOfOutpostType( MetaMapNodeType OutpostType ) {
 		return World.Instance.GetCountOfNodesThatMeet( delegate( MetaMapNode Node ) {
 			if ( Node.Owner != this.TypeData ) return false; //not owned by us
-			if ( Node.Type != OutpostType ) return false; //not the outpost type we're looking for
+			if ( Node.TypeData.Type != OutpostType ) return false; //not the outpost type we're looking for
 			return true;
 		} );
 	}
@@ -548,9 +542,9 @@ public partial class RaceState  {
 				World.Instance.DoForPlanets( delegate( MetaMapNode node ) {
 					if ( node.Owner != this.TypeData ) return;
 					if ( node.GetTotalPopulation( true ) == 0 ) return;
-					if ( node.GetCountOfStableAndriodWorkers() == 0 ) return;
-					switch ( node.Type ) {
-						case MetaMapNodeType.Normal:
+					if ( node.Population[ProfessionType.Civilians] == 0 ) return;
+					switch ( node.TypeData.Type ) {
+						case MetaMapNodeType.RacialHomeworld:
 						case MetaMapNodeType.ConstructionFactory:
 						case MetaMapNodeType.ManufacturingOutpost:
 						case MetaMapNodeType.MilitaryOutpost:
@@ -577,7 +571,7 @@ public partial class RaceState  {
 				World.Instance.DoForPlanets( delegate( MetaMapNode node ) {
 					if ( node.Owner != this.TypeData ) return;
 					if ( node.GetTotalPopulation( true ) == 0 ) return;
-					if ( node.GetCountOfStableAndriodWorkers() == 0 ) return;
+					if ( node.Population[ProfessionType.Civilians] == 0 ) return;
 					if ( node.Owner.State.CurrentAlliance != AllianceType.None ) return;
 					if ( node.Owner.State.ResearchedTechs.Contains( TechType.Federation_1_Unlocker ) ) return;
 					eligibleRaces.Add( node.Owner.Type );
@@ -589,22 +583,19 @@ public partial class RaceState  {
 
 				#region Andor_PacifyPirateBase
 				case RaceActionType.Andor_PacifyPirateBase:
-				Fleet fleetToSend = null;
-				this.DoForAttackFleets( delegate( MetaMapNode node ) {
-					// Only the first idle, living fleet found is sent. The outer return stops the
-					// scan once one is chosen.
+				MetaMapNode fleetToSend = null;
+				this.DoForAttackFleets( delegate( MetaMapNode fleet ) {
+					// Only the first idle fleet that still has armadas is sent. The return skips
+					// the remaining fleets once one is chosen.
 					if ( fleetToSend != null ) return;
-					node.DoForEntities( GroupType.Fleet, delegate( ZenmevelSimEntity entity ) {
-						Fleet fleet = (Fleet)entity;
-						if ( fleet.GetIsDead() ) return;
-						if ( fleet.State != FleetState.None ) return;
-						fleetToSend = fleet;
-					} );
+					if ( fleet.DefenseArmadas.Count <= 0 ) return;
+					if ( fleet.Destination != null ) return;
+					fleetToSend = fleet;
 				} );
 				if ( fleetToSend != null ) {
 					List<MetaMapNode> eligibleTargets = new List<MetaMapNode>();
 					World.Instance.DoForNodesMeeting( null, delegate( MetaMapNode node ) {
-						if ( node.Type != MetaMapNodeType.PirateBase ) return;
+						if ( node.TypeData.Type != MetaMapNodeType.PirateBaseFleet ) return;
 						eligibleTargets.Add( node );
 					} );
 					if ( eligibleTargets.Count > 0 )
@@ -678,7 +669,7 @@ public partial class RaceState  {
 			&& !this.TypeData.IsWarlikeRace && !RaceType.GetData().IsWarlikeRace ) {
 			int nonFederationPlanets = 0;
 			World.Instance.DoForPlanets( delegate( MetaMapNode node ) {
-				if ( node.Owner == World.Instance.FederationMember ) return;
+				if ( node.Owner.State.CurrentAlliance == AllianceType.Federation ) return;
 				nonFederationPlanets++;
 			} );
 			// Four or fewer planets outside the Federation forces peace between non-warlike races

@@ -164,7 +164,7 @@ public partial class RaceState {
       // month, and the chosen techs stay as they are.
       float SciencePercent = World.Instance.GetScienceMultiplier( this.ResearchedTechs, this.TypeData.Type, false );
       if ( SciencePercent > 0 ) {
-        for ( TechResearchCategory i = TechResearchCategory.Normal; i < TechResearchCategory.MAX; i++ ) {
+        for ( TechResearchCategory i = TechResearchCategory.Normal; i < TechResearchCategory.Length; i++ ) {
           // Betrayal-controlled races skip the Normal category entirely but still research the
           // other categories.
           if ( i == TechResearchCategory.Normal && this.IsBetrayalControlledRace ) continue;

@@ -368,7 +368,7 @@ public partial class RaceState
             World.Instance.DoForRacesMeeting(null, delegate (RaceState otherRace)
             {
                 otherRace.SuppressRaidBehaviorForXMonths = 3;
-                return ProcessorEnumeration.Continue;
+                return;
             });
         // An attacker forces peace on idle races it has met whose fleets are under half its own.
         // Example: an attacker with 1000 ships pushes idle races with fewer than 500 ships into a
@@ -378,14 +378,14 @@ public partial class RaceState
             float myNumberOfShips = GetTotalEffectiveArmadaPower();
             World.Instance.DoForRacesMeeting(null, delegate (RaceState otherRace)
             {
-                if (!otherRace.GetMayGoToWar(false)) return ProcessorEnumeration.Continue;
-                if (otherRace.GetIsUnderAttack()) return ProcessorEnumeration.Continue;
-                if (otherRace.GetIsAttackingAny()) return ProcessorEnumeration.Continue;
+                if (!otherRace.GetMayGoToWar(false)) return;
+                if (otherRace.GetIsUnderAttack()) return;
+                if (otherRace.GetIsAttackingAny()) return;
                 if (otherRace.GetTotalEffectiveArmadaPower() < myNumberOfShips / 2)
                 {
                     otherRace.ForcedIntoUneasyTruceForXMonths = 3; //defend yourself, jerk!
                 }
-                return ProcessorEnumeration.Continue;
+                return;
             });
         }
         if (!GetIsUnderAttack() && !GetIsAttackingAny() && GetMayGoToWar(false) && IsSpacefaring)
@@ -397,26 +397,26 @@ public partial class RaceState
             bool foundMatch = false;
             World.Instance.DoForRacesMeeting(null, delegate (RaceState otherRace)
             {
-                // foundMatch ends the walk on the next callback, so at most one conquest proposal
-                // is accepted per month.
-                if (foundMatch) return ProcessorEnumeration.Stop;
-                if (!otherRace.IsSpacefaring) return ProcessorEnumeration.Continue;
-                if (!otherRace.GetMayGoToWar(false)) return ProcessorEnumeration.Continue;
-                if (otherRace.GetIsUnderAttack()) return ProcessorEnumeration.Continue;
-                if (otherRace.GetIsAttackingAny()) return ProcessorEnumeration.Continue;
+                // Once foundMatch is set every later callback returns at once, so at most one
+                // conquest proposal is accepted per month.
+                if (foundMatch) return;
+                if (!otherRace.IsSpacefaring) return;
+                if (!otherRace.GetMayGoToWar(false)) return;
+                if (otherRace.GetIsUnderAttack()) return;
+                if (otherRace.GetIsAttackingAny()) return;
                 // Races more than halfway to their next spy probe, which completes at 24, are
                 // passed over as targets.
-                if (otherRace.ProgressTowardsNextSpyProbe > 12f) return ProcessorEnumeration.Continue;
+                if (otherRace.ProgressTowardsNextSpyProbe > 12f) return;
                 // Only a deeply hostile attitude, below -175, makes a race a raid candidate.
-                if (GetAttitude(otherRace.TypeData.Type) >= -175f) return ProcessorEnumeration.Continue;
+                if (GetAttitude(otherRace.TypeData.Type) >= -175f) return;
                 double otherTroops = otherRace.GetEffectiveTotalGroundPower();
                 float otherShips = otherRace.GetTotalEffectiveArmadaPower();
-                if (groundTroopThreshold < otherTroops) return ProcessorEnumeration.Continue;
-                if (smallShipThreshold < otherShips) return ProcessorEnumeration.Continue;
+                if (groundTroopThreshold < otherTroops) return;
+                if (smallShipThreshold < otherShips) return;
                 if (!otherRace.ReceiveConquestProposalFrom(this))
-                    return ProcessorEnumeration.Continue;
+                    return;
                 foundMatch = true;
-                return ProcessorEnumeration.Continue;
+                return;
             });
         }
         // This second raid pass needs an even worse attitude, below -250, but it has no size
@@ -429,12 +429,12 @@ public partial class RaceState
                 bool foundMatch = false;
                 World.Instance.DoForRacesMeeting(null, delegate (RaceState otherRace)
                 {
-                    if (foundMatch) return ProcessorEnumeration.Stop;
-                    if (!otherRace.GetMayGoToWar(false)) return ProcessorEnumeration.Continue;
-                    if (otherRace.GetIsUnderAttack()) return ProcessorEnumeration.Continue;
-                    if (otherRace.GetIsAttackingAny()) return ProcessorEnumeration.Continue;                    
-                    if (otherRace.ProgressTowardsNextSpyProbe > 12f) return ProcessorEnumeration.Continue;
-                    if (GetAttitude(otherRace.TypeData.Type) >= -250f) return ProcessorEnumeration.Continue;
+                    if (foundMatch) return;
+                    if (!otherRace.GetMayGoToWar(false)) return;
+                    if (otherRace.GetIsUnderAttack()) return;
+                    if (otherRace.GetIsAttackingAny()) return;                    
+                    if (otherRace.ProgressTowardsNextSpyProbe > 12f) return;
+                    if (GetAttitude(otherRace.TypeData.Type) >= -250f) return;
                     float otherShips = otherRace.GetTotalEffectiveArmadaPower();
                     // A target stronger than this race is not proposed to. It is pushed into a
                     // 6-month uneasy truce and resents this race by 3 instead, and that still
@@ -447,10 +447,10 @@ public partial class RaceState
                     else
                     {
                         if (!otherRace.ReceiveConquestProposalFrom(this))
-                            return ProcessorEnumeration.Continue;
+                            return;
                     }
                     foundMatch = true;
-                    return ProcessorEnumeration.Continue;
+                    return;
                 });
             }
         }
@@ -484,33 +484,29 @@ public partial class RaceState
             this.CurrentState = RaceStatus.Truce;
         }
 
-        // The veto is skipped in Burgeoning, Regressive and Supermatter states. Starvation freezes
-        // the current state without changing it. Good food together with luxury on any planet
-        // forces Abundant.
+        // The veto is skipped in Burgeoning, Regressive and Supermatter states. An event on any
+        // planet that forces a race status sets that status; the last such planet visited wins.
         DoForPlanets(delegate (MetaMapNode mapNode)
         { //do any kind of veto state here
             if (this.CurrentState == RaceStatus.Burgeoning || this.CurrentState == RaceStatus.Regressive || this.CurrentState == RaceStatus.Supermatter)
-                return ProcessorEnumeration.Continue;
+                return;
 
-            if (mapNode.Planet.GetHasStarvation(true))
-                stateForced = true;
-            else if (mapNode.Planet.GetHasGoodFood(true) && mapNode.Planet.GetHasLuxury(true))
+            if (mapNode.CurrentEvent != null && mapNode.CurrentEvent.Type.GetData().ForcesRaceStatus != RaceStatus.Normal)
             {
-                this.CurrentState = RaceStatus.Abundant;
+                this.CurrentState = mapNode.CurrentEvent.Type.GetData().ForcesRaceStatus;
                 stateForced = true;
             }
-            return ProcessorEnumeration.Continue;
         });
-        // In a mutual-war alliance, any discontented or highly abundant race anywhere forces this
-        // race into Warlike.
+        // In a mutual-war alliance, any race anywhere with public order below zero on a planet, or
+        // in the Abundant state, forces this race into Warlike.
         if (CurrentAlliance != AllianceType.None)
         {
             if (AllianceTypeExtensionMethods.GetData(CurrentAlliance).ForceMutualWar)
             {
                 if (World.Instance.GetDoesAnyRaceMeet(delegate (RaceState otherRace)
                 {
-                    if (otherRace.IsCurrentlyDiscontentedWithPublic(DiscontentLevel.Discontented)) return true;
-                    if (otherRace.GetAbundantBuildingBonus() > 7) return true;
+                    if (otherRace.GetLowestOfAnyPlanet(RCIBarType.PublicOrder) < 0) return true;
+                    if (otherRace.CurrentState == RaceStatus.Abundant) return true;
                     return false;
                 }))
                 {
@@ -587,12 +583,12 @@ public partial class RaceState
             int threshold = Mathf.CeilToInt(GetTotalEffectiveArmadaPower() * .8f);
             World.Instance.DoForRacesMeeting(null, delegate (RaceState otherRace)
             {
-                if (otherRace.CurrentState == RaceStatus.Warlike || otherRace.CurrentState == RaceStatus.InternalWar) return ProcessorEnumeration.Continue;
-                if (!otherRace.GetIsUnderAttack()) return ProcessorEnumeration.Continue;
+                if (otherRace.CurrentState == RaceStatus.Warlike || otherRace.CurrentState == RaceStatus.InternalWar) return;
+                if (!otherRace.GetIsUnderAttack()) return;
                 float otherShips = otherRace.GetTotalEffectiveArmadaPower();
                 if (threshold >= otherShips)
                     otherRace.CurrentState = RaceStatus.Warlike;
-                return ProcessorEnumeration.Continue;
+                return;
             });
         }
         // A pacifist keeps every race it has met in a 12-month uneasy truce. It gains 0.2
@@ -603,34 +599,32 @@ public partial class RaceState
             {
                 otherRace.ForcedIntoUneasyTruceForXMonths = 12;
                 ShiftInfluence(InfluenceFactorType.PeaceNotViolated, 0.2f, false);
-                return ProcessorEnumeration.Continue;
+                return;
             });
         }
         if (Month % 3 == 0)
         { //once a quarter maintenance check
-            // Every third month, a dishonourable race with any planet having both negative
-            // compatibility and negative wellbeing takes a Mismanagement hit of 0.1 with every
-            // race it has met.
+            // Every third month, a dishonourable race with any planet having both compatibility
+            // below 1 and wellbeing below half takes a Mismanagement hit of 0.1 with every race it
+            // has met.
             if (!TypeData.IsHonorable)
             {
                 bool foundNegativeCompatAndWellbeing = false;
                 DoForPlanets(delegate (MetaMapNode mapNode)
                 {
-                    if (foundNegativeCompatAndWellbeing) return ProcessorEnumeration.Stop;
-                    if (mapNode.Planet.GetPopulationCompatibility(TypeData.Type) < 0
-                        && mapNode.Planet.Wellbeing < 0)
+                    if (foundNegativeCompatAndWellbeing) return;
+                    if (GetCompatibilityForNonRCISpecific(mapNode) < 1f
+                        && mapNode.GetWellbeingMultiplier() < 0.5f)
                     {
                         foundNegativeCompatAndWellbeing = true;
-                        return ProcessorEnumeration.Stop;
                     }
-                    return ProcessorEnumeration.Continue;
                 });
                 if (foundNegativeCompatAndWellbeing)
                 {
                     World.Instance.DoForRacesMeeting(null, delegate (RaceState otherRace)
                     {
                         ShiftAttitude(otherRace.TypeData.Type, AttitudeFactorType.Mismanagement, 0.1f, false);
-                        return ProcessorEnumeration.Continue;
+                        return;
                     });
                 }
             }
@@ -641,9 +635,9 @@ public partial class RaceState
             {
                 //Only neutral and current allies are going to get the trailer park
                 if (otherRace.CurrentAlliance != this.CurrentAlliance)
-                    return ProcessorEnumeration.Continue;
+                    return;
                 otherRace.ShiftAttitude(TypeData.Type, AttitudeFactorType.TrailerPark, 0.2f, false);
-                return ProcessorEnumeration.Continue;
+                return;
             });
         }
         if (Month % 2 == 0)
@@ -651,13 +645,13 @@ public partial class RaceState
             World.Instance.DoForRacesMeeting(null, delegate (RaceState otherRace)
             {
                 if (otherRace.CurrentAlliance != this.CurrentAlliance)
-                    return ProcessorEnumeration.Continue;
+                    return;
 
                 // Every second month, same-alliance races that should fear someone resent this
                 // race as disrespectful. The fear check is passed whether that race is Umbraic.
                 if (otherRace.ShouldFearThem(otherRace.CurrentState == RaceStatus.Umbraic))
                     otherRace.ShiftAttitude(TypeData.Type, AttitudeFactorType.Disrespectful, World.Instance.DifficultyStrategic.FearRelatedAttitudeMonthlyChanges, false);
-                return ProcessorEnumeration.Continue;
+                return;
             });
         }
         if (Month % 3 == 0)
@@ -668,7 +662,7 @@ public partial class RaceState
                     otherRace.ShiftAttitude(TypeData.Type, AttitudeFactorType.Splendid, World.Instance.DifficultyStrategic.FearRelatedAttitudeMonthlyChanges, false);
                 // Every third month, races that should fear someone see this race as Splendid,
                 // whatever their alliance.
-                return ProcessorEnumeration.Continue;
+                return;
             });
         }
         // A race that isn't strong stops at the first strong race it has met. A strong race never
@@ -682,14 +676,14 @@ public partial class RaceState
                 {
                     if (!TypeData.IsStrong)
                     {
-                        if (anyFound) return ProcessorEnumeration.Stop;
+                        if (anyFound) return;
                         if (otherRace.TypeData.IsStrong)
                         {
                             anyFound = true;
-                            return ProcessorEnumeration.Stop;
+                            return;
                         }
                     }
-                    return ProcessorEnumeration.Continue;
+                    return;
                 });
                 if (!anyFound && Influence > -25f)
                 {
@@ -698,7 +692,7 @@ public partial class RaceState
                     {
                         if (otherRace.TypeData.IsStrong)
                             otherRace.ShiftAttitude(TypeData.Type, AttitudeFactorType.Disrespectful, World.Instance.DifficultyStrategic.FearRelatedAttitudeMonthlyChanges, false);
-                        return ProcessorEnumeration.Continue;
+                        return;
                     });
                 }
             }
@@ -714,14 +708,14 @@ public partial class RaceState
                 {
                     if (!TypeData.IsWeak)
                     {
-                        if (anyFound) return ProcessorEnumeration.Stop;
+                        if (anyFound) return;
                         if (otherRace.TypeData.IsWeak)
                         {
                             anyFound = true;
-                            return ProcessorEnumeration.Stop;
+                            return;
                         }
                     }
-                    return ProcessorEnumeration.Continue;
+                    return;
                 });
                 if (!anyFound && Influence > -25f)
                 {
@@ -730,7 +724,7 @@ public partial class RaceState
                     {
                         if (otherRace.TypeData.IsWeak)
                             otherRace.ShiftAttitude(TypeData.Type, AttitudeFactorType.Disrespectful, World.Instance.DifficultyStrategic.FearRelatedAttitudeMonthlyChanges, false);
-                        return ProcessorEnumeration.Continue;
+                        return;
                     });
                 }
             }
@@ -803,11 +797,11 @@ public partial class RaceState
         int highestEffectivePower = 0;
         World.Instance.DoForRacesMeeting(null, delegate (RaceState otherRace)
         {
-            if (otherRace.TypeData.Type == this.TypeData.Type) return ProcessorEnumeration.Continue;
+            if (otherRace.TypeData.Type == this.TypeData.Type) return;
             int otherPoweR = Mathf.RoundToInt(otherRace.GetTotalEffectiveArmadaPower());
             if (highestEffectivePower < otherPoweR)
                 highestEffectivePower = otherPoweR;
-            return ProcessorEnumeration.Continue;
+            return;
         });
         // The boast is skipped if this race made it within the last 300 months, or if it was this
         // race's latest boast.
@@ -924,7 +918,7 @@ public partial class RaceState
     /// <summary>
     /// Use this to change, by a delta change, the attitude of a race towards this race.
     /// </summary>
-    public void ShiftAttitude(RaceType OtherType, AttitudeFactorType FactorType, float Delta, bool DoPredictionOnly)
+    public void ShiftAttitude(RaceType OtherType, AttitudeFactorType FactorType, float Delta, bool DoPredictionOnly = false)
     {
         bool preventAttitudeChanges = false;
         if (TypeData.Type == OtherType) return; //don't worry about your own attitude towards you :)
@@ -941,20 +935,13 @@ public partial class RaceState
         if (!GetIsStillAlive(true)) return; //why even bother
         if (!OtherType.GetData().State.GetIsStillAlive(true)) return; //why even bother
 
-        // A universal translator on a planet cared for by either race freezes every attitude
-        // change between them. This includes a prediction of the change.
+        // A current event that prevents attitude changes (a coup) on any planet of this race
+        // freezes every attitude change of this race. This includes a prediction of the change.
         DoForPlanets(delegate (MetaMapNode mapNode)
         { //look for vetos
-            if (mapNode.DataState.CaretakerRace.TypeData.Type == this.TypeData.Type
-                || mapNode.DataState.CaretakerRace.TypeData.Type == OtherType)
-            {
-                if (mapNode.Planet.GetAspect(AspectSimpleType.UniversalTranslator).IsSet) //prevent a racial attitude change entirely if the planet has a universal translator
-                {
-                    preventAttitudeChanges = true;
-                    return ProcessorEnumeration.Stop;
-                }
-            }
-            return ProcessorEnumeration.Continue;
+            if (mapNode.CurrentEvent == null) return;
+            if (!mapNode.CurrentEvent.Type.GetData().PreventAttitudeChanges) return;
+            preventAttitudeChanges = true;
         });
         if (preventAttitudeChanges) return;
 

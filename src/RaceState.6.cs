@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using Zenmevel.Universal;
 
 public partial class RaceState
 {
-    public bool GetIsStillAlive(bool CanIncludeSecondaryFactors)
+    public bool GetIsStillAlive(bool captive = true)
     {
-        if (CanIncludeSecondaryFactors)
+        if (captive)
         {
             if (this.IsBetrayalControlledRace) return false;
         }
@@ -29,8 +28,8 @@ public partial class RaceState
         //so we just guard against the common case of no techs to share
         bool SharedTechsThisTurn = false;
         // The loop walks the tech enum from SolettaArray up to, but not including,
-        // Building_CoinGenerator_TaniumConduits.
-        for (TechType TypeRef = TechType.SolettaArray; TypeRef < TechType.Building_CoinGenerator_TaniumConduits; TypeRef = TypeRef.Next())
+        // Length.
+        for (TechType TypeRef = TechType.SolettaArray; TypeRef < TechType.Length; TypeRef++)
         {
             if (this.ResearchedTechs.Contains(TypeRef))
             {
@@ -77,16 +76,16 @@ public partial class RaceState
         //to avoid the player seeing changes take place later in the screen or in reports, this needs to be done before the action logic steps
         if (this.IsObscuraInvadedRace)
         {//borrowed from raceaction
-            foreach (InfluenceFactorType FactorType in InfluenceFactorType.None.GetUpTo(InfluenceFactorType.MAX))
+            for (InfluenceFactorType FactorType = InfluenceFactorType.None; FactorType < InfluenceFactorType.Length; FactorType++)
             {
                 if (FactorType == InfluenceFactorType.ObscuraHatred)
                     this.InfluenceFactors[FactorType] = 3000;
                 else
                     this.InfluenceFactors[FactorType] = 0;
             }
-            foreach (AttitudeFactorType FactorType in AttitudeFactorType.None.GetUpTo(AttitudeFactorType.MAX))
+            for (AttitudeFactorType FactorType = AttitudeFactorType.None; FactorType < AttitudeFactorType.Length; FactorType++)
             {
-                foreach (RaceType OtherType in RaceType.None.GetUpTo(RaceType.MAX))
+                for (RaceType OtherType = RaceType.None; OtherType < RaceType.Length; OtherType++)
                 {
                     if (FactorType == AttitudeFactorType.ObscuraHatred)
                         this.AttitudeFactors[OtherType][FactorType] = 3000;
@@ -237,7 +236,7 @@ public partial class RaceState
                 {
                     if (armada.WorkingHaveAlreadyAssignedPriorityThisCycle) return;
                     if (armada.CurrentPriority != ShipPriorityType.DefendPlanet) return;
-                    if (armada.ShipCount <= 0) return;
+                    if (armada.BasePowerLevel <= 0) return;
                     if (armada.IsInTransit) return;
                     if (armada.ParentNode != planet) return;
 
@@ -255,7 +254,7 @@ public partial class RaceState
                         // ships count as candidates.
                         if (innerPlanet == planet) return;
                         if (innerPlanet.DefenseArmadas.Count <= 0) return;
-                        if (innerPlanet.DefenseArmadas[0].ShipCount <= 0) return;
+                        if (innerPlanet.DefenseArmadas[0].BasePowerLevel <= 0) return;
 
                         if (bestPlanetToBorrowFrom == null)
                         {
@@ -282,7 +281,7 @@ public partial class RaceState
                     this.DoForOutposts(delegate(MetaMapNode innerOutpost)//this is called innerplanet rather than just planet to avoid c# closure stupidity
                     {
                         if (innerOutpost.DefenseArmadas.Count <= 0) return;
-                        if (innerOutpost.DefenseArmadas[0].ShipCount <= 0) return;
+                        if (innerOutpost.DefenseArmadas[0].BasePowerLevel <= 0) return;
 
                         if (bestOutpostToBorrowFrom == null)
                         {
@@ -320,7 +319,7 @@ public partial class RaceState
 
         // Only the range from DefendPlanet up to MAX is reset and read. Types below DefendPlanet,
         // such as None, are never counted here.
-        foreach (ShipPriorityType Type in ShipPriorityType.DefendPlanet.GetUpTo(ShipPriorityType.MAX))
+        foreach (ShipPriorityType Type in ShipPriorityType.DefendPlanet.GetUpTo(ShipPriorityType.Length))
         {
             Current[Type] = 0;
             Desired[Type] = 0;
@@ -441,7 +440,7 @@ public partial class RaceState
             bool usedToBeTryingToRaid = priorityRaidingTargetIDs.Count > 0 || this.GetHasCurrentActionOfType(RaceActionType.Privateering);
 
             NavyPriorityTypeData CurrentStateData = this.CurrentNavalPriority.GetData();
-            foreach (ShipPriorityType TypeRef in ShipPriorityType.DefendPlanet.GetUpTo(ShipPriorityType.MAX))
+            foreach (ShipPriorityType TypeRef in ShipPriorityType.DefendPlanet.GetUpTo(ShipPriorityType.Length))
             {
                 if (usedToBeTryingToRaid && TypeRef != ShipPriorityType.DefendPlanet)
                 {
@@ -478,7 +477,7 @@ public partial class RaceState
                 {
                     //too far, try to off-load this fleet somewhere it is needed more
                     ShipPriorityType bestOption = ShipPriorityType.None;
-                    foreach (ShipPriorityType NeedType in ShipPriorityType.DefendPlanet.GetUpTo(ShipPriorityType.MAX))
+                    foreach (ShipPriorityType NeedType in ShipPriorityType.DefendPlanet.GetUpTo(ShipPriorityType.Length))
                     {
                         // Each under-filled type overwrites bestOption, so the surplus armada goes
                         // to the last type in enum order that is still below its desired count,
@@ -531,7 +530,7 @@ public partial class RaceState
         return desired;
     }
     
-    public float ShiftInfluence(InfluenceFactorType Factor, float Amount, bool DoPredictionOnly)
+    public float ShiftInfluence(InfluenceFactorType Factor, float Amount, bool DoPredictionOnly = false)
     {
         return this.ShiftInfluence(Factor, Amount, DoPredictionOnly, false);
     }
@@ -571,7 +570,7 @@ public partial class RaceState
         }
 
         if (Factor == InfluenceFactorType.None) ZenmevelDebugging.ZenmevelDebugLog("Error! ShiftInfluence called with Factor of None");
-        if (World.Instance.DifficultyStrategic.Difficulty == OverallDifficultyType.Easy && Factor.GetData().IsDisabledOnEasyMode) return 0;
+        if (World.Instance.DifficultyStrategic.Difficulty == StrategicDifficultyType.Easy && Factor.GetData().IsDisabledOnEasyMode) return 0;
 
         if (Amount == 0) return 0;
 
@@ -590,7 +589,7 @@ public partial class RaceState
                 World.Instance.DoForRacesMeeting(null, delegate(RaceState OtherRace)
                 {
                     if (OtherRace == this) return;
-                    if (OtherRace.Influence <= World.Instance.GoodInfluenceThreshold) return; //no friend of mine
+                    if (OtherRace.Influence <= InfluenceRangeType.Neutral.GetData().MaximumValue) return; //no friend of mine
                     // The attitude only moves toward zero, by 1 per negative shift, and only while
                     // it is still below zero.
                     if (this.AttitudeFactors[OtherRace.TypeData.Type][AttitudeFactorType.ReverseHatred] < 0)
@@ -602,7 +601,7 @@ public partial class RaceState
                 World.Instance.DoForRacesMeeting(null, delegate(RaceState OtherRace)
                 {
                     if (OtherRace == this) return;
-                    if (OtherRace.Influence >= World.Instance.BadInfluenceThreshold) return; //no enemy of mine
+                    if (OtherRace.Influence >= InfluenceRangeType.Neutral.GetData().MinimumValue) return; //no enemy of mine
                     if (this.AttitudeFactors[OtherRace.TypeData.Type][AttitudeFactorType.EnemyMyFriend] < 0)
                         this.ShiftAttitude(OtherRace.TypeData.Type, AttitudeFactorType.EnemyMyFriend, 1, DoPredictionOnly);
                 });
@@ -768,7 +767,7 @@ public partial class RaceState
             float influence = 0;
             // Summing starts at HatredFromFirstRace, so factors before it in the enum never count.
             // Negative factors subtract their stored magnitude.
-            foreach (InfluenceFactorType Factor in InfluenceFactorType.HatredFromFirstRace.GetUpTo(InfluenceFactorType.MAX))
+            for (InfluenceFactorType Factor = InfluenceFactorType.HatredFromFirstRace; Factor < InfluenceFactorType.Length; Factor++)
             {
                 if (Factor.GetData().IsNegative)
                     influence -= this.InfluenceFactors[Factor];
@@ -800,7 +799,7 @@ public partial class RaceState
             if (Factor.GetData().IsNegative)
                 Amount *= -1;
 
-            Contract.AddConsequence(ConsequenceType.InfluenceChanged, IsForPrediction, this.TypeData.ColorHex + this.TypeData.NamePlural,
+            Contract.AddConsequence(ConsequenceType.InfluenceChanges, IsForPrediction, this.TypeData.ColorHex + this.TypeData.NamePlural,
                                     Amount.ToString("0.##"),
                                     this.Influence.ToString("0.##"),
                                     (this.Influence + Amount).ToString("0.##"),
@@ -821,7 +820,7 @@ public partial class RaceState
                 // betrayal total, which is the sum of three factors, toward the difficulty's
                 // defection threshold.
                 float newAmount = -Amount;
-                Contract.AddConsequence(ConsequenceType.BetrayalSubTimer, IsForPrediction, this.TypeData.ColorHex + this.TypeData.NamePlural,
+                Contract.AddConsequence(ConsequenceType.BetrayalAmountChange, IsForPrediction, this.TypeData.ColorHex + this.TypeData.NamePlural,
                     newAmount.ToString("0.##"), Total.ToString("0.##"), (Total + newAmount).ToString("0.##"), Threshold.ToString("0.##"));
                 
                 break;
@@ -879,6 +878,29 @@ public partial class RaceState
                                     AttitudeRangeTypeData.GetRangeFor(value1).GetData().Name,
                                     AttitudeRangeTypeData.GetRangeFor(value2).GetData().Name
                                     );
+        }
+    }
+    /// <summary>
+    /// Small helpers for the AI's fleet decisions above.
+    /// </summary>
+    private static class AIUtilityHelpers
+    {
+        /// <summary>
+        /// True when Candidate lies strictly closer to Target than CurrentBest does.
+        /// </summary>
+        public static bool GetIsCloserMetaNodeThan(MetaMapNode Candidate, MetaMapNode CurrentBest, MetaMapNode Target)
+        {
+            return Candidate.GetDistanceTo(Target, false) < CurrentBest.GetDistanceTo(Target, false);
+        }
+        /// <summary>
+        /// Goodwill makes the Peltians stand part of a fleet down: the armada loses one point of
+        /// power, but never its last one.
+        /// </summary>
+        public static void DebuffPeltianFleetsToDestroyPercentage(Armada Armada)
+        {
+            if (Armada.BasePowerLevel <= 1)
+                return;
+            Armada.LosePower(1);
         }
     }
 }

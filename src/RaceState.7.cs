@@ -53,7 +53,7 @@ public partial class RaceState {
         return returnValue;
     }
 
-    public float GetLowestOfAnyPlanet( RCIBarType BarType, RCIImpact Impact ) {
+    public float GetLowestOfAnyPlanet( RCIBarType BarType, RCIImpact Impact = RCIImpact.QuestEligibilityOnly_LiteralValue ) {
         // If the race owns no major planets, this returns the 100000 start value as a sentinel.
         float best = 100000;
         for ( int i = 0; i < World.Instance.AllPlanets.Count; i++ ) {
@@ -262,7 +262,7 @@ public partial class RaceState {
         }
     }
 
-    public TechType GetRandomResearchableTechAndTryAgainIfBlankInPriorityGroup( TechnologyPriorityType PriorityGroup, TechResearchCategory ResearchCategory ) {
+    public TechType GetRandomResearchableTechAndTryAgainIfBlankInPriorityGroup( TechnologyPriorityType PriorityGroup, TechResearchCategory ResearchCategory = TechResearchCategory.None ) {
         TechType returnVal = this.GetRandomResearchableTech( PriorityGroup, ResearchCategory );
         // If the priority group had no candidates, this retries with no group at all. It returns
         // None only if nothing is researchable at all.
@@ -278,7 +278,7 @@ public partial class RaceState {
         if ( PriorityGroup == TechnologyPriorityType.None ) {
             for ( searching = TechType.SolettaArray ; searching < TechType.Length; searching++) {
                 if ( searching.GetData().RacesWillNotChooseToResearchOnTheirOwn ) continue;
-                if ( ResearchCategory != TechResearchCategory.Anything && ResearchCategory != searching.GetData().ResearchCategory ) continue;
+                if ( ResearchCategory != TechResearchCategory.None && ResearchCategory != searching.GetData().ResearchCategory ) continue;
 
                 if ( searching.GetData().CheckForInvalidatingReasonsForDirectResearchBy( this, false, TechResearchKind.RaceAlone ).Count == 0 ) tempStatic_GetRandomResearchableTechs.Add( searching );
             }
@@ -289,7 +289,7 @@ public partial class RaceState {
                 // added as a candidate.
                 if ( tempStatic_GetRandomResearchableTechs.Contains( searching ) ) continue;
                 if ( searching.GetData().RacesWillNotChooseToResearchOnTheirOwn ) continue;
-                if ( ResearchCategory != TechResearchCategory.Anything && ResearchCategory != searching.GetData().ResearchCategory ) continue;
+                if ( ResearchCategory != TechResearchCategory.None && ResearchCategory != searching.GetData().ResearchCategory ) continue;
 
                 if ( searching.GetData().CheckForInvalidatingReasonsForDirectResearchBy( this, false, TechResearchKind.RaceAlone ).Count == 0 ) tempStatic_GetRandomResearchableTechs.Add( searching );
                 else if ( searching.GetData().AllPrerequisites != null ) {
@@ -390,7 +390,7 @@ public partial class RaceState {
         float total = 0;
         int count = 0;
         this.DoForPlanets( delegate( MetaMapNode node ) {
-            total += node.RacialWellbeingMultiplier;
+            total += node.GetWellbeingMultiplier();
             count++;
         } );
         // A race with no planets gets a fixed 0.5 rather than dividing by zero.
@@ -410,7 +410,7 @@ public partial class RaceState {
         this.DoForPlanets( delegate( MetaMapNode node ) {
             // FakeAddedAmount is added once to the total, not once per planet. With no planets the
             // result is just that amount.
-            total += node.GetAnyPlayerPlanetCompatibility();
+            total += this.GetCompatibilityForNonRCISpecific( node );
         } );
         return total + FakeAddedAmount;
     }
@@ -422,7 +422,9 @@ public partial class RaceState {
     /// where noting different really happens for a while due to the action order because
     /// they do issue-impacting actions at the same time as they change issues
     /// </summary>
-    public void CheckForPoliticalChanges( int Month ) {
+    // Callers outside the month logic leave Month out: -1 is no multiple of 30 or 60, so no
+    // election runs and only the senate seats are topped up.
+    public void CheckForPoliticalChanges( int Month = -1 ) {
         switch ( this.TypeData.Type ) {
             case RaceType.Skylaxian:
                 // The election runs before the top-up below, so seats culled by
@@ -491,44 +493,44 @@ public partial class RaceState {
                             // All per-planet sums start from a base and add each owned planet's
                             // contribution, so more planets push the chance further from the base.
                             // Most are capped at 80; ProEnvironment instead only has a floor of 1.
-                            result += node.RawInfrastructureBase * accessor_GetChanceOfFavoring.multiplierToEffectRaiseOfInitialFavorBy[PoliticalIssueType.ProInfrastructure];
+                            result += node.GetRCIImpact( RCIBarType.Environmental, RCIImpact.ProvokesSenateIssue_ProInfrastructure );
                         } );
                         if ( result > 80 ) result = 80;
                         return Mathf.RoundToInt( result );
                     case PoliticalIssueType.AntiTax:
                         result = 20f;
                         DoForPlanets( delegate( MetaMapNode node ) {
-                            result += ( 1 - node.RawEconomicScore ) * accessor_GetChanceOfFavoring.multiplierToEffectRaiseOfInitialFavorBy[PoliticalIssueType.AntiTax];
+                            result += node.GetRCIImpact( RCIBarType.Economic, RCIImpact.ProvokesSenateIssue_AntiTax );
                         } );
                         if ( result > 80 ) result = 80;
                         return Mathf.RoundToInt( result );
                     case PoliticalIssueType.AntiCrime:
                         result = 50f;
                         DoForPlanets( delegate( MetaMapNode node ) {
-                            result += ( 1 - node.RawSecurityScore ) * accessor_GetChanceOfFavoring.multiplierToEffectRaiseOfInitialFavorBy[PoliticalIssueType.AntiCrime];
+                            result += node.GetRCIImpact( RCIBarType.PublicOrder, RCIImpact.ProvokesSenateIssue_AntiCrime );
                         } );
                         if ( result > 80 ) result = 80;
                         return Mathf.RoundToInt( result );
                     case PoliticalIssueType.ProEnvironment:
                         result = 50f;
                         DoForPlanets( delegate( MetaMapNode node ) {
-                            result += ( 1 - Mathf.Abs( node.RawIndustryBase ) ) * accessor_GetChanceOfFavoring.multiplierToEffectRaiseOfInitialFavorBy[PoliticalIssueType.ProEnvironment];
+                            result += node.GetRCIImpact( RCIBarType.Environmental, RCIImpact.ProvokesSenateIssue_ProEnvironment );
                         } );
                         if ( result < 1 ) result = 1; //safety
                         return Mathf.RoundToInt( result );
                     case PoliticalIssueType.ProHealthcare:
                         result = 50f;
                         DoForPlanets( delegate( MetaMapNode node ) {
-                            result += node.RawDiseaseAsModifier * accessor_GetChanceOfFavoring.multiplierToEffectRaiseOfInitialFavorBy[PoliticalIssueType.ProHealthcare];
+                            result += node.GetRCIImpact( RCIBarType.Medical, RCIImpact.ProvokesSenateIssue_ProHealthcare );
                         } );
                         if ( result > 80 ) result = 80;
                         return Mathf.RoundToInt( result );
                     case PoliticalIssueType.ProWar:
                         int subResult = 10;
                         World.Instance.DoForRacesMeeting( null, delegate ( RaceState racePerhapsMet ) {
-                            // Each met race adds up to 20 scaled by the war-favorability
-                            // multiplier for the floored attitude. The total is capped at 90.
-                            subResult += Mathf.RoundToInt(20 * World.Instance.GetWarFavorabilityMultiplierFor(Mathf.FloorToInt(this.GetAttitude( racePerhapsMet.TypeData.Type ) ) ) );
+                            // Each other met race this race does not like (attitude 0 or below) adds
+                            // 10. The total is capped at 90.
+                            if ( racePerhapsMet != this && this.GetAttitude( racePerhapsMet.TypeData.Type ) <= 0f ) subResult += 10;
                         } );
                         if ( subResult > 90 ) subResult = 90;
                         return subResult;
@@ -758,7 +760,7 @@ public partial class RaceState {
     public int GetTotalEffectiveArmadaPower() {
         int result = 0;
         DoForArmadas( delegate( Armada ship ) {
-            result += ship.GetPowerLevel();
+            result += ship.GetEffectivePowerLevel();
         } );
         return result;
     }

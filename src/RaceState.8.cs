@@ -148,20 +148,14 @@ public partial class RaceState
 		bool result = false;
 		World.Instance.DoForPlanetsAndOutposts ( delegate (MetaMapNode planet)
 		                                        {
-			for ( int i = 0; i < planet.AttachedUniqueGameEntitiesForEvents.Count; i++ )
-			{
-				UniqueGameEntityForEvents uge = planet.AttachedUniqueGameEntitiesForEvents[i];
-				if ( uge == null )
-					continue;
-				if ( uge.Type != eventType )
-					continue;
-				// Only events spawned with this race as owner count, even if the planet has since
-				// changed hands.
-				if ( uge.OriginalOwnerAtTheTimeOfSpawn != this )
-					continue;
-				result = true;
-				break;
-			}
+			// Only nodes this race owns count.
+			if ( planet.Owner.Type != this.TypeData.Type )
+				return;
+			if ( planet.CurrentEvent == null )
+				return;
+			if ( planet.CurrentEvent.Type != eventType )
+				return;
+			result = true;
 		} );
 		return result;
 	}
@@ -170,9 +164,7 @@ public partial class RaceState
 		bool result = false;
 		DoForPlanets ( delegate (MetaMapNode planet)
 		{
-			// Assumes every planet has an entry for each disease type.
-			MetaMapNodeDiseaseInfo disease = planet.Diseases[diseaseType];
-			if ( !disease.Active )
+			if ( planet.CurrentDisease != diseaseType )
 				return;
 			result = true;
 		} );
@@ -442,17 +434,12 @@ public partial class RaceState
 		bool result = false;
 		DoForPlanets ( delegate (MetaMapNode planet)
 		{
-			for ( int i = 0; i < planet.AttachedUniqueGameEntitiesForEvents.Count; i++ )
-			{
-				UniqueGameEntityForEvents uge = planet.AttachedUniqueGameEntitiesForEvents[i];
-				if ( uge == null )
-					continue;
-				// Any Sanctum on one of its planets makes the race pacifist, whoever spawned it.
-				if ( uge.Type != NodeEventType.Sanctum )
-					continue;
-				result = true;
-				break;
-			}
+			// A disease that causes pacifism on any of its planets makes the race pacifist.
+			if ( planet.CurrentDisease == DiseaseType.None )
+				return;
+			if ( !planet.CurrentDisease.GetData().CausesPacifism )
+				return;
+			result = true;
 		} );
 		return result;
 	}
@@ -467,7 +454,7 @@ public partial class RaceState
 			DoForPlanets ( delegate (MetaMapNode planet)
 			{
 				// A single planet with no queens blocks joining.
-				if ( planet.CurrentQueenQuantity == 0 )
+				if ( planet.HiveQueen == null )
 					foundQueenlessPlanet = true;
 			} );
 			
@@ -547,7 +534,7 @@ public partial class RaceState
 		int distanceToMyNearestPlanet = -1;
 		DoForPlanets ( delegate (MetaMapNode planet)
 		{
-			int dist = planet.GetDistanceFrom ( Outpost );
+			int dist = planet.GetDistanceTo ( Outpost, false );
 			// -1 means no planet yet; with no planets it stays -1 and the outpost is judged
 			// intrusive at any distance.
 			if ( distanceToMyNearestPlanet == -1 || distanceToMyNearestPlanet > dist )
@@ -599,7 +586,7 @@ public partial class RaceState
 			// empty node may be pulled.
 			if ( a.BasePowerLevel >= BasePowerToYoink + MinRemainingAfterYoink )
 				foundOne = true;
-			else if ( a.ParentNode.GetIsEmptyOf ( Armada.ArmadaToSpare, Armada.Race ) && a.ParentNode.EmergencyReserveSquadrons >= BasePowerToYoink )
+			else if ( a.ParentNode.GetIsEmptyOf ( a, this.TypeData.Type ) && a.ParentNode.EmergencyReserveSquadrons >= BasePowerToYoink )
 				foundOne = true;
 		} );
 		
@@ -630,7 +617,7 @@ public partial class RaceState
 		DoForArmadas ( delegate ( Armada a )
 		{
 			// Only nodes holding just this armada are candidates.
-			if ( a.ParentNode.GetIsEmptyOf ( Armada.ArmadaToSpare, Armada.Race ) )
+			if ( a.ParentNode.GetIsEmptyOf ( a, this.TypeData.Type ) )
 			{
 				if ( a.BasePowerLevel >= BasePowerToYoink + MinRemainingAfterYoink )
 				{
@@ -686,7 +673,7 @@ public partial class RaceState
 				MetaMapNode nodeWithHighestEconomy = null;
 				DoForPlanets ( delegate ( MetaMapNode planet )
 				{
-					if ( nodeWithHighestEconomy == null || nodeWithHighestEconomy.RCI.GetValue(RCIBarType.Economic) < planet.RCI.GetValue(RCIBarType.Economic) )
+					if ( nodeWithHighestEconomy == null || nodeWithHighestEconomy.GetRCIImpact(RCIBarType.Economic, RCIImpact.DisplayOnly_LiteralValue) < planet.GetRCIImpact(RCIBarType.Economic, RCIImpact.DisplayOnly_LiteralValue) )
 					{
 						nodeWithHighestEconomy = planet;
 					}
@@ -776,11 +763,11 @@ public partial class RaceState
 		bool foundIt = false;
 		DoForAttackFleets ( delegate ( MetaMapNode fleet )
 		{
-			if ( fleet.FleetPermanentDestination == null )
+			if ( fleet.Destination == null )
 				return;
 			// Looked up again for each fleet; null means nothing to chase.
 			MetaMapNode ifi = FindIntrusiveSpaceInstallation();
-			if ( ifi != null && fleet.FleetPermanentDestination == ifi )
+			if ( ifi != null && fleet.Destination == ifi )
 				foundIt = true;
 		} );
 		
@@ -952,9 +939,9 @@ public partial class RaceState
 		bool foundEligibleShip = false;
 		this.DoForArmadas ( delegate ( Armada a )
 		{
-			// An armada qualifies when its power times 20 stays within the configured pirate-base
-			// destruction cap.
-			if ( a.MassType == MassType.Cable && a.BasePowerLevel * 20 <= Configuration.CurrentConfiguration.PirateBaseDestructionMax )
+			// A normal (military) armada qualifies when its power times 20 stays within the
+			// configured pirate-base destruction cap.
+			if ( a.GetArmadaType() == ArmadaType.Normal && a.BasePowerLevel * 20 <= Configuration.CurrentConfiguration.PirateBaseDestructionMax )
 				foundEligibleShip = true;
 		} );
 		if ( !foundEligibleShip )

@@ -34,7 +34,7 @@ public partial class RaceState {
         HistoricalPopulationGraphData[PopulationGraphWindowDisplayType.EnemySpyProbesAtMyPlanets].Add(HistoricalDataPoint.Create(GetTotalNumberOfEnemySpyProbesOnMyPlanets()));
         // The loop walks every enum value from Population up to COUNT. Each of those keys must
         // already exist in the dictionary, or the indexer will throw.
-        for (PopulationGraphWindowDisplayType i = PopulationGraphWindowDisplayType.Population; i < PopulationGraphWindowDisplayType.COUNT; i++)
+        for (PopulationGraphWindowDisplayType i = PopulationGraphWindowDisplayType.Population; i < PopulationGraphWindowDisplayType.Length; i++)
         {
             // Each series keeps at most 3000 points, dropping the oldest first. RemoveAt(0) shifts
             // the whole list, but at most one item is over the cap per monthly call.
@@ -46,7 +46,7 @@ public partial class RaceState {
         HistoricalShipsDataByScale[FleetGraphWindowDisplayType.EffectivePower].Add(HistoricalDataPoint.Create(GetTotalEffectiveArmadaPower()));
         HistoricalShipsDataByScale[FleetGraphWindowDisplayType.BasePower].Add(HistoricalDataPoint.Create(GetTotalBaseArmadaPower()));
         HistoricalShipsDataByScale[FleetGraphWindowDisplayType.ArmadaCount].Add(HistoricalDataPoint.Create(GetTotalArmadas()));
-        for (FleetGraphWindowDisplayType i = FleetGraphWindowDisplayType.EffectivePower; i < FleetGraphWindowDisplayType.COUNT; i++)
+        for (FleetGraphWindowDisplayType i = FleetGraphWindowDisplayType.EffectivePower; i < FleetGraphWindowDisplayType.Length; i++)
         {
             while (HistoricalShipsDataByScale[i].Count > 3000)
                 HistoricalShipsDataByScale[i].RemoveAt(0);
@@ -60,7 +60,7 @@ public partial class RaceState {
         {
             // The loop starts at RaceType.None, so probes stored under None are also counted
             // unless None counts as allied.
-            for (RaceType i = RaceType.None; i < RaceType.COUNT; i++)
+            for (RaceType i = RaceType.None; i < RaceType.Length; i++)
             {
                 if (GetIsAlliedWith(i))
                     continue;
@@ -76,7 +76,7 @@ public partial class RaceState {
         int result = 0;
         DoForPlanets(delegate (MetaMapNode Planet)
         {
-            result += Planet.BuildingsCountTotal;
+            result += Planet.GetTotalNumberOfBuildings();
         });
         return result;
     }
@@ -91,7 +91,7 @@ public partial class RaceState {
         
         float currentYear = Configuration.GetYearsForSolarMonths(World.Instance.SolarMonths);
         
-        for (TechType i = TechType.SolettaArray; i < TechType.COUNT; i++)
+        for (TechType i = TechType.SolettaArray; i < TechType.Length; i++)
         {
             TechTypeData data = i.GetData();
             if (!data.IsAutoLearnedAsSoonAsBecomesAvailableToRace) continue;
@@ -305,7 +305,7 @@ public partial class RaceState {
             return !IsSpacefaring;
         }
     }
-    public bool EndAction(int ActionIndex, bool IsMilitary, bool ForceEnd)
+    public bool EndAction(int ActionIndex, bool IsMilitary = true, bool ForceEnd = false)
     {
         if (IsMilitary)
             return EndAction(this.CurrentMilitaryActions[ActionIndex], IsMilitary, ForceEnd);
@@ -413,7 +413,7 @@ public partial class RaceState {
     public int GetBetrayalControlledRaceArmadaCap()
     {
         int result = 3;
-        for (TechType i = TechType.SolettaArray; i < TechType.COUNT; i++)
+        for (TechType i = TechType.SolettaArray; i < TechType.Length; i++)
         {
             if (i.GetData().IncreasesBetrayalControlledRaceArmadaCap <= 0) continue;
             // A tech also raises the cap when the player has it, not only this race.
@@ -492,7 +492,7 @@ public partial class RaceState {
         int timeRemaining = 0;
         DoForActions(delegate (RaceAction action)
         {
-            if (action.TypeData.Type == RaceActionType.Race_Spacefaring)
+            if (action.TypeData.Type == RaceActionType.DevelopSpacefaringTechnology)
             {
                 timeRemaining = action.GetSecondsToTargetDisplayOnly();
                 return;
@@ -588,32 +588,16 @@ public partial class RaceState {
         bool foundOne = false;
         MetaMapNode.ProcessorDelegate searcher = delegate (MetaMapNode City)
         {
-            // Only the cached answer is read here; the full scan below does not write to the
-            // cache. The return and break only stop this one city, not the outer walk.
-            if (City.HasCheckedIfIsShipProducerAlready)
+            // A node with any building that speeds up ship construction counts. The return only
+            // stops this one city, not the outer walk.
+            for (NodeBuildingType thisBuildingType = NodeBuildingType.SolarShield; thisBuildingType < NodeBuildingType.Length; thisBuildingType++)
             {
-                if (City.MyCachedIfIsShipProducer)
+                if (City.Buildings[thisBuildingType] <= 0)
+                    continue; //can't be any shipbuilding there
+                if (thisBuildingType.GetData().ShipConstructionSpeedMultiplier > 1f)
                 {
                     foundOne = true;
                     return;
-                }
-            }
-            else
-            {
-                if (City.BuildingsCount > 0)
-                {
-                    for (int j = 0; j < World.Instance.AllPresentBuildingTypes.Count; j++)
-                    {
-                        PlanetBuildingType thisBuildingType = City.GetBuildingTypeInSlot(j);
-                        if (thisBuildingType == PlanetBuildingType.None)
-                            continue; //can't be any shipbuilding there
-                        PlanetBuildingTypeData buildingCheckType = PlanetBuildingTypeDataTable.Instance.GetRowByEnumValue(thisBuildingType);
-                        if (buildingCheckType.CanProvideShipConstructionOrRepair)
-                        {
-                            foundOne = true;
-                            break;
-                        }
-                    }
                 }
             }
         };
@@ -674,19 +658,19 @@ public partial class RaceState {
     {
         //Build up random bag to pull a random target
         ZenmevelRandomDrawBag<MetaMapNode> validSpyTargets = new ZenmevelRandomDrawBag<MetaMapNode>();
-        // A planet is picked with probability 100 minus the player's wellbeing there. NextFloat is
-        // compared directly against that value, so any wellbeing below 99 makes selection certain,
-        // assuming NextFloat returns values from 0 to 1.
+        // A planet is picked with probability 100 minus its wellbeing as a percentage. NextFloat is
+        // compared directly against that value, so any wellbeing below 99 percent makes selection
+        // certain, assuming NextFloat returns values from 0 to 1.
         World.Instance.DoForPlanets(delegate (MetaMapNode node)
         {
             if (GetIsAlliedWith(node.Owner.Type))
                 return; //cannot spy on allies
-            if (node.IsTemporaryFleetPlanet)
+            if (node.TypeData.IsFleetNode)
                 return; //can't target fleets
-            float spyResistance = 100.0f - node.GetEffectiveWellbeing(World.Instance.PlayerRaceType, true);
+            float spyResistance = 100.0f - node.GetWellbeingMultiplier() * 100f;
             if (Configuration.PermanentRandom.NextFloat() < spyResistance)
             {
-                validSpyTargets.AddItem(node);
+                validSpyTargets.AddItem(node, 1);
             }
         });
 
@@ -814,7 +798,7 @@ public partial class RaceState {
             // The drop scales with gain, compatibility and influence. A gain of 10, compatibility
             // of 50 and influence of 40 gives -5 × 0.5 × 0.4 = -1.
             ShiftAttitude(state.TypeData.Type, AttitudeFactorType.MiscellaneousModifiers,
-                (-0.5f * Temp) * state.GetBestCompatibilityWith(TypeData.Type) / 100f * GetInfluence(state.TypeData.Type) / 100f,
+                (-0.5f * Temp) * state.GetBestCompatibilityWith(TypeData.Type) / 100f * state.Influence / 100f,
                 DoPredictionOnly);
         });
     }
@@ -917,7 +901,7 @@ public partial class RaceState {
         DoForActions(delegate (RaceAction action)
         {
             if (action.RelatedRaceType == TypeData.Type
-                && action.TypeData.MakesInvalidForAlliance)
+                && action.TypeData.CausesLossOfMembershipFromAllAlliances)
             {
                 foundBlocker = true;
                 return;
@@ -995,8 +979,8 @@ public partial class RaceState {
             {
                 if (race == this) return;
 
-                // Any planet taken in either direction with any met race blocks this alliance.
-                if (conquestCounts[race.TypeData.Type] > 0 || race.conquestCounts[TypeData.Type] > 0)
+                // The last planet taken in either direction with any met race blocks this alliance.
+                if (RaceThatTookOurLastPlanet == race.TypeData.Type || race.RaceThatTookOurLastPlanet == TypeData.Type)
                 {
                     foundConflict = true;
                     return;
@@ -1075,7 +1059,7 @@ public partial class RaceState {
         bool foundPositiveCompatAndWellbeing = false;
         race.DoForPlanets(delegate (MetaMapNode node)
         {
-            if (node.GetCompatibilityWithRace(TypeData.Type) > 0 && node.GetEffectiveWellbeing(race.TypeData.Type, false) < node.GetEffectiveWellbeing(TypeData.Type, false))
+            if (GetCompatibilityForNonRCISpecific(node) > 1f && node.GetWellbeingMultiplier() > 0.5f)
                 foundPositiveCompatAndWellbeing = true;
         });
         if (foundPositiveCompatAndWellbeing)
@@ -1107,10 +1091,10 @@ public partial class RaceState {
                 return;
             // The shift only happens on world-time ticks divisible by 5. foundMatch limits it to
             // at most one shift per call.
-            if (Game.Instance.GetBitOfDayWorldTime() % 5 != 0)
+            if (World.Instance.SolarMapRelativeSeconds % 5 != 0)
                 return;
             foundMatch = true;
-            ShiftAttitude(race2.TypeData.Type, AttitudeFactorType.CommonEnemyShared, 0.1f, false);
+            ShiftAttitude(race2.TypeData.Type, AttitudeFactorType.EnemyOfMyEnemy, 0.1f, false);
         });
     }
     private void ApplyCommonFriendsShared(RaceState race)
@@ -1130,7 +1114,7 @@ public partial class RaceState {
             // stack in one call.
             if (Configuration.GetOneInXChance(3) != 0)
                 return;
-            ShiftAttitude(race2.TypeData.Type, AttitudeFactorType.CommonFriendsShared, 0.1f, false);
+            ShiftAttitude(race2.TypeData.Type, AttitudeFactorType.FriendOfMyFriend, 0.1f, false);
         });
     }
     private void ApplyHatesWimps(RaceState race)
@@ -1159,5 +1143,206 @@ public partial class RaceState {
                 ShiftAttitude(race.TypeData.Type, AttitudeFactorType.FearsBullies, 0.1f, false);
                 break;
         }
+    }
+    /// <summary>
+    /// A race is allied with itself and with every race sharing its alliance; two races in no
+    /// alliance are not allied.
+    /// </summary>
+    public bool GetIsAlliedWith(RaceType Other)
+    {
+        if (Other == TypeData.Type)
+            return true;
+        if (CurrentAlliance == AllianceType.None)
+            return false;
+        return Other.GetData().State.CurrentAlliance == CurrentAlliance;
+    }
+    public bool GetIsNegativelyDisposedTowards(RaceType Other)
+    {
+        return GetAttitude(Other) < 0f;
+    }
+    /// <summary>
+    /// The best compatibility, in percent, that the other race has with any planet of this race; 0
+    /// when this race holds no planet.
+    /// </summary>
+    public float GetBestCompatibilityWith(RaceType Other)
+    {
+        float best = 0f;
+        RaceState otherState = Other.GetData().State;
+        DoForPlanets(delegate (MetaMapNode planet)
+        {
+            float compatibility = otherState.GetCompatibilityForNonRCISpecific(planet) * 100f;
+            if (compatibility > best)
+                best = compatibility;
+        });
+        return best;
+    }
+    public bool NeedsToPaySmugglingEffectsBecauseNotInFederationButSpacefaring()
+    {
+        return IsSpacefaring && CurrentAlliance != AllianceType.Federation;
+    }
+    /// <summary>
+    /// True while this race shares an alliance with other races.
+    /// </summary>
+    public bool IsSharedPlanetAlliance
+    {
+        get
+        {
+            return CurrentAlliance != AllianceType.None;
+        }
+    }
+    /// <summary>
+    /// This race's own type while a pirate base of this race exists, otherwise None.
+    /// </summary>
+    public RaceType PirateBaseRaceType
+    {
+        get
+        {
+            for (int i = 0; i < World.Instance.PirateBases.Count; i++)
+            {
+                if (World.Instance.PirateBases[i].Race == TypeData.Type)
+                    return TypeData.Type;
+            }
+            return RaceType.None;
+        }
+    }
+    /// <summary>
+    /// The infected population on this race's planets that carry the given disease.
+    /// </summary>
+    public float GetDiseaseStockpile(DiseaseType Disease)
+    {
+        float result = 0f;
+        DoForPlanets(delegate (MetaMapNode planet)
+        {
+            if (planet.CurrentDisease != Disease)
+                return;
+            result += planet.Stockpile[StockpileItemType.InfectedPopulation];
+        });
+        return result;
+    }
+    /// <summary>
+    /// Spreads Amount over the infected population of this race's planets that carry the given
+    /// disease, planet by planet, never taking a planet below zero. A prediction changes nothing.
+    /// </summary>
+    public void ShiftDiseaseStockpile(DiseaseType Disease, float Amount, bool DoPredictionOnly)
+    {
+        if (DoPredictionOnly)
+            return;
+        float remaining = Amount;
+        DoForPlanets(delegate (MetaMapNode planet)
+        {
+            if (remaining == 0f || planet.CurrentDisease != Disease)
+                return;
+            float before = planet.Stockpile[StockpileItemType.InfectedPopulation];
+            float after = before + remaining;
+            if (after < 0f)
+                after = 0f;
+            planet.Stockpile[StockpileItemType.InfectedPopulation] = after;
+            remaining -= after - before;
+        });
+    }
+    /// <summary>
+    /// A race has a say in a node's local matters when some of its people live there as
+    /// expatriates and it does not own the node.
+    /// </summary>
+    public bool IsEligibleToVoteInNodesLocal(MetaMapNode Node)
+    {
+        if (Node.Owner == TypeData)
+            return false;
+        if (Node.MinorityPopulation[TypeData.Type] == null)
+            return false;
+        return Node.MinorityPopulation[TypeData.Type][MinorityPopulationType.Expatriate] > 0;
+    }
+    /// <summary>
+    /// Shifts the bar on this race's most compatible planet, if it holds one.
+    /// </summary>
+    public void ShiftRCIValue(RCIBarType Bar, float Amount, bool DoPredictionOnly)
+    {
+        MetaMapNode planet = GetMostCompatibleOwnedPlanet();
+        if (planet == null)
+            return;
+        planet.ShiftRCIValue(Bar, Amount, DoPredictionOnly);
+    }
+    /// <summary>
+    /// True when this race has reason to fear the races around it: it is Umbraic, or a race it
+    /// has met fields more than twice its effective armada power.
+    /// </summary>
+    public bool ShouldFearThem(bool IsUmbraic)
+    {
+        if (IsUmbraic)
+            return true;
+        int myPower = GetTotalEffectiveArmadaPower();
+        bool result = false;
+        World.Instance.DoForRacesMeeting(null, delegate (RaceState otherRace)
+        {
+            if (otherRace == this)
+                return;
+            if (otherRace.GetTotalEffectiveArmadaPower() > myPower * 2)
+                result = true;
+        });
+        return result;
+    }
+    /// <summary>
+    /// The proposer starts an attack on this race: an utter-hatred attack when its attitude towards
+    /// this race is -250 or lower, otherwise a low-attitude one. With two military actions
+    /// already running it must end the first one first; if it cannot, the proposal fails.
+    /// </summary>
+    public bool ReceiveConquestProposalFrom(RaceState Proposer)
+    {
+        if (Proposer.CurrentMilitaryActions.Count >= 2)
+        {
+            if (!Proposer.EndAction(0, true, false))
+                return false;
+        }
+        RaceActionType attackType = Proposer.GetAttitude(TypeData.Type) <= -250f ? RaceActionType.Attack_UtterHatred : RaceActionType.Attack_LowAttitude;
+        RaceAction action = RaceAction.Create(Proposer, attackType);
+        Proposer.TryToAddNewAction(action, TypeData.Type);
+        return true;
+    }
+    /// <summary>
+    /// A race can be shown reacting to a murder while it still holds a planet.
+    /// </summary>
+    public bool CenterOfBeingOnScreenPointWorks
+    {
+        get
+        {
+            return GetNumberOfOwnedPlanets() > 0;
+        }
+    }
+    /// <summary>
+    /// Neither controlled by the player in Betrayal nor invaded by the Obscura.
+    /// </summary>
+    public bool GetIsFullyNormal()
+    {
+        return !IsBetrayalControlledRace && !IsObscuraInvadedRace;
+    }
+    /// <summary>
+    /// A living, non-robotic culture.
+    /// </summary>
+    public bool IsAlienCultural
+    {
+        get
+        {
+            return !TypeData.IsRobotic;
+        }
+    }
+    public bool GetIsFriendlyOrJustWeak(RaceType Other)
+    {
+        return GetAttitude(Other) > 0f || TypeData.IsWeak;
+    }
+    /// <summary>
+    /// How this race takes the player's murder of a leader of the victim race: a race that dislikes
+    /// the victim is impressed, any other is scared. Returns the influence shift.
+    /// </summary>
+    public float GetScaredOf(RaceType Victim)
+    {
+        if (GetAttitude(Victim) < 0f)
+            return ShiftInfluence(InfluenceFactorType.ImpressiveMurderer, 10f, false);
+        return ShiftInfluence(InfluenceFactorType.ScaryMurderer, 10f, false);
+    }
+    public float PredictScaredOf(RaceType Victim)
+    {
+        if (GetAttitude(Victim) < 0f)
+            return ShiftInfluence(InfluenceFactorType.ImpressiveMurderer, 10f, true);
+        return ShiftInfluence(InfluenceFactorType.ScaryMurderer, 10f, true);
     }
 }

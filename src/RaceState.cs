@@ -11,7 +11,7 @@ public partial class RaceState
     public readonly ZenmevelEnumIndexedArray_InfluenceFactorType<float> InfluenceFactors = new ZenmevelEnumIndexedArray_InfluenceFactorType<float>( InfluenceFactorType.Length );
     private RaceStatus _currentState = RaceStatus.Normal;
     public RaceStatus EqulibriumConsequenceState = RaceStatus.Crowded;
-    public AllianceType _currentAlliance = AllianceType.Neutral;
+    public AllianceType _currentAlliance = AllianceType.None;
     public readonly ZenmevelEnumIndexedArray_RaceType<ZenmevelEnumIndexedArray_AttitudeFactorType<float>> AttitudeFactors = new ZenmevelEnumIndexedArray_RaceType<ZenmevelEnumIndexedArray_AttitudeFactorType<float>>( RaceType.Length ); 
     public NavyPriorityType CurrentNavalPriority = NavyPriorityType.PreAgitated;
     public float TechnicalProwess = 0;
@@ -63,6 +63,19 @@ public partial class RaceState
 
     public float MonthBecameSpacefaring;
     public bool WantsFleetPriorityRecalculation;
+
+    // Nodes this race counts as its combos, and the crop timer range that the end of a combat at
+    // one of them resets.
+    public readonly List<MetaMapNode> CurrentCombos = new List<MetaMapNode>();
+    public float CropTimerMonthsMin = 0;
+    public float CropTimerMonthsMax = 0;
+    // Raised once for every Evuck council member the player assassinates.
+    public int NumberOfXEvuckCouncilMembersAssassinated = 0;
+    // What this race makes of the player's murders: the sum of the influence shifts, scaled by
+    // how much this race comments on them, and the race whose leader was murdered last.
+    public float ImpressedByMurderer_EvilQuad = 0;
+    public float ScaryMurdererWhoCommentsMoreAndOthersLess = 1f;
+    public RaceType MostFearedMurderer_EvilQuad = RaceType.None;
 
     //This is called every cycle, including at start/end of game; calculates everything and caches it
     public void RecalculatePreCyclePerCycleStuff()
@@ -135,7 +148,7 @@ public partial class RaceState
     /// </summary>
     public double WorkingScoreForSortOnlyD = 0; //do not use this for anything other than sorting
     public int WorkingScoreForSortOnlyI = 0; //do not use this for anything other than sorting
-    public TechnologyPriorityType BaseTechnologyPreference = TechnologyPriorityType.Slow;
+    public TechnologyPriorityType BaseTechnologyPreference = TechnologyPriorityType.None;
 
     public readonly ZenmevelEnumIndexedArray_ShipType<ShipDesign> Designs_DoNotDirectlyReference = new ZenmevelEnumIndexedArray_ShipType<ShipDesign>( ShipType.Length );
     public string DebugText = "";
@@ -341,7 +354,7 @@ public partial class RaceState
         toReturn.NumberOfGroundCombatDeaths = InputBuffer.ReadInt32();
         // Saves older than V103 carry an extra int here; it must still be read and discarded or
         // every following field would be misaligned.
-        if ( DeserializingWorldVersion < WorldSerializationVersion.V103 )
+        if ( DeserializingWorldVersion < WorldSerializationVersion._133_ShipDesignRejiggering )
             InputBuffer.ReadInt32(); // Obsolete: in < 103 there was a count of force soldier kills
         toReturn.CurrentAlliance = (AllianceType)InputBuffer.ReadInt32();
         toReturn.CurrentNavalPriority = (NavyPriorityType)InputBuffer.ReadInt32();
@@ -356,7 +369,7 @@ public partial class RaceState
         toReturn.NumberOfTimesLostAPlanet = InputBuffer.ReadInt32();
         toReturn.CreditCostFromPriorMeddling = InputBuffer.ReadInt32();
         // Both fields exist only from V80; older saves leave them at their zero defaults.
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.V80 )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._110_CreditCostFromPriorTechThefts )
         {
             toReturn.CreditCostFromPriorTechThefts = InputBuffer.ReadInt32();
             toReturn.RemainingMonthsOfBurlustTurmoil = InputBuffer.ReadInt32();
@@ -369,7 +382,7 @@ public partial class RaceState
         toReturn.ProgressTowardsNextSpyProbe = InputBuffer.ReadFloat();
         // Saves before V5 have no stored preference, so one is rolled fresh, which means reloading
         // such a save can give a different preference each time.
-        if (DeserializingWorldVersion >= WorldSerializationVersion.V5)
+        if (DeserializingWorldVersion >= WorldSerializationVersion._35)
             toReturn.BaseTechnologyPreference = (TechnologyPriorityType) InputBuffer.ReadInt32();
         else
             toReturn.BaseTechnologyPreference = (TechnologyPriorityType) Configuration.PermanentRandom.Next( 0, (int)TechnologyPriorityType.Length );
@@ -377,7 +390,7 @@ public partial class RaceState
         // Only saves from V7 up to but not including V106 hold a single in-progress tech here. It
         // is moved into the per-category slot for that tech's category, and dropped when the tech
         // or its category is None.
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.V7 && DeserializingWorldVersion < WorldSerializationVersion.V106 )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._37 && DeserializingWorldVersion < WorldSerializationVersion._136_TechResearchCategory )
         {
             //Obsolete, no longer used: FutureResearchedTech > V106
             TechType futureTech = (TechType)InputBuffer.ReadInt32();
@@ -393,34 +406,34 @@ public partial class RaceState
             }
         }
 
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.V33 )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._63_RaceMonthBecameSpacefaring )
         {
             toReturn.MonthBecameSpacefaring = InputBuffer.ReadFloat();
         }
 
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.V53 )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._83_QuestSerialization )
         {
             toReturn.CurrentFederationPoints = InputBuffer.ReadInt32();
         }
 
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.V85 )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._115_WantsFleetPriorityRecalculation )
         {
             toReturn.WantsFleetPriorityRecalculation = InputBuffer.ReadBool();
         }
 
-        if (DeserializingWorldVersion >= WorldSerializationVersion.V90)
+        if (DeserializingWorldVersion >= WorldSerializationVersion._120_HasPlayerDiplomat)
         {
             toReturn.HasPlayerDiplomat = InputBuffer.ReadBool();
         }
 
-        if (DeserializingWorldVersion >= WorldSerializationVersion.V87)
+        if (DeserializingWorldVersion >= WorldSerializationVersion._117_ReducedChanceOfFallingForFalseEvidenceOfConspiracies)
         {
             toReturn.ReducedChanceOfFallingForFalseEvidenceOfConspiracies = InputBuffer.ReadFloat();
         }
 
         // Saves before V103 get a newly rolled seed, so ship spawns from such a save are not
         // repeatable across loads.
-        if (DeserializingWorldVersion >= WorldSerializationVersion.V103)
+        if (DeserializingWorldVersion >= WorldSerializationVersion._133_ShipDesignRejiggering)
             toReturn.RandomSeedForShipSpawns = InputBuffer.ReadInt32();
         else
             toReturn.RandomSeedForShipSpawns = Configuration.PermanentRandom.Next();
@@ -432,7 +445,7 @@ public partial class RaceState
 
         // Pre-V103 saves contain a block of old race designs; each present design is parsed only
         // to advance the buffer and the result is thrown away.
-        if ( DeserializingWorldVersion < WorldSerializationVersion.V103 )
+        if ( DeserializingWorldVersion < WorldSerializationVersion._133_ShipDesignRejiggering )
         {
             count = InputBuffer.ReadInt32();
             for ( int otherRaceTypeIndex = 0; otherRaceTypeIndex < count; otherRaceTypeIndex++ )
@@ -463,7 +476,7 @@ public partial class RaceState
             int attitudeFactorCount = InputBuffer.ReadInt32();
             // From V77 these values are floats; earlier saves stored ints, which are widened to
             // float here.
-            if ( DeserializingWorldVersion >= WorldSerializationVersion.V77 )
+            if ( DeserializingWorldVersion >= WorldSerializationVersion._107_FloatAttitudeAndInfluence )
             {
                 for ( index = 0; index < attitudeFactorCount; index++ )
                 {
@@ -484,7 +497,7 @@ public partial class RaceState
         }
 
         count = InputBuffer.ReadInt32();
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.V77 )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._107_FloatAttitudeAndInfluence )
         {
             for ( index = 0; index < count; index++ )
             {
@@ -511,7 +524,7 @@ public partial class RaceState
 
         // Saves before V94 have no cooldown array, so every action keeps the default of zero,
         // meaning 1000 months since last use.
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.V94 )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._124_MonthsSinceActionLastUsedByRace )
         {
             count = InputBuffer.ReadInt32();
             for ( index = 0; index < count; index++ )
@@ -582,7 +595,7 @@ public partial class RaceState
             // Base power points from saves before V98 are zeroed after loading rather than kept.
             if ( type == FleetGraphWindowDisplayType.BasePower )
             {
-                if ( DeserializingWorldVersion < WorldSerializationVersion.V98 )
+                if ( DeserializingWorldVersion < WorldSerializationVersion._128_GoodbyFlotillasAndCombatPractice )
                 {
                     for ( int subIndex = 0; subIndex < points.Count; subIndex++ )
                         points[subIndex].Value = 0; //force this for old base power entries, since they are all horrible
@@ -593,7 +606,7 @@ public partial class RaceState
         for ( index = 0; index < count; index++ )
             toReturn.Modifiers.Add( MetagameModifier.DeserializeFrom( InputBuffer, IsLoadingFromNetwork, DeserializingWorldVersion ) );
 
-        if (DeserializingWorldVersion >= WorldSerializationVersion.V34)
+        if (DeserializingWorldVersion >= WorldSerializationVersion._64_RaceMonthTruceStarted)
         {
             count = InputBuffer.ReadInt32(); ;
             for (int i = 0; i < count; i++)
@@ -604,14 +617,14 @@ public partial class RaceState
             }
         }
 
-        if (DeserializingWorldVersion >= WorldSerializationVersion.V37)
+        if (DeserializingWorldVersion >= WorldSerializationVersion._67_DispatchPartialProgressForBuildingsAndOutposts)
         {
             count = InputBuffer.ReadInt32(); ;
             for ( int i = 0; i < count; i++ )
             {
                 float value;
                 // Outpost progress was written as an int before V105 and as a float from then on.
-                if ( DeserializingWorldVersion < WorldSerializationVersion.V105 )
+                if ( DeserializingWorldVersion < WorldSerializationVersion._135_ScienceAndConstructionGoonsMadeFloat )
                     value = InputBuffer.ReadInt32(); //This switched to float in 105
                 else
                     value = InputBuffer.ReadFloat();
@@ -620,7 +633,7 @@ public partial class RaceState
             }
         }
 
-        if (DeserializingWorldVersion >= WorldSerializationVersion.V72)
+        if (DeserializingWorldVersion >= WorldSerializationVersion._102_MonthForcedWarStartedTowardsRace)
         {
             count = InputBuffer.ReadInt32(); ;
             for (int i = 0; i < count; i++)
@@ -631,7 +644,7 @@ public partial class RaceState
             }
         }
 
-        if (DeserializingWorldVersion >= WorldSerializationVersion.V99 )
+        if (DeserializingWorldVersion >= WorldSerializationVersion._129_MonthMostRecentlyAtWarWithRace )
         {
             count = InputBuffer.ReadInt32(); ;
             for (int i = 0; i < count; i++)
@@ -641,7 +654,7 @@ public partial class RaceState
                     toReturn.MonthMostRecentlyAtWarWithRace[(RaceType)i] = value;
             }
         }
-        if (DeserializingWorldVersion >= WorldSerializationVersion.V101 )
+        if (DeserializingWorldVersion >= WorldSerializationVersion._131_HasEverTakenPlanetFrom )
         {
             count = InputBuffer.ReadInt32(); ;
             for (int i = 0; i < count; i++)
@@ -652,7 +665,7 @@ public partial class RaceState
             }
         }
 
-        if (DeserializingWorldVersion >= WorldSerializationVersion.V106)
+        if (DeserializingWorldVersion >= WorldSerializationVersion._136_TechResearchCategory)
         {
             count = InputBuffer.ReadInt32(); ;
             for ( int i = 0; i < count; i++ )
@@ -684,6 +697,22 @@ public partial class RaceState
     public bool GetHasPlanetWithRCIHighEnoughForQuest( RCIBarType BarType, QuestType Quest )
     {
         return GetHasPlanetWithRCIXForQuestInternal( BarType, Quest, ifLowNotHigh: false );
+    }
+    private bool GetHasPlanetWithRCIXForQuestInternal( RCIBarType BarType, QuestType Quest, bool ifLowNotHigh )
+    {
+        if ( ifLowNotHigh )
+        {
+            RCIAtMostCheckScope atMost = new RCIAtMostCheckScope();
+            atMost.BarType = BarType;
+            atMost.Quest = Quest;
+            DoForPlanets( atMost.CheckNodeBelowMaximum );
+            return atMost.foundIt;
+        }
+        RCIAtLeastCheckScope atLeast = new RCIAtLeastCheckScope();
+        atLeast.BarType = BarType;
+        atLeast.Quest = Quest;
+        DoForPlanets( atLeast.CheckNodeAboveMinimum );
+        return atLeast.foundIt;
     }
 
     public bool HasPlayerDiplomat;

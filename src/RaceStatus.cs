@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// No None member; Normal is the default value zero.
@@ -10,4 +9,9 @@ public enum RaceStatus {
 	Warlike,
 	Truce,
 	UneasyTruce,
+	Umbraic,
+	Supermatter,
+	Burgeoning,
+	Regressive,
+	Abundant,
 }

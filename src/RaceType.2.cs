@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Length is nine, counting None and eight races.
@@ -14,4 +13,18 @@ public enum RaceType {
 	Skylaxian,
 	Thoraxian,
 	Length,
+	/// <summary>
+	/// Names the code compares against for factions that are not races of this game. They sit past
+	/// Length, so they have no RaceTypeData, no race state carries them and no array holds them.
+	/// </summary>
+	Hydral,
+	Scholar,
+	Betrayal,
+	Dross,
+	Obscura,
+	ObscuraAncientsUnderAttack,
+	Flayed,
+	ShadowAvatar,
+	Small,
+	PirateEmpire,
 }

@@ -1752,6 +1752,64 @@ public class RaceTypeData
                 return this.BaseIsNotPiratical;
         }
     }
+    /// <summary>
+    /// Only the real factions can have the Ark next to them; None and Length cannot.
+    /// </summary>
+    public bool IsNeverArkAdjacent
+    {
+        get
+        {
+            return this.Type == RaceType.None || this.Type == RaceType.Length;
+        }
+    }
+    /// <summary>
+    /// The bullies: Acutian, Burlust and Thoraxian.
+    /// </summary>
+    public bool IsStrong
+    {
+        get
+        {
+            switch ( this.Type )
+            {
+                case RaceType.Acutian:
+                case RaceType.Burlust:
+                case RaceType.Thoraxian:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+    }
+    /// <summary>
+    /// The wimps: Andor, Evuck and Peltian.
+    /// </summary>
+    public bool IsWeak
+    {
+        get
+        {
+            switch ( this.Type )
+            {
+                case RaceType.Andor:
+                case RaceType.Evuck:
+                case RaceType.Peltian:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+    }
+    /// <summary>
+    /// The Skylaxians themselves, and every race whose attitude towards them is positive.
+    /// </summary>
+    public bool IsFriendlyToSkylaxians
+    {
+        get
+        {
+            if ( this.Type == RaceType.Skylaxian )
+                return true;
+            return this.State.GetAttitude( RaceType.Skylaxian ) > 0;
+        }
+    }
     public GameImage HalfBackground
     {
         get

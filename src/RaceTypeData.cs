@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using Zenmevel.Universal;
-using Zenmevel.Utility;
 
 public static class RaceActionTypeExtensionMethods
 {

@@ -2,17 +2,6 @@ using System;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 using Steamworks;
-using Ionic.Zip;
-using ExcelLibrary.SpreadSheet;
-using ExcelLibrary.CompoundDocumentFormat;
-using Zenmevel.Universal;
- using Lidgren.Network;
-using Zenmevel.Types;
-using Zenmevel.FGD.UI;
-using Zenmevel.HotM.UI;
-using Zenmevel.HotM.External;
-using Zenmevel.HotM.Core;
-using Zenmevel.UniversalUnity;
 
 public class RacialPowerGridWindow : AbstractZenmevelWindow {
     public static RacialPowerGridWindow Instance = new RacialPowerGridWindow();
@@ -323,9 +312,9 @@ public class RacialPowerGridWindow : AbstractZenmevelWindow {
                     RaceType race = World.Instance.PirateBases[i].Race;
                     countByRaceType[race]++;
                 }
-                // Only races from Acutian up to Length_NonImmaterial are listed. Bases counted
+                // Only races from Acutian up to Length are listed. Bases counted
                 // under other race values do not appear in the tooltip.
-                for (RaceType type = RaceType.Acutian; type < RaceType.Length_NonImmaterial; type++)
+                for (RaceType type = RaceType.Acutian; type < RaceType.Length; type++)
                 {
                     var data = type.GetData();
                     if (countByRaceType[type] > 0)

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <param name="MouseInput">The mouse input state</param>
 /// <returns>True if the command was consumed, false if it was not.</returns>

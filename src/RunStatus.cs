@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// GameStart is zero, so an unset status reads as the start of the game.

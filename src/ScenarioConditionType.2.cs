@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// The _OrPlayerWithdrew members combine two conditions in one value rather than as flags, so they

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Quest_ members are spread through the list, so members cannot be grouped by value range; append
@@ -51,4 +50,11 @@ public enum ScenarioType {
 	Quest_PunchAHoleForRacInDefensesOfAnotherRace,
 	Quest_DestroyFlagshipsForBounty_AlliedFirst,
 	Length,
+	/// <summary>
+	/// Names the code compares against for scenarios this game does not have. They sit past Length,
+	/// so they have no ScenarioTypeData and no combat is set up with them.
+	/// </summary>
+	DefendFromHydralTech,
+	Generic_ResearchExperiment,
+	StealFromDerelictAlliedShip,
 }

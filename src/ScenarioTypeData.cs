@@ -127,7 +127,7 @@ public class ScenarioTypeData {
                 break;
             case ScenarioType.FreighterConvoy:
                 this.OrderGroup = ScenarioGroupForOrder.Unusual;
-                this.AddVictoryCondition( ScenarioConditionType.SpecificShipTypeSurvivesAtExplicitHealth, ShipType.Freighter );
+                this.AddVictoryCondition( ScenarioConditionType.AbsenceOfShipType, ShipType.Freighter );
                 // Defeat conditions must all be fulfilled together to give Lost. With
                 // PlayerWithdrew as the only one, withdrawing always loses this type.
                 this.AddDefeatCondition( ScenarioConditionType.PlayerWithdrew );
@@ -139,7 +139,7 @@ public class ScenarioTypeData {
                 break;
             case ScenarioType.DestroyPirateBase:
                 this.OrderGroup = ScenarioGroupForOrder.Outposts;
-                this.AddVictoryCondition( ScenarioConditionType.SpecificShipTypeSurvivesAtExplicitHealth, ShipType.PirateBase );
+                this.AddVictoryCondition( ScenarioConditionType.AbsenceOfShipType, ShipType.PirateBase );
                 this.AllowedLocationTypes.Add( CombatLocationType.IceBelt );
                 this.AllowedLocationTypes.Add( CombatLocationType.AsteroidBelt );
                 // Allegiance rules are stored in the order added. How they are combined or ordered
@@ -360,7 +360,7 @@ public class ScenarioTypeData {
                 break;
             case ScenarioType.CleaningUpAFA:
                 this.OrderGroup = ScenarioGroupForOrder.Attacked;
-                this.AddVictoryCondition( ScenarioConditionType.SpecificShipTypeSurvivesAtExplicitHealth, ShipType.AFAOrbitalBarracks );
+                this.AddVictoryCondition( ScenarioConditionType.AbsenceOfShipType, ShipType.AFAOrbitalBarracks );
                 this.AddAllegianceRule( AllegianceRuleGroup.ALL_AI_SIDES, AllegianceRuleGroup.PLAYER_SIDE, AllegianceRuleResult.HOSTILE );
                 this.AddSideFlagRule( AllegianceRuleGroup.ALL_AI_SIDES, SideScenarioFlag.UsesPirateAndNormalShips, true );
                 this.PreventsSidesAfterTheFirst = true;
@@ -415,7 +415,7 @@ public class ScenarioTypeData {
                 break;
             case ScenarioType.RaidPirateConvoy:
                 this.OrderGroup = ScenarioGroupForOrder.Unusual;
-                this.AddVictoryCondition( ScenarioConditionType.SpecificShipTypeSurvivesAtExplicitHealth, ShipType.Freighter );
+                this.AddVictoryCondition( ScenarioConditionType.AbsenceOfShipType, ShipType.Freighter );
                 this.AddDefeatCondition( ScenarioConditionType.PlayerWithdrew );
                 this.AllowedLocationTypes.Add( CombatLocationType.IceBelt );
                 this.AllowedLocationTypes.Add( CombatLocationType.AsteroidBelt );
@@ -431,7 +431,7 @@ public class ScenarioTypeData {
                 break;
             case ScenarioType.RaidHydralTechnologyLab:
                 this.OrderGroup = ScenarioGroupForOrder.Outposts;
-                this.AddVictoryCondition( ScenarioConditionType.SpecificShipTypeCaptured, ShipType.HydralTechnologyLab );
+                this.AddVictoryCondition( ScenarioConditionType.FirstShipOfTypeIsCaptured, ShipType.HydralTechnologyLab );
                 this.AddDefeatCondition( ScenarioConditionType.PlayerWithdrew );
                 this.AllowedLocationTypes.Add( CombatLocationType.IceBelt );
                 this.AllowedLocationTypes.Add( CombatLocationType.AsteroidBelt );
@@ -453,7 +453,7 @@ public class ScenarioTypeData {
                 this.OrderGroup = ScenarioGroupForOrder.Outposts;
                 // More than one related ship type can be given. Which of them has to be captured
                 // is decided by ScenarioCondition.
-                this.AddVictoryCondition( ScenarioConditionType.SpecificShipTypeCaptured, ShipType.ManufacturingOutpost, ShipType.ScienceOutpost );
+                this.AddVictoryCondition( ScenarioConditionType.FirstShipOfTypeIsCaptured, ShipType.ManufacturingOutpost, ShipType.ScienceOutpost );
                 this.AddDefeatCondition( ScenarioConditionType.PlayerWithdrew );
                 this.AllowedLocationTypes.Add( CombatLocationType.NearNonMilitaryOutpost );
                 this.AddAllegianceRule( AllegianceRuleGroup.FIRST_AI_SIDE_AND_ALLIES, AllegianceRuleGroup.PLAYER_SIDE, AllegianceRuleResult.HOSTILE );
@@ -469,7 +469,7 @@ public class ScenarioTypeData {
                 break;
             case ScenarioType.DestroyMilitaryOutpost:
                 this.OrderGroup = ScenarioGroupForOrder.Outposts;
-                this.AddVictoryCondition( ScenarioConditionType.SpecificShipTypeSurvivesAtExplicitHealth, ShipType.MilitaryOutpost );
+                this.AddVictoryCondition( ScenarioConditionType.AbsenceOfShipType, ShipType.MilitaryOutpost );
                 this.AddDefeatCondition( ScenarioConditionType.PlayerWithdrew );
                 this.AllowedLocationTypes.Add( CombatLocationType.NearMilitaryOutpost );
                 this.AddAllegianceRule( AllegianceRuleGroup.FIRST_AI_SIDE_AND_ALLIES, AllegianceRuleGroup.PLAYER_SIDE, AllegianceRuleResult.HOSTILE );
@@ -550,7 +550,7 @@ public class ScenarioTypeData {
             case ScenarioType.CaptureTechnology:
             case ScenarioType.Quest_ScientistDefection:
                 this.OrderGroup = ScenarioGroupForOrder.Unusual;
-                this.AddVictoryCondition( ScenarioConditionType.SpecificShipTypeDockedWith, ShipType.OrbitalScienceLab );
+                this.AddVictoryCondition( ScenarioConditionType.AllShipsOfTypeAreCapturedConsideredPartsOfWhole, ShipType.OrbitalScienceLab );
                 this.AddDefeatCondition( ScenarioConditionType.PlayerWithdrew );
                 this.AllowedLocationTypes.AddRange( CombatLocationTypeData.PlanetaryLocations );
                 this.AddAllegianceRule( AllegianceRuleGroup.FIRST_AI_SIDE_AND_ALLIES, AllegianceRuleGroup.PLAYER_SIDE, AllegianceRuleResult.HOSTILE );
@@ -577,7 +577,7 @@ public class ScenarioTypeData {
                 break;
             case ScenarioType.Quest_AttackDetentionFacility:
                 this.OrderGroup = ScenarioGroupForOrder.Unusual;
-                this.AddVictoryCondition( ScenarioConditionType.SpecificShipTypeSurvivesAtExplicitHealth, ShipType.DetentionFacility );
+                this.AddVictoryCondition( ScenarioConditionType.AbsenceOfShipType, ShipType.DetentionFacility );
                 this.AddDefeatCondition( ScenarioConditionType.PlayerWithdrew );
                 this.AllowedLocationTypes.AddRange( CombatLocationTypeData.PlanetaryLocations );
                 this.AddAllegianceRule( AllegianceRuleGroup.FIRST_AI_SIDE_AND_ALLIES, AllegianceRuleGroup.PLAYER_SIDE, AllegianceRuleResult.HOSTILE );
@@ -592,7 +592,7 @@ public class ScenarioTypeData {
                 break;
             case ScenarioType.AssistOrbitalBombardment:
                 this.OrderGroup = ScenarioGroupForOrder.Unusual;
-                this.AddVictoryCondition( ScenarioConditionType.SpecificShipTypeSurvivesAtExplicitHealth, ShipType.OrbitalBomber );
+                this.AddVictoryCondition( ScenarioConditionType.AbsenceOfShipType, ShipType.OrbitalBomber );
                 this.AllowedLocationTypes.AddRange( CombatLocationTypeData.PlanetaryLocations );
                 this.AddAllegianceRule( AllegianceRuleGroup.FIRST_AI_SIDE, AllegianceRuleGroup.PLAYER_SIDE, AllegianceRuleResult.HOSTILE );
                 this.AddAllegianceRule( AllegianceRuleGroup.ALL_AI_SIDES, AllegianceRuleGroup.PLAYER_SIDE, AllegianceRuleResult.HOSTILE );
@@ -646,7 +646,7 @@ public class ScenarioTypeData {
                 break;
             case ScenarioType.AttackLocalSpyProbes:
                 this.OrderGroup = ScenarioGroupForOrder.Unusual;
-                this.AddVictoryCondition( ScenarioConditionType.SpecificShipTypeSurvivesAtExplicitHealth, ShipType.SpyProbe );
+                this.AddVictoryCondition( ScenarioConditionType.AbsenceOfShipType, ShipType.SpyProbe );
                 this.AllowedLocationTypes.AddRange( CombatLocationTypeData.PlanetaryLocations );
                 this.AddSideFlagRule( AllegianceRuleGroup.FIRST_AI_SIDE, SideScenarioFlag.HasNoArmada, true );
                 this.IsAllowedToSpawnNearAlliesOrEnemies = false;
@@ -656,7 +656,7 @@ public class ScenarioTypeData {
                 break;
             case ScenarioType.AttackLocalSmugglers:
                 this.OrderGroup = ScenarioGroupForOrder.Unusual;
-                this.AddVictoryCondition( ScenarioConditionType.SpecificShipTypeSurvivesAtExplicitHealth, ShipType.SmugglerFreighter );
+                this.AddVictoryCondition( ScenarioConditionType.AbsenceOfShipType, ShipType.SmugglerFreighter );
                 // Ends the battle as failed once it has lasted 40 turns.
                 this.MaxTurnsInBattleBeforeFail = 40;
                 this.AllowedLocationTypes.AddRange( CombatLocationTypeData.PlanetaryLocations );
@@ -671,7 +671,7 @@ public class ScenarioTypeData {
                 this.AddVictoryCondition( ScenarioConditionType.OnlyMainShipsRemainingAreAlliedOrNeutral );
                 // Two victory conditions are given. Because IsWonWhenAnyVictoryConditionMet is set
                 // below, meeting either one wins, not both.
-                this.AddVictoryCondition( ScenarioConditionType.SpecificShipTypeDockedWith, ShipType.SurveyPlatform );
+                this.AddVictoryCondition( ScenarioConditionType.AllShipsOfTypeAreCapturedConsideredPartsOfWhole, ShipType.SurveyPlatform );
                 this.AllowedLocationTypes.AddRange( CombatLocationTypeData.PlanetaryLocations );
                 this.PreventsSidesAfterTheFirst = true;
                 // Withdrawal is blocked for 10000 turns, which is longer than this type's
@@ -767,7 +767,7 @@ public class ScenarioTypeData {
                 this.AddDefeatCondition( ScenarioConditionType.PlayerWithdrew );
                 // The freighter condition is used here as a defeat condition. Both defeat
                 // conditions must be fulfilled at the same time to produce Lost.
-                this.AddDefeatCondition( ScenarioConditionType.SpecificShipTypeSurvivesAtExplicitHealth, ShipType.Freighter );
+                this.AddDefeatCondition( ScenarioConditionType.AbsenceOfShipType, ShipType.Freighter );
                 this.AllowedLocationTypes.AddRange( new CombatLocationType[] {
                     CombatLocationType.AsteroidBelt,
                     CombatLocationType.EmptySpace,
@@ -1108,7 +1108,7 @@ public class ScenarioTypeData {
         ScenarioType scenarioType = Type;
         if ( scenarioType != ScenarioType.SmuggleInResistanceFighters ) {
              
-        } else if ( ScenarioCondition.GetIsFulfilled( ScenarioConditionType.SpecificShipTypeSurvivesAtExplicitHealth, false, ShipType.TroopShip ) ) {
+        } else if ( ScenarioCondition.GetIsFulfilled( ScenarioConditionType.AbsenceOfShipType, false, ShipType.TroopShip ) ) {
             if ( ScenarioCondition.GetIsFulfilled( ScenarioConditionType.DeliveriesMade, PartialFulfillmentIsOkay ) )
                 return ContractConclusionType.Won;
             else

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// STRAIGHT_LINE is zero and the default.

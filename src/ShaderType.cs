@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Invalid is zero, so an unset shader type reads as Invalid.

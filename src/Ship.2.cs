@@ -203,13 +203,12 @@ public partial class Ship
                         // Every side except Acutians becomes hostile to the pirates, and Acutians
                         // stay neutral.
                         if (side.Race != RaceType.Acutian)
-                            side.SetRelationTo(pirateSide, CombatSideRelationType.Hostile, false);
+                            side.MakeHostileTo(pirateSide);
                         else
                         {
                             //The acutians don't care about your affairs. Unless you start firing on them
-                            side.SetRelationTo(pirateSide, CombatSideRelationType.Neutral, false);
+                            side.MakeNeutralTo(pirateSide);
                         }
-                        return DelegateContinuation.Continue;
                     });
                     Armada newFleet = World.Instance.CreateNewPirateArmada(10);
                     // The armada is seeded at a random point within 7000 of the player ship.
@@ -254,12 +253,12 @@ public partial class Ship
             // A prediction reports the configured quantity. A real death reports the number
             // actually killed, and only when it is above zero.
             if (DoPredictionOnly)
-                Contract.AddConsequence(ConsequenceType.KillsPopulation, DoPredictionOnly, new string[] { this.Design.TypeData.OnDeath_KillsPopulationType.GetData().Name, this.Design.TypeData.OnDeath_KillsPopulationQuantity.ToString() });
+                Contract.AddConsequence(ConsequenceType.PopulationKilled, DoPredictionOnly, new string[] { this.Design.TypeData.OnDeath_KillsPopulationType.GetData().Name, this.Design.TypeData.OnDeath_KillsPopulationQuantity.ToString() });
             else
             {
                 int numKilled = Combat.RelatedContract.ParentNode.KillPopulation(this.Design.TypeData.OnDeath_KillsPopulationType, this.Design.TypeData.OnDeath_KillsPopulationQuantity, false, true, false, false);
                 if (numKilled > 0)
-                    Contract.AddConsequence(ConsequenceType.KillsPopulation, DoPredictionOnly, new string[] { this.Design.TypeData.OnDeath_KillsPopulationType.GetData().Name, numKilled.ToString() });
+                    Contract.AddConsequence(ConsequenceType.PopulationKilled, DoPredictionOnly, new string[] { this.Design.TypeData.OnDeath_KillsPopulationType.GetData().Name, numKilled.ToString() });
             }
         }
 
@@ -273,7 +272,7 @@ public partial class Ship
             if (parentNode != null)
             {
                 if (DoPredictionOnly)
-                    Contract.AddConsequence(ConsequenceType.DecreasesProduct, DoPredictionOnly, new string[] { this.Design.TypeData.OnDeath_RemovesStockpileType.GetData().Name, this.Design.TypeData.OnDeath_RemovesStockpileAmount.ToString() });
+                    Contract.AddConsequence(ConsequenceType.StockpileDestroyed, DoPredictionOnly, new string[] { this.Design.TypeData.OnDeath_RemovesStockpileType.GetData().Name, this.Design.TypeData.OnDeath_RemovesStockpileAmount.ToString() });
                 else
                 {
                     float amountRemoved = this.Design.TypeData.OnDeath_RemovesStockpileAmount;
@@ -294,7 +293,7 @@ public partial class Ship
                     }
 
                     // "0" formats the float with no decimals, for example 12.6 shows as "13".
-                    Contract.AddConsequence(ConsequenceType.DecreasesProduct, DoPredictionOnly, new string[] { this.Design.TypeData.OnDeath_RemovesStockpileType.GetData().Name, amountRemoved.ToString("0") });
+                    Contract.AddConsequence(ConsequenceType.StockpileDestroyed, DoPredictionOnly, new string[] { this.Design.TypeData.OnDeath_RemovesStockpileType.GetData().Name, amountRemoved.ToString("0") });
                 }
             }
         }
@@ -302,7 +301,7 @@ public partial class Ship
         if (this.Design.TypeData.OnDeath_NodeModifierType != MetagameModifierType.None)
         {
             if (DoPredictionOnly)
-                Contract.AddConsequence(ConsequenceType.ModifierOnNode, DoPredictionOnly, new string[] { this.Design.TypeData.OnDeath_NodeModifierType.GetData().Name, Mathf.FloorToInt(this.Design.TypeData.OnDeath_NodeModifierDuration / 20f).ToString() });
+                Contract.AddConsequence(ConsequenceType.PlanetOrRaceModifierAdded, DoPredictionOnly, new string[] { this.Design.TypeData.OnDeath_NodeModifierType.GetData().Name, Mathf.FloorToInt(this.Design.TypeData.OnDeath_NodeModifierDuration / 20f).ToString() });
             else
                 Combat.RelatedContract.ParentNode.Modifiers.Add(MetagameModifier.Create(this.Design.TypeData.OnDeath_NodeModifierType, this.Design.TypeData.OnDeath_NodeModifierDuration));
         }
@@ -310,7 +309,7 @@ public partial class Ship
         if (this.Design.TypeData.OnDeath_RaceModifierType != MetagameModifierType.None)
         {
             if (DoPredictionOnly)
-                Contract.AddConsequence(ConsequenceType.ModifierOnNode, DoPredictionOnly, new string[] { this.Design.TypeData.OnDeath_RaceModifierType.GetData().Name, Mathf.FloorToInt(this.Design.TypeData.OnDeath_RaceModifierDuration / 20f).ToString() });
+                Contract.AddConsequence(ConsequenceType.PlanetOrRaceModifierAdded, DoPredictionOnly, new string[] { this.Design.TypeData.OnDeath_RaceModifierType.GetData().Name, Mathf.FloorToInt(this.Design.TypeData.OnDeath_RaceModifierDuration / 20f).ToString() });
             else
                 Combat.RelatedContract.ParentNode.Owner.State.Modifiers.Add(MetagameModifier.Create(this.Design.TypeData.OnDeath_RaceModifierType, this.Design.TypeData.OnDeath_RaceModifierDuration));
         }
@@ -488,19 +487,17 @@ public partial class Ship
             if (ShipType.GetData().HasStandardWarInfluences)
             {
                 bool foundRaceAtWarWith = false;
-                // This only checks whether any war exists and stops at the first race found.
+                // This only checks whether any war exists.
                 Side.Race.GetData().State.DoForRacesIAmAtWarWith(delegate (RaceState otherSide)
                 {
                     foundRaceAtWarWith = true;
-                    return DelegateContinuation.Break;
                 });
                 if (foundRaceAtWarWith)
                 {
                     Side.Race.GetData().State.ShiftInfluence(InfluenceFactorType.OpposedUsInWar, 2f, DoPredictionOnly);
                     Side.Race.GetData().State.DoForRacesIAmAlliedWith(delegate (RaceState otherSide)
                     {
-                        otherSide.ShiftInfluence(InfluenceFactorType.PeoplesRallyWhenWeDefend, 1f, DoPredictionOnly);
-                        return DelegateContinuation.Continue;
+                        otherSide.ShiftInfluence(InfluenceFactorType.AidedUsInWar, 1f, DoPredictionOnly);
                     });
                 }
             }
@@ -634,9 +631,8 @@ public partial class Ship
                         // side that was hit.
                         if (side.GetIsFriendlyTowards(FiringSystem.ParentShip.Side)) //Must remain friendly to be put to neutral
                         {
-                            side.SetRelationTo(FiringSystem.ParentShip.Side, CombatSideRelationType.Neutral, false);
+                            side.MakeNeutralTo(FiringSystem.ParentShip.Side);
                         }
-                        return DelegateContinuation.Continue;
                     });
             }
             else if (this.Side.GetIsNeutralTowards(FiringSystem.ParentShip.Side))

@@ -69,9 +69,9 @@ public partial class Ship
                                 if ( Game.Instance.ShipBeingHoveredOver != null
                                     && Game.Instance.ShipBeingHoveredOver.Side.GetIsPlayerHostileTowardsMe() )
                                 {
-                                    // When the attack-with-all-weapons key is bound, a hostile
+                                    // While the select-more-than-one key is held, a hostile
                                     // hover shows gold instead of red.
-                                    if ( Game.Instance.ActiveKeyBinds[ (int)OptionType.InsteadOfAttackWithSelectedWeaponsSimply_AttackWithAllWeaponsInstead ] != InputSource.None )
+                                    if ( Game.Instance.ActiveKeyBinds[ (int)KeyBind.SelecteTargets_SelectMoreThanOne_Combat ] != InputSource.None )
                                         svalue = ColorMath.Gold;
                                     else
                                         svalue = ColorMath.Red;
@@ -354,7 +354,7 @@ public partial class Ship
             return;
             
         // The image faces up, so 90 degrees is added to the heading.
-        float rotation = ((float)Mat.SafeAngleAddDegrees(90, Mat.RadiansToDegrees(CurrentAngleRadians)));
+        float rotation = ((float)Mat.SafeAngleAddDegrees(90, Mat.RadiansToDegrees((float)CurrentAngleRadians)));
 
         if ( isWarping )
         {
@@ -364,7 +364,7 @@ public partial class Ship
 
             // The warp sound plays once the fade time has reached zero.
             if (RemainingFadeInTime <= 0)
-                Game.Instance.PlayRandomSound(SoundType.ShipWarp, "WarpOut1", "WarpOut2", "WarpOut3");
+                Game.Instance.PlayRandomSound(SoundType.GeneralSound, "WarpOut1", "WarpOut2", "WarpOut3");
 
             // Warp-in starts 3000 units out, perpendicular to the heading, and slides to the
             // ship's position as the fade time runs out. With 0.5 s left it sits 1500 units out.
@@ -375,7 +375,7 @@ public partial class Ship
             ZenmevelPoint newLocationToDrawAt = Mat.GetPointFromCircleCenterD( ZenmevelPoint.FromUnityVector2(location), effectiveDistance, warpSpinrotationDegrees );
 
             IGameImage imageToDraw = this.Design.TypeData.UnlitImage;
-            R.DrawImageScaled(imageToDraw, newLocationToDrawAt.X, newLocationToDrawAt.Y, mainColor, this.useHSV ? ShaderType.NormalHSV : ShaderType.Normal, rotation, 0.0f, scale, false, false, true,
+            R.DrawImageScaled(imageToDraw, newLocationToDrawAt.X, newLocationToDrawAt.Y, mainColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, rotation, 0.0f, scale, false, false, true,
                               DrawFrom.CenterGameUnits, AnchorLocation.Center, renderLayer );
         }
         else 
@@ -407,7 +407,7 @@ public partial class Ship
                 bool isPlayer = Combat.PlayerShip == this;
                 // The warp sound is tied to the first frame at lightspeed.
                 if (this.workingTimeAtLightspeed <= 0)
-                    Game.Instance.PlayRandomSound(SoundType.ShipWarp, "WarpOut1", "WarpOut2", "WarpOut3");
+                    Game.Instance.PlayRandomSound(SoundType.GeneralSound, "WarpOut1", "WarpOut2", "WarpOut3");
                 if ( this.workingTimeAtLightspeed < 3000 )
                 {
                     // The warp-out speed rises with the square of the distance already covered. At
@@ -429,7 +429,7 @@ public partial class Ship
                 // The player ship warps out with its lightspeed image. Other ships use their lit
                 // animator if they have one.
                 IGameImage imageToDraw = !isPlayer ? (this.LitAnimator != null ? this.LitAnimator.Image : this.Design.TypeData.UnlitImage) : this.Design.TypeData.LightspeedImage;
-                R.DrawImageScaled(imageToDraw, newLocationToDrawAt.X, newLocationToDrawAt.Y, mainColor, this.useHSV ? ShaderType.NormalHSV : ShaderType.Normal, rotation, 0.0f, scale, false, false, true,
+                R.DrawImageScaled(imageToDraw, newLocationToDrawAt.X, newLocationToDrawAt.Y, mainColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, rotation, 0.0f, scale, false, false, true,
                                   DrawFrom.CenterGameUnits, AnchorLocation.Center, renderLayer );
             }
             else
@@ -448,7 +448,7 @@ public partial class Ship
                                 
                                 R.NextHueShift = this.nextHueShift;
 
-                                R.DrawImageScaled(this.Design.TypeData.ShadowImage, Mathf.RoundToInt(location.x), Mathf.RoundToInt(location.y), mainColor, this.useHSV ? ShaderType.NormalHSV : ShaderType.Normal, rotation, 0.0f,
+                                R.DrawImageScaled(this.Design.TypeData.ShadowImage, Mathf.RoundToInt(location.x), Mathf.RoundToInt(location.y), mainColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, rotation, 0.0f,
                                         scale, false, false, true,
                                         DrawFrom.CenterGameUnits, AnchorLocation.Center, renderLayer );
                             }
@@ -490,7 +490,7 @@ public partial class Ship
                     }
                     // Hue shift 0.5 marks hostile ships and 0.2 marks out-of-range systems, so
                     // both together give 0.7.
-                    if ( (int)system.TypeData.RangeActual >= (int)WeaponRangeType.OutOfRange )
+                    if ( (int)system.TypeData.RangeActual >= (int)WeaponRange.Length )
                     {
                         makeRed = true;
                         multi += 0.2f;
@@ -499,7 +499,7 @@ public partial class Ship
                         R.NextHueShift = multi;
                     // The cone image is rotated to the centre of its arc, which is the start angle
                     // plus half the width.
-                    R.DrawImageScaled(system.TypeData.Cone.GetData().Image, Mathf.RoundToInt(location.x), Mathf.RoundToInt(location.y), ColorMath.FromAlphaAndColor( ColorMath.White, FiringConeOpacity ), makeRed ? ShaderType.NormalHSV : ShaderType.Normal, Mat.SafeAngleAddDegrees(rotation, system.TypeData.LimitedAngleConeStartDegrees + (system.TypeData.Cone.GetData().AngularWidthDegrees/2)), 0.0f,
+                    R.DrawImageScaled(system.TypeData.Cone.GetData().Image, Mathf.RoundToInt(location.x), Mathf.RoundToInt(location.y), ColorMath.FromAlphaAndColor( ColorMath.White, FiringConeOpacity ), makeRed ? ShaderType.HSV : ShaderType.Normal, Mat.SafeAngleAddDegrees(rotation, system.TypeData.LimitedAngleConeStartDegrees + (system.TypeData.Cone.GetData().AngularWidthDegrees/2)), 0.0f,
                                       scale, false, false, true,
                                       DrawFrom.CenterGameUnits, AnchorLocation.Center, DrawLayer.Combat_ShipsUnderlaysUnsorted );
                 }
@@ -628,7 +628,7 @@ public partial class Ship
                     if (rotationUpdateBasedOffCurrentRotation > 360)
                         rotationUpdateBasedOffCurrentRotation -= 360;
 
-                    R.DrawImageScaled(this.Design.TypeData.SpinningUnderlayImage, Mathf.RoundToInt(location.x), Mathf.RoundToInt(location.y), mainColor, this.useHSV ? ShaderType.NormalHSV : ShaderType.Normal, rotationUpdateBasedOffCurrentRotation, 0.0f, scale,
+                    R.DrawImageScaled(this.Design.TypeData.SpinningUnderlayImage, Mathf.RoundToInt(location.x), Mathf.RoundToInt(location.y), mainColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, rotationUpdateBasedOffCurrentRotation, 0.0f, scale,
                                       false, false, true,
                                       DrawFrom.CenterGameUnits, AnchorLocation.Center, renderLayer );
                 }
@@ -638,7 +638,7 @@ public partial class Ship
                 bool animatorAlreadyDrawn = false;
                 // An uncaptured powerup always shows its inactive image.
                 if ( this.Design.TypeData.IsPowerup && !this.IsCaptured )
-                    R.DrawImageScaled(this.Design.TypeData.InactiveImage, Mathf.RoundToInt(location.x), Mathf.RoundToInt(location.y), mainColor, this.useHSV ? ShaderType.NormalHSV : ShaderType.Normal, rotation, 0.0f, scale, false, false, true,
+                    R.DrawImageScaled(this.Design.TypeData.InactiveImage, Mathf.RoundToInt(location.x), Mathf.RoundToInt(location.y), mainColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, rotation, 0.0f, scale, false, false, true,
                                       DrawFrom.CenterGameUnits, AnchorLocation.Center, renderLayer );
                 else if ( this.IsShipTryingToMoveNonSim
                     && this.LitAnimator != null )
@@ -648,7 +648,7 @@ public partial class Ship
                     animatorAlreadyDrawn = this.Design.TypeData.TreatLitAnimatorAsTransparentOverlay;
                     if ( !animatorAlreadyDrawn )
                     {
-                        R.DrawImageScaled(this.LitAnimator.Image, Mathf.RoundToInt(location.x), Mathf.RoundToInt(location.y), mainColor, this.useHSV ? ShaderType.NormalHSV : ShaderType.Normal, rotation, 0.0f, scale, false, false, true,
+                        R.DrawImageScaled(this.LitAnimator.Image, Mathf.RoundToInt(location.x), Mathf.RoundToInt(location.y), mainColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, rotation, 0.0f, scale, false, false, true,
                                           DrawFrom.CenterGameUnits, AnchorLocation.Center, renderLayer );
                         // The lit animator stays visible for 0.5 s after movement stops. The
                         // countdown below runs only while the turn action is playing.
@@ -656,13 +656,13 @@ public partial class Ship
                     }
                     else
                     {
-                        R.DrawImageScaled(this.Design.TypeData.UnlitImage, Mathf.RoundToInt(location.x), Mathf.RoundToInt(location.y), mainColor, this.useHSV ? ShaderType.NormalHSV : ShaderType.Normal, rotation, 0.0f, scale, false, false, true,
+                        R.DrawImageScaled(this.Design.TypeData.UnlitImage, Mathf.RoundToInt(location.x), Mathf.RoundToInt(location.y), mainColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, rotation, 0.0f, scale, false, false, true,
                                           DrawFrom.CenterGameUnits, AnchorLocation.Center, renderLayer );
                         this.TimeSinceLitAnimatorWasNotDesiredToBeDrawn = 0.5f;
                     }
                 }
                 else
-                    R.DrawImageScaled(this.Design.TypeData.UnlitImage, Mathf.RoundToInt(location.x), Mathf.RoundToInt(location.y), mainColor, this.useHSV ? ShaderType.NormalHSV : ShaderType.Normal, rotation, 0.0f, scale, false, false, true,
+                    R.DrawImageScaled(this.Design.TypeData.UnlitImage, Mathf.RoundToInt(location.x), Mathf.RoundToInt(location.y), mainColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, rotation, 0.0f, scale, false, false, true,
                                       DrawFrom.CenterGameUnits, AnchorLocation.Center, renderLayer );
 
                 if ( this.Design.TypeData.DamageMask != null )
@@ -712,7 +712,7 @@ public partial class Ship
                                 this.TimeSinceLitAnimatorWasNotDesiredToBeDrawn -= Game.Instance.GameDeltaTime;
                         }
 
-                        R.DrawImageScaled(this.LitAnimator.Image, Mathf.RoundToInt(location.x), Mathf.RoundToInt(location.y), mainColor, this.useHSV ? ShaderType.NormalHSV : ShaderType.Normal, rotation, 0.0f, scale, false, false, true,
+                        R.DrawImageScaled(this.LitAnimator.Image, Mathf.RoundToInt(location.x), Mathf.RoundToInt(location.y), mainColor, this.useHSV ? ShaderType.HSV : ShaderType.Normal, rotation, 0.0f, scale, false, false, true,
                                           DrawFrom.CenterGameUnits, AnchorLocation.Center, renderLayer );
                     }
                 }

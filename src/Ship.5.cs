@@ -867,7 +867,7 @@ public partial class Ship
 
     /// <summary>
     /// Meteors with a non-negative angle can never steer. Otherwise steering is disabled by any
-    /// RigidHeading modifier.
+    /// DisableSteering modifier.
     /// </summary>
     public bool GetIsSteeringDisabled()
     {
@@ -878,9 +878,9 @@ public partial class Ship
         {
             if (foundIt)
                 return;
-            switch (Modifier.Effect)
+            switch (Modifier.EffectType)
             {
-                case ShipModifierEffectType.RigidHeading:
+                case ShipModifierEffectType.DisableSteering:
                     foundIt = true;
                     break;
             }
@@ -908,9 +908,9 @@ public partial class Ship
         {
             if (foundIt)
                 return;
-            switch (Modifier.Effect)
+            switch (Modifier.EffectType)
             {
-                case ShipModifierEffectType.ForcesFullAcceleration:
+                case ShipModifierEffectType.MustTravelAtMaxSpeed:
                     foundIt = true;
                     break;
             }

@@ -63,12 +63,179 @@ public partial class Ship
             Processor(other);
         });
     }
-    public int GetDistanceTo(Ship Other, bool DisallowApproximations)
+    public int GetDistanceTo(Ship Other, bool DisallowApproximations = false)
     {
         if (DisallowApproximations)
             return Mat.DistanceBetweenPoints(this.WorldLocation.ToZenmevelPoint(), Other.WorldLocation.ToZenmevelPoint());
         else
             return Mat.ApproxDistanceBetweenPointsFast(this.WorldLocation, Other.WorldLocation, -1);
+    }
+    /// <summary>
+    /// Whether the ship gets a blip on the combat minimap. Not saved: it starts true and is set
+    /// again for every shown ship after a load.
+    /// </summary>
+    public bool ShowsOnMinimap = true;
+    /// <summary>
+    /// A ship can have a minimap blip only if it is drawn at all.
+    /// </summary>
+    public bool IsFlaggingEnabled
+    {
+        get { return !this.Design.TypeData.NeverRenders; }
+    }
+    /// <summary>
+    /// A destroyed ship keeps no minimap blip.
+    /// </summary>
+    public bool IsFlaggingActive
+    {
+        get { return !this.GetHasBeenDestroyed(); }
+    }
+    public void SetFlagOnMap(bool Show)
+    {
+        this.ShowsOnMinimap = Show;
+    }
+    /// <summary>
+    /// The ship its flock guards, from the flock's AIRelatedShipID; null when there is none.
+    /// </summary>
+    public Ship TargetToGuard
+    {
+        get
+        {
+            if (this.Flock == null || this.Flock.AIRelatedShipID < 0)
+                return null;
+            return Combat.GetShipByID(this.Flock.AIRelatedShipID);
+        }
+    }
+    /// <summary>
+    /// True when this ship overlaps another shown ship (their positioning radii touch). Unless
+    /// JustChecking is set, the ship is then moved to random points around where it stood until
+    /// it is clear or MaxAttempts is used up; the search radius grows by the starter's
+    /// radiusIncreaseEachTime after every collisionAttemptsPerRadiusIncrease tries.
+    /// </summary>
+    public bool IsColliding(CombatEncounter.ShipCollisionStarter Starter, bool JustChecking, int MaxAttempts)
+    {
+        if (this.Design.TypeData.NeverRenders || this.IsCompletelyHiddenAndDisabled)
+            return false;
+        if (!Helper_GetIsOverlappingAnotherShip())
+            return false;
+        if (JustChecking)
+            return true;
+        ZenmevelPoint origin = this.WorldLocation.ToZenmevelPoint();
+        int radius = Starter.radiusIncreaseEachTime;
+        int attemptsAtThisRadius = 0;
+        for (int attempt = 0; attempt < MaxAttempts; attempt++)
+        {
+            this.SetWorldLocation(origin.GetRandomPointWithinDistance(World.Instance.CombatRandom, 0, radius).ToVector2());
+            if (!Helper_GetIsOverlappingAnotherShip())
+                break;
+            attemptsAtThisRadius++;
+            if (attemptsAtThisRadius >= Starter.collisionAttemptsPerRadiusIncrease)
+            {
+                attemptsAtThisRadius = 0;
+                radius += Starter.radiusIncreaseEachTime;
+            }
+        }
+        return true;
+    }
+    private bool Helper_GetIsOverlappingAnotherShip()
+    {
+        bool overlapping = false;
+        Combat.DoForShips(delegate (Ship other)
+        {
+            if (overlapping || other == this)
+                return;
+            if (other.Design.TypeData.NeverRenders || other.IsCompletelyHiddenAndDisabled)
+                return;
+            if (this.GetDistanceTo(other, true) < this.Design.TypeData.CollisionRadiusPositioning + other.Design.TypeData.CollisionRadiusPositioning)
+                overlapping = true;
+        });
+        return overlapping;
+    }
+    /// <summary>
+    /// Starts the ship's targeting from nothing: no attack offset yet, so the first one is picked
+    /// on the first step, and, for a flock's lead, no combat target.
+    /// </summary>
+    public void InitializeTargeting()
+    {
+        this.AttackTargetOffset = ZenmevelPoint.ZeroZeroPoint;
+        this.TimeUntilNextAttackTargetOffset = 0;
+        if (this.Flock != null && this.Flock.GetLeadShip() == this)
+            this.Flock.CombatTargetID = -1;
+    }
+    /// <summary>
+    /// True when Point is within Range of this ship, or, with UseSetMovement and movement set for
+    /// the coming turn, within Range of any of the ship's waypoints. Points further than MaxRange
+    /// from the ship are never counted.
+    /// </summary>
+    public bool IsWithinTurnAdjustedDistance(Vector2 Point, float Range, float MaxRange, bool UseSetMovement)
+    {
+        int distance = this.WorldLocation.GetDistanceTo(Point, false);
+        if (distance > MaxRange)
+            return false;
+        if (distance <= Range)
+            return true;
+        if (!UseSetMovement || this != Combat.PlayerShip || !Combat.NextTurn_HasSetMovement)
+            return false;
+        for (int i = 0; i < Combat.NextTurn_TargetMovementLocations.Count; i++)
+        {
+            if (Combat.NextTurn_TargetMovementLocations[i].GetDistanceTo(Point, false) <= Range)
+                return true;
+        }
+        return false;
+    }
+    /// <summary>
+    /// How many squadrons this ship would launch now, with the counts behind it: CurrentAmmo is
+    /// the ships still held back, NotDeployed the squadrons waiting in the queue and Deployed
+    /// those already out. One squadron launches at a time; ExtraLaunches asks for more, up to
+    /// what is waiting.
+    /// </summary>
+    public int GetAppropriateKickOutNumber(int ExtraLaunches, out int CurrentAmmo, out int NotDeployed, out int Deployed)
+    {
+        CurrentAmmo = 0;
+        NotDeployed = 0;
+        Deployed = 0;
+        for (int i = 0; i < this.Squadrons.Count; i++)
+        {
+            Squadron squadron = this.Squadrons[i];
+            if (squadron.CurrentCount <= 0)
+                continue;
+            if (squadron.GetIsAlreadyDeployed(i, this))
+                Deployed++;
+            else
+            {
+                NotDeployed++;
+                CurrentAmmo += squadron.CurrentCount;
+            }
+        }
+        int toLaunch = (NotDeployed > 0 ? 1 : 0) + ExtraLaunches;
+        if (toLaunch > NotDeployed)
+            toLaunch = NotDeployed;
+        return toLaunch;
+    }
+    public int GetAppropriateKickOutNumber(int ExtraLaunches)
+    {
+        int currentAmmo;
+        int notDeployed;
+        int deployed;
+        return GetAppropriateKickOutNumber(ExtraLaunches, out currentAmmo, out notDeployed, out deployed);
+    }
+    /// <summary>
+    /// The type of the waiting squadron with the most ships, or None when nothing is waiting.
+    /// </summary>
+    public ShipType GetMostDeployableTemplateShipType()
+    {
+        ShipType result = ShipType.None;
+        int mostShips = 0;
+        for (int i = 0; i < this.Squadrons.Count; i++)
+        {
+            Squadron squadron = this.Squadrons[i];
+            if (squadron.CurrentCount <= mostShips)
+                continue;
+            if (squadron.GetIsAlreadyDeployed(i, this))
+                continue;
+            mostShips = squadron.CurrentCount;
+            result = squadron.Type;
+        }
+        return result;
     }
 
     public bool GetIsSelected()
@@ -168,7 +335,7 @@ public partial class Ship
                 {
                     if (other == this.Side || other.SideType == CombatSideType.Player)
                         return;
-                    if (this.Side.IsHostileTowards(other))
+                    if (this.Side.GetIsHostileTowards(other))
                         hasHostileNonPlayerSide = true;
                 });
                 // When another non-player side is hostile, half of AI flocks go straight to
@@ -396,7 +563,7 @@ public partial class Ship
         float result = 0;
         this.DoForModifiers(delegate (ShipModifierTypeData modifier)
         {
-            if (modifier.Effect == Effect)
+            if (modifier.EffectType == Effect)
                 result += modifier.Magnitude;
         });
         return result;
@@ -407,7 +574,7 @@ public partial class Ship
         bool foundIt = false;
         this.DoForModifiers(delegate (ShipModifierTypeData modifier)
         {
-            if (modifier.Effect == Effect)
+            if (modifier.EffectType == Effect)
                 foundIt = true;
         });
         return foundIt;
@@ -587,8 +754,8 @@ public partial class Ship
     #region helpers
     
     /// <summary>
-    /// This sums the engine-strength maximum of matching ships on this ship's side, not a head
-    /// count. So the thresholds above (&gt;= 2, &gt; 0) compare against that sum.
+    /// Each matching ship on this ship's side counts as its share of a full squadron, so the
+    /// thresholds above (&gt;= 2, &gt; 0) compare against whole squadrons.
     /// </summary>
     public float Helper_GetSquadronEquivalentsOfDroneTypesOnField(params ShipType[] Types)
     {
@@ -596,7 +763,7 @@ public partial class Ship
         this.Side.DoForShips(delegate (Ship ship)
         {
             if (ZenmevelArrayMethods.Contains(Types, ship.Design.TypeData.Type))
-                result += ship.GetEnginesStrengthMaximum();
+                result += 1f / Math.Max(1, ship.Design.GetMaximumShipsInSquadron());
         });
         return result;
     }
@@ -687,7 +854,7 @@ public partial class Ship
                     return;
                 if (ship.SquadronIndex != squadronIndex)
                     return;
-                ship.PilotType = PilotType.NewRecruit;
+                ship.PilotType = PilotType.None;
             });
         }
     }

@@ -28,7 +28,7 @@ public partial class Ship
     public ZenmevelPoint FadingInFromOffset;
     public float CurrentVelocity;
     public Vector2 CurrentVector; 
-    private static List<ZenmevelPoint> workingMovementPoints = new List<ZenmevelPoint>(15);
+    private List<ZenmevelPoint> workingMovementPoints = new List<ZenmevelPoint>(15);
     public bool IsInContactWithDebris;
     public PilotType PilotType;
     public string Name = "";
@@ -111,7 +111,7 @@ public partial class Ship
     {
         this.PrimaryKeyID = PrimaryKeyID;
     }
-    public static Ship CreateNewOnServerOnly( Flock Flock, ShipType Type, PilotType PilotType, Armada FromArmada )
+    public static Ship CreateNewOnServerOnly( Flock Flock, ShipType Type, PilotType PilotType = PilotType.None, Armada FromArmada = null )
     {
                 return CreateNewOnServerOnly(Flock, Type, PilotType, FromArmada, false);
     }
@@ -281,7 +281,7 @@ public partial class Ship
         toReturn.Design = World.Instance.GetDesignOrNull( type, createdByRace );
         toReturn.SetWorldLocation( InputBuffer.ReadFloat(), InputBuffer.ReadFloat() );
         // Older saves lacked this position, so the current location is used in its place.
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.VersionFourtyOne )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._71_OriginalLocationThisTurnOnShips )
         {
             toReturn.OriginalLocationThisTurn.x = InputBuffer.ReadFloat();
             toReturn.OriginalLocationThisTurn.y = InputBuffer.ReadFloat();
@@ -297,7 +297,7 @@ public partial class Ship
         toReturn.RemainingShieldBoostCooldown = InputBuffer.ReadFloat();
         // Older formats hold extra floats here that are read and discarded to keep later fields
         // aligned.
-        if ( DeserializingWorldVersion < WorldSerializationVersion.VersionTwentyNine )
+        if ( DeserializingWorldVersion < WorldSerializationVersion._59_ShipFlashingOnHit )
             InputBuffer.ReadFloat();
         toReturn.RemainingFadeInTime = InputBuffer.ReadFloat();
         toReturn.FadingInFromOffset.X = InputBuffer.ReadInt32();
@@ -314,7 +314,7 @@ public partial class Ship
         toReturn.TimeSpentRedocking = InputBuffer.ReadFloat();
         toReturn.TimeSpentChargingDeployment = InputBuffer.ReadFloat();
         toReturn.LastEffectiveSpeed = InputBuffer.ReadFloat();
-                if ( DeserializingWorldVersion < WorldSerializationVersion.VersionEleven )
+                if ( DeserializingWorldVersion < WorldSerializationVersion._41_ShiftToTurnBased )
         {
             
             InputBuffer.ReadFloat();
@@ -334,19 +334,19 @@ public partial class Ship
         toReturn.OriginArmadaIndex = InputBuffer.ReadInt32();
         toReturn.CurrentAnyTypeCloakTurns = InputBuffer.ReadInt32();
         // These newer fields keep their defaults when loading older saves.
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.FiftyTwo )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._82_HasBeenDamagedThisTurn )
             toReturn.HasBeenDamagedThisTurn = InputBuffer.ReadBool();
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.FiftySix )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._86_IsCompletelyHiddenAndDisabled )
             toReturn.IsCompletelyHiddenAndDisabled = InputBuffer.ReadBool();
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.Sixty )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._90_AttackTargetOffsetMovedToShip )
         {
             toReturn.AttackTargetOffset.X = InputBuffer.ReadInt32();
             toReturn.AttackTargetOffset.Y = InputBuffer.ReadInt32();
             toReturn.TimeUntilNextAttackTargetOffset = InputBuffer.ReadFloat();
         }
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.EightyThree )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._113_DeployedOnTurn )
             toReturn.DeployedOnTurn = InputBuffer.ReadInt32();
-        if ( DeserializingWorldVersion >= WorldSerializationVersion.OneHundredSeven )
+        if ( DeserializingWorldVersion >= WorldSerializationVersion._137_TemporaryCombatModifiers )
             toReturn.NumberOfConsumedLaserHits = InputBuffer.ReadInt32();
         int systemCount = InputBuffer.ReadInt32();
         for ( int i = 0; i < systemCount; i++ )
@@ -429,9 +429,9 @@ public partial class Ship
         float currentShields = GetCurrentShieldStrength();
         float toReturn = Design.GetIncomingHullDamageMultiplier( Side, PilotType, DamageType, currentShields );
 
-        // The shields-down multipliers stack per modifier: 0.5 with 2 stacks gives x2.
+        // Each shields-down modifier multiplies in turn: 0.5 gives x1.5.
         if ( currentShields <= 0 )
-            DoForModifiers( delegate( ShipModifierTypeData Type, int NumStacks ) { toReturn *= 1f + ( Type.DamageMultiplierWhenShieldsAreDown * NumStacks ); return null; } );
+            DoForModifiers( delegate( ShipModifierTypeData Type ) { toReturn *= 1f + Type.DamageMultiplierWhenShieldsAreDown; } );
         if ( toReturn < 0 )
             toReturn = 0;
         return toReturn;
@@ -507,7 +507,7 @@ public partial class Ship
         neverWriteDirectly_worldLocation.x = x;
         neverWriteDirectly_worldLocation.y = y;
         // This needs a current combat, since it uses Combat's partitioned space.
-        Combat.PartitionedSpace.UpdatePartitioningFor( PartitionsIAmCurrentlyWithin, WorldLocation.ToZenmevelPoint(), Design.TypeData.CollisionRadiusMouse, this );
+        Combat.PartitionedSpace.UpdatePartitioningFor( PartitionsIAmCurrentlyWithin, WorldLocation.ToZenmevelPoint(), Design.TypeData.CollisionRadiusMouse, this, null, null );
     }
     public void SetWorldLocation( Vector2 point )
     {
@@ -632,35 +632,34 @@ public partial class Ship
                 }
                 DamageType firingDamage = FiringSystem.TypeData.DamageType;
                 if (firingDamage != DamageType.None)
-                    DoForModifiers(delegate(ShipModifierTypeData Type, int NumStacks)
+                    DoForModifiers(delegate(ShipModifierTypeData Type)
                     {
                         float extraDamageMult = 1;
                         if (Type.HasWeaknessOrResistance)
                         {
                             // A multiplier of roughly zero is treated as an immunity-style
-                            // modifier: a weakness adds 10% per stack and a resistance zeroes the
-                            // tally. Otherwise a weakness multiplies by 1+m*stacks (m=0.5, 2
-                            // stacks gives 2), and a resistance divides by the same amount.
+                            // modifier: a weakness adds 10% and a resistance zeroes the
+                            // tally. Otherwise a weakness multiplies by 1+m (m=0.5 gives 1.5),
+                            // and a resistance divides by the same amount.
                             if (Mathf.Approximately(Type.MultipleByThisWhenHitWithType, 0)) //immunity
                             {
                                 if (Type.IsWeakness(firingDamage))
-                                    extraDamageMult = 1 + (NumStacks * 0.1f); 
+                                    extraDamageMult = 1 + 0.1f; 
                                 else if (Type.IsResistance(firingDamage))
                                     extraDamageMult = 0;
                             }
                             else if (Type.IsWeakness(firingDamage))
                             {
-                                extraDamageMult = ((Type.MultipleByThisWhenHitWithType*NumStacks) + 1);
+                                extraDamageMult = (Type.MultipleByThisWhenHitWithType + 1);
                             }
                             else if (Type.IsResistance(firingDamage))
                             {
-                                extraDamageMult = (1f / ((Type.MultipleByThisWhenHitWithType*NumStacks) + 1));
+                                extraDamageMult = (1f / (Type.MultipleByThisWhenHitWithType + 1));
                             }
                             // This rescales the whole per-turn non-sim total, not just this hit,
                             // once for each modifier that has a weakness or resistance.
                             HullDamageDoneToOrByPlayerThisTurnNonSim = Mathf.RoundToInt(HullDamageDoneToOrByPlayerThisTurnNonSim*extraDamageMult);
                         }
-                        return null;
                     });
             }
         }

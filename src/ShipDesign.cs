@@ -455,7 +455,7 @@ public class ShipDesign
             return false;
         }
         else if (this.TypeData.IsCenterpieceForShipGroup != ShipGroup.Normal
-                    && this.TypeData.IsCenterpieceForShipGroup != ShipGroup.None
+                    && this.TypeData.IsCenterpieceForShipGroup != ShipGroup.Unknown
                     && this.CreatedByRace == RaceType.None)
         {
             return false;

@@ -1,5 +1,4 @@
 using System;
-using Zenmevel.Universal;
 
 /// <summary>
 /// Several members share names with ShipModifierType members, but their numeric values differ, so

@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 
 /// <summary>
 /// Numbers in names such as SpeedBoost25 are part of the name; the values are implicit positions,

@@ -28,6 +28,20 @@ public class ShipModifierTypeData
     /// </summary>
     private bool AddToShipDescriptions = false;
     /// <summary>
+    /// Extra incoming hull damage per modifier while the ship's shields are down, as a fraction
+    /// (0.5 is +50%). No entry in the table sets it, so it stays 0 and adds nothing.
+    /// </summary>
+    public readonly float DamageMultiplierWhenShieldsAreDown;
+    /// <summary>
+    /// When true, each squadron launched under this modifier gets a random escort replacement card
+    /// as its first weapon. No entry in the table sets it.
+    /// </summary>
+    public readonly bool GivesEscortWithReplacementCard;
+    /// <summary>
+    /// Ally buffs: a ship whose type carries one passes it to every ship of its side, each frame.
+    /// </summary>
+    public readonly bool AppliesToWholeSide;
+    /// <summary>
     /// Builds the fixed effect data for one modifier type. Any enum value without a case throws, so
     /// each new ShipModifierType needs a case here before Initialize will succeed.
     /// </summary>
@@ -215,11 +229,13 @@ public class ShipModifierTypeData
 
             case ShipModifierType.BuffAllyAttack150:
                 EffectType = ShipModifierEffectType.Attack;
+                AppliesToWholeSide = true;
                 // 1.5 means +150%, giving 250% of the base value.
                 Magnitude = 1.5f;
                 break;
             case ShipModifierType.BuffAllySpeed150:
                 EffectType = ShipModifierEffectType.Speed;
+                AppliesToWholeSide = true;
                 Magnitude = 1.5f;
                 break;
 
@@ -303,6 +319,35 @@ public class ShipModifierTypeData
     {
         if (AddToShipDescriptions)
             ShipDescription = ShipDescription + " [#999999]" + Language.Current.GetValue("ShipModifierType_Desc_" + Type);
+    }
+    /// <summary>
+    /// A modifier with damage pairs is a weakness to the types with a positive value and a
+    /// resistance to the types with a negative one.
+    /// </summary>
+    public bool HasWeaknessOrResistance
+    {
+        get { return DamageModifierByShotType.GetHasAnyKeys(); }
+    }
+    public bool IsWeakness(DamageType DamageType)
+    {
+        return DamageModifierByShotType.GetHasKey(DamageType) && DamageModifierByShotType[DamageType] > 0;
+    }
+    public bool IsResistance(DamageType DamageType)
+    {
+        return DamageModifierByShotType.GetHasKey(DamageType) && DamageModifierByShotType[DamageType] < 0;
+    }
+    /// <summary>
+    /// The factor incoming damage of the listed types is multiplied by, taken from the first pair:
+    /// -0.85 gives 0.15, an immunity of -1 gives 0 and +2 gives 3. Without pairs it is 1.
+    /// </summary>
+    public float MultipleByThisWhenHitWithType
+    {
+        get
+        {
+            if (DamageModifierByShotType.GetPairCount() <= 0)
+                return 1f;
+            return DamageModifierByShotType.GetPairByIndex(0).Value + 1f;
+        }
     }
     public delegate void ProcessorDelegate(ShipModifierTypeData Item);
     /// <summary>

@@ -10,6 +10,14 @@ public static class ShipPriorityTypeExtensionMethods
   {
     return ShipPriorityTypeData.Lookup[(int)Type];
   }
+  /// <summary>
+  /// Every value from Type up to, but not including, End, in enum order.
+  /// </summary>
+  public static System.Collections.Generic.IEnumerable<ShipPriorityType> GetUpTo( this ShipPriorityType Type, ShipPriorityType End )
+  {
+    for ( ShipPriorityType type = Type; type < End; type++ )
+      yield return type;
+  }
 }
 
 public class ZenmevelEnumIndexedArray_ShipPriorityType<T>

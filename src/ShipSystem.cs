@@ -66,8 +66,8 @@ public class ShipSystem
         // Saves older than ServerTurnTimeMachine_13 stored the disable timer as float seconds.
         // They are converted to whole turns by flooring seconds / SECONDS_PER_TURN, so a partial
         // turn is dropped.
-        if (DeserializingWorldVersion < WorldSerializationVersion.ServerTurnTimeMachine_13)
-            toReturn.IsTemporarilyDisabledForTurns = Mathf.FloorToInt(InputBuffer.ReadFloat() / ContractDisplay.SECONDS_PER_TURN);
+        if (DeserializingWorldVersion < WorldSerializationVersion._43_DurationsInTurns)
+            toReturn.IsTemporarilyDisabledForTurns = Mathf.FloorToInt(InputBuffer.ReadFloat() / CombatEncounter.SECONDS_PER_TURN);
         else
             toReturn.IsTemporarilyDisabledForTurns = InputBuffer.ReadInt32();
 
@@ -148,7 +148,7 @@ public class ShipSystem
     public float GetWeaponChargeTime()
     {
         if (TypeData.OverrideWeaponChargeTurns > 0)
-            return TypeData.OverrideWeaponChargeTurns * ContractDisplay.SECONDS_PER_TURN;
+            return TypeData.OverrideWeaponChargeTurns * CombatEncounter.SECONDS_PER_TURN;
         float firerate = this.GetWeaponFireRate();
         if (firerate <= 0) return 1000; else return 1f/firerate;
     }
@@ -217,7 +217,7 @@ public class ShipSystem
             newShip.SetWorldLocation(ParentShip.WorldLocation);
             newShip.DeployedOnTurn = Combat.CurrentTurn;
             // New drones fade in over 0.3 of a turn and cannot be targeted until they finish.
-            newShip.RemainingFadeInTime = ContractDisplay.SECONDS_PER_TURN * 0.3f;
+            newShip.RemainingFadeInTime = CombatEncounter.SECONDS_PER_TURN * 0.3f;
             newShip.FadingInFromOffset = this.ParentShip.GetRandomDroneBayOffset();
             this.PlayOnUseSound();
         }
@@ -453,7 +453,7 @@ public class ShipSystem
         if (tempStatic_Helper_GetTarget.Count <= 0)
         {
             if (!IsForPrediction)
-                this.SecondsRemainingUntilAnotherFindTargetCheckAllowed = ContractDisplay.SECONDS_PER_TURN * 0.2f;
+                this.SecondsRemainingUntilAnotherFindTargetCheckAllowed = CombatEncounter.SECONDS_PER_TURN * 0.2f;
             return null;
         }
         // Uses CombatRandom, not FrivolousRandom, so the target pick follows the combat's random
@@ -677,7 +677,7 @@ public class ShipSystem
                 isFriend = true;
                 R.NextHueShift = 0.55f;
             }
-            R.DrawImageScaled(GameImage, cursorPoint.X, cursorPoint.Y, ColorMath.White, isFriend ? ShaderType.Glow_BackgroundObject : ShaderType.Cutout_BackgroundObject, angle, 0f, scale, DrawFrom.CenterScreen, DrawLayer.Combat_AttackRangesUnsorted);
+            R.DrawImageScaled(GameImage, cursorPoint.X, cursorPoint.Y, ColorMath.White, isFriend ? ShaderType.HSVAdditive : ShaderType.ExperimentalCutoff, angle, 0f, scale, DrawFrom.CenterScreen, DrawLayer.Combat_AttackRangesUnsorted);
         }
     }
     /// <summary>
@@ -985,7 +985,7 @@ public class ShipSystem
                         else
                             newShot.Target = targetShipData;
                         newShot.AttackPower = GetAttackPower(false);
-                        newShot.ToHitChance = 100f;
+                        newShot.ToHitChance = 100;
                         if (this.TypeData.FiresSalvoSequentially)
                             newShot.RemainingDelayUntilEntersSim = salvoIndex * World.Instance.CombatRandom.NextFloat(0.2f, 0.3f);
                         // Shot lifetime distance scales the actual range. A range of 500 with a

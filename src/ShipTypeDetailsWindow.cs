@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Zenmevel.UniversalUnity;
-using Zenmevel.Universal;
 
 //does what it sounds like
 public class ShipTypeDetailsWindow : AbstractZenmevelWindow
@@ -170,7 +168,7 @@ public class ShipTypeDetailsWindow : AbstractZenmevelWindow
             int result;
 
             //player first, if at all
-            result = ( b.Design.CreatedByRace == RaceType.Player && b.Design.TypeData.Type == World.Instance.HomeFleet.ShipType ).CompareTo( a.Design.CreatedByRace == RaceType.Player && a.Design.TypeData.Type == World.Instance.HomeFleet.ShipType );
+            result = ( b.Design.CreatedByRace == RaceType.None && b.Design.TypeData.Type == World.Instance.HomeFleet.ShipType ).CompareTo( a.Design.CreatedByRace == RaceType.None && a.Design.TypeData.Type == World.Instance.HomeFleet.ShipType );
             if ( result != 0 )
                 return result;
 
@@ -203,7 +201,7 @@ public class ShipTypeDetailsWindow : AbstractZenmevelWindow
 
             ShipDetailsEntry itemForTooltip = item; //a temp local so we dont use a lot of old allocations for tooltipping
 
-            bool hostIsHumanity = item.Design.CreatedByRace == RaceType.Player;
+            bool hostIsHumanity = item.Design.CreatedByRace == RaceType.None;
 
             Color lineColor;
             // Outside combat, the colour depends only on whether the player race built the design.
@@ -490,9 +488,9 @@ public class ShipTypeDetailsWindow : AbstractZenmevelWindow
         // Positions are given on a 1024x720 reference layout and converted to the actual screen.
         ZenmevelPoint point = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(512, 5);
         if ( World.Instance.CurrentCombat == null )
-            R.DrawSpriteTextAutosized(Language.Current.GetValue("Header_ShipClassSolarSystem"), point.X, point.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length );
+            R.DrawSpriteTextAutosized(Language.Current.GetValue("Header_ShipClassSolarSystem"), point.X, point.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, null, DrawLayer.GUI_LowestFreestandingStuffUnsorted );
         else
-            R.DrawSpriteTextAutosized(Language.Current.GetValue("Header_ShipClassCombat"), point.X, point.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length );
+            R.DrawSpriteTextAutosized(Language.Current.GetValue("Header_ShipClassCombat"), point.X, point.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, null, DrawLayer.GUI_LowestFreestandingStuffUnsorted );
 
         //close button stuff
         ZenmevelPoint offsetPoint = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(977, -1);
@@ -535,9 +533,9 @@ public class ShipTypeDetailsWindow : AbstractZenmevelWindow
 
         ZenmevelPoint point2 = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(512, 690);
         if ( World.Instance.CurrentCombat == null )
-            R.DrawSpriteTextAutosized(Language.Current.GetValue("Note_ShipClassSolarSystem"), point2.X, point2.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.ZektonWhiteBold, 13, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length );
+            R.DrawSpriteTextAutosized(Language.Current.GetValue("Note_ShipClassSolarSystem"), point2.X, point2.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.ZektonWhiteBold, 13, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, null, DrawLayer.GUI_LowestFreestandingStuffUnsorted );
         else
-            R.DrawSpriteTextAutosized(Language.Current.GetValue("Note_ShipClassCombat"), point2.X, point2.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.ZektonWhiteBold, 13, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length );
+            R.DrawSpriteTextAutosized(Language.Current.GetValue("Note_ShipClassCombat"), point2.X, point2.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.ZektonWhiteBold, 13, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, null, DrawLayer.GUI_LowestFreestandingStuffUnsorted );
     }
 
 }

@@ -420,7 +420,7 @@ public class Shot
         float final_thickness = ImageToDraw.SpriteHeight * thickness_multiplier * TypeData.BeamWidthMultiplier * effectiveScale;
 
         R.NextHueShift = HSV;
-        ShaderType chosenType = HSV > 0 ? ShaderType.Laser_ColShift : ShaderType.Laser;
+        ShaderType chosenType = HSV > 0 ? ShaderType.HSVAdditive : ShaderType.Additive;
         R.DoNotCareAboutFullThickness = true;
         R.DrawLineAngled( OriginPointAsPoint.X, OriginPointAsPoint.Y,
                 TargetPointAsPoint.X,
@@ -926,11 +926,11 @@ public class Shot
                         //if we don't have an existing angle, default to the standard angle
                         if ( this.CurrentAngleRadians < 0 )
                         {
-                            AngleToMoveAtRadians = Mat.SetAngleAndEnsureWithinRange( angleToTargetWithOffset, Mat.TwoPi );
+                            AngleToMoveAtRadians = Mat.SetAngleAndEnsureWithinRange( angleToTargetWithOffset, Mat.TwoPID );
                         }
                         else
                         {
-                            double MaxAngle = Mat.TwoPi;
+                            double MaxAngle = Mat.TwoPID;
 
                             //find the angle change we want to do
                             double angleDifferenceRight;
@@ -980,12 +980,12 @@ public class Shot
                             double speedMultiplierBecauseTurning;
                             double maximumSlowAmount = 0.25;
 
-                            if ( actualAngleChange >= Mat.Pi / 2 )
+                            if ( actualAngleChange >= Mat.PID / 2 )
                                 speedMultiplierBecauseTurning = maximumSlowAmount;
                             else if ( actualAngleChange <= 0 )
                                 speedMultiplierBecauseTurning = 1;
                             else
-                                speedMultiplierBecauseTurning = (float)( 1 - ( ( 1 - maximumSlowAmount ) * ( actualAngleChange / ( Mat.Pi / 2 ) ) ) );
+                                speedMultiplierBecauseTurning = (float)( 1 - ( ( 1 - maximumSlowAmount ) * ( actualAngleChange / ( Mat.PID / 2 ) ) ) );
                             distanceWeDid = distanceWeDid * speedMultiplierBecauseTurning;
                         }
                     }

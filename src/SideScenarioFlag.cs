@@ -20,5 +20,8 @@ public enum SideScenarioFlag : int
     /// </summary>
     OnlyDoesAIForFirstLivingFlock = 5, //only the first living Armada
     SuppressesAllNormalAI = 6,
+    HasNoWeapon = 7,
+    MakeCopiesOnGaugeDrain = 8,
+    HasNoPowerLevels = 9,
     Length
 }

@@ -66,7 +66,7 @@ public class SmallTextTooltip : AbstractZenmevelWindow
     {
         // Suppressed while the HUD is hidden or the tactical-overlay key is bound to any input
         // source.
-        if (!Game.Instance.ShowGameHUD || Game.Instance.ActiveKeyBinds[(int)KeyBind.TacticalOverlays] != InputSource.None)
+        if (!Game.Instance.ShowGameHUD || Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowRanges_UKB1] != InputSource.None)
             return;
 
         if (!ZenmevelMouseInput.Instance.InsideGameWindow)

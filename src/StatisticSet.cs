@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-public delegate void ProcessStatisticSetDelegate( StatisticSet Stats );
-
 /// <summary>
 /// One block of play statistics. A per-installation set lives in the game settings and spans every
 /// game, while a per-game set belongs to the current world; only the per-installation kind holds

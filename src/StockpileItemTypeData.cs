@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Zenmevel.Universal;
 
 /// <summary>
 /// Each of these instances represents a class of an item or resource type- most of the time it'll be a resource now, but who knows if that will always be true in the future.  Defines some attributes of the data type, and has the logic for displaying aspects of it in the empire summary area.

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Zenmevel.Universal;
 
 public static class StockpileItemTypeExtensionMethods
 {   

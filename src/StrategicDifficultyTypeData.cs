@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zenmevel.Universal;
 
 /// <summary>
 /// Everything in this file is flavor text, old code, or base gameplay settings, so ##PGST
@@ -67,6 +66,11 @@ public class StrategicDifficultyTypeData
    /// 0.05 on Nightmare.
    /// </summary>
    public readonly float SomeoneElseWillKillUsAllMonthlyGain = 1.0f;
+   /// <summary>
+   /// The monthly attitude shift of the fear-driven factors (Disrespectful, Splendid) between
+   /// races.
+   /// </summary>
+   public readonly float FearRelatedAttitudeMonthlyChanges = 0.2f;
 
 
     #region Initialize

@@ -188,5 +188,11 @@ public enum TechType : int
     /// <summary>
     /// Length follows the last upgrade, so it is 157.
     /// </summary>
-    Length
+    Length,
+
+    /// <summary>
+    /// Named by the code for a tech this game does not have. It sits past Length, so it has no
+    /// TechTypeData and no race ever researches it.
+    /// </summary>
+    Federation_1_Unlocker
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using DateTime = System.DateTime;
-using Zenmevel.Universal;
 
 public class TechTypeData {
   public readonly string Name = "";
@@ -1397,7 +1396,7 @@ public class TechTypeData {
     float MonthsThatWouldBeSaved;
     return GetExpectedTechDispatchDurationWithScientists( ClientRace, NodeType, out NumberOfScientistsThatWouldBeConsumed, out MonthsThatWouldBeSaved, null );
   }
-  public float GetExpectedTechDispatchDurationWithScientists( RaceType ClientRace, MetaMapNodeType NodeType, out float NumberOfScientistsThatWouldBeConsumed, out float MonthsThatWouldBeSaved, ZenmevelCharacterBuffer LogTarget ) {
+  public float GetExpectedTechDispatchDurationWithScientists( RaceType ClientRace, MetaMapNodeType NodeType, out float NumberOfScientistsThatWouldBeConsumed, out float MonthsThatWouldBeSaved, ZenmevelCharacterBuffer LogTarget = null ) {
     int NormalDuration = GetEffectiveDispatchDurationToResearchWithRace( ClientRace, NodeType, LogTarget );
     if ( LogTarget != null )
       LogTarget.Add( Environment.NewLine ).Add( "= GetEffectiveDispatchDurationToResearchWithRace" );
@@ -1471,11 +1470,4 @@ public class TechTypeData {
   }
 
   #endregion
-}
-public enum TechResearchKind : byte {
-  None = 0,
-  PlayerAlone,
-  PlayerLearningFromRace,
-  RaceAlone,
-  RaceAndPlayer,
 }

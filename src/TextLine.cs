@@ -1,5 +1,4 @@
 using System;
-using Zenmevel.Universal;
 using UnityEngine;
 
 /// <summary>

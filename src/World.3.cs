@@ -25,7 +25,7 @@ public partial class World {
 
     WorldSerializationVersion UsingWorldSerializationVersion = (WorldSerializationVersion)InputBuffer.ReadInt32();
 
-    if ( (int)mostRecentLoadedGame >= (int)GameVersion._000048_NOTYETRELEASED && (int)UsingWorldSerializationVersion < (int)WorldSerializationVersion._105_Removed_HasOptedIntoActionMode ) {
+    if ( (int)mostRecentLoadedGame >= (int)GameVersion._0905 && (int)UsingWorldSerializationVersion < (int)WorldSerializationVersion._105_Removed_HasOptedIntoActionMode ) {
       //There is no graceful way to detect this in previous versions, unfortunately...
       UsingWorldSerializationVersion = WorldSerializationVersion._105_Removed_HasOptedIntoActionMode;
     }
@@ -37,7 +37,7 @@ public partial class World {
     this.GlobalLastLoanPrimaryKeyID = InputBuffer.ReadInt32();
     this.GlobalLastAlienPrimaryKeyID = InputBuffer.ReadInt32();
     this.MetaMapType = (MetaMapType)InputBuffer.ReadInt32();
-    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._102_ResortedTypesAndDividedGameModesIFTMLandsandSA ) {
+    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._132_FirstExpansionSetup ) {
       this.SolarMapBackground = (SolarMapBackgroundType)InputBuffer.ReadInt32();
       this.GameMode = (GameModeType)InputBuffer.ReadInt32();
     } else {
@@ -45,17 +45,17 @@ public partial class World {
       this.GameMode = GameModeType.Standard;
     }
     UniqueGameIdentifier = InputBuffer.ReadString();
-    if ( (int)UsingWorldSerializationVersion >= (int)WorldSerializationVersion._105_FloatForCreditInsteadOfInt )
+    if ( (int)UsingWorldSerializationVersion >= (int)WorldSerializationVersion._135_ScienceAndConstructionGoonsMadeFloat )
       this.Credit = InputBuffer.ReadFloat();
     else
       this.Credit = InputBuffer.ReadInt32();
 
-    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._98_RealtimeCombat )
+    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._128_GoodbyFlotillasAndCombatPractice )
       NextCombatSeed = InputBuffer.ReadInt32();
 
     this.SolarMonths = InputBuffer.ReadFloat();
 
-    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._04_PostResubmissionBleatCompilationAndInvertedHitboxStrategies ) {
+    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._34 ) {
       RemainingMonthsToSuperFastForwardAfterContract = InputBuffer.ReadFloat();
       RemainingMonthsUntilNextAFAAttack = InputBuffer.ReadInt32();
       RemainingMonthsUntilNextAssassinAttack = InputBuffer.ReadInt32();
@@ -67,7 +67,7 @@ public partial class World {
       RemainingMonthsUntilNextAssassinsFromHostileInfluenceAttack = 0;
     }
 
-    if ( UsingWorldSerializationVersion < WorldSerializationVersion._103_RemovedAndReplacedSomeNCAForEvents ) {
+    if ( UsingWorldSerializationVersion < WorldSerializationVersion._133_ShipDesignRejiggering ) {
                InputBuffer.ReadInt32();
                InputBuffer.ReadInt32();
     }
@@ -93,23 +93,23 @@ public partial class World {
     this.NumberOfAssassinatedBoarineRegents = InputBuffer.ReadInt32();
     this.DeadBurlustWarlordsFactor = InputBuffer.ReadInt32();
     this.ConclusionType = (CampaignConclusionType)InputBuffer.ReadInt32();
-    if ( UsingWorldSerializationVersion < WorldSerializationVersion._98_RealtimeCombat ) InputBuffer.ReadBool();
-    if ( UsingWorldSerializationVersion < WorldSerializationVersion._103_RemovedAndReplacedSomeNCAForEvents )  InputBuffer.ReadInt32();
+    if ( UsingWorldSerializationVersion < WorldSerializationVersion._128_GoodbyFlotillasAndCombatPractice ) InputBuffer.ReadBool();
+    if ( UsingWorldSerializationVersion < WorldSerializationVersion._133_ShipDesignRejiggering )  InputBuffer.ReadInt32();
     else {
       this.PirateShipPowerGrowth = InputBuffer.ReadFloat();
       this.ObscuraShipPowerGrowth = InputBuffer.ReadFloat();
     }
     this.CurrentOverlay = (OverlayType)InputBuffer.ReadInt32();
-    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._39_WideFarReachSpaceCollatorDeluxeSpringtimeEdition )
+    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._69_HoveringOverArmadas )
       this.AllowHoveringOverArmadas = InputBuffer.ReadBool();
-    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._42_AlmondsSpace )
+    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._72_ClickToAttackArmadas )
       this.AllowClickToAttackArmadas = InputBuffer.ReadBool();
     this.HasPlayerOpenedBlackMarketMercScreen = InputBuffer.ReadBool();
 
     this.GravityModifier = InputBuffer.ReadInt32();
 
-    if ( UsingWorldSerializationVersion > WorldSerializationVersion._020_DefiningTheRightWords ) {
-      if ( (int)UsingWorldSerializationVersion < (int)WorldSerializationVersion._105_FloatForCreditInsteadOfInt ) {
+    if ( UsingWorldSerializationVersion > WorldSerializationVersion._50_Shots ) {
+      if ( (int)UsingWorldSerializationVersion < (int)WorldSerializationVersion._135_ScienceAndConstructionGoonsMadeFloat ) {
         PlayerContractedScientists = InputBuffer.ReadInt32();
         PlayerContractedConstructionWorkers = InputBuffer.ReadInt32();
       } else {
@@ -117,21 +117,21 @@ public partial class World {
         PlayerContractedConstructionWorkers = InputBuffer.ReadFloat();
       }
       PlayerContractedSecurity = InputBuffer.ReadInt32();
-      if ( UsingWorldSerializationVersion >= WorldSerializationVersion._066_CustomForSteamAchievements && (int)UsingWorldSerializationVersion < (int)WorldSerializationVersion._105_Removed_HasOptedIntoActionMode )
+      if ( UsingWorldSerializationVersion >= WorldSerializationVersion._96_HiringEngineers && (int)UsingWorldSerializationVersion < (int)WorldSerializationVersion._105_Removed_HasOptedIntoActionMode )
         InputBuffer.ReadInt32(); //hasOptedIntoActionMode
     }
 
-    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._73_Duboo_AddedInterstellarPiracyEvents ) {
+    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._103_HydralTechSignals ) {
       MonthsUntilNextHydralTechSignal = InputBuffer.ReadInt32();
       RemainingHydralTechSignals = InputBuffer.ReadInt32();
     }
 
-    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._86_CylonesMechanics ) {
+    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._116_RemainingPirateConvoySignals ) {
       MonthsUntilNextPirateConvoySignal = InputBuffer.ReadInt32();
       RemainingPirateConvoySignals = InputBuffer.ReadInt32();
     }
 
-    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._092_InAdditionToNotOmittingGravityOffPlsTH ) {
+    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._122_NPCCombatRecord ) {
       this.LastGameSecondNewDayLogicWasRun = InputBuffer.ReadInt32();
     }
 
@@ -157,7 +157,7 @@ public partial class World {
     for ( int i = 0; i < numRaces; i++ )
       Races.Add( RaceState.DeserializeFrom( InputBuffer, IsFromTheNetwork, UsingWorldSerializationVersion ) );
 
-    if ( UsingWorldSerializationVersion < WorldSerializationVersion._103_RemovedAndReplacedSomeNCAForEvents ) {
+    if ( UsingWorldSerializationVersion < WorldSerializationVersion._133_ShipDesignRejiggering ) {
       numRaces = InputBuffer.ReadInt32();
       for ( int i = 0; i < numRaces; i++ ) {
         if ( !InputBuffer.ReadBool() ) continue;
@@ -185,13 +185,13 @@ public partial class World {
       for ( int i = 0; i < numActions; i++ )
         actingRState.CurrentPeaceableActions.Add( RaceAction.DeserializeFrom( actingRState, InputBuffer, IsFromTheNetwork, UsingWorldSerializationVersion ) );
 
-      if ( UsingWorldSerializationVersion >= WorldSerializationVersion._095_DiscretionPuffsInTheCalm ) {
+      if ( UsingWorldSerializationVersion >= WorldSerializationVersion._125_SplitOnWarAndPeaceActions ) {
         numActions = InputBuffer.ReadInt32();
         for ( int i = 0; i < numActions; i++ )
           actingRState.CurrentMilitaryActions.Add( RaceAction.DeserializeFrom( actingRState, InputBuffer, IsFromTheNetwork, UsingWorldSerializationVersion ) );
       }
 
-      if ( UsingWorldSerializationVersion < WorldSerializationVersion._48_ProteusDefenseSystemsAndPiracyAfIt ) {
+      if ( UsingWorldSerializationVersion < WorldSerializationVersion._78_NotificationRelations ) {
         numActions = InputBuffer.ReadInt32();
         for ( int i = 0; i < numActions; i++ )
           RaceAction.DeserializeFrom( actingRState, InputBuffer, IsFromTheNetwork, UsingWorldSerializationVersion );
@@ -210,7 +210,7 @@ public partial class World {
     for ( int i = 0; i < numRaces; i++ )
       EnabledConducts.Add( (ConductType)InputBuffer.ReadInt32() );
 
-    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._102_ResortedTypesAndDividedGameModesIFTMLandsandSA ) {
+    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._132_FirstExpansionSetup ) {
       numRaces = InputBuffer.ReadInt32();
       for ( int i = 0; i < numRaces; i++ )
         EnabledExpansions.Add( (Expansion)InputBuffer.ReadInt32() );
@@ -220,7 +220,7 @@ public partial class World {
     for ( int i = 0; i < numRaces; i++ )
       QueuedNarrativePages.Add( NarrativePage.DeserializeFrom( InputBuffer, IsFromTheNetwork, UsingWorldSerializationVersion ) );
 
-    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._45_NarrativePageLog ) {
+    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._75_NarrativePageGroups ) {
       numRaces = InputBuffer.ReadInt32();
       for ( int i = 0; i < numRaces; i++ )
         NarrativePageLog.Add( NarrativePageGroupEntry.DeserializeFrom( InputBuffer, IsFromTheNetwork, UsingWorldSerializationVersion ) );
@@ -230,7 +230,7 @@ public partial class World {
     for ( int i = 0; i < numRaces; i++ )
       SidebarNotifications.Add( Notification.DeserializeFrom( InputBuffer, IsFromTheNetwork, UsingWorldSerializationVersion ) );
 
-    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._47_MostPoignantSentient ) {
+    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._77_AllNotifications ) {
       numRaces = InputBuffer.ReadInt32();
       for ( int i = 0; i < numRaces; i++ )
         AllNotifications.Add( Notification.DeserializeFrom( InputBuffer, IsFromTheNetwork, UsingWorldSerializationVersion ) );
@@ -241,7 +241,7 @@ public partial class World {
     AutosaveIronmanName = InputBuffer.ReadString();
     this.IsMultiplayer = InputBuffer.ReadBool();
     this.SimulationSpeedSetByPlayer = InputBuffer.ReadFloat();
-    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._61_LongtermInvestment )
+    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._91_CombatSpeed )
       this.CombatSpeedRequestedByPlayer = InputBuffer.ReadFloat();
     else
       this.CombatSpeedRequestedByPlayer = 1.0f;
@@ -335,7 +335,7 @@ public partial class World {
     for ( int i = 0; i < numRaces; i++ )
       PlayerBribeItems[(BribeType)i] = InputBuffer.ReadInt32();
 
-    if ( UsingWorldSerializationVersion <= WorldSerializationVersion._29_DeepLurtyBeatinBelowForGreenLake ) {
+    if ( UsingWorldSerializationVersion <= WorldSerializationVersion._59_ShipFlashingOnHit ) {
       numRaces = InputBuffer.ReadInt32();
       for ( int i = 0; i < numRaces; i++ )
         InputBuffer.ReadString();
@@ -353,7 +353,7 @@ public partial class World {
     for ( int i = 0; i < numRaces; i++ )
       PlayerEvidenceItems[(EvidenceType)i] = InputBuffer.ReadInt32();
 
-    if ( UsingWorldSerializationVersion < WorldSerializationVersion._44_AttunementAndCETsatlanta ) {
+    if ( UsingWorldSerializationVersion < WorldSerializationVersion._74_GameMechanicTypes ) {
       //0.702 and earlier saved these as lists in the world...now they add themselves to the instances of those lists during text pool instantiation.  These are kept around in game rules only for the sake of any mods that are using these
       numRaces = InputBuffer.ReadInt32();
       for ( int i = 0; i < numRaces; i++ )
@@ -385,7 +385,7 @@ public partial class World {
     for ( int i = 0; i < numRaces; i++ )
       OtherPlayerShips.Add( (ShipType)InputBuffer.ReadInt32() );
 
-    if ( UsingWorldSerializationVersion < WorldSerializationVersion._44_AttunementAndCETsatlanta ) {
+    if ( UsingWorldSerializationVersion < WorldSerializationVersion._74_GameMechanicTypes ) {
       numRaces = InputBuffer.ReadInt32();
       for ( int i = 0; i < numRaces; i++ )
         InputBuffer.ReadInt32(); //CurrentModalWindowScreensToEnableNumbersFor
@@ -400,25 +400,25 @@ public partial class World {
     for ( int i = 0; i < numRaces; i++ )
       HasPlayerOpenedContractsScreen[(ContractDivision)i] = InputBuffer.ReadBool();
 
-    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._16_MeetingOfTheMetaAndNoMoreSystemErrors ) {
+    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._46_PartialTechDispatchProgress ) {
       numRaces = InputBuffer.ReadInt32();
       for ( int i = 0; i < numRaces; i++ )
-        if ( (int)UsingWorldSerializationVersion < (int)WorldSerializationVersion._105_FloatForCreditInsteadOfInt )
+        if ( (int)UsingWorldSerializationVersion < (int)WorldSerializationVersion._135_ScienceAndConstructionGoonsMadeFloat )
           this.PartialTechDispatchProgress[(TechType)i] = InputBuffer.ReadInt32();
         else
           this.PartialTechDispatchProgress[(TechType)i] = InputBuffer.ReadFloat();
     }
 
-    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._31_CondiStateyThings ) {
+    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._61_LogBook ) {
       numRaces = InputBuffer.ReadInt32();
       for ( int i = 0; i < numRaces; i++ ) {
         LogBookPage page = LogBookPage.DeserializeFrom( InputBuffer, IsFromTheNetwork, UsingWorldSerializationVersion );
-        if ( UsingWorldSerializationVersion >= WorldSerializationVersion._40_SpaceFairy )
+        if ( UsingWorldSerializationVersion >= WorldSerializationVersion._70_NewLogBook )
           this.LogBookPages.Add( page );
       }
     }
 
-    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._44_AttunementAndCETsatlanta ) {
+    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._74_GameMechanicTypes ) {
       numRaces = InputBuffer.ReadInt32();
       for ( int i = 0; i < numRaces; i++ ) {
         Mechanics_CombatWins[i] = InputBuffer.ReadInt32();
@@ -436,7 +436,7 @@ public partial class World {
         this.EnabledConducts.Add( ConductType.AllGameMechanicsOnFromStart );
     }
 
-    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._49_AlmondsSpace ) {
+    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._79_ExplanationTypes ) {
       numRaces = InputBuffer.ReadInt32();
       for ( int i = 0; i < numRaces; i++ )
         AlreadyExplained.Add( (ExplanationType)InputBuffer.ReadInt32() );
@@ -445,12 +445,12 @@ public partial class World {
         ExplanationTypes_SolarMonthExplained[i] = InputBuffer.ReadFloat();
     }
 
-    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._54_MoreInformationPlease ) {
+    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._84_QuestWorldStorage ) {
       numRaces = InputBuffer.ReadInt32();
       for ( int i = 0; i < numRaces; i++ )
         Quests_TimeRemainingUntilCanBeTakenAgain_AtAll[i] = InputBuffer.ReadFloat();
 
-      if ( UsingWorldSerializationVersion >= WorldSerializationVersion._93_TranslationIsOk ) {
+      if ( UsingWorldSerializationVersion >= WorldSerializationVersion._123_QuestsByRace ) {
         numRaces = InputBuffer.ReadInt32();
         for ( int i = 0; i < numRaces; i++ ) {
           int raceFavorLength = InputBuffer.ReadInt32();
@@ -472,7 +472,7 @@ public partial class World {
         CurrentQuests.Add( Quest.DeserializeFrom( InputBuffer, IsFromTheNetwork, UsingWorldSerializationVersion ) );
     }
 
-    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._79_MagicMerchantMurderMysteryFailureToolbarAccess ) {
+    if ( UsingWorldSerializationVersion >= WorldSerializationVersion._109_StatsForAchievements ) {
       string rawFile = InputBuffer.ReadString();
       string[] lines = rawFile.Split( '\n' );
       for ( int i = 0; i < lines.Length; i++ ) {
@@ -517,7 +517,7 @@ public partial class World {
     {
       bool foundAnyFed = false;
       DoForRacesMeeting( null, delegate ( RaceState OtherRace ) {
-        if ( OtherRace.HasFormedFederation )
+        if ( OtherRace.CurrentAlliance == AllianceType.Federation )
           foundAnyFed = true;
       } );
       if ( foundAnyFed )
@@ -534,23 +534,22 @@ public partial class World {
     if ( CurrentCombat != null ) {
       bool isBadCombat = false;
       CurrentCombat.DoForShips( delegate ( Ship ship ) {
-        ZenmevelPoint point = ship.GetCurrentLocation();
+        ZenmevelPoint point = ship.WorldLocation.ToZenmevelPoint();
         if ( point.X < 10000 || point.Y < 10000 ) {
           isBadCombat = true;
-          return DelReturn.Break;
+          return;
         }
 
-        if ( ship.Status == ObjectStatus.Inactive ) {
-          return DelReturn.Continue;
+        if ( ship.IsCompletelyHiddenAndDisabled ) {
+          return;
         }
-        ship.Mount( ship.CurrentLocation );
+        ship.SetWorldLocation( ship.WorldLocation );
         if ( !ship.IsFlaggingActive || !ship.IsFlaggingEnabled )
           ship.SetFlagOnMap( false );
         else
           ship.SetFlagOnMap( true );
-        ship.EnsureMovementItemAndDrawableSubmesh();
+        ship.PreloadAllImages();
         //Note that the model getting added is handled during combat map reactivation
-        return DelReturn.Continue;
       } );
       if ( isBadCombat ) {
         Instance.CurrentCombat = null;

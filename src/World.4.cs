@@ -82,7 +82,7 @@ public partial class World {
         this.EvuckCouncilMembers.Clear();
         // The loops over enum values reset every key from the first value up to ActualCount,
         // without removing the keys themselves.
-        for (BribeType bribe = BribeType.None; bribe < BribeType.ActualCount; bribe++)
+        for (BribeType bribe = BribeType.None; bribe < BribeType.Length; bribe++)
             this.PlayerBribeItems[bribe] = 0;
         this.NumberOfEvuckCouncilDeaths = 0;
         this.NumberOfEvuckCouncilAssassinations = 0;
@@ -91,13 +91,13 @@ public partial class World {
         this.AndorPartySpeakers.Clear();
         // This loop starts at Roboticists rather than None, so any entries below Roboticists keep
         // their values.
-        for (AndorPartyType party = AndorPartyType.Roboticists; party < AndorPartyType.ActualCount; party++) {
+        for (AndorPartyType party = AndorPartyType.Roboticists; party < AndorPartyType.Length; party++) {
             this.AndorParliament[party] = 0;
         }
         this._AndorRulingParty = AndorPartyType.None;
         this.NumberOfAssassinatedBoarineRegents = 0;
 
-        for ( EvidenceType ev = EvidenceType.EvidenceOfBetrayal; ev < EvidenceType.ActualCount; ev++ )
+        for ( EvidenceType ev = EvidenceType.EvidenceOfBetrayal; ev < EvidenceType.Length; ev++ )
             this.PlayerEvidenceItems[ev] = 0;
         this.DeadBurlustWarlordsFactor = 0;
 
@@ -120,23 +120,23 @@ public partial class World {
         this.EventSlotCooldowns.Clear();
         this.ResourcesPresentAtAll.Clear();
         this.TradeRoutes.Clear();
-        for ( PlanetRawResourceType resourceType = PlanetRawResourceType.None; resourceType < PlanetRawResourceType.ActualCount; resourceType++ )
+        for ( PlanetRawResourceType resourceType = PlanetRawResourceType.None; resourceType < PlanetRawResourceType.Length; resourceType++ )
             this.PlayerResourceCargo[resourceType] = 0;
         this.PlayerTechs.Clear();
         this.PirateShipPowerGrowth = 0f;
         this.ObscuraShipPowerGrowth = 0f;
         this.OtherPlayerShips.Clear();
         this.PlayerUnlockedSpecialAbilities.Clear();
-        for ( TechType tech = TechType.None; tech < TechType.ActualCount; tech++ )
+        for ( TechType tech = TechType.None; tech < TechType.Length; tech++ )
             this.PartialTechDispatchProgress[tech] = 0;
         this.CurrentOverlay = OverlayType.None;
         this.AllowHoveringOverArmadas = true;
         this.AllowClickToAttackArmadas = false;
 
-        for ( ShipType st = ShipType.None; st < ShipType.ActualCount; st++ )
+        for ( ShipType st = ShipType.None; st < ShipType.Length; st++ )
             this.PlayerDesigns_DoNotDirectlyReference[st] = null;
 
-        for ( FleetGraphWindowDisplayType fg = FleetGraphWindowDisplayType.EffectivePower; fg < FleetGraphWindowDisplayType.ActualCount; fg++ ) {
+        for ( FleetGraphWindowDisplayType fg = FleetGraphWindowDisplayType.EffectivePower; fg < FleetGraphWindowDisplayType.Length; fg++ ) {
             this.HistoricalPlayerShipsData[fg].Clear();
             this.HistoricalPirateShipsData[fg].Clear();
         }

@@ -9,13 +9,13 @@ public partial class World
 		{
 			return false;
 		}
-		float gameDeltaTime = Instance.GetGameDeltaTime(Play: true);
+		float gameDeltaTime = Instance.GetGameDeltaTime(ConsiderSimulationSpeed: true);
 		if (!GetIsInNonSimulationCombat() && PlayerMustFight_Contract != null && !PlayerIsInDispatch)
 		{
-			if (PlayerMustFight_Contract.CheckForBlockingReasons(CheckTimerBlockers: true))
+			if (PlayerMustFight_Contract.CheckForBlockingReasons(WriteReasonsIfInvalid: true))
 			{
 				// A contract with blocking reasons is dropped rather than forcing the fight.
-				ClearMustFightNodeAndContract(PopDialog: true, "(Blocking A!)");
+				ClearMustFightNodeAndContract(ShouldCheckForGotAwayMessage: true, "(Blocking A!)");
 			}
 			else
 			{
@@ -51,7 +51,7 @@ public partial class World
 						{
 							// The autosave happens before the contract start is queued, so the
 							// saved state comes from before combat. Ironman games skip it.
-							SaveGameWindow.Instance.DoSave("AutosaveAtStartOfCombat", IsAutoSave: true);
+							SaveGameWindow.Instance.DoSave("AutosaveAtStartOfCombat", true, false);
 						}
 						QueuedAbilityUse queuedAbilityUse = QueuedAbilityUse.Create(AbilityType.StartContract);
 						queuedAbilityUse.IntMagnitude = PlayerMustFight_Contract.PrimaryKeyID;
@@ -80,12 +80,12 @@ public partial class World
 		{
 			if (GetIsInNonSimulationCombat())
 			{
-				if (DoProfilingLevel >= ProfilingLevel.LevelTwo)
+				if (DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff)
 				{
 					ProfilingStopwatchSet.StartRecordingAgainstSample("DoCombatStep");
 				}
 				CurrentCombat.DoCombatStep(gameDeltaTime);
-				if (DoProfilingLevel >= ProfilingLevel.LevelTwo)
+				if (DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff)
 				{
 					ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("DoCombatStep");
 				}
@@ -100,7 +100,7 @@ public partial class World
 					Instance.SolarMapRelativeSeconds++;
 					Instance.SolarMapRelativeSecondPartial -= 1f;
 				}
-				if (DoProfilingLevel >= ProfilingLevel.LevelTwo)
+				if (DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff)
 				{
 					ProfilingStopwatchSet.StartRecordingAgainstSample("Advance Solar Time");
 				}
@@ -125,7 +125,7 @@ public partial class World
 				{
 					DoWorldMonthLogic(num2);
 				}
-				if (DoProfilingLevel >= ProfilingLevel.LevelTwo)
+				if (DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff)
 				{
 					ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("Advance Solar Time");
 				}
@@ -147,7 +147,7 @@ public partial class World
 					{
 						// Prunes the lowest priority first and moves up only while the queue still
 						// holds more than 10 items.
-						for (BleatPriority bleatPriority = BleatPriority.Low; bleatPriority < BleatPriority.Count; bleatPriority++)
+						for (BleatPriority bleatPriority = BleatPriority.Low; bleatPriority < BleatPriority.Length; bleatPriority++)
 						{
 							Helper_DecongestBleatQueue(bleatPriority);
 							if (Instance.BleatScrollQueue.Count <= 10)

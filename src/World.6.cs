@@ -1,4 +1,3 @@
-using Zenmevel.Universal;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -145,7 +144,7 @@ public partial class World
         float fleetRate = 1;
         this.DoForPlanetsAndOutposts(delegate (MetaMapNode node)
         {
-            if (node.TypeData.IsMajorDockableNode || node.TypeData.Type == MetaMapNodeType.Hydral)
+            if (node.TypeData.IsMajorDockableNode || node.TypeData.Type == MetaMapNodeType.DestroyedHydralPlanet)
             {
                 node.CurrentFleetRate = fleetRate;
                 // Each qualifying node gets a rate 0.8/raceCount lower than the one before, with a
@@ -319,9 +318,10 @@ public partial class World
                     return;
                 if (node.Owner.State.IsNotSpacefaring)
                     return;
-                // Weighted by population, so larger planets draw events more often. The bag is
-                // rebuilt each pass, so a planet given an event in an earlier pass is left out.
-                eventBag.Add(RefPair<MetaMapNode, NodeEventType>.Create(node, node.Owner.State.EventSet), node.GetTotalPopulation(true));
+                // Each event type is weighted by its likelihood on this planet. The bag is rebuilt
+                // each pass, so a planet given an event in an earlier pass is left out.
+                for (NodeEventType eventType = NodeEventType.PatritotismRises; eventType < NodeEventType.Length; eventType++)
+                    eventBag.AddItem(RefPair<MetaMapNode, NodeEventType>.Create(node, eventType), eventType.GetData().GetLikelihoodFor(node));
             });
             if (!eventBag.GetHasItems())
             {
@@ -378,13 +378,13 @@ public partial class World
                 bool hasOneOver100 = false;
                 this.DoForRacesMeeting(null, delegate (RaceState race)
                 {
-                    if (race.BadAlliance >= 100)
+                    if (race.InfluenceFactors[InfluenceFactorType.FeelingsOfDiscontentTowardsFederation_ToFormTrifecta] >= 100)
                         hasOneOver100 = true;
                 });
 
-                // Any race with BadAlliance of 100 or more triggers it. The three then leave the
-                // Federation, which is marked unformed, and HasTOSFormed keeps this from running
-                // again.
+                // Any race whose discontent towards the Federation (to form the Trifecta) is 100 or
+                // more triggers it. The three then leave the Federation, which is marked unformed,
+                // and HasTOSFormed keeps this from running again.
                 if (hasOneOver100)
                 {
                     this.DoForRacesMeeting(null, delegate (RaceState race)
@@ -523,11 +523,11 @@ public partial class World
             tempStatic_GetRandomSpacefaringPotentialPiraticalRace.Add(Race);
         }
 
-        // Falls back to every RaceType from Acutian up to, but not including, Small that passes
+        // Falls back to every RaceType from Acutian up to, but not including, Length that passes
         // the same filters. The returned list is shared and filled again on each call.
         if (tempStatic_GetRandomSpacefaringPotentialPiraticalRace.Count <= 0)
         {
-            for (RaceType race = RaceType.Acutian; race < RaceType.Small; race++)
+            for (RaceType race = RaceType.Acutian; race < RaceType.Length; race++)
             {
                 if (race.GetData().IsNotPiratical)
                     continue;
@@ -723,7 +723,7 @@ public partial class World
         return null;
     }
 
-    public MetaMapNode GetHomeFleetDockedNode(bool RequireMajorNode, bool RequireMarketNode)
+    public MetaMapNode GetHomeFleetDockedNode(bool RequireMajorNode = false, bool RequireMarketNode = false)
     {
         MetaMapNode Node = World.Instance.GetHomeFleet();
         if (Node == null)

@@ -258,7 +258,7 @@ public partial class World
         return finalMultiplier;
     }
 
-    public float GetManufacturingMultiplier( List<TechType> UnlockedTechs, RaceType Race, bool WriteString )
+    public float GetManufacturingMultiplier( List<TechType> UnlockedTechs, RaceType Race = RaceType.None, bool WriteString = false )
     {
         if ( WriteString )
             this.ManufacturingMultiplierParts = "";
@@ -351,7 +351,7 @@ public partial class World
         if ( Expansion == Expansion.None ) return true;
         return EnabledExpansions.Contains( Expansion );
     }
-    public ShipDesign GetDesignOrNull( ShipType Type, RaceType CreatingRace )
+    public ShipDesign GetDesignOrNull( ShipType Type, RaceType CreatingRace = RaceType.None )
     {
         ShipTypeData typeData = Type.GetData();
         if ( CreatingRace == RaceType.None )
@@ -444,6 +444,20 @@ public partial class World
             processor( planet );
         }
     }
+    public void DoForPlanetsMeeting( MetaMapNode.EvaluatorDelegate evaluator, MetaMapNode.ProcessorDelegate processor )
+    {
+        for ( int i = 0; i < Instance.AllPlanets.Count; i++ )
+        {
+            MetaMapNode planet = Instance.AllPlanets[i];
+            if ( !planet.TypeData.IsMajorDockableNode )
+                continue;
+            // A null evaluator means every planet is processed.
+            if ( evaluator != null && !evaluator( planet ) )
+                continue;
+
+            processor( planet );
+        }
+    }
     public void DoForPlanetsAndOutposts( MetaMapNode.ProcessorDelegate processor )
     {
         for ( int i = 0; i < Instance.AllMetaMapNodes.Count; i++ )
@@ -521,9 +535,9 @@ public partial class World
                 Race.GetData().State.DoForPlanets( delegate ( MetaMapNode planet )
                 {
                     if ( planet.HiveQueen == null ) return;
-                    // The earliest BirthMonth is the oldest queen. If two queens tie, the one on
+                    // The earliest SolarMonthAdded is the oldest queen. If two queens tie, the one on
                     // the planet visited first wins.
-                    if ( oldestQueen == null || planet.HiveQueen.BirthMonth < oldestQueen.BirthMonth )
+                    if ( oldestQueen == null || planet.HiveQueen.SolarMonthAdded < oldestQueen.SolarMonthAdded )
                         oldestQueen = planet.HiveQueen;
                 } );
                 return oldestQueen;
@@ -680,7 +694,7 @@ public partial class World
         if ( !DoPredictionOnly )
         {
             Alien killed = EvuckCouncilMembers[Configuration.PermanentRandom.Next( 0, EvuckCouncilMembers.Count )];
-            Contract.AddConsequence( ConsequenceType.EvuckCouncilMemberAssassinated, DoPredictionOnly, killed.Name );
+            Contract.AddConsequence( ConsequenceType.AlienDied, DoPredictionOnly, killed.Name );
 
             //actually kill someone
             killed.EnsureIsDead();
@@ -692,7 +706,7 @@ public partial class World
         }
         else
         {
-            Contract.AddConsequence( ConsequenceType.EvuckCouncilMemberAssassinated, DoPredictionOnly, Language.Current.GetValue( "AnEvuckCouncilMember" ) );
+            Contract.AddConsequence( ConsequenceType.AlienDied, DoPredictionOnly, Language.Current.GetValue( "AnEvuckCouncilMember" ) );
         }
         // The influence penalties apply in both modes. DoPredictionOnly is passed on, so a
         // prediction only records them.

@@ -5,12 +5,6 @@ using System.IO;
 
 public partial class World
 {
-    /// <summary>
-    /// The single shared world. Everything in this file reads and writes its state through this
-    /// instance.
-    /// </summary>
-    public static readonly World Instance = new World();
-
     public static readonly ZenmevelProfilingStopwatchSet ProfilingStopwatchSet = ZenmevelProfilingStopwatchSet.Create();
     internal static readonly ProfilingLevel DoProfilingLevel = ProfilingLevel.None;
 
@@ -314,16 +308,17 @@ public partial class World
         }
         
         ZenmevelEnumIndexedArray_FleetGraphWindowDisplayType<int> shipsByScale = new ZenmevelEnumIndexedArray_FleetGraphWindowDisplayType<int>(FleetGraphWindowDisplayType.Length);
-        // Sums the fleet values of every node that holds a player-owned fleet. ArmadaCount counts
-        // those nodes, one per fleet node.
+        // Sums the armadas of every pirate fleet node. ArmadaCount counts those armadas.
         DoForNodesMeeting(null, delegate(MetaMapNode node)
         {
-            if (!node.GetHasPlayerOwnedFleet())
+            if (!node.TypeData.IsPirateFleet)
                 return;
-            Armada playerShips = node.PlayerShips;
-            shipsByScale[FleetGraphWindowDisplayType.EffectivePower] += playerShips.GetEffectivePower(FleetConstants.TurnedOnDangerousShipsOnly, true);
-            shipsByScale[FleetGraphWindowDisplayType.BasePower] += playerShips.GetBasePower(FleetConstants.TurnedOnDangerousShipsOnly);
-            shipsByScale[FleetGraphWindowDisplayType.ArmadaCount]++;
+            for (int i = 0; i < node.DefenseArmadas.Count; i++)
+            {
+                shipsByScale[FleetGraphWindowDisplayType.EffectivePower] += node.DefenseArmadas[i].GetEffectivePowerLevel();
+                shipsByScale[FleetGraphWindowDisplayType.BasePower] += node.DefenseArmadas[i].BasePowerLevel;
+                shipsByScale[FleetGraphWindowDisplayType.ArmadaCount]++;
+            }
         }
         );
         for (FleetGraphWindowDisplayType type = FleetGraphWindowDisplayType.EffectivePower; type < FleetGraphWindowDisplayType.Length; type = type + 1)
@@ -476,13 +471,13 @@ public partial class World
     public bool GetIsPointInIceBelt(Vector2 point)
     {
         bool result = false;
-        // Every node is visited even after a match is found. Only IceBelt nodes within
-        // WIDTH_OF_ASTEROID_PATCH of the point count.
+        // Every node is visited even after a match is found. Only IceBelt nodes within their
+        // effective radius of the point count.
         Instance.DoForNodesMeeting(null, delegate(MetaMapNode node)
         {
             if (node.TypeData.Type != MetaMapNodeType.IceBelt)
                 return;
-            if (node.CoordinatesVec.GetDistanceTo(point, false) > GameConstants.WIDTH_OF_ASTEROID_PATCH)
+            if (node.Location.GetDistanceTo(point, false) > node.GetEffectiveRadius())
                 return;
             result = true;
         });
@@ -639,9 +634,9 @@ public partial class World
                     return false;
                 if (node.TypeData.Type != Type)
                     return false;
-                if (node.CurrentlyUnderAttackByFleetSize > 0)
+                if (node.CurrentlyUnderAttackBy_ArmadaCount > 0)
                     return false;
-                if (node.IsOutpost == false)
+                if (node.TypeData.IsOutpost == false)
                     return false;
                 return true;
             }
@@ -674,14 +669,14 @@ public partial class World
                 Bonus = Killer.GetScaredOf(Victim);
             }
 
-            Inspiration.ModifyInspiration(Killer.TypeData.Type, Bonus);
-            // In prediction mode only inspiration changes. The murderer fields below are left
-            // untouched.
+            Killer.ShiftInfluence(InfluenceFactorType.ScaryMurderer, Bonus, DoPredictionOnly);
+            // In prediction mode only the influence shift is predicted. The murderer fields below
+            // are left untouched.
             if (DoPredictionOnly)
                 return;
 
             if (QuestTypeData.DID_FORCE_ANY_ON_OR_OFF && Killer.TypeData.Type == RaceType.Acutian)
-                ZenmevelDebugging.ZenmevelDebugLog("Acutians are impressed by killing of " + Victim + "?? You should never see this!", Verbosity.DoNotShow);
+                ZenmevelDebugging.ZenmevelDebugLog("Acutians are impressed by killing of " + Victim + "?? You should never see this!", Verbosity.Silent);
             // The bonus is scaled by this race's own commenting factor before it is added.
             Killer.ImpressedByMurderer_EvilQuad += Bonus * Killer.ScaryMurdererWhoCommentsMoreAndOthersLess;
             Killer.MostFearedMurderer_EvilQuad = Victim;
@@ -714,7 +709,7 @@ public partial class World
         {
             // Counts every node the player owns, not only outposts. Each node must have a non-null
             // Owner here.
-            if (node.Owner.State.IsPlayer == false) return;
+            if (node.GetIsPlayerOwned(true) == false) return;
 
             numberOfPlayerOwnedNodes++;
         });
@@ -736,7 +731,7 @@ public partial class World
             case MetamapSoundType.PlanetGroundFighting:
                 contextualSoundRange *= 2;
                 break;
-            case MetamapSoundType.BeamFire:
+            case MetamapSoundType.ShipsFighting:
                 break;
             case MetamapSoundType.ShipsExploding:
                 contextualSoundRange *= 3;
@@ -777,7 +772,7 @@ public partial class World
     #endregion
     public void UpdateAllCurrentlyUnderAttackValues()
     {
-        if (DoProfilingLevel >= ProfilingLevel.RForAbnormallyTimeconsumingStuff)
+        if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
             World.ProfilingStopwatchSet.StartRecordingAgainstSample("UpdateAllCurrentlyUnderAttackValues");
 
         // Three separate passes let every node finish its pre-loop step before any node runs the
@@ -798,7 +793,7 @@ public partial class World
             node.DoUpdateUnderAttackCount_PostLoopLogic();
         });
 
-        if (DoProfilingLevel >= ProfilingLevel.RForAbnormallyTimeconsumingStuff)
+        if (DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff)
             World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("UpdateAllCurrentlyUnderAttackValues");
     }    
 
@@ -811,6 +806,22 @@ public partial class World
         // The multiplier is floored at 1, so goons are never weaker than base.
         if (total < 1) total = 1;
         return total;
+    }
+    /// <summary>
+    /// What one monthly run of a route carries from FromPlanet to ToPlanet: 200, or 600 while the
+    /// route between the two is tripled, as in TradeRoute.DoTradeRouteMonthLogic.
+    /// </summary>
+    public int GetTradeRouteResourceIncomePerPosition(PlanetRawResourceType OutgoingResource, PlanetRawResourceType IncomingResource, MetaMapNode FromPlanet, MetaMapNode ToPlanet)
+    {
+        for (int i = 0; i < TradeRoutes.Count; i++)
+        {
+            TradeRoute route = TradeRoutes[i];
+            bool samePlanets = (route.OriginPlanet == FromPlanet && route.DestinationPlanet == ToPlanet)
+                || (route.OriginPlanet == ToPlanet && route.DestinationPlanet == FromPlanet);
+            if (samePlanets && route.RateTripledForXMonths > 0)
+                return 600;
+        }
+        return 200;
     }
     public bool GetIsTradeRouteValid(MetaMapNode planet1, MetaMapNode planet2, PlanetRawResourceType originResource, PlanetRawResourceType destinationResource, bool IsForProposedRoute)
     {
@@ -836,12 +847,13 @@ public partial class World
             // Existing routes skip this check so they do not fail against themselves.
             bool foundMatch = false;
             planet1.DoForTradeRoutes(
-                delegate(MetaMapNode routeOrigin, MetaMapNode routeDestination, PlanetRawResourceType resource)
+                delegate(TradeRoute Route, MetaMapNode OtherPlanet, PlanetRawResourceType IncomingResource, PlanetRawResourceType OutgoingResource)
                 {
-                    if (resource != originResource) return;
-                    if (routeDestination != planet2) return;
+                    if (OutgoingResource != originResource) return ProcessorDelegateReturnType.Continue;
+                    if (OtherPlanet != planet2) return ProcessorDelegateReturnType.Continue;
 
                     foundMatch = true;
+                    return ProcessorDelegateReturnType.Break;
                 }
             );
             if (foundMatch)

@@ -1,5 +1,3 @@
-using Zenmevel.Universal;
-using Zenmevel.HotM;
 public static class RaceTypeExtensionMethods {
 public static RaceTypeData GetData( this RaceType Type ) {
 return RaceTypeData.Lookup[(int)Type];

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Zenmevel.Universal;
 using Steamworks;
-using Multiplayer;
 
 public partial class World {
     public readonly List<PlayerAccount> AllPlayerAccounts = new List<PlayerAccount>();
@@ -75,7 +73,7 @@ public partial class World {
     #region MonthlyVariables
     public PlayerShipMetaGameData HomeFleet = null;
     public float _Credit = 0;
-    public double SolarMonths = 0;
+    public float SolarMonths = 0;
     public RaceType PlayerRace;
     /// <summary>
     /// While above zero and no combat is active, the simulation runs even when the player speed is
@@ -162,11 +160,11 @@ public partial class World {
     public readonly List<LogBookPage> LogBookPages = new List<LogBookPage>();
 
     /// <summary>
-    /// These arrays hold one slot per MechanicType value, indexed by the enum cast to int.
+    /// These arrays hold one slot per GameMechanicType value, indexed by the enum cast to int.
     /// </summary>
-    public readonly int[] Mechanics_CombatWins = new int[(int)MechanicType.Length];
-    public readonly int[] Mechanics_ContractsDone = new int[(int)MechanicType.Length];
-    public readonly bool[] Mechanics_Enabled = new bool[(int)MechanicType.Length];
+    public readonly int[] Mechanics_CombatWins = new int[(int)GameMechanicType.Length];
+    public readonly int[] Mechanics_ContractsDone = new int[(int)GameMechanicType.Length];
+    public readonly bool[] Mechanics_Enabled = new bool[(int)GameMechanicType.Length];
     #region NarrativePage
     public bool AwaitingNarrativeContinue = true;
     public readonly List<NarrativePage> QueuedNarrativePages = new List<NarrativePage>();
@@ -225,11 +223,11 @@ public partial class World {
 
     #region Animating player flagship movement
     /// <summary>
-    /// Origin and Target are either both set while the flagship is travelling with animation, or
-    /// both null.
+    /// Origin and Target are both set while the flagship is travelling with animation, which lasts
+    /// while AnimatingMetamapMovement_DistanceRemaining is above zero.
     /// </summary>
-    public ZenmevelPoint AnimatingMetamapMovement_Origin = null; //if this is non-null, then we're animating -AND- traveling
-    public ZenmevelPoint AnimatingMetamapMovement_Target = null; //if this is non-null, then we're animating -AND- traveling
+    public ZenmevelPoint AnimatingMetamapMovement_Origin = ZenmevelPoint.ZeroZeroPoint;
+    public ZenmevelPoint AnimatingMetamapMovement_Target = ZenmevelPoint.ZeroZeroPoint;
     public float AnimatingMetamapMovement_DistanceRemaining = 0f;
     #endregion
     #endregion
@@ -277,6 +275,16 @@ public partial class World {
                 return false;
             else
                 return true;
+        }
+        set {
+            // Pausing keeps the running speed in Configuration so that unpausing can bring it back.
+            if (value) {
+                if (this.SimulationSpeedSetByPlayer > 0)
+                    Configuration.SimulationSpeedSavedFromBeforePause = this.SimulationSpeedSetByPlayer;
+                this.SimulationSpeedSetByPlayer = 0;
+            }
+            else if (this.SimulationSpeedSetByPlayer <= 0)
+                this.SimulationSpeedSetByPlayer = Configuration.SimulationSpeedSavedFromBeforePause;
         }
     }
     /// <summary>

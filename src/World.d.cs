@@ -184,10 +184,10 @@ public void GenerateNewGame(MetaMapType MetaMapType)
             continue;
         Spacefarings.Add(state);
     }
-    // Races with a higher government spectrum value sort first and so receive the shorter
+    // Races with a higher technical prowess sort first and so receive the shorter
     // spacefaring delays in the switch below.
     Spacefarings.Sort(delegate(RaceState Left, RaceState Right) {
-        if ( Left.GetPoliticalGovernmentSpectrumValue() > Right.GetPoliticalGovernmentSpectrumValue() )
+        if ( Left.TechnicalProwess > Right.TechnicalProwess )
             return -1;
         return 1;
     });
@@ -394,11 +394,11 @@ public void GenerateNewGame(MetaMapType MetaMapType)
 	{
 		// Only real planets not owned by the player race, and whose owner can be next to the Ark,
 		// are candidates; the listed unique and special planet types are left out too.
-		if ( planet.TypeData.Type != MetaMapNodeType.Planet )
+		if ( planet.TypeData.Type != MetaMapNodeType.RacialHomeworld )
 		    return;
 		if ( planet.Owner.Type == World.Instance.PlayerRace ) //can't be the player race
 		    return;
-		if ( planet.Owner.TypeData.IsNeverArkAdjacent )
+		if ( planet.Owner.IsNeverArkAdjacent )
 		    return;
 		switch ( planet.PlanetTypeData.Type )
 		{
@@ -555,7 +555,7 @@ if ( defenseNode.PlanetTypeData != null && defenseNode.PlanetTypeData.CombatLoca
 }
 
 int progressLevel = 0;
-List<RefPair<int, ShipDifficultyType>> additionalSubcomponents = null;
+List<MetaMapNode> additionalSubcomponents = null;
 
 
 

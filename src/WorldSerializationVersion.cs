@@ -127,9 +127,23 @@ public enum WorldSerializationVersion : int
     _136_TechResearchCategory = 106,
     _137_TemporaryCombatModifiers = 107,
     _138_ProgressTowardsImprovementFromMilitaryOutpost = 108,
+    FloatifyShipHull = 109,
+    Stuffs_and_Things = 110,
+    OriginalSnowShit = 111,
+    NetworkingMakingSnowResponsive = 112,
+    RemoveNetworkLastDirectFireShotID = 113,
+    SuperBubbleShield = 114,
+    AddedRacialAndSmallPointDefenses = 115,
+    ShipToShipPowerExtrapolation = 116,
+    DevDiary6_1_6_RequiresNewSavePath = 117,
+    RemoveWarpholeAndUpgradedFromCCStandards = 118,
+    BorrowManpowerChanges = 119,
+    ChronosBetaBalance = 120,
+    EventsProduceMetamapNews = 121,
+    FixSpecialAbilitiesOnOldShips = 122,
 
     /// <summary>
-    /// Next comes right after the last real version, 109. New versions go above it, keeping the
+    /// Next comes right after the last real version, 123. New versions go above it, keeping the
     /// leading underscore.
     /// </summary>
     Next

@@ -1,10 +1,8 @@
-using System.Numerics;
 
 using UnityEngine;
 using BigInteger = System.Numerics.BigInteger;
 
 using System.Net.Sockets;
-using Zenmevel.Universal;
 
 #region ZenmevelAngledGroundSkews
 [ZenmevelDoNotSaveToFile] //since I don't support delta/deflate saving of skews anyway

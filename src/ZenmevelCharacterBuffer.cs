@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-public class ZenmevelCharacterBuffer
+public class ZenmevelCharacterBuffer : IDisposable
 {
     //We use a big static one to avoid GC at the end, but we also use a bunch of custom code so we don't build any
     //strings until the very end.
@@ -299,5 +299,13 @@ public class ZenmevelCharacterBuffer
         temporaryBufferIsAvailable = true;
         // Clearing on release means each acquire starts from an empty buffer.
         temporaryBuffer.Clear();
+    }
+
+    /// <summary>
+    /// Ends a using block around AcquireTemporaryBuffer by handing the shared buffer back.
+    /// </summary>
+    public void Dispose()
+    {
+        ReleaseTemporaryBuffer();
     }
 }

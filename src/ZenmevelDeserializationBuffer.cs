@@ -4,7 +4,7 @@ using System;
 /// Reads back values that were written as compact, type-prefixed text.  Far faster than XML or other 
 /// serialization methods that send along tons of metadata for no reason.
 /// </summary>
-public class ZenmevelDeserializationBuffer
+public class ZenmevelDeserializationBuffer : IDisposable
 {
     //the string data that we are reading from
     private string buffer;
@@ -410,6 +410,14 @@ public class ZenmevelDeserializationBuffer
         temporaryBufferIsAvailable = true;
         // Drops the reference to the caller's string when the buffer is released.
         temporaryBuffer.ClearAndSwitchTo( null );
+    }
+
+    /// <summary>
+    /// Ends a using block around AcquireTemporaryBuffer by handing the shared buffer back.
+    /// </summary>
+    public void Dispose()
+    {
+        ReleaseTemporaryBuffer();
     }
 
 }

@@ -3,7 +3,6 @@ using System.Numerics;
 using UnityEngine;
 
 using System.Net.Sockets;
-using Zenmevel.Universal;
 
 #region ZenmevelDoublePoint
 public struct ZenmevelDoublePoint

@@ -3,7 +3,6 @@ using System.Numerics;
 using UnityEngine;
 
 using System.Net.Sockets;
-using Zenmevel.Universal;
 
 /// <summary>
 /// A fixed-size array indexed by enum value, which avoids casting to int at each call site. The

@@ -1161,38 +1161,3 @@ public class ZenmevelGUIManager
     /// </summary>
     public static ZenmevelGUIManager Instance = new ZenmevelGUIManager();
 }
-
-public enum TooltipLinePriorityType
-{
-    None,
-    //Wins over all others
-    DropdownItem,
-    Standard,
-    ButtonOrLink,
-    MapTargetingLine,
-    PromotedSpecialText,
-    GameWord,
-    TextBoxItem,
-    RawStatusBar,
-    PrimaryHeader,
-    SecondaryHeader
-}
-
-public enum TooltipAnchoringType
-{
-    None,
-    Up,
-    TopLeftAlign,
-    BottomLeftAlign,
-    RightEdgeOfTheScreenCenteredVertically
-}
-public enum MessageLogScale
-{
-    Hidden,
-    Inactive,
-    Disappears,
-    Small,
-    Medium,
-    Large,
-    Massive
-}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Xml; //need this to read base game assets
-using Lidgren.Network;
 
 
 public static class ZenmevelMainCameraImplementations
@@ -148,7 +147,7 @@ public static class ZenmevelMainCameraImplementations
                 }
                 else
                 {
-                    if ( Game.Instance.RunStatus == RunStatus.Unstarted && MainMenu.Instance.ShouldBeDrawnNextGUIFrame )
+                    if ( Game.Instance.RunStatus == RunStatus.GameStart && MainMenu.Instance.ShouldBeDrawnNextGUIFrame )
                     {
                         World.DoBleatTickerStepLogic();
                         if ( World.Instance.BleatScrollQueue.Count > 0 )

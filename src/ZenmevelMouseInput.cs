@@ -23,7 +23,7 @@ public class ZenmevelMouseInput {
     /// This may not reflect the your customized mouse controls
     /// </summary>
     public ClickType GetOriginalEventClickType() {
-        if( Game.Instance.ActiveKeyBinds[ KeyBindCommand.Custom_MouseLeftAndRight ] != InputSource.None )
+        if( Game.Instance.ActiveKeyBinds[ (int)KeyBind.SwapLeftAndRightMouseButtons ] != InputSource.None )
         {//if the left and right mouse buttons are swapped
             switch ( OriginalEvent.button ) {
             case 0: return ClickType.Right;
@@ -208,7 +208,7 @@ public class ZenmevelMouseInput {
     /// This takes your customized mouse controls into account
     /// </summary>
     public ClickType ForGUI_GetClickType() {
-        if( Game.Instance.ActiveKeyBinds[ KeyBindCommand.Custom_MouseLeftAndRight ] != InputSource.None )
+        if( Game.Instance.ActiveKeyBinds[ (int)KeyBind.SwapLeftAndRightMouseButtons ] != InputSource.None )
         {//if the left and right mouse buttons are swapped
             switch ( UnityEngine.Event.current.button ) {
             case 0: return ClickType.Right;

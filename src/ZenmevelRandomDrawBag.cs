@@ -7,7 +7,6 @@ using UnityEngine;
 using BigInteger = System.Numerics.BigInteger;
 
 using System.Net.Sockets;
-using Zenmevel.Universal;
 
 #region ZenmevelRandomDrawBag<>
 /// <summary>

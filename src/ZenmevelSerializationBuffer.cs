@@ -5,7 +5,7 @@ using UnityEngine;
 /// Append-only text encoding: each item is a type letter ('i', 'I', 'f', 'b', 's') and its value,
 /// with items separated by commas; for example AddItem(5).AddItem(true) gives "i5,b1".
 /// </summary>
-public class ZenmevelSerializationBuffer
+public class ZenmevelSerializationBuffer : IDisposable
 {
     private const int MAX_CHARACTER_LENGTH_OF_32_BIT_INT = 16;
     private const int MAX_CHARACTER_LENGTH_OF_64_BIT_INT = 32;
@@ -411,6 +411,14 @@ public class ZenmevelSerializationBuffer
         temporaryBufferIsAvailable = true;
         // Clearing on release gives the next borrower an empty buffer.
         temporaryBuffer.Clear();
+    }
+
+    /// <summary>
+    /// Ends a using block around AcquireTemporaryBuffer by handing the shared buffer back.
+    /// </summary>
+    public void Dispose()
+    {
+        ReleaseTemporaryBuffer();
     }
 
 }

@@ -18,14 +18,14 @@ public static class _Vector2ExtensionMethods {
         return Mat.GetPointFromCircleCenterD( Origin.ToZenmevelPoint(), distance, angle );
     }
 
-    public static int GetDistanceTo( this Vector2 Origin, Vector2 Other, bool ForbidApproximations ) {
+    public static int GetDistanceTo( this Vector2 Origin, Vector2 Other, bool ForbidApproximations = false ) {
         if ( ForbidApproximations )
             return Mat.DistanceBetweenPoints( Origin.ToZenmevelPoint(), ZenmevelPoint.FromUnityVector2( Other ) );
         else
             return Mat.ApproxDistanceBetweenPointsFast( Origin, Other );
     }
 
-    public static int GetDistanceTo( this Vector2 Origin, ZenmevelPoint Other, bool ForbidApproximations ) {
+    public static int GetDistanceTo( this Vector2 Origin, ZenmevelPoint Other, bool ForbidApproximations = false ) {
         if ( ForbidApproximations )
             return Mat.DistanceBetweenPoints( Origin.ToZenmevelPoint(), Other );
         else

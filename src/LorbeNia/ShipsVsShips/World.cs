@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Zenmevel.Universal;
-using LorbeNia.ShipsVsShips.Globals;
 
-namespace LorbeNia.ShipsVsShips {
   public partial class World {
     /// <summary>
     /// Runs one world step and returns true only when the campaign has ended this step (won or
@@ -56,7 +53,7 @@ namespace LorbeNia.ShipsVsShips {
       // Reset every step, so the check above only sees changes made since the previous step.
       OrdersChangedThisRound = 0;
       
-      if ( DoProfilingLevel >= ProfilingLevel.Basic )
+      if ( DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff )
         ProfilingStopwatchSet.StartRecordingAgainstSample( "DoNodeStepLogic_PlanetsAndOutposts" );
       //First, do things at a node level
       for ( int i = 0; i < Instance.AllMetaMapNodes.Count; i++ ) {
@@ -65,10 +62,10 @@ namespace LorbeNia.ShipsVsShips {
         Instance.AllMetaMapNodes[i].DoNodeStepLogic_PlanetsAndOutposts( effectiveDeltaTime, IsFirstLoop );
       }
       
-      if ( DoProfilingLevel >= ProfilingLevel.Basic )
+      if ( DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff )
         ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "DoNodeStepLogic_PlanetsAndOutposts" );
       //Second, handle the actual processing of races
-      if ( DoProfilingLevel >= ProfilingLevel.Basic )
+      if ( DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff )
         ProfilingStopwatchSet.StartRecordingAgainstSample( "Advance Race Actions" );
       // Races act after node logic and before fleet movement, so orders given here are carried out
       // by the fleet pass in the same step.
@@ -76,16 +73,16 @@ namespace LorbeNia.ShipsVsShips {
         RaceState state = Instance.Races[i];
         state.DoRaceStepLogic( effectiveDeltaTime );
       }
-      if ( DoProfilingLevel >= ProfilingLevel.Basic )
+      if ( DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff )
         ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Advance Race Actions" );
 
-      if ( DoProfilingLevel >= ProfilingLevel.Basic )
+      if ( DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff )
         ProfilingStopwatchSet.StartRecordingAgainstSample( "Move Fleets" );
       //then do fleet movement
       for ( int i = 0; i < Instance.AllMetaMapNodes.Count; i++ ) {
         Instance.AllMetaMapNodes[i].DoNodeStepLogic_Fleets( effectiveDeltaTime, IsFirstLoop );
       }
-      if ( DoProfilingLevel >= ProfilingLevel.Basic )
+      if ( DoProfilingLevel >= ProfilingLevel.BasicPerStepStuff )
         ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Move Fleets" );
 
       // Ship lists are cleaned after fleets move and before destroyed nodes are checked below.
@@ -174,7 +171,7 @@ namespace LorbeNia.ShipsVsShips {
           if ( race.TypeData.Type == RaceType.PirateEmpire )
             return;
           // A race joins only when its attitude toward the Betrayed is at least 95.
-          if ( race.GetAttitude( RaceType.TheBetrayed ) < 95f )
+          if ( race.GetAttitude( PlayerRace ) < 95f )
             return;
           if ( racesToJoin == null )
             racesToJoin = new List<RaceState>();
@@ -201,13 +198,13 @@ namespace LorbeNia.ShipsVsShips {
         // Counts members as they stood before this pass, which decides whether a formation
         // notification is due.
         bool anySmugglerEmpirePresent = false;
-        for (RaceType raceType = RaceType.None; raceType < RaceType.EndOfList; raceType++) {
+        for (RaceType raceType = RaceType.None; raceType < RaceType.Length; raceType++) {
           if (raceType.GetData().State.CurrentAlliance == AllianceType.SmugglerEmpire) {
             anySmugglerEmpirePresent = true;
             break;
           }
         }
-        for ( RaceType raceType = RaceType.None; raceType < RaceType.EndOfList; raceType++ ) {
+        for ( RaceType raceType = RaceType.None; raceType < RaceType.Length; raceType++ ) {
           // Only unaligned races and Fear Empire members may switch to the Smugglers; every other
           // alliance is skipped.
           switch (raceType.GetData().State.CurrentAlliance) {
@@ -422,7 +419,7 @@ namespace LorbeNia.ShipsVsShips {
       }
 
       //Check to see if the Fear Empire currently does not have any planets. If it doesn’t, remove them.
-      for (RaceType raceType = RaceType.None; raceType < RaceType.EndOfList; raceType++) {
+      for (RaceType raceType = RaceType.None; raceType < RaceType.Length; raceType++) {
         if (raceType.GetData().State.CurrentAlliance != AllianceType.FearEmpire)
           continue;
         if (raceType.GetData().State.GetNumberOfOwnedPlanets() > 0)
@@ -456,16 +453,16 @@ namespace LorbeNia.ShipsVsShips {
                   return false;
                 return true;
               }, OtherNode => {
-                // Only planets passing the Vulnerable filter can count.
-                if ( !PlanetFilterType.Vulnerable.GetData().GetMeetsFilter( OtherNode ) )
+                // Only vulnerable planets, where troops can land, can count.
+                if ( !OtherNode.CanTroopsLandHere )
                   return;
                 // Neighbors are counted from both directions of the link, and the neighbors of a
                 // forward neighbor that is not UIS are counted too. A node can be counted more
                 // than once.
                 int numberOfNeighbors = 0;
                 int numberOfUISNeighbors = 0;
-                for ( int i = 0; i < OtherNode.NodesThatReferenceMeAsANeighbor.Count; i++ ) {
-                  MetaMapNode node = OtherNode.NodesThatReferenceMeAsANeighbor[i];
+                for ( int i = 0; i < OtherNode.Neighbors.Count; i++ ) {
+                  MetaMapNode node = OtherNode.Neighbors[i];
                   numberOfNeighbors++;
                   if ( node.Owner.State.CurrentAlliance == AllianceType.UnionOfIndependentStates )
                     numberOfUISNeighbors++;
@@ -477,8 +474,8 @@ namespace LorbeNia.ShipsVsShips {
                     numberOfUISNeighbors++;
                     continue;
                   }
-                  for (int j = 0; j < node.NodesThatReferenceMeAsANeighbor.Count; j++) {
-                    MetaMapNode node2 = node.NodesThatReferenceMeAsANeighbor[j];
+                  for (int j = 0; j < node.Neighbors.Count; j++) {
+                    MetaMapNode node2 = node.Neighbors[j];
                     numberOfNeighbors++;
                     if (node2.Owner.State.CurrentAlliance == AllianceType.UnionOfIndependentStates ) {
                       numberOfUISNeighbors++;
@@ -514,12 +511,12 @@ namespace LorbeNia.ShipsVsShips {
                     return false;
                   return true;
                 },OtherNode => {
-                  if ( !PlanetFilterType.Vulnerable.GetData().GetMeetsFilter( OtherNode ) )
+                  if ( !OtherNode.CanTroopsLandHere )
                     return;
                   int numberOfNeighbors = 0;
                   int numberOfUISNeighbors = 0;
-                  for ( int i = 0; i < OtherNode.NodesThatReferenceMeAsANeighbor.Count; i++ ) {
-                    MetaMapNode node = OtherNode.NodesThatReferenceMeAsANeighbor[i];
+                  for ( int i = 0; i < OtherNode.Neighbors.Count; i++ ) {
+                    MetaMapNode node = OtherNode.Neighbors[i];
                     numberOfNeighbors++;
                     if ( node.Owner.State.CurrentAlliance == AllianceType.UnionOfIndependentStates )
                       numberOfUISNeighbors++;
@@ -531,8 +528,8 @@ namespace LorbeNia.ShipsVsShips {
                       numberOfUISNeighbors++;
                       continue;
                     }
-                    for (int j = 0; j < node.NodesThatReferenceMeAsANeighbor.Count; j++) {
-                      MetaMapNode node2 = node.NodesThatReferenceMeAsANeighbor[j];
+                    for (int j = 0; j < node.Neighbors.Count; j++) {
+                      MetaMapNode node2 = node.Neighbors[j];
                       numberOfNeighbors++;
                       if (node2.Owner.State.CurrentAlliance == AllianceType.UnionOfIndependentStates ) {
                         numberOfUISNeighbors++;
@@ -597,18 +594,18 @@ namespace LorbeNia.ShipsVsShips {
                 return;
               if ( race.IsSharedPlanetAlliance == false )
                 numberOfDistinctRaces++;
-              if ( race.TypeData.Type == RaceType.Thoraxians )
+              if ( race.TypeData.Type == RaceType.Thoraxian )
                 thoraxiansFound = true;
               DoForPlanetsMeeting( delegate( MetaMapNode Node ) {
                 if ( Node.Owner.State.TypeData.Type != race.TypeData.Type )
                   return false;
                 return true; }, OtherNode => {
-                if (!PlanetFilterType.Vulnerable.GetData().GetMeetsFilter(OtherNode))
+                if (!OtherNode.CanTroopsLandHere)
                   return;
                 int numberOfNeighbors = 0;
                 int numberOfTPNeighbors = 0;
-                for (int i = 0; i < OtherNode.NodesThatReferenceMeAsANeighbor.Count; i++) {
-                  MetaMapNode node = OtherNode.NodesThatReferenceMeAsANeighbor[i];
+                for (int i = 0; i < OtherNode.Neighbors.Count; i++) {
+                  MetaMapNode node = OtherNode.Neighbors[i];
                   numberOfNeighbors++;
                   if (node.Owner.State.CurrentAlliance == AllianceType.ThoraxianProtectorate)
                     numberOfTPNeighbors++;
@@ -620,8 +617,8 @@ namespace LorbeNia.ShipsVsShips {
                     numberOfTPNeighbors++;
                     continue;
                   }
-                  for (int j = 0; j < node.NodesThatReferenceMeAsANeighbor.Count; j++) {
-                    MetaMapNode node2 = node.NodesThatReferenceMeAsANeighbor[j];
+                  for (int j = 0; j < node.Neighbors.Count; j++) {
+                    MetaMapNode node2 = node.Neighbors[j];
                     numberOfNeighbors++;
                     if (node2.Owner.State.CurrentAlliance == AllianceType.ThoraxianProtectorate) {
                       numberOfTPNeighbors++;
@@ -655,12 +652,12 @@ namespace LorbeNia.ShipsVsShips {
                     return false;
                   return true;
                 }, OtherNode => {
-                    if ( !PlanetFilterType.Vulnerable.GetData().GetMeetsFilter( OtherNode ) )
+                    if ( !OtherNode.CanTroopsLandHere )
                       return;
                     int numberOfNeighbors = 0;
                     int numberOfTPNeighbors = 0;
-                    for ( int i = 0; i < OtherNode.NodesThatReferenceMeAsANeighbor.Count; i++ ) {
-                      MetaMapNode node = OtherNode.NodesThatReferenceMeAsANeighbor[i];
+                    for ( int i = 0; i < OtherNode.Neighbors.Count; i++ ) {
+                      MetaMapNode node = OtherNode.Neighbors[i];
                       numberOfNeighbors++;
                       if ( node.Owner.State.CurrentAlliance == AllianceType.ThoraxianProtectorate )
                         numberOfTPNeighbors++;
@@ -672,8 +669,8 @@ namespace LorbeNia.ShipsVsShips {
                         numberOfTPNeighbors++;
                         continue;
                       }
-                      for (int j = 0; j < node.NodesThatReferenceMeAsANeighbor.Count; j++) {
-                        MetaMapNode node2 = node.NodesThatReferenceMeAsANeighbor[j];
+                      for (int j = 0; j < node.Neighbors.Count; j++) {
+                        MetaMapNode node2 = node.Neighbors[j];
                         numberOfNeighbors++;
                         if (node2.Owner.State.CurrentAlliance == AllianceType.ThoraxianProtectorate ) {
                           numberOfTPNeighbors++;
@@ -704,7 +701,7 @@ namespace LorbeNia.ShipsVsShips {
               return false;
             if ( !Item.GetIsStillAlive( false ) )
               return false;
-            if ( Item.TypeData.Type == RaceType.Thoraxians )
+            if ( Item.TypeData.Type == RaceType.Thoraxian )
               foundThoraxians = true;
             return true;
           } );
@@ -955,4 +952,3 @@ namespace LorbeNia.ShipsVsShips {
       return result;
     }
   }
-}

@@ -1,13 +1,11 @@
-using Zenmevel.Universal;
 using UnityEngine;
-namespace Zenmevel.HyperspaceDefense {
     public partial class CombatEncounter {
         /// <summary>
         /// Sums matches over both sides; returns 0 if neither side has a matching ship.
         /// </summary>
         public static int Count_OfShipsMatching( Ship.EvaluatorDelegate Evaluator ) {
 			int result = 0;
-            ProcessForBothSides( delegate( CombatSide side ) {
+            World.Instance.CurrentCombat.DoForSides( delegate( CombatSide side ) {
 				// The anonymous delegate captures result, so each side's count adds into it.
 				result += side.GetCountOfShipsMatching( Evaluator );
 			} );
@@ -22,4 +20,3 @@ namespace Zenmevel.HyperspaceDefense {
             Debris
         }
     }
-}

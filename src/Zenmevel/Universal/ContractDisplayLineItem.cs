@@ -1,5 +1,3 @@
-namespace Zenmevel.Universal
-{
     public class ContractDisplayLineItem
     {
         public Contract C;
@@ -12,4 +10,3 @@ namespace Zenmevel.Universal
         }
     }
 
-}

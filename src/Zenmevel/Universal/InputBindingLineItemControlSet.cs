@@ -1,5 +1,3 @@
-namespace Zenmevel.Universal
-{
     /// <summary>
     /// One row of controls, made up of an edit button, a name label and a current-bind label. The
     /// rows are reused across pages by rebinding them to a new binding.
@@ -61,4 +59,3 @@ namespace Zenmevel.Universal
             this.OpenBindEditorWindowButton.IsVisible = true;
         }
     }
-}

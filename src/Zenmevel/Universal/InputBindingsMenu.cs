@@ -6,8 +6,6 @@ using System.IO;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
-namespace Zenmevel.Universal
-{
     /// <summary>
     /// Singleton window holding one page of up to 15 bindings for the selected tab. The same row
     /// controls are reused on every page and for every tab.
@@ -368,4 +366,3 @@ namespace Zenmevel.Universal
 
 
     }
-}

@@ -1,5 +1,3 @@
-namespace Zenmevel.Universal
-{
     /// <summary>
     /// Fixed array indexed by PopulationGraphWindowDisplayType; the length is passed as an enum
     /// value, and a key at or past it throws IndexOutOfRangeException.
@@ -19,4 +17,3 @@ namespace Zenmevel.Universal
             set { internalArray[(int)key] = value; }
         }
     }
-}

@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Zenmevel.Universal
-{
     /// <summary>
     /// Grid of fixed-size item buttons that wraps across rows, with a vertical scrollbar and
     /// per-item click and hover callbacks.
@@ -250,7 +248,7 @@ namespace Zenmevel.Universal
                                 Mathf.RoundToInt(childBounds.x + spriteCenterOffsetX + ImageOffset.X),
                                 Mathf.RoundToInt(childBounds.y + spriteCenterOffsetY + ImageOffset.Y),
                                 DrawColor * drawColorWithScrollbarAlphaAccountedFor,
-                                line.HueShift > 0 ? ShaderType.IconHueShifted : ShaderType.Normal, 0, 0, ImageScale,
+                                line.HueShift > 0 ? ShaderType.HSV : ShaderType.Normal, 0, 0, ImageScale,
                                 DrawFrom.UpperLeftScreen, DrawLayer);
                         }
 
@@ -366,4 +364,3 @@ namespace Zenmevel.Universal
         #endregion Instance Data
 
     }
-}

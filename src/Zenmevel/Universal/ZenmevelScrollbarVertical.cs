@@ -4,7 +4,6 @@ using UnityEngine;
 
 using Random = UnityEngine.Random;
 
-namespace Zenmevel.Universal {
     /// <summary>
     ///  A scrollbar control that just renders the bar and can be queried for its current scrolling offset
     /// </summary>
@@ -204,4 +203,3 @@ namespace Zenmevel.Universal {
         public override void Render(Rect ParentBounds, Vector2 EffectiveScrollPosition, Vector3 MousePositionFromTopLeft) {
         }
     }
-}

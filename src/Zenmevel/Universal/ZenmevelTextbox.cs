@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 
-namespace Zenmevel.Universal
-{
     public class ZenmevelTextbox : AbstractZenmevelControl
     {
         #region Creation
@@ -286,4 +284,3 @@ namespace Zenmevel.Universal
             }
         }
     }
-}

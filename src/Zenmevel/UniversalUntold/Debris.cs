@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-namespace Zenmevel.UniversalUntold
-{
     /// <summary>
     /// A drifting object inside the current combat: plain debris, space junk or an escape pod. The
     /// constructor is private, so instances only come from Create or DeserializeFrom.
@@ -158,7 +156,7 @@ namespace Zenmevel.UniversalUntold
             nature.RemainingFadeInTime = InputBuffer.ReadFloat();
 
             // Saves older than EarlyDebrisStuff lack this field, and the -1 default stays.
-            if (DeserializingWorldVersion >= WorldSerializationVersion.EarlyDebrisStuff)
+            if (DeserializingWorldVersion >= WorldSerializationVersion._100_EscapePodsDisappearing)
                 nature.TurnsRemainingBeforeDisappear = InputBuffer.ReadInt32();
 
             return nature;
@@ -512,29 +510,6 @@ namespace Zenmevel.UniversalUntold
     }
 
     /// <summary>
-    /// Array sized by the enum value passed as Length. Keys at or above that value throw on access.
-    /// </summary>
-    public class ZenmevelEnumIndexedArray_SpaceJunkSize<T>
-    {
-        public ZenmevelEnumIndexedArray_SpaceJunkSize(SpaceJunkSize Length)
-        {
-            internalArray = new T[(int)Length];
-        }
-        private readonly T[] internalArray = null;
-        public T this[SpaceJunkSize key]
-        {
-            get
-            {
-                return this.internalArray[(int)key];
-            }
-            set
-            {
-                this.internalArray[(int)key] = value;
-            }
-        }
-    }
-
-    /// <summary>
     /// Per-severity junk spawn settings. Intervals are written as milliseconds and divided down to
     /// seconds at the end of the constructor. For example, severity 5 spawns every 1.0 to 2.0
     /// seconds.
@@ -730,4 +705,3 @@ namespace Zenmevel.UniversalUntold
             }
         }
     }
-}

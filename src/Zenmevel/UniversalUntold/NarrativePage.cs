@@ -3,8 +3,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using UnityEngine;
 
-namespace Zenmevel.UniversalUntold
-{
     /// <summary>
     /// One story page: an optional backdrop, an optional top image, and text revealed a character
     /// at a time over a styled box.
@@ -116,7 +114,7 @@ namespace Zenmevel.UniversalUntold
             NarrativePage nature = new NarrativePage();
             nature.BackgroundImageName = InputBuffer.ReadString();
             // Older saves have no top image name, so it stays empty.
-            if (DeserializingWorldVersion >= WorldSerializationVersion.NarrativePagesSupportTopCenterImages)
+            if (DeserializingWorldVersion >= WorldSerializationVersion._76_TopCenterImageName)
                 nature.TopCenterImageName = InputBuffer.ReadString();
             nature.Text = InputBuffer.ReadString();
             nature.TextAreaWithXYFromBottomLeft.X = InputBuffer.ReadInt32();
@@ -129,7 +127,7 @@ namespace Zenmevel.UniversalUntold
             nature.Music = MusicTypeData.Lookup[InputBuffer.ReadInt32()];
             nature.OptOutString = InputBuffer.ReadString();
             // Older saves have no group, so the page stays in None.
-            if (DeserializingWorldVersion >= WorldSerializationVersion.ArenaScript_v3_FirstGroup)
+            if (DeserializingWorldVersion >= WorldSerializationVersion._75_NarrativePageGroups)
                 nature.Group = (NarrativePageGroup)InputBuffer.ReadInt32();
 
             nature.SetBackgroundImage(); //preload it
@@ -257,4 +255,3 @@ namespace Zenmevel.UniversalUntold
         }
         #endregion
     }
-}

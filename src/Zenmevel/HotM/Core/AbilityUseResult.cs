@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Zenmevel.Universal;
 
-namespace Zenmevel.HotM.Core {
   /// <summary>
   /// Outcome of one ability use, filled by the process that runs the ability or rebuilt from its
   /// serialized form elsewhere; reads and writes are only allowed inside ability processing when
@@ -179,4 +177,3 @@ namespace Zenmevel.HotM.Core {
     public void CleanupAfterUse() {
     }
   } //AbilityUseResult
-} //ns

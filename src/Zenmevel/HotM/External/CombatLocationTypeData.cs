@@ -1,8 +1,5 @@
 using System;
-using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
 
-namespace Zenmevel.HotM.External {
   public class CombatLocationTypeData {
     /// <summary>
     /// Indexed by (int)CombatLocationType, so every value from None up to but not including Length
@@ -149,4 +146,3 @@ namespace Zenmevel.HotM.External {
       }
     }
   }//CombatLocationTypeData
-}//ns

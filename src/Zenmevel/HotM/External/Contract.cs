@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Zenmevel.Universal;
-using Zenmevel.HotM.ExternalVis;
-using Zenmevel.HotM.Core;
 
-namespace Zenmevel.HotM.External {
 	public partial class Contract {
 		#region Andor-Style Foreign Aid
 		private void DoAttitudeForAndorStyleForeignAid( RaceType TargetRace, float Multiplier, bool DoForPredictionOnly ) {
@@ -145,7 +141,7 @@ namespace Zenmevel.HotM.External {
 			if ( !DoPredictionOnly && clientToRelated > 0f )
 				DispatchAttitudeShiftFromClientToRelated += clientToRelated;
 			if ( DoPredictionOnly )
-				AddConsequence( ConsequenceType.SwungSomeonesAttitudeTowardSomeone, DoPredictionOnly, ( clientToRelated > 0 ? "+" : "" ) + clientToRelated.ToString( "#,##0.##" ), this.ParentNode.Owner.ColorHex + this.ParentNode.Owner.Name, this.RelatedFirstRace.GetData().ColorHex + this.RelatedFirstRace.GetData().NamePlural );
+				AddConsequence( ConsequenceType.AttitudeChangePerMonth, DoPredictionOnly, ( clientToRelated > 0 ? "+" : "" ) + clientToRelated.ToString( "#,##0.##" ), this.ParentNode.Owner.ColorHex + this.ParentNode.Owner.Name, this.RelatedFirstRace.GetData().ColorHex + this.RelatedFirstRace.GetData().NamePlural );
 			// The same variable is reused for the reverse direction, from the related race toward
 			// the owner. The first value has already been recorded or reported above, so
 			// overwriting it here is harmless.
@@ -153,7 +149,7 @@ namespace Zenmevel.HotM.External {
 			if ( !DoPredictionOnly && clientToRelated > 0f ) 
 				DispatchAttitudeShiftFromRelatedToClient += clientToRelated;
 			if ( DoPredictionOnly )
-				AddConsequence( ConsequenceType.SwungSomeonesAttitudeTowardSomeone, DoPredictionOnly, ( clientToRelated > 0 ? "+" : "" ) + clientToRelated.ToString( "#,##0.##" ), this.RelatedFirstRace.GetData().ColorHex + this.RelatedFirstRace.GetData().Name, this.ParentNode.Owner.ColorHex + this.ParentNode.Owner.NamePlural );
+				AddConsequence( ConsequenceType.AttitudeChangePerMonth, DoPredictionOnly, ( clientToRelated > 0 ? "+" : "" ) + clientToRelated.ToString( "#,##0.##" ), this.RelatedFirstRace.GetData().ColorHex + this.RelatedFirstRace.GetData().Name, this.ParentNode.Owner.ColorHex + this.ParentNode.Owner.NamePlural );
 		}
 
 		private float Helper_RelationsDispatch_SingleSide( bool DoPredictionOnly, float relationsShiftAmount, RaceType firstRace, RaceType secondRace ) {
@@ -411,7 +407,7 @@ namespace Zenmevel.HotM.External {
 					 TypeData.RequiresRace[0] == RaceType.Acutian ) { //industry, acutian only
 					Buffer.Add( "\n" ).Add( Language.Current.GetValue( "ContractIndustryHeader" ) );
 					bool isFirst = true;
-					for ( AcutianIndustryType industry = AcutianIndustryType.Transportation; industry < AcutianIndustryType.COUNT; industry++ ) {
+					for ( AcutianIndustryType industry = AcutianIndustryType.Transportation; industry < AcutianIndustryType.Length; industry++ ) {
 						if ( TypeData.AcutianBaseCreditCosts[industry] <= 0 )
 							continue;
 						if ( isFirst )
@@ -665,4 +661,3 @@ namespace Zenmevel.HotM.External {
 		}
 		#endregion
 	}
-}

@@ -1,9 +1,6 @@
 using System;
-using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
 using UnityEngine;
 
-namespace Zenmevel.HotM.External {
   /// <summary>
   /// So... here's the deal. GameImage and IGameImage exist in core, and thus know about the base
   /// types of Game and such. This class, on the other hand, exists in external, and thus can do
@@ -313,4 +310,3 @@ namespace Zenmevel.HotM.External {
       }
     }
   }//OtherAnimator class
-}//ns

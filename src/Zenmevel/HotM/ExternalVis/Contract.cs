@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Zenmevel.Universal;
-namespace Zenmevel.HotM.ExternalVis
-{
     public partial class Contract
     {
         /// <summary>
@@ -548,4 +545,3 @@ namespace Zenmevel.HotM.ExternalVis
                 false);
         }
     }
-}

@@ -1,7 +1,5 @@
 using System;
-using Zenmevel.Universal;
 
-namespace Zenmevel.HotM.ExternalVis {
   public partial class ContractTypeData {
     /// <summary>
     /// Builds at most one contract of this data's kind on the given node and appends it to
@@ -807,4 +805,3 @@ namespace Zenmevel.HotM.ExternalVis {
       }
     }
   }
-}

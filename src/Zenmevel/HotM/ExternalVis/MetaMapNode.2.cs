@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using Zenmevel.Universal;
-using Zenmevel.HotM.Core;
-using Zenmevel.HotM.External;
 
-namespace Zenmevel.HotM.ExternalVis {
 public partial class MetaMapNode {
     /// <summary>
     /// In prediction mode, consequences and influence shifts are only previewed, and the regent,
@@ -13,7 +9,7 @@ public partial class MetaMapNode {
     /// </summary>
     public void DoBoarineRegentDeathLogic(bool WasAssassination, bool DoPredictionOnly) {
         if ( this.BoarineRegent != null ) {
-            this.Contract.AddConsequence(ConsequenceType.AlienDied, DoPredictionOnly, this.BoarineRegent.Name); 
+            Contract.AddConsequence(ConsequenceType.AlienDied, DoPredictionOnly, this.BoarineRegent.Name); 
             if ( WasAssassination ) {
                 this.Owner.State.ShiftInfluence(InfluenceFactorType.KillingOurRegents, 100, DoPredictionOnly);
                 World.Instance.DoScaryMurdererAndImpressiveMurdererLogic(RaceType.Boarine, DoPredictionOnly);
@@ -85,7 +81,7 @@ public partial class MetaMapNode {
         // Negative attitudes are summed as positive magnitudes, so totalNegativeAttidue is never
         // below zero and only raises the Warlike weight.
         World.Instance.DoForRacesMeeting(null, delegate(RaceState OtherRace) {
-            float attitude = this.Owner.State.GetAttitudeTowards(OtherRace, true, false);
+            float attitude = this.Owner.State.GetAttitude(OtherRace.TypeData.Type);
             if ( attitude < 0 ) totalNegativeAttidue -= attitude;
             else                totalPositiveAttitude += attitude;
         });
@@ -102,7 +98,7 @@ public partial class MetaMapNode {
         // Each mood gets an integer weight, and only moods with a positive weight go into the
         // random pick. If every weight is zero or less, the pick is skipped and the queen keeps
         // her old mood.
-        for ( ThoraxianHiveQueenMood Mood = ThoraxianHiveQueenMood.Warlike; Mood < ThoraxianHiveQueenMood.FLAG_Max; Mood++ ) {
+        for ( ThoraxianHiveQueenMood Mood = ThoraxianHiveQueenMood.Warlike; Mood < ThoraxianHiveQueenMood.Length; Mood++ ) {
             int amount = 0;
             switch ( Mood ) {
                 case ThoraxianHiveQueenMood.Warlike:
@@ -129,7 +125,7 @@ public partial class MetaMapNode {
                     // so the count keeps growing across swings. Moving Defensive ahead of Warlike
                     // or Cooperative in the enum would change which count those moods see.
                     this.Owner.State.DoForPlanets(delegate (MetaMapNode Node) {
-                        if ( Node.GetHasActiveQueenAssassinationAttempt() )
+                        if ( Node.GetHasContractOfType( ContractType.AssassinateHiveQueen ) )
                             HiveQueenLocalAssassinations++;
                     });
                     amount += HiveQueenLocalAssassinations + 1;
@@ -171,14 +167,14 @@ public partial class MetaMapNode {
         // doubles the cost, 15..47 (33%) halves it, and the rest (52%) leaves it unchanged. Any
         // other mood resets every multiplier to 1.
         if ( this.HiveQueenMood == ThoraxianHiveQueenMood.Brooding ) {
-            for ( ContractType Type = ContractType.SurpriseAttackFleet; Type < ContractType.FLAG_Max; Type++ ) {
+            for ( ContractType Type = ContractType.SurpriseAttackFleet; Type < ContractType.Length; Type++ ) {
                 int ChanceOfAdditionalCost = Configuration.PermanentRandom.Next(0,100);
                 if ( ChanceOfAdditionalCost < 15 )      this.HiveQueenDealCostMultipliers[Type] = 2;
                 else if ( ChanceOfAdditionalCost < 48 ) this.HiveQueenDealCostMultipliers[Type] = 0.5f;
                 else                                    this.HiveQueenDealCostMultipliers[Type] = 1;
             }
         } else {
-            for ( ContractType Type = ContractType.SurpriseAttackFleet; Type < ContractType.FLAG_Max; Type++ ) {
+            for ( ContractType Type = ContractType.SurpriseAttackFleet; Type < ContractType.Length; Type++ ) {
                 this.HiveQueenDealCostMultipliers[Type] = 1;
             }
         }
@@ -191,18 +187,18 @@ public partial class MetaMapNode {
     /// </summary>
     public void ReevaluateBudget(int Month) {
         RaceState raceData = this.Owner.State;
-        for ( PlanetaryBudgetCategory Category = PlanetaryBudgetCategory.ArmadaImprovement; Category < PlanetaryBudgetCategory.FLAG_Max; Category++ ) {
+        for ( PlanetaryBudgetCategory Category = PlanetaryBudgetCategory.ArmadaImprovement; Category < PlanetaryBudgetCategory.Length; Category++ ) {
             this.BudgetPriorities[Category] = this.HelperGetBudgetPriority(Category, raceData);
         }
         int denominator = 0;
-        for ( PlanetaryBudgetCategory Category = PlanetaryBudgetCategory.ArmadaImprovement; Category < PlanetaryBudgetCategory.FLAG_Max; Category++ ) {
+        for ( PlanetaryBudgetCategory Category = PlanetaryBudgetCategory.ArmadaImprovement; Category < PlanetaryBudgetCategory.Length; Category++ ) {
             denominator += this.HelperGetBudgetPriorityValue(BudgetPriorities[Category]);
             // Percentages are zeroed during summing, so if every category is None (total 0) they
             // all stay 0 and there is no division by zero.
             this.BudgetPercentages[Category] = 0;
         }
         if ( denominator > 0 ) {
-            for ( PlanetaryBudgetCategory Category = PlanetaryBudgetCategory.ArmadaImprovement; Category < PlanetaryBudgetCategory.FLAG_Max; Category++ ) {
+            for ( PlanetaryBudgetCategory Category = PlanetaryBudgetCategory.ArmadaImprovement; Category < PlanetaryBudgetCategory.Length; Category++ ) {
                 this.BudgetPercentages[Category] = (float)this.HelperGetBudgetPriorityValue(BudgetPriorities[Category]) / (float)denominator;
             }
         }
@@ -338,7 +334,7 @@ public partial class MetaMapNode {
                 }
                 bool foundAny = false;
                 BuildingPriority highestPriority = BuildingPriority.None;
-                for ( NodeBuildingType Type = NodeBuildingType.SolarShield; Type < NodeBuildingType.FLAG_Max; Type++ ) {
+                for ( NodeBuildingType Type = NodeBuildingType.SolarShield; Type < NodeBuildingType.Length; Type++ ) {
                     if ( !Type.GetData().GetIsValidFor(this, true, false) ) continue;
                     foundAny = true;
                     // This relies on BuildingPriority being ordered, so that a larger enum value
@@ -360,7 +356,7 @@ public partial class MetaMapNode {
 
     public int GetAcutianIndustryValue(AcutianIndustryType Type) {
         int acc = 0;
-        for ( NodeBuildingType Building = NodeBuildingType.SolarShield; Building < NodeBuildingType.FLAG_Max; Building++ ) {
+        for ( NodeBuildingType Building = NodeBuildingType.SolarShield; Building < NodeBuildingType.Length; Building++ ) {
             if ( Building.GetData().RelatedAcutianIndustry != Type ) continue;
             acc += Building.GetData().AcutianIndustryBenefit * this.Buildings[Building];
         }
@@ -370,7 +366,7 @@ public partial class MetaMapNode {
 
     public void DoAcutianTakeoverLogic() {
         tempStatic_DoAcutianTakeoverLogic_Industries.Clear();
-        for ( AcutianIndustryType Industry = AcutianIndustryType.Transportation; Industry < AcutianIndustryType.FLAG_Max; Industry++ ) {
+        for ( AcutianIndustryType Industry = AcutianIndustryType.Transportation; Industry < AcutianIndustryType.Length; Industry++ ) {
             tempStatic_DoAcutianTakeoverLogic_Industries.AddItem(Industry, 1);
         }
         // Three different industries are drawn without replacement, and each gets one random
@@ -380,7 +376,7 @@ public partial class MetaMapNode {
         for ( int i = 0; i < 3; i++ ) {
             AcutianIndustryType Industry = tempStatic_DoAcutianTakeoverLogic_Industries.PickRandomItemAndDoNotReplace(Configuration.PermanentRandom);
             tempStatic_DoAcutianTakeoverLogic_Buildings.Clear();
-            for ( NodeBuildingType Building = NodeBuildingType.SolarShield; Building < NodeBuildingType.FLAG_Max; Building++ ) {
+            for ( NodeBuildingType Building = NodeBuildingType.SolarShield; Building < NodeBuildingType.Length; Building++ ) {
                 if ( Building.GetData().RelatedAcutianIndustry != Industry ) continue;
                 tempStatic_DoAcutianTakeoverLogic_Buildings.AddItem(Building, 1);
             }
@@ -390,7 +386,7 @@ public partial class MetaMapNode {
 
     public void DoAcutianIndustryQuorum() {
         tempStatic_DoAcutianIndustryQuorum.Clear();
-        for ( AcutianIndustryType Industry = AcutianIndustryType.Transportation; Industry < AcutianIndustryType.FLAG_Max; Industry++ ) {
+        for ( AcutianIndustryType Industry = AcutianIndustryType.Transportation; Industry < AcutianIndustryType.Length; Industry++ ) {
             tempStatic_DoAcutianIndustryQuorum.Add(Industry);
         }
         // The industries are sorted by industry value, highest first, so indexes 0..2 are the top
@@ -443,8 +439,8 @@ public partial class MetaMapNode {
         for ( int i = 0; i < this.AcutianCEOs.Count; i++ ) if ( this.AcutianCEOs[i].AcutianCEOIndustry == Type ) return true;
         return false;
     }
-    public void DoBurlustWarlordDeathLogic(Alien Warlord, bool WasAssassination, bool WasDuel, bool WasFromInternalWar, bool DoPredictionOnly) {
-        this.Contract.AddConsequence(ConsequenceType.AlienDied, DoPredictionOnly, Warlord.Name);
+    public void DoBurlustWarlordDeathLogic(Alien Warlord, bool WasAssassination, bool WasDuel, bool WasFromInternalWar, bool DoPredictionOnly = false) {
+        Contract.AddConsequence(ConsequenceType.AlienDied, DoPredictionOnly, Warlord.Name);
         // The death is recorded even if the warlord is not on this board, but succession and
         // influence only apply to warlords on it.
         if ( this.BurlustWarlords.Contains(Warlord) ) {
@@ -603,7 +599,7 @@ public partial class MetaMapNode {
 
     public void RecordHistoricalData() {
         if ( this.PlanetTypeData == null || this.PlanetTypeData.Type == PlanetType.None ) return; //only records RCI data for planets
-        for ( RCIBarType Type = RCIBarType.Economic; Type < RCIBarType.FLAG_Max; Type++ ) {
+        for ( RCIBarType Type = RCIBarType.Economic; Type < RCIBarType.Length; Type++ ) {
             if ( this.TypeData.IsDestroyedPlanet ) this.HistoricalRCIData[Type].Add(HistoricalDataPoint.Create(-100));
             else this.HistoricalRCIData[Type].Add(HistoricalDataPoint.Create(UnityEngine.Mathf.RoundToInt(this.GetRCIImpact(Type, RCIImpact.DisplayOnly_LiteralValue))));
             while ( this.HistoricalRCIData[Type].Count > 3000 ) this.HistoricalRCIData[Type].RemoveAt(0);
@@ -634,5 +630,4 @@ public partial class MetaMapNode {
             NodeDisplayWidth = this.GetEffectiveRadius();
         Helper_DrawDebugCollisionCircle(R, NodeDisplayWidth, ColorMath.LightBlue);
     }
-}
 }

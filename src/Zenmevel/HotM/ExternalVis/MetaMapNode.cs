@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Zenmevel.Universal;
-using Zenmevel.Universal.Maffs.Vector;
 
-namespace Zenmevel.HotM.ExternalVis
-{
     public partial class MetaMapNode
     {
         /// <summary>
@@ -17,7 +13,7 @@ namespace Zenmevel.HotM.ExternalVis
             Game.Instance.SolarMapTooltipTextForStandardAnchoring = "[#ffcd21]" + this.GetEffectiveName() + "\n[#ffffff]";
             // The countdown to spacefaring is shown only for non-spacefaring owners. It is skipped
             // for the black market and for player-held nodes, including outsourced ones.
-            if (!this.Owner.State.IsSpacefaring && this.TypeData.Type != MetaMapNodeType.BlackMarket && !this.GetIsPlayerOwned(whenOutsourced: true))
+            if (!this.Owner.State.IsSpacefaring && this.TypeData.Type != MetaMapNodeType.BlackMarket && !this.GetIsPlayerOwned(CanIncludeSecondaryFactors: true))
             {
                 Game game = Game.Instance;
                 game.SolarMapTooltipTextForStandardAnchoring += string.Format(Language.Current.GetValue("MapData_NotYetSpacefaring"), (object)Configuration.ToHoursAndMinutesString(this.Owner.State.GetSecondsRemainingUntilSpacefaringDisplayOnly())) + "\n";
@@ -31,7 +27,7 @@ namespace Zenmevel.HotM.ExternalVis
                     else
                         Game.Instance.SolarMapTooltipTextForStandardAnchoring += this.TypeData.Description;
                 }
-                else if (this.GetIsPlayerOwned(whenOutsourced: true) && World.Instance.GameMode != GameModeType.Betrayal_EXP1)
+                else if (this.GetIsPlayerOwned(CanIncludeSecondaryFactors: true) && World.Instance.GameMode != GameModeType.Betrayal_EXP1)
                 {
                     Game game = Game.Instance;
                     game.SolarMapTooltipTextForStandardAnchoring += Language.Current.GetValue("PlayerOwnedOutpost") + "\n" + this.TypeData.Description;
@@ -49,7 +45,7 @@ namespace Zenmevel.HotM.ExternalVis
             // The owner, alliance and influence line is omitted for player-held and black-market
             // nodes, and for owners without an icon. Influence is also hidden for a race
             // controlled through betrayal.
-            if (this.Owner.Icon != null && !this.GetIsPlayerOwned(whenOutsourced: true) && this.TypeData.Type != MetaMapNodeType.BlackMarket)
+            if (this.Owner.Icon != null && !this.GetIsPlayerOwned(CanIncludeSecondaryFactors: true) && this.TypeData.Type != MetaMapNodeType.BlackMarket)
             {
                 Game game = Game.Instance;
                 game.SolarMapTooltipTextForStandardAnchoring = game.SolarMapTooltipTextForStandardAnchoring + "\n" + this.Owner.ColorHex + this.Owner.NamePlural + "[#ffffff]: ";
@@ -105,7 +101,7 @@ namespace Zenmevel.HotM.ExternalVis
                 // The security line without the outsourced flag covers nodes the player holds
                 // directly. Outsourced player nodes fall into the else branch: they show the same
                 // security count and also the armada defense and attack summary.
-                if (this.GetIsPlayerOwned(whenOutsourced: false))
+                if (this.GetIsPlayerOwned(CanIncludeSecondaryFactors: false))
                 {
                     if (World.Instance.PlayerContractedSecurity > 0)
                     {
@@ -115,10 +111,10 @@ namespace Zenmevel.HotM.ExternalVis
                 }
                 else
                 {
-                    if (this.GetIsPlayerOwned(whenOutsourced: true))
+                    if (this.GetIsPlayerOwned(CanIncludeSecondaryFactors: true))
                     {
-                        Game game = Game.Instance;
-                        game.SolarMapTooltipTextForStandardAnchoring += "\n\n" + string.Format(Language.Current.GetValue("PlayerOutpostProtectedBy"), (object)World.Instance.PlayerContractedSecurity);
+                        Game game2 = Game.Instance;
+                        game2.SolarMapTooltipTextForStandardAnchoring += "\n\n" + string.Format(Language.Current.GetValue("PlayerOutpostProtectedBy"), (object)World.Instance.PlayerContractedSecurity);
                     }
                     int val1 = 0;
                     if (this.DefenseArmadas.Count > 0)
@@ -208,7 +204,7 @@ namespace Zenmevel.HotM.ExternalVis
                 flag = false;
             else if (this.TypeData.IsMajorDockableNode)
                 flag = true;
-            else if (this.GetIsPlayerOwned(whenOutsourced: true))
+            else if (this.GetIsPlayerOwned(CanIncludeSecondaryFactors: true))
                 flag = true;
             else
                 flag = this.CurrentlyUnderAttackBy_ArmadaCount > 0;
@@ -246,7 +242,7 @@ namespace Zenmevel.HotM.ExternalVis
                     // count times the per-guard multiplier is the power; for example, 5 guards at
                     // 2.0 give 10. Other nodes count their own armadas plus allied ones, and add
                     // each of their own armadas' autoresolve strength to the allies' power.
-                    if (this.GetIsPlayerOwned(whenOutsourced: true) && World.Instance.GameMode != GameModeType.Betrayal_EXP1)
+                    if (this.GetIsPlayerOwned(CanIncludeSecondaryFactors: true) && World.Instance.GameMode != GameModeType.Betrayal_EXP1)
                     {
                         defenderCount = World.Instance.PlayerContractedSecurity;
                         defenderPower = defenderCount * World.Instance.GetPlayerSecurityGoonPowerMultiplier();
@@ -284,7 +280,7 @@ namespace Zenmevel.HotM.ExternalVis
                     // that are not player-held, or for any major node in betrayal mode. That
                     // attacker row is drawn only when there is armada or ground pressure. All
                     // other nodes always get an attacker row, even with zero attackers.
-                    if (this.TypeData.IsMajorDockableNode && (!this.GetIsPlayerOwned(whenOutsourced: true) || World.Instance.GameMode == GameModeType.Betrayal_EXP1))
+                    if (this.TypeData.IsMajorDockableNode && (!this.GetIsPlayerOwned(CanIncludeSecondaryFactors: true) || World.Instance.GameMode == GameModeType.Betrayal_EXP1))
                     {
                         string numberFormattedBillionsTrillions = Configuration.GetNumberFormattedBillionsTrillions(this.GetEffectiveLocalGroundPower(true), true);
                         planetFiguresList1.Add(MetaMapNode.PlanetFigures.Create(Game.imgSoldiers, numberFormattedBillionsTrillions, BitmapFontType.UnispaceGlowOrange, 1, (ZenmevelControlMouseoverDelegate)(() => this.Helper_DefenderTooltip(Language.Current.GetValue("MapData_SoldierPowerDefense")))));
@@ -347,32 +343,22 @@ namespace Zenmevel.HotM.ExternalVis
         }
 
         /// <summary>
-        /// Replaces the whole tooltip text with an attacker breakdown. It sums the effective power
-        /// of every armada attacking any node that shares this node's original owner. The sums are
-        /// grouped by the armada owner's race and by the node type the armada came from. After each
-        /// line it adds the most recent day's combat record for that race and node type.
+        /// Replaces the whole tooltip text with an attacker breakdown. It sums the autoresolve
+        /// strength of every fleet attacking this node. The sums are grouped by the fleet owner's
+        /// race and by the fleet's node type. After each line it adds the most recent day's combat
+        /// record for that race and node type.
         /// </summary>
         private void Helper_AttackerTooltip(string Prefix)
         {
             ZenmevelCharacterBuffer buffer = new ZenmevelCharacterBuffer();
             buffer.Add(Prefix);
             ZenmevelEnumIndexedArray_RaceType<ZenmevelEnumIndexedArray_MetaMapNodeType<float>> dataArray = new ZenmevelEnumIndexedArray_RaceType<ZenmevelEnumIndexedArray_MetaMapNodeType<float>>(RaceType.Length);
-            // Only nodes with at least one attacking armada are visited. Per-race arrays are
-            // created lazily, so a null entry in the loop below means that race has no attackers.
+            // Every fleet attacking this node adds its strength under its owner race and node type.
+            // Per-race arrays are created lazily, so a null entry in the loop below means that race
+            // has no attackers.
             World.Instance.DoForNodesMeeting(null, (MetaMapNode.ProcessorDelegate)(node =>
             {
-                if (node.OriginalOwner != this.OriginalOwner || node.CurrentlyUnderAttackBy_ArmadaCount <= 0)
-                    return;
-                foreach (Armada armadasAttackingMe in node.ListArmadasAttackingMe())
-                {
-                    ZenmevelEnumIndexedArray_MetaMapNodeType<float> zenmevelEnumIndexedArrayMetaMapNodeType = dataArray[armadasAttackingMe.DesignType.Owner.Type];
-                    if (zenmevelEnumIndexedArrayMetaMapNodeType == null)
-                    {
-                        zenmevelEnumIndexedArrayMetaMapNodeType = new ZenmevelEnumIndexedArray_MetaMapNodeType<float>(MetaMapNodeType.Length);
-                        dataArray[armadasAttackingMe.DesignType.Owner.Type] = zenmevelEnumIndexedArrayMetaMapNodeType;
-                    }
-                    zenmevelEnumIndexedArrayMetaMapNodeType[armadasAttackingMe.OriginalMetaMapNodeType] += (float)armadasAttackingMe.GetEffectivePowerLevel();
-                }
+                node.DoUpdateUnderAttackCount_InLoopLogic(dataArray, null, this);
             }));
             for (RaceType type = RaceType.Acutian; type < RaceType.Length; ++type)
             {
@@ -430,9 +416,9 @@ namespace Zenmevel.HotM.ExternalVis
 
         /// <summary>
         /// Replaces the whole tooltip text with a defender breakdown. The first line is always this
-        /// node's own planetary defense strength. It is followed by the effective power of armadas
-        /// at every node sharing this node's original owner, grouped by owner race and origin node
-        /// type. Groups with zero power are skipped.
+        /// node's own planetary defense strength. It is followed by the autoresolve strength of the
+        /// allied fleets docked here to defend it, grouped by owner race and fleet node type. Groups
+        /// with zero power are skipped.
         /// </summary>
         private void Helper_DefenderTooltip(string Prefix)
         {
@@ -441,18 +427,7 @@ namespace Zenmevel.HotM.ExternalVis
             ZenmevelEnumIndexedArray_RaceType<ZenmevelEnumIndexedArray_MetaMapNodeType<float>> dataArray = new ZenmevelEnumIndexedArray_RaceType<ZenmevelEnumIndexedArray_MetaMapNodeType<float>>(RaceType.Length);
             World.Instance.DoForNodesMeeting(null, (MetaMapNode.ProcessorDelegate)(node =>
             {
-                if (node.OriginalOwner != this.OriginalOwner)
-                    return;
-                foreach (Armada thoseROArmadas in node.ListThoseROArmadasHere())
-                {
-                    ZenmevelEnumIndexedArray_MetaMapNodeType<float> zenmevelEnumIndexedArrayMetaMapNodeType = dataArray[thoseROArmadas.DesignType.Owner.Type];
-                    if (zenmevelEnumIndexedArrayMetaMapNodeType == null)
-                    {
-                        zenmevelEnumIndexedArrayMetaMapNodeType = new ZenmevelEnumIndexedArray_MetaMapNodeType<float>(MetaMapNodeType.Length);
-                        dataArray[thoseROArmadas.DesignType.Owner.Type] = zenmevelEnumIndexedArrayMetaMapNodeType;
-                    }
-                    zenmevelEnumIndexedArrayMetaMapNodeType[thoseROArmadas.OriginalMetaMapNodeType] += (float)thoseROArmadas.GetEffectivePowerLevel();
-                }
+                node.DoUpdateUnderAttackCount_InLoopLogic(null, dataArray, this);
             }));
             zenmevelCharacterBuffer.Add("\n").Add(string.Format(Language.Current.GetValue("DefenderTooltip_Line"), (object)(this.Owner.ColorHex + this.Owner.Name), (object)Language.Current.GetValue("PlanetaryDefenseForces"), (object)this.GetTotalStrengthForAutoresolve().ToString("#,##0")));
             for (RaceType type = RaceType.Acutian; type < RaceType.Length; ++type)
@@ -525,7 +500,7 @@ namespace Zenmevel.HotM.ExternalVis
 
         private MetaMapNode.PlanetFigures CreateLocalDrasticActionFigure()
         {
-            if (!this.TypeData.IsMajorDockableNode || this.GetIsPlayerOwned(whenOutsourced: true))
+            if (!this.TypeData.IsMajorDockableNode || this.GetIsPlayerOwned(CanIncludeSecondaryFactors: true))
                 return MetaMapNode.PlanetFigures.Create((GameImage)null, "", BitmapFontType.UnispaceGlow, 0, "");
             RaceAction actionInEffectOrPending = this.Owner.State.GetCurrentDrasticAction();
             // A remaining-month value of 0 is shown as "???" on the figure itself, while the
@@ -536,7 +511,7 @@ namespace Zenmevel.HotM.ExternalVis
 
         private MetaMapNode.PlanetFigures CreateInfluenceFigure()
         {
-            if (!this.TypeData.IsMajorDockableNode || this.GetIsPlayerOwned(whenOutsourced: true))
+            if (!this.TypeData.IsMajorDockableNode || this.GetIsPlayerOwned(CanIncludeSecondaryFactors: true))
                 return MetaMapNode.PlanetFigures.Create((GameImage)null, "", BitmapFontType.UnispaceGlow, 0, "");
             float influence = this.Owner.State.Influence;
             // Influence is rounded to the nearest whole number. A negative value switches to the
@@ -564,7 +539,7 @@ namespace Zenmevel.HotM.ExternalVis
 
         private MetaMapNode.PlanetFigures CreateLocalAllianceFigure()
         {
-            if (!this.TypeData.IsMajorDockableNode || this.GetIsPlayerOwned(whenOutsourced: true) || this.Owner.State.CurrentAlliance == AllianceType.None)
+            if (!this.TypeData.IsMajorDockableNode || this.GetIsPlayerOwned(CanIncludeSecondaryFactors: true) || this.Owner.State.CurrentAlliance == AllianceType.None)
                 return MetaMapNode.PlanetFigures.Create((GameImage)null, "", BitmapFontType.UnispaceGlow, 0, "");
             AllianceTypeData allianceTypeData = this.Owner.State.CurrentAlliance.GetData();
             // The single-space label keeps the figure's text non-empty even though only the icon
@@ -572,4 +547,3 @@ namespace Zenmevel.HotM.ExternalVis
             return MetaMapNode.PlanetFigures.Create(allianceTypeData.Icon24, " ", BitmapFontType.UnispaceGlow, 1, "[#ffdb6f]" + allianceTypeData.Name + "[#ffffff]\n" + allianceTypeData.Description);
         }
     }
-}
