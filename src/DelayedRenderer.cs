@@ -476,8 +476,8 @@ public class DelayedRenderer
 		}
 	}
 	/// <summary>
-	/// Called once per pass. The immediate pass handles layers up to End_of_Instant_Drawings. The
-	/// queued pass stops the whole loop, rather than skipping, at the first layer below that mark.
+	/// Called once per pass. The immediate pass handles the layers above the divisor layer. The
+	/// queued pass stops the whole loop, rather than skipping, at the first layer above that mark.
 	/// </summary>
 	public static void RenderAll( bool UseDrawMeshNow )
 	{
@@ -526,12 +526,12 @@ public class DelayedRenderer
 			if ( UseDrawMeshNow )
 			{
 				// Skipping, rather than stopping, lets the loop reach the later immediate layers.
-				if ( Layer > DrawLayer.DivisorBelowWhichSprite9PartsAndVectorBatchesCannotBeUsed )
+				if ( Layer < DrawLayer.DivisorBelowWhichSprite9PartsAndVectorBatchesCannotBeUsed )
 					continue;
 			}
 			else
 			{
-				if ( Layer < DrawLayer.DivisorBelowWhichSprite9PartsAndVectorBatchesCannotBeUsed )
+				if ( Layer > DrawLayer.DivisorBelowWhichSprite9PartsAndVectorBatchesCannotBeUsed )
 					return; //ends when we finish itme stuff
 			}
 

@@ -7,10 +7,9 @@ using UnityEngine;
 public class InfluenceFactorTypeData
 {
     /// <summary>
-    /// Indexed by the InfluenceFactorType value, so the enum's Length must stay at or below 127 or
-    /// Initialize will write past the end of the array.
+    /// Indexed by the InfluenceFactorType value.
     /// </summary>
-    public static InfluenceFactorTypeData[] Lookup = new InfluenceFactorTypeData[127];
+    public static InfluenceFactorTypeData[] Lookup = new InfluenceFactorTypeData[(int)InfluenceFactorType.Length];
     /// <summary>
     /// Guards Initialize so a second call keeps the entries that are already built and does not
     /// load text again.
@@ -524,6 +523,15 @@ public class InfluenceFactorTypeData
                 IsNegative = true;
                 break;
             case InfluenceFactorType.AngerAtHavingMultiplePlanets:
+                IsNegative = true;
+                break;
+            case InfluenceFactorType.ActingLikeGoodGuys:
+                IsNegative = false;
+                break;
+            case InfluenceFactorType.PeaceNotViolated:
+                IsNegative = false;
+                break;
+            case InfluenceFactorType.AtrocityLevel_Minor:
                 IsNegative = true;
                 break;
 

@@ -818,7 +818,7 @@ public partial class World
 
     public void ReadNameParts( List<string> list, string filename )
     {
-        string fullFilePath = Configuration.GetLocalApplicationDataFolder() + filename;
+        string fullFilePath = Configuration.CurrentDirectory + filename;
         if ( File.Exists( fullFilePath ) )
         {
             //Read from the file

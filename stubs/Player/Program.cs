@@ -23,6 +23,8 @@ public static class Program
     private static readonly List<Event> eventsNextFrame = new List<Event>();
     private static readonly Dictionary<string, FileStream> errorFiles = new Dictionary<string, FileStream>();
     private static string errorFolder = null;
+    private const string EntrySeparator = "-----------";
+    private static int developerNotes = 0;
     private static Vector2 mouse = new Vector2(0, 0);
 
     public static int Main(string[] args)
@@ -38,7 +40,19 @@ public static class Program
         audio.AddComponent<AudioSource>();
         GameObject camera = new GameObject("Main Camera");
         camera.AddComponent<Camera>();
-        behaviours = new MonoBehaviour[] { camera.AddComponent<Game>(), camera.AddComponent<MainCameraLogic>() };
+        Game game = camera.AddComponent<Game>();
+        MainCameraLogic logic = camera.AddComponent<MainCameraLogic>();
+        // The skin and text styles the scene sets on the component.
+        logic.CurrentSkin = new GUISkin();
+        logic.StyleLightNormal = new GUIStyle();
+        logic.StyleLightNormalNowrap = new GUIStyle();
+        logic.StyleLightSmall = new GUIStyle();
+        logic.StyleBlackSemiSmall = new GUIStyle();
+        logic.StyleBlackSmall = new GUIStyle();
+        logic.StyleBlackTiny = new GUIStyle();
+        logic.StyleBlackSemiTiny = new GUIStyle();
+        logic.StyleChatText = new GUIStyle();
+        behaviours = new MonoBehaviour[] { game, logic };
         CallAll("OnEnable");
         CallAll("Start");
         CallAll("OnApplicationFocus");
@@ -133,6 +147,8 @@ public static class Program
     {
         CallAll("OnApplicationQuit");
         WatchErrorFiles(true);
+        if (developerNotes > 0)
+            Console.WriteLine("Player: " + developerNotes + " notes for the developer (files not shipped, such as art) are in " + errorFolder + "MysteryErrors.txt");
     }
 
     private static void OnGUI(Event e)
@@ -234,10 +250,22 @@ public static class Program
                 if (!print)
                     stream.Seek(0, SeekOrigin.End);
             }
-            string added = new StreamReader(stream).ReadToEnd();
-            foreach (string line in added.Split('\n'))
-                if (line.Trim() != "")
-                    Console.WriteLine("ERROR [" + Path.GetFileName(file) + "] " + line.TrimEnd('\r'));
+            string[] lines = new StreamReader(stream).ReadToEnd().Replace("\r", "").Split('\n');
+            bool isNote = false;
+            for (int i = 0; i < lines.Length; i++)
+            {
+                if (lines[i] == EntrySeparator)
+                {
+                    // TellTheDeveloper entries are notes (mostly art and sound files, which are not
+                    // shipped), not errors: they are counted and reported at the end.
+                    isNote = i + 1 < lines.Length && lines[i + 1].EndsWith(" TellTheDeveloper");
+                    if (isNote)
+                        developerNotes++;
+                    continue;
+                }
+                if (!isNote && lines[i].Trim() != "")
+                    Console.WriteLine("ERROR [" + Path.GetFileName(file) + "] " + lines[i]);
+            }
         }
     }
 }

@@ -2,7 +2,7 @@
 // game's BitmapFontType and GameImage, so it builds into the game assembly). No font art ships, so each
 // font is a fixed-size glyph cell per BitmapFontType: every character is one cell wide, every line one cell
 // high, both scaled by the character size, which is what measuring and word-wrapping work from. The font
-// image is a blank atlas of 16 x 16 such cells made in code (one per character code), so texts can be
+// image is a blank 1024 x 1024 atlas (a standard image size) holding 16 x 16 such cells, made in code (one per character code), so texts can be
 // laid out and handed to the (stand-in) renderer.
 using System;
 using System.Collections.Generic;
@@ -28,7 +28,7 @@ public class SpriteFont
         this.PixelSize = PixelSize;
         this.GlyphWidth = GlyphWidth;
         this.LineHeight = LineHeight;
-        this.FontImage = new GameImage( new Texture2D( Mathf.CeilToInt( GlyphWidth ) * 16, Mathf.CeilToInt( LineHeight ) * 16, TextureFormat.ARGB32, false ) );
+        this.FontImage = new GameImage( new Texture2D( 1024, 1024, TextureFormat.ARGB32, false ) );
     }
 
     public static void Initialize()
