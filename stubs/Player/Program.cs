@@ -30,12 +30,25 @@ public static class Program
     public static int Main(string[] args)
     {
         TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+        Start();
+        string line;
+        while (!Application.QuitRequested && (line = input.ReadLine()) != null)
+            if (!RunCommand(line))
+                return 0;
+        Quit();
+        return 0;
+    }
+
+    /// <summary>
+    /// Builds the scene and calls the components' start-up methods, as the engine does on load.
+    /// </summary>
+    public static void Start()
+    {
         Screen.width = 1280;
         Screen.height = 720;
         SetMouse(640, 360);
         Application.RegisterLogCallback(new Application.LogCallback(LogFromEngine));
         WatchErrorFiles(false);
-
         GameObject audio = new GameObject("audio");
         audio.AddComponent<AudioSource>();
         GameObject camera = new GameObject("Main Camera");
@@ -57,68 +70,69 @@ public static class Program
         CallAll("Start");
         CallAll("OnApplicationFocus");
         WatchErrorFiles(true);
-
-        string line;
-        while (!Application.QuitRequested && (line = input.ReadLine()) != null)
-        {
-            line = line.Trim();
-            if (line == "" || line.StartsWith("#"))
-                continue;
-            string[] parts = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            try
-            {
-                switch (parts[0])
-                {
-                    case "frames":
-                        int count = int.Parse(parts[1]);
-                        for (int i = 0; i < count && !Application.QuitRequested; i++)
-                            RunFrame();
-                        break;
-                    case "key":
-                        KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true);
-                        Input.SetKey(key, true);
-                        keysToRelease.Add(key);
-                        pendingEvents.Add(KeyEvent(EventType.KeyDown, key, '\0'));
-                        eventsNextFrame.Add(KeyEvent(EventType.KeyUp, key, '\0'));
-                        break;
-                    case "mouse":
-                        SetMouse(float.Parse(parts[1]), float.Parse(parts[2]));
-                        break;
-                    case "click":
-                        SetMouse(float.Parse(parts[1]), float.Parse(parts[2]));
-                        bool right = parts.Length > 3 && parts[3] == "right";
-                        KeyCode mouseKey = right ? KeyCode.Mouse1 : KeyCode.Mouse0;
-                        Input.SetKey(mouseKey, true);
-                        keysToRelease.Add(mouseKey);
-                        pendingEvents.Add(MouseEvent(EventType.MouseDown, right ? 1 : 0));
-                        eventsNextFrame.Add(MouseEvent(EventType.MouseUp, right ? 1 : 0));
-                        break;
-                    case "type":
-                        foreach (char c in line.Substring(4).TrimStart())
-                            pendingEvents.Add(KeyEvent(EventType.KeyDown, KeyCode.None, c));
-                        break;
-                    case "screen":
-                        foreach (string text in SpriteText.DrawnThisFrame)
-                            Console.WriteLine(text);
-                        break;
-                    case "quit":
-                        Quit();
-                        return 0;
-                    default:
-                        Console.Error.WriteLine("Player: unknown command '" + line + "'");
-                        break;
-                }
-            }
-            catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException || e is OverflowException)
-            {
-                Console.Error.WriteLine("Player: cannot read command '" + line + "': " + e.Message);
-            }
-        }
-        Quit();
-        return 0;
     }
 
-    private static void RunFrame()
+    /// <summary>
+    /// Runs one command line; false after `quit`.
+    /// </summary>
+    public static bool RunCommand(string line)
+    {
+        line = line.Trim();
+        if (line == "" || line.StartsWith("#"))
+            return true;
+        string[] parts = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        try
+        {
+            switch (parts[0])
+            {
+                case "frames":
+                    int count = int.Parse(parts[1]);
+                    for (int i = 0; i < count && !Application.QuitRequested; i++)
+                        RunFrame();
+                    break;
+                case "key":
+                    KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true);
+                    Input.SetKey(key, true);
+                    keysToRelease.Add(key);
+                    pendingEvents.Add(KeyEvent(EventType.KeyDown, key, '\0'));
+                    eventsNextFrame.Add(KeyEvent(EventType.KeyUp, key, '\0'));
+                    break;
+                case "mouse":
+                    SetMouse(float.Parse(parts[1]), float.Parse(parts[2]));
+                    break;
+                case "click":
+                    SetMouse(float.Parse(parts[1]), float.Parse(parts[2]));
+                    bool right = parts.Length > 3 && parts[3] == "right";
+                    KeyCode mouseKey = right ? KeyCode.Mouse1 : KeyCode.Mouse0;
+                    Input.SetKey(mouseKey, true);
+                    keysToRelease.Add(mouseKey);
+                    pendingEvents.Add(MouseEvent(EventType.MouseDown, right ? 1 : 0));
+                    eventsNextFrame.Add(MouseEvent(EventType.MouseUp, right ? 1 : 0));
+                    break;
+                case "type":
+                    foreach (char c in line.Substring(4).TrimStart())
+                        pendingEvents.Add(KeyEvent(EventType.KeyDown, KeyCode.None, c));
+                    break;
+                case "screen":
+                    foreach (string text in SpriteText.DrawnThisFrame)
+                        Console.WriteLine(text);
+                    break;
+                case "quit":
+                    Quit();
+                    return false;
+                default:
+                    Console.Error.WriteLine("Player: unknown command '" + line + "'");
+                    break;
+            }
+        }
+        catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException || e is OverflowException)
+        {
+            Console.Error.WriteLine("Player: cannot read command '" + line + "': " + e.Message);
+        }
+        return true;
+    }
+
+    public static void RunFrame()
     {
         Input.BeginFrame();
         // Keys and buttons pressed in the last frame are let go in this one.
@@ -143,7 +157,7 @@ public static class Program
         WatchErrorFiles(true);
     }
 
-    private static void Quit()
+    public static void Quit()
     {
         CallAll("OnApplicationQuit");
         WatchErrorFiles(true);

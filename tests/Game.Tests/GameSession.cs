@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Xunit;
+
+// The game is one set of singletons, so every test runs in one collection, one at a time, on the
+// one game that GameSession starts through the Player, as `dotnet run --project stubs/Player` does.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game once through the Player in a scratch folder holding a copy of RuntimeData (the
+/// per-user folder goes there too), past the first run's profile window to the main menu.
+/// </summary>
+public static class GameSession
+{
+    private static bool started = false;
+
+    public static string Folder { get; private set; }
+
+    public static void EnsureStarted()
+    {
+        if (started)
+            return;
+        started = true;
+        string root = AppContext.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(root, "RuntimeData")))
+            root = Path.GetDirectoryName(root.TrimEnd('/'));
+        Folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        CopyFolder(Path.Combine(root, "RuntimeData"), Path.Combine(Folder, "RuntimeData"));
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Folder, "user"));
+        Directory.SetCurrentDirectory(Folder);
+        Program.Start();
+        Run("frames 60", "key Return", "frames 30");
+    }
+
+    /// <summary>
+    /// Runs Player commands (frames N, key K, mouse X Y, click X Y [right], type TEXT).
+    /// </summary>
+    public static void Run(params string[] commands)
+    {
+        EnsureStarted();
+        foreach (string command in commands)
+            Program.RunCommand(command);
+    }
+
+    /// <summary>
+    /// The texts drawn in the last frame, as "x,y: text".
+    /// </summary>
+    public static List<string> Screen()
+    {
+        return new List<string>(SpriteText.DrawnThisFrame);
+    }
+
+    public static bool ScreenShows(string text)
+    {
+        return Screen().Exists(line => line.Contains(text));
+    }
+
+    private static void CopyFolder(string from, string to)
+    {
+        Directory.CreateDirectory(to);
+        foreach (string file in Directory.GetFiles(from))
+            File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+        foreach (string dir in Directory.GetDirectories(from))
+            if (Path.GetFileName(dir) != "Save")
+                CopyFolder(dir, Path.Combine(to, Path.GetFileName(dir)));
+    }
+}
