@@ -38,7 +38,7 @@ public class Configuration
     {
         if ( localApplicationDataFolder == null )
         {
-            string root = Environment.GetFolderPath( Environment.SpecialFolder.LocalApplicationData ).Replace( "\\", "/" );
+            string root = Environment.GetFolderPath( Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify ).Replace( "\\", "/" );
             if ( !root.EndsWith( "/" ) )
                 root += "/";
             localApplicationDataFolder = root + LOCAL_APPLICATION_DATA_FOLDER_NAME + "/";
@@ -477,8 +477,9 @@ public class Configuration
     #region Fixed values
     /// <summary>
     /// Middle of the combat space; seeding, debris and the space partitions are placed around it.
+    /// The partition grid (65536 units a side) then starts at 0, so every combat position is positive.
     /// </summary>
-    public static readonly ZenmevelPoint CombatCenter = ZenmevelPoint.Create( 0, 0 );
+    public static readonly ZenmevelPoint CombatCenter = ZenmevelPoint.Create( 32768, 32768 );
 
     /// <summary>
     /// The combat speeds the player steps through (1 is normal speed).

@@ -252,8 +252,8 @@ public Camera MainCameraCamera;
         InputBindings.ActiveInputContexts[(int)InputContext.UtilityAnytime] = true;
         InputBindings.ActiveInputContexts[(int)InputContext.OnKeyboardNavigableMenu] = (ZenmevelGUIManager.Instance.WindowTakingKeyboardInput != null);
         // At GameStart only UtilityAnytime and OnKeyboardNavigableMenu can be active, so in-game bindings stay quiet on
-        // the start screen.
-        if ( Instance.RunStatus != RunStatus.GameStart ) {
+        // the start screen, and during a narrative or cutscene, so Return reaches Ingame_ConfirmOrAction, not the chat.
+        if ( Instance.RunStatus != RunStatus.GameStart && !Instance.GetIsCutsceneOrNarrativeActive() ) {
             InputBindings.ActiveInputContexts[(int)InputContext.InGame] = true;
             // InGame and InGameOrOnMultiplayerServer are only active in game with no window taking keyboard input.
             // Typing into a textbox then never fires map or combat binds.

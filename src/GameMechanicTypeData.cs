@@ -287,7 +287,7 @@ public class GameMechanicTypeData
             specificImageName = "Scenes/GameMechanicType/" + Type + "_" + counter;
             // Images are looked up on disk; when the file is absent, an empty name is passed and
             // the page has no top image.
-            if (!File.Exists(Configuration.GetLocalApplicationDataFolder() + "Images/" + specificImageName + ".png"))
+            if (!File.Exists(Configuration.CurrentDirectory + "Images/" + specificImageName + ".png"))
                 specificImageName = "";
             World.Instance.QueueNarrativePage( NarrativePage.Create(
                 backgroundPath,

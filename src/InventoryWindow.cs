@@ -224,8 +224,8 @@ private InventoryWindow()
             });
         }
 
-        // Covers the six evidence values starting at EvidenceOfBetrayal in enum order.
-        for (EvidenceType evidenceType = EvidenceType.EvidenceOfBetrayal; evidenceType < EvidenceType.EvidenceOfBetrayal + 6; ++evidenceType)
+        // Covers every evidence value from EvidenceOfBetrayal on, in enum order.
+        for (EvidenceType evidenceType = EvidenceType.EvidenceOfBetrayal; evidenceType < EvidenceType.Length; ++evidenceType)
         {
             if (World.Instance.PlayerEvidenceItems[evidenceType] <= 0)
                 continue;
@@ -245,9 +245,8 @@ private InventoryWindow()
             });
         }
 
-        // Covers the seven resource values starting at Cesium in enum order; empty cargo is
-        // skipped.
-        for (PlanetRawResourceType resourceType = PlanetRawResourceType.Cesium; resourceType < PlanetRawResourceType.Cesium + 7; ++resourceType)
+        // Covers every resource value from Cesium on, in enum order; empty cargo is skipped.
+        for (PlanetRawResourceType resourceType = PlanetRawResourceType.Cesium; resourceType < PlanetRawResourceType.Length; ++resourceType)
         {
             if (World.Instance.PlayerResourceCargo[resourceType] <= 0)
                 continue;

@@ -167,7 +167,8 @@ public class ZenmevelDeserializationBuffer : IDisposable
 
     /// <summary>
     /// Format: "fi", an optional '-', integer digits, then '.', 'i' and the fraction digits, ending
-    /// at a terminator. For example, "fi3.i25," gives 325 / 100 = 3.25.
+    /// at a terminator. The writer floors, so the fraction is added to the signed whole part: "fi3.i25,"
+    /// gives 3 + 0.25 = 3.25 and "fi-2.i7500," gives -2 + 0.75 = -1.25.
     /// </summary>
     public float TryReadFloat(out bool WasSuccessful, bool ThrowExceptionOnFailure)
     {
@@ -183,6 +184,7 @@ public class ZenmevelDeserializationBuffer : IDisposable
         if (buffer[nextDataIndex++] != 'i')
             throw Helper_FormatException("TryReadFloat: pre-decimal part did not start with i!");
         int output = 0;
+        int wholePart = 0;
         bool foundAtLeastOneDigit = false;
         bool isNegative = false;
         int digit = 0;
@@ -224,6 +226,8 @@ public class ZenmevelDeserializationBuffer : IDisposable
                     return 0;
                 }
                 digitsAfterTheDecimal = 0;
+                wholePart = output;
+                output = 0;
                 //don't increment!  See above
             }
             else if (nextChar < '0' || nextChar > '9')
@@ -238,8 +242,7 @@ public class ZenmevelDeserializationBuffer : IDisposable
                 output *= 10;
                 output += digit;
                 foundAtLeastOneDigit = true;
-                // Every fraction digit multiplies the divisor by 10. All digits go into one int,
-                // so long mantissas can overflow.
+                // Every fraction digit multiplies the divisor by 10.
                 if (!(digitsAfterTheDecimal < 0))
                     decimalMultiplierBeforeConverting *= 10;
                 if (digitsAfterTheDecimal != -1 )
@@ -266,16 +269,17 @@ public class ZenmevelDeserializationBuffer : IDisposable
             return 0;
         }
 
-        if (isNegative)
-            output = -output;
-
-        float floatOutput = output;
-        if ( decimalMultiplierBeforeConverting > 1 )
+        if (digitsAfterTheDecimal == -1)
         {
-            floatOutput /= decimalMultiplierBeforeConverting;
+            wholePart = output;
+            output = 0;
         }
+        if (isNegative)
+            wholePart = -wholePart;
+
+        double floatOutput = wholePart + (double)output / decimalMultiplierBeforeConverting;
         WasSuccessful = true;
-        return floatOutput;
+        return (float)floatOutput;
     }
 
     /// <summary>

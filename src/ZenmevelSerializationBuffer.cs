@@ -260,17 +260,22 @@ public class ZenmevelSerializationBuffer : IDisposable
                 tempFloat = Mathf.Floor( Item );
                 leadingNumbersToAdd = Mathf.RoundToInt( tempFloat );
                 fractionalPart = Item - tempFloat;
-                if ( fractionalPart < 0.1f )
+                // The zeroes are counted from the rounded digits, and a fraction that rounds up to
+                // 10000 carries into the whole part, so exactly four digits follow the period.
+                numbersAfterThePeriod = Mathf.RoundToInt( fractionalPart * 10000f );
+                if ( numbersAfterThePeriod >= 10000 )
+                {
+                    leadingNumbersToAdd++;
+                    numbersAfterThePeriod = 0;
+                }
+                if ( numbersAfterThePeriod < 1000 )
                     leadingZeroesToWriteAfterPeriod++;
-                if ( fractionalPart < 0.01f )
+                if ( numbersAfterThePeriod < 100 )
                     leadingZeroesToWriteAfterPeriod++;
-                if ( fractionalPart < 0.001f )
+                if ( numbersAfterThePeriod < 10 )
                     leadingZeroesToWriteAfterPeriod++;
-                if ( fractionalPart < 0.0001f )
+                if ( numbersAfterThePeriod < 1 )
                     leadingZeroesToWriteAfterPeriod++;
-                // Rounding can reach 10000 for fractions just under 1, which would give five
-                // digits after the period.
-                numbersAfterThePeriod = Mathf.RoundToInt( ( Item - tempFloat ) * 10000f );
                 break;
             default:
                 throw new System.Exception( "ZenmevelCharacterBuffer.Add(float,NumberOfPlacesAfterTheDecimal) called with NumberOfPlacesAfterTheDecimal != 4; if you want numbers other than 4 supported, add the support ;)" );

@@ -56,6 +56,34 @@ public static class GameSession
         return Screen().Exists(line => line.Contains(text));
     }
 
+    /// <summary>
+    /// Leaves a running game for the main menu, as the escape menu's quit does.
+    /// </summary>
+    public static void ToMainMenu()
+    {
+        EnsureStarted();
+        if (Game.Instance.RunStatus == RunStatus.GameStart)
+            return;
+        Game.QuitGameAndTransitionToMainMenu();
+        Run("frames 10");
+    }
+
+    /// <summary>
+    /// Makes sure a game is running: from the main menu, Quick Start with its defaults and OK.
+    /// </summary>
+    public static void NewGame()
+    {
+        EnsureStarted();
+        if (Game.Instance.RunStatus != RunStatus.GameStart)
+            return;
+        MainMenu.Instance.DoStartNewWorldPopup(false);
+        Run("frames 2");
+        NewGameQuickStart.Instance.NewGameQuickStart_OK(false);
+        for (int i = 0; i < 600 && Game.Instance.RunStatus == RunStatus.GameStart; i++)
+            Run("frames 1");
+        Run("frames 10");
+    }
+
     private static void CopyFolder(string from, string to)
     {
         Directory.CreateDirectory(to);
