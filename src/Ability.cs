@@ -823,6 +823,9 @@ public static class Ability
                     // through this path.
                     if ( World.Instance.CurrentCombat.Scenario.GetData().PostCombatCostIncreasesBySurvivingEnemyFlagshipHealth )
                         abandonContract = false;//always on a player escape
+                    // An auto-resolved fight was fought, even when it was resolved on the first turn.
+                    if ( World.Instance.CurrentCombat.AutoResolveResult != ContractConclusionType.NotConcluded )
+                        abandonContract = false;
 
                     Ship playerShip = World.Instance.CurrentCombat.PlayerShip;
                     Contract contract = World.Instance.CurrentCombat.RelatedContract;

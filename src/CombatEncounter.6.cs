@@ -360,6 +360,8 @@ public partial class CombatEncounter
                 IsPlayerWithdrawing = true;
                 AutoResolveResult = ContractConclusionType.OverButInconclusive;
             }
+            // Marks the fight as auto-resolved for the end-of-combat logic and the results.
+            Contract.AddConsequence(ConsequenceType.AutoResolved, false);
         }
 
         if (playerWins)

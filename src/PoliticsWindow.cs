@@ -396,9 +396,7 @@ public class PoliticsWindow : AbstractZenmevelWindow
                         timeSoonCategory = "InAWhile";
 
                     summaryHeaderLabel.SetText(Language.Current.GetValue("ThoraxianQueenMissing"));
-                    // This passes the bucket name itself into the format, not the looked-up
-                    // timeframe string used in the branch above.
-                    summaryLabel.SetText(String.Format(Language.Current.GetValue("PoliticsWindow_ThoraxianNewQueen"), timeSoonCategory));
+                    summaryLabel.SetText(String.Format(Language.Current.GetValue("PoliticsWindow_ThoraxianNewQueen"), Language.Current.GetValue("ThoraxianQueenSwingTimeframe_" + timeSoonCategory)));
                 }
                 break;
 

@@ -463,8 +463,8 @@ public partial class World {
                 this.UnlockRandomSpecialAbility( this.HomeFleet.Design.TypeData.AbilityType8, true );
             while ( this.GetCountOfUnlockedSpecialAbilitiesOfType( this.HomeFleet.Design.TypeData.AbilityType9 ) < 2 )
                 this.UnlockRandomSpecialAbility( this.HomeFleet.Design.TypeData.AbilityType9, true );
-            // Slots 0 to 9 are repaired after the unlocks above, so a replacement can pick from
-            // abilities that have just been unlocked.
+            // Slots 0 to 8, the flagship's nine, are repaired after the unlocks above, so a
+            // replacement can pick from abilities that have just been unlocked.
             this.HomeFleet.ReplaceWithProperSpecialAbilityOfTypeIfNotPresent( 0 );
             this.HomeFleet.ReplaceWithProperSpecialAbilityOfTypeIfNotPresent( 1 );
             this.HomeFleet.ReplaceWithProperSpecialAbilityOfTypeIfNotPresent( 2 );
@@ -474,7 +474,6 @@ public partial class World {
             this.HomeFleet.ReplaceWithProperSpecialAbilityOfTypeIfNotPresent( 6 );
             this.HomeFleet.ReplaceWithProperSpecialAbilityOfTypeIfNotPresent( 7 );
             this.HomeFleet.ReplaceWithProperSpecialAbilityOfTypeIfNotPresent( 8 );
-            this.HomeFleet.ReplaceWithProperSpecialAbilityOfTypeIfNotPresent( 9 );
             // A hull that is not limited to the player is swapped for the racial flagship of
             // PlayerRace, which must already be set when this runs.
             if ( !Instance.HomeFleet.Design.TypeData.CanOnlyBePlayerShip )
@@ -485,9 +484,7 @@ public partial class World {
                 if ( this.CurrentCombat != null && this.CurrentCombat.PlayerShip != null ) {
                     if ( this.CurrentCombat.PlayerShip.Design.TypeData.Type != Instance.HomeFleet.Design.TypeData.Type )
                         this.CurrentCombat.PlayerShip.Design = Instance.HomeFleet.Design;
-                    // Only indices 0 to 8 are compared here, while the home fleet repair above
-                    // covers slots 0 to 9. HomeFleet.SpecialAbilities must hold at least nine
-                    // entries.
+                    // The nine slots repaired above are compared here.
                     for ( int i = 0; i < 9; i++ )
                         if ( this.CurrentCombat.PlayerShip.GetNthSpecialAbility( i ) == null || this.CurrentCombat.PlayerShip.GetNthSpecialAbility( i ).TypeData.Type != this.HomeFleet.SpecialAbilities[i].SystemType )
                             this.CurrentCombat.PlayerShip.ReplaceNthSpecialAbility( i, this.HomeFleet.SpecialAbilities[i].SystemType );

@@ -418,6 +418,7 @@ public partial class World
         {
             race.RecordHistoricalData();
         });
+        World.Instance.RecordHistoricalData();
     }
     #endregion
 

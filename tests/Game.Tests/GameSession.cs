@@ -62,10 +62,23 @@ public static class GameSession
     public static void ToMainMenu()
     {
         EnsureStarted();
-        if (Game.Instance.RunStatus == RunStatus.GameStart)
-            return;
-        Game.QuitGameAndTransitionToMainMenu();
-        Run("frames 10");
+        if (Game.Instance.RunStatus != RunStatus.GameStart)
+        {
+            Game.QuitGameAndTransitionToMainMenu();
+            Run("frames 10");
+        }
+        WaitOutInputLatches();
+    }
+
+    /// <summary>
+    /// The game ignores clicks for half a second of real time after a popup closes, and Escape for
+    /// a fifth of a second after a window opens; the Player runs frames faster than that, so each
+    /// test starts after that time, as a player would.
+    /// </summary>
+    private static void WaitOutInputLatches()
+    {
+        System.Threading.Thread.Sleep(600);
+        Run("frames 2");
     }
 
     /// <summary>
@@ -75,7 +88,11 @@ public static class GameSession
     {
         EnsureStarted();
         if (Game.Instance.RunStatus != RunStatus.GameStart)
+        {
+            WaitOutInputLatches();
             return;
+        }
+        WaitOutInputLatches();
         MainMenu.Instance.DoStartNewWorldPopup(false);
         Run("frames 2");
         NewGameQuickStart.Instance.NewGameQuickStart_OK(false);

@@ -6,7 +6,7 @@ public class StartupTests
     [Fact]
     public void FirstRunSavesTheNamedProfileAndShowsTheMainMenu()
     {
-        GameSession.EnsureStarted();
+        GameSession.ToMainMenu();
         Assert.Equal(RunStatus.GameStart, Game.Instance.RunStatus);
         string name = Game.Instance.CurrentLocalPlayerProfile.ProfileName;
         Assert.True(File.Exists(Configuration.CurrentDirectory + "Save/" + name + ".profile"));
