@@ -56,6 +56,12 @@ public static class WorldJobPlay
             GameSession.Run("frames 1");
         GameSession.Run("frames 10");
         Assert.Equal(RunStatus.Running, Game.Instance.RunStatus);
+        // Keys are not taken while the loading window is up or the move from the menu still
+        // plays.
+        for (int i = 0; i < 600 && (Game.Instance.ShouldDisableInput || Game.Instance.QueuedCrossChunkEffects.Count > 0); i++)
+            GameSession.Run("frames 1");
+        Assert.False(Game.Instance.ShouldDisableInput);
+        Assert.Empty(Game.Instance.QueuedCrossChunkEffects);
         // The months stand still for half a second after any popup, also one of the menu's.
         Thread.Sleep(600);
     }
@@ -73,6 +79,19 @@ public static class WorldJobPlay
         }
         Thread.Sleep(600);
         GameSession.Run("frames 2");
+    }
+
+    /// <summary>
+    /// Escape, once the explanations that come up at the start of a battle are read.
+    /// </summary>
+    public static void OpenEscapeMenu()
+    {
+        for (int i = 0; i < 5 && !EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame; i++)
+        {
+            ClosePopups();
+            GameSession.Run("key Escape", "frames 3");
+        }
+        Assert.True(EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame);
     }
 
     public static void SkipIntroStory()
@@ -255,8 +274,7 @@ public class WorldJobAdvancedStart
             Assert.Contains("LastPlayerRace:" + (int)RaceType.Andor, WorldJobPlay.SettingsFile());
 
             // The escape menu's Save and quit writes that save and leaves for the main menu.
-            WorldJobPlay.ClosePopups();
-            GameSession.Run("key Escape", "frames 3");
+            WorldJobPlay.OpenEscapeMenu();
             WorldJobPlay.Click("Save and quit");
             for (int i = 0; i < 100 && Game.Instance.RunStatus != RunStatus.GameStart; i++)
                 GameSession.Run("frames 2");
@@ -299,7 +317,7 @@ public class WorldJobSave
         WorldJobPlay.DeleteSaves("WJSaved");
         try
         {
-            GameSession.Run("key Escape", "frames 3");
+            WorldJobPlay.OpenEscapeMenu();
             WorldJobPlay.Click("Save game");
             int x, y;
             Assert.True(WorldJobPlay.TryFind("Cancel", out x, out y));
@@ -394,18 +412,19 @@ public class WorldJobAutosave
             for (int i = 0; i < 200 && armada == null; i++)
             {
                 foreach (MetaMapNode node in World.Instance.AllMetaMapNodes)
-                {
-                    ZenmevelPoint p = Game.Instance.PointToCursor(node.Bounds.CalculateCenterPoint());
-                    if (node.TypeData.IsFleetNode && node.DefenseArmadas.Count > 0 && node.CalculateShouldDraw() &&
-                        p.X > 40 && p.X < 1240 && p.Y > 40 && p.Y < 500)
+                    if (node.TypeData.IsFleetNode && node.DefenseArmadas.Count > 0 && node.CalculateShouldDraw())
                         armada = node;
-                }
                 if (armada == null)
                     GameSession.Run("frames 10");
             }
             Assert.NotNull(armada);
             WorldJobPlay.ClosePopups();
+            // The map is dragged over to the armada.
+            ZenmevelPoint center = armada.Bounds.CalculateCenterPoint();
+            Game.Instance.CenterViewportOn(center.X, center.Y + 200);
+            GameSession.Run("frames 1");
             ZenmevelPoint point = Game.Instance.PointToCursor(armada.Bounds.CalculateCenterPoint());
+            Assert.True(point.X > 40 && point.X < 1240 && point.Y > 40 && point.Y < 500, point.X + "," + point.Y);
             GameSession.Run("mouse " + point.X + " " + point.Y, "frames 1", "click " + point.X + " " + point.Y, "frames 2");
             Assert.True(ConfirmPopup.Instance.ShouldBeDrawnNextGUIFrame, string.Join("\n", GameSession.Screen()));
             ConfirmPopup.Instance.HandleConfirmClick(false);
@@ -582,7 +601,7 @@ public class WorldJobSimulation
             for (int i = 0; i < 300 && World.Instance.SolarMonths < start + 1; i++)
             {
                 GameSession.Run("frames 2");
-                Assert.True(80f == World.Instance.SimulationSpeedSetByPlayer, "speed " + World.Instance.SimulationSpeedSetByPlayer + " i " + i + " kb " + (ZenmevelGUIManager.Instance.WindowTakingKeyboardInput == null ? "null" : ZenmevelGUIManager.Instance.WindowTakingKeyboardInput.GetType().Name) + " narrative " + Game.Instance.GetIsCutsceneOrNarrativeActive() + " active " + Game.Instance.ActiveKeyBinds[70] + " focus " + Game.OnGUICallsSinceApplicationLastGotFocus);
+                Assert.True(80f == World.Instance.SimulationSpeedSetByPlayer, "speed " + World.Instance.SimulationSpeedSetByPlayer + " i " + i + " kb " + (ZenmevelGUIManager.Instance.WindowTakingKeyboardInput == null ? "null" : ZenmevelGUIManager.Instance.WindowTakingKeyboardInput.GetType().Name) + " narrative " + Game.Instance.GetIsCutsceneOrNarrativeActive() + " active " + Game.Instance.ActiveKeyBinds[70] + " focus " + Game.OnGUICallsSinceApplicationLastGotFocus + " textbox " + ZenmevelGUIManager.Instance.GetHasOpenTextboxWindow() + " gui " + ZenmevelGUIManager.Instance.ShouldRenderAnyGUI + " key " + UnityEngine.Input.GetKey(UnityEngine.KeyCode.RightBracket) + " skipped " + Game.Instance.LastStepWasSkippedDueToGameDeltaTimeBeingTooSmall + " disable " + Game.Instance.ShouldDisableInput + " status " + Game.Instance.RunStatus);
             }
         }
         finally
