@@ -1561,18 +1561,8 @@ public partial class CombatEncounter
     /// <summary>
     /// The same as TryToGetGoodSeedPoint, for a point next to an enemy ship.
     /// </summary>
-    private class TryToGetGoodSeedPoint2
+    private class TryToGetGoodSeedPoint2 : TryToGetGoodSeedPoint
     {
-        public SeedingPointFinder seedingFinder;
-        public CombatEncounter result;
-        public Vector2 seedPoint;
-        public bool hasHadCollision;
-        public void Part1(Ship ship)
-        {
-            if (hasHadCollision)
-                return;
-            hasHadCollision = result.Helper_GetIsPlayerSeedPointTooCloseTo(seedingFinder, seedPoint, ship);
-        }
     }
     /// <summary>
     /// The start point being searched for around the constellations.
@@ -1601,26 +1591,15 @@ public partial class CombatEncounter
     /// <summary>
     /// The start point being searched for around the average position of the other ships.
     /// </summary>
-    private class TryToGetGoodSeedPoint5
+    private class TryToGetGoodSeedPoint5 : TryToGetGoodSeedPoint3
     {
-        public Vector2 seedPoint;
     }
     /// <summary>
     /// One try of the search around the other ships: Part1 records whether seedLogic's point is
     /// too close to a ship.
     /// </summary>
-    private class TryToGetGoodSeedPoint6
+    private class TryToGetGoodSeedPoint6 : TryToGetGoodSeedPoint4
     {
-        public TryToGetGoodSeedPoint5 seedLogic;
-        public SeedingPointFinder seedingFinder;
-        public CombatEncounter result;
-        public bool hasHadCollision;
-        public void Part1(Ship ship)
-        {
-            if (hasHadCollision)
-                return;
-            hasHadCollision = result.Helper_GetIsPlayerSeedPointTooCloseTo(seedingFinder, seedLogic.seedPoint, ship);
-        }
     }
     /// <summary>
     /// Collects the ships that start the combat already destroyed, so they are removed before

@@ -471,14 +471,16 @@ public class WorldJobLoad
             string[] position = item.Substring(0, item.IndexOf(": ")).Split(',');
             GameSession.Run("click " + (int.Parse(position[0]) + 60) + " " + (int.Parse(position[1]) + 4), "frames 2");
             WorldJobPlay.Click("Load");
-            WorldJobPlay.WaitUntilRunning();
+            for (int i = 0; i < 600 && Game.Instance.RunStatus != RunStatus.Running; i++)
+                GameSession.Run("frames 1");
+            // Read back, the world writes itself out exactly as it was saved (compared before the
+            // time played moves on).
+            Assert.Equal(saved, WorldJobPlay.Serialize());
 
             Assert.Equal("WJLoadMe", Game.Instance.GameSettings.LastSavegame);
             Assert.Equal(race, World.Instance.PlayerRace);
             Assert.Equal(dockedName, World.Instance.GetHomeFleetDockedNode(false, false).Name);
             Assert.NotNull(World.Instance.CurrentCombat);
-            // Read back, the world writes itself out exactly as it was saved.
-            Assert.Equal(saved, WorldJobPlay.Serialize());
         }
         finally
         {
@@ -601,14 +603,14 @@ public class WorldJobSimulation
             for (int i = 0; i < 300 && World.Instance.SolarMonths < start + 1; i++)
             {
                 GameSession.Run("frames 2");
-                Assert.True(80f == World.Instance.SimulationSpeedSetByPlayer, "speed " + World.Instance.SimulationSpeedSetByPlayer + " i " + i + " kb " + (ZenmevelGUIManager.Instance.WindowTakingKeyboardInput == null ? "null" : ZenmevelGUIManager.Instance.WindowTakingKeyboardInput.GetType().Name) + " narrative " + Game.Instance.GetIsCutsceneOrNarrativeActive() + " active " + Game.Instance.ActiveKeyBinds[70] + " focus " + Game.OnGUICallsSinceApplicationLastGotFocus + " textbox " + ZenmevelGUIManager.Instance.GetHasOpenTextboxWindow() + " gui " + ZenmevelGUIManager.Instance.ShouldRenderAnyGUI + " key " + UnityEngine.Input.GetKey(UnityEngine.KeyCode.RightBracket) + " skipped " + Game.Instance.LastStepWasSkippedDueToGameDeltaTimeBeingTooSmall + " disable " + Game.Instance.ShouldDisableInput + " status " + Game.Instance.RunStatus);
+                Assert.Equal(80f, World.Instance.SimulationSpeedSetByPlayer);
             }
         }
         finally
         {
             UnityEngine.Input.SetKey(UnityEngine.KeyCode.RightBracket, false);
         }
-        Assert.True(World.Instance.SolarMonths >= start + 1, start + " -> " + World.Instance.SolarMonths + " suppress " + ZenmevelGUIManager.Instance.GetIsSimSuppressingWindowShowing() + " loops " + World.Instance.GetNumberOfSimLoopsToRun() + "\n" + string.Join("\n", GameSession.Screen()));
+        Assert.True(World.Instance.SolarMonths >= start + 1, start + " -> " + World.Instance.SolarMonths);
         // Let go, the months run at normal speed again.
         GameSession.Run("frames 3");
         Assert.Equal(1f, World.Instance.SimulationSpeedSetByPlayer);
