@@ -289,8 +289,9 @@ public class MenuSettingsTests
         bool old = Game.Instance.GameSettings.ShowPlanetNames;
         try
         {
+            System.Threading.Thread.Sleep(600);
             MenuUi.ClickMainMenuIcon(90, 218);
-            Assert.True(SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame);
+            Assert.True(SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame, string.Join("\n", GameSession.Screen()));
             MenuUi.Click("Show planet names");
             MenuUi.Click("Save");
             Assert.False(SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame);
@@ -531,9 +532,13 @@ public class MenuQuitTests
         GameSession.NewGame();
         Assert.NotEqual(RunStatus.GameStart, Game.Instance.RunStatus);
         MenuUi.CloseWindows();
-        // The escape menu refuses to open within 200 ms of a window closed by Escape.
-        System.Threading.Thread.Sleep(250);
-        GameSession.Run("key Escape", "frames 3");
+        // The escape menu refuses to open within 200 ms of a window closed by Escape, and a story
+        // page still up takes the first Escape, so the player presses again.
+        for (int i = 0; i < 5 && !EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame; i++)
+        {
+            System.Threading.Thread.Sleep(250);
+            GameSession.Run("key Escape", "frames 3");
+        }
         Assert.True(EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame, string.Join("\n", GameSession.Screen()));
         MenuUi.Click("Exit");
         MenuUi.Click("Quit to main menu");

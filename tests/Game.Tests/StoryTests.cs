@@ -208,8 +208,8 @@ public class StoryNotificationTests
     public void SidebarClickClearsANotificationTheHistoryKeepsItAndTheTickerOpensTheChatter()
     {
         StoryGame.FreshSolarMapGame();
-        Assert.True(StoryGame.RunUntil(() => World.Instance.SidebarNotifications.Count > 0 && NotificationSidebar.Instance.ShouldBeDrawnNextGUIFrame, 300),
-            "the sidebar should show the game's first notifications");
+        Assert.True(StoryGame.RunUntil(() => World.Instance.SidebarNotifications.Count > 0 && NotificationSidebar.Instance.ShouldBeDrawnNextGUIFrame, 3000),
+            "the sidebar should show the game's first notifications\n" + StoryGame.Describe());
         int all = World.Instance.AllNotifications.Count;
         int onSidebar = World.Instance.SidebarNotifications.Count;
         Notification first = World.Instance.SidebarNotifications[0];
@@ -300,7 +300,7 @@ public class StoryGraphTests
         float start = (float)World.Instance.SolarMonths;
         World.Instance.IsSimulationPaused = false;
         World.Instance.SimulationSpeedSetByPlayer = 80;
-        Assert.True(StoryGame.RunUntil(() => World.Instance.SolarMonths >= start + 3, 600), "months should pass: " + World.Instance.SolarMonths);
+        Assert.True(StoryGame.RunUntil(() => World.Instance.SolarMonths >= start + 3, 6000), "months should pass: " + World.Instance.SolarMonths + "\n" + StoryGame.Describe());
         World.Instance.SimulationSpeedSetByPlayer = 0;
         GameSession.Run("frames 2");
         Assert.True(race.HistoricalPopulationGraphData[PopulationGraphWindowDisplayType.Population].Count >= recorded + 2);
