@@ -67,6 +67,9 @@ public static class GameSession
             Game.QuitGameAndTransitionToMainMenu();
             Run("frames 10");
         }
+        // The main menu fades in after a game is left.
+        for (int i = 0; i < 600 && !ScreenShows("Play"); i++)
+            Run("frames 1");
         WaitOutInputLatches();
     }
 
