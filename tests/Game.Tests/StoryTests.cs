@@ -31,8 +31,13 @@ public static class StoryGame
             new List<ConductType> { ConductType.AllGameMechanicsOnFromStart }, false, false, 0, SolarMapBackgroundType.Random, GameModeType.Standard);
         RunUntil(() => Game.Instance.RunStatus != RunStatus.GameStart, 600);
         GameSession.Run("frames 10");
-        Thread.Sleep(250);
-        GameSession.Run("key Escape", "frames 2");
+        // Escape skips the intro pages; a press inside the escape latch is ignored, so the
+        // player presses again.
+        for (int i = 0; i < 5 && (i == 0 || NarrativeWindow.Instance.ShouldBeDrawnNextGUIFrame); i++)
+        {
+            Thread.Sleep(250);
+            GameSession.Run("key Escape", "frames 2");
+        }
         CloseWindows();
         bool canBeDone;
         World.Instance.CurrentCombat.CalculateAutoResolveResultsNonSim(false, out canBeDone);
