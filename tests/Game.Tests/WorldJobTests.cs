@@ -16,23 +16,10 @@ public static class WorldJobPlay
 
     public static bool TryFind(string text, out int x, out int y)
     {
-        x = 0;
-        y = int.MinValue;
-        bool found = false;
-        foreach (string line in GameSession.Screen())
-        {
-            int split = line.IndexOf(": ");
-            if (split < 0 || line.Substring(split + 2).Trim() != text)
-                continue;
-            string[] position = line.Substring(0, split).Split(',');
-            int lineY = (int)float.Parse(position[1], CultureInfo.InvariantCulture);
-            if (lineY > y)
-            {
-                x = (int)float.Parse(position[0], CultureInfo.InvariantCulture);
-                y = lineY;
-                found = true;
-            }
-        }
+        float foundX, foundY;
+        bool found = MenuUi.TryFind(text, out foundX, out foundY);
+        x = (int)foundX;
+        y = (int)foundY;
         return found;
     }
 
