@@ -282,7 +282,14 @@ public partial class Game
             if (!input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
                 return true;
 
-            Process.Start("http://wiki.example/index.php?title=Release_Notes");
+            try
+            {
+                Process.Start(new ProcessStartInfo("http://wiki.example/index.php?title=Release_Notes") { UseShellExecute = true });
+            }
+            catch (Exception e)
+            {
+                ZenmevelGUIManager.Instance.AddLocalMessage(e.Message, ColorMath.LightRed);
+            }
             return true;
         }, DrawLayer.GUI_ButtonsUnsorted);
     }

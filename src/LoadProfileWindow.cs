@@ -66,7 +66,14 @@ public class LoadProfileWindow : AbstractZenmevelWindow
             // never targets a missing path.
             if (!Directory.Exists(Configuration.CurrentDirectory + "Save/Backup/"))
                 Directory.CreateDirectory(Configuration.CurrentDirectory + "Save/Backup/");
-            Process.Start(Configuration.CurrentDirectory + "Save/Backup/");
+            try
+            {
+                Process.Start(new ProcessStartInfo(Configuration.CurrentDirectory + "Save/Backup/") { UseShellExecute = true });
+            }
+            catch (Exception e)
+            {
+                ZenmevelGUIManager.Instance.AddLocalMessage(e.Message, ColorMath.LightRed);
+            }
         });
         this.EndRow();
         this.BeginRow();

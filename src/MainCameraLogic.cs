@@ -344,7 +344,7 @@ public partial class MainCameraLogic : MonoBehaviour
         {
             // Failing to open the error file must not stop the close, so any exception here is
             // ignored.
-            System.Diagnostics.Process.Start(Configuration.GetLocalApplicationDataFolder() + "UnhandledErrors.txt");
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Configuration.GetLocalApplicationDataFolder() + "UnhandledErrors.txt") { UseShellExecute = true });
         }
         catch
         {

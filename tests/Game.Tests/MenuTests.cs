@@ -192,6 +192,27 @@ public class MenuProfileTests
     }
 
     [Fact]
+    public void ProfileBackupsButtonSaysWhatItCouldNotOpenAndCancelStillCloses()
+    {
+        GameSession.ToMainMenu();
+        MenuUi.CloseWindows();
+        try
+        {
+            // This machine has no file manager, so the folder can't be opened.
+            OpenProfileList();
+            MenuUi.Click("View profile backups");
+            // The log wraps the long path across lines.
+            Assert.Contains(SaveFolder + "Backup/", ZenmevelGUIManager.Instance.LocalMessages[0].DrawnText.Replace("\n", ""));
+            MenuUi.Click("Cancel");
+            Assert.False(LoadProfileWindow.Instance.ShouldBeDrawnNextGUIFrame);
+        }
+        finally
+        {
+            MenuUi.CloseWindows();
+        }
+    }
+
+    [Fact]
     public void NewProfileNamesAreCheckedBeforeAnythingIsWritten()
     {
         GameSession.ToMainMenu();
