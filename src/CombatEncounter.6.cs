@@ -283,16 +283,22 @@ public partial class CombatEncounter
     /// </summary>
     private const int AUTORESOLVE_MAX_ROUNDS = 30;
     /// <summary>
-    /// Resolves the rest of the fight at once from every side's auto-resolve strength (see
+    /// Resolves the rest of the fight at once from every side's auto-resolve values (see
     /// CombatSide.SetAutoResolveStartingValuesNonSim). The player and every side not hostile to
-    /// the player stand against the sides hostile to the player. Each round the player's group
-    /// takes AUTORESOLVE_AMOUNT_TO_REMOVE_VIA_ATTACKER of its own strength off the enemy, then the
-    /// enemy takes AUTORESOLVE_AMOUNT_TO_REMOVE_VIA_DEFENDER of its strength off the player's
-    /// group. CanBeDone is true when the player's group wins within AUTORESOLVE_MAX_ROUNDS, or,
-    /// for scenarios whose rules withdraw when going to die, when the player would lose and so
-    /// withdraws. Unless DoPredictionOnly is set, a possible outcome is applied: on a win every
-    /// ship hostile to the player is destroyed and the flagship takes its share of the losses; on
-    /// a withdrawal the player starts withdrawing. Returns the summary shown to the player.
+    /// the player stand against the sides hostile to the player; under DestroySpecificTargets the
+    /// sides holding the targets (the ship types the scenario's victory conditions name) are
+    /// fought too. Each round the player's group takes AUTORESOLVE_AMOUNT_TO_REMOVE_VIA_ATTACKER of
+    /// its strength off the enemy, then the enemy takes AUTORESOLVE_AMOUNT_TO_REMOVE_VIA_DEFENDER
+    /// of its strength off the player's group (see AutoResolve_DealDamage). The player's group
+    /// wins by beating the enemy within AUTORESOLVE_MAX_ROUNDS, or, under
+    /// LoiterACertainAmountOfTime, by still standing after the scenario's turns to loiter. Under
+    /// KillEnemiesAndWithdrawIfGoingToDie a lost fight is a withdrawal instead; under the other
+    /// rules it cannot be auto-resolved. Unless DoPredictionOnly is set, a possible outcome is
+    /// applied: on a win every enemy ship is destroyed once the enemy is beaten, except that under
+    /// Docking the targets are captured instead, a loiter run logs its deliveries, and the
+    /// flagship takes its share of the losses; on a withdrawal the player starts withdrawing.
+    /// Either way the kills, credit, rescued pilots and influence losses of the rounds fought are
+    /// credited as a fight by hand credits them. Returns the summary shown to the player.
     /// </summary>
     public string CalculateAutoResolveResultsNonSim(bool DoPredictionOnly, out bool CanBeDone)
     {
@@ -300,38 +306,54 @@ public partial class CombatEncounter
         if (PlayerShip == null || GetPlayerSide() == null)
             return "";
 
+        ScenarioTypeData scenario = Scenario.GetData();
+        AutoResolveRules rules = scenario.AutoResolveRules;
+        List<ShipType> targetTypes = new List<ShipType>();
+        for (int i = 0; i < scenario.StandardVictoryConditions.Count; i++)
+            targetTypes.AddRange(scenario.StandardVictoryConditions[i].RelatedShipTypes);
+
         List<Ship> shipsToSlowlyDestroy = new List<Ship>();
         List<Ship> spyProbes = new List<Ship>();
-        double playerGroupStrength = 0;
-        double enemyStrength = 0;
+        List<CombatSide> playerGroup = new List<CombatSide>();
+        List<CombatSide> enemies = new List<CombatSide>();
         CombatSide playerSide = GetPlayerSide();
         DoForSides(delegate (CombatSide side)
         {
             side.SetAutoResolveStartingValuesNonSim(shipsToSlowlyDestroy, spyProbes);
-            if (side.GetIsHostileTowards(playerSide) || playerSide.GetIsHostileTowards(side))
-                enemyStrength += side.AutoResolve_FightingStrengthRemaining;
+            bool holdsTarget = false;
+            if (rules == AutoResolveRules.DestroySpecificTargets && side != playerSide)
+                side.DoForShips(delegate (Ship ship)
+                {
+                    if (targetTypes.Contains(ship.Design.TypeData.Type))
+                        holdsTarget = true;
+                });
+            if (holdsTarget || side.GetIsHostileTowards(playerSide) || playerSide.GetIsHostileTowards(side))
+                enemies.Add(side);
             else
-                playerGroupStrength += side.AutoResolve_FightingStrengthRemaining;
+                playerGroup.Add(side);
         });
-        double playerGroupStrengthAtStart = playerGroupStrength;
 
+        int maxRounds = rules == AutoResolveRules.LoiterACertainAmountOfTime ? scenario.AutoResolve_GetNumberOfTurnsHasToLoiter() : AUTORESOLVE_MAX_ROUNDS;
+        Dictionary<CombatSide, double> killsByPlayerOn = new Dictionary<CombatSide, double>();
         int rounds = 0;
-        while (enemyStrength > 0 && playerGroupStrength > 0 && rounds < AUTORESOLVE_MAX_ROUNDS)
+        while (AutoResolve_GetStrength(enemies) > 0 && AutoResolve_GetStrength(playerGroup) > 0 && rounds < maxRounds)
         {
             rounds++;
-            enemyStrength -= playerGroupStrength * AUTORESOLVE_AMOUNT_TO_REMOVE_VIA_ATTACKER;
-            if (enemyStrength <= 0)
+            AutoResolve_DealDamage(playerGroup, enemies, AUTORESOLVE_AMOUNT_TO_REMOVE_VIA_ATTACKER, playerSide, killsByPlayerOn);
+            if (AutoResolve_GetStrength(enemies) <= 0)
                 break;
-            playerGroupStrength -= enemyStrength * AUTORESOLVE_AMOUNT_TO_REMOVE_VIA_DEFENDER;
+            AutoResolve_DealDamage(enemies, playerGroup, AUTORESOLVE_AMOUNT_TO_REMOVE_VIA_DEFENDER, playerSide, killsByPlayerOn);
         }
 
-        bool playerWins = enemyStrength <= 0 && playerGroupStrength > 0;
-        bool playerWithdraws = !playerWins && playerGroupStrength <= 0 &&
-            Scenario.GetData().AutoResolveRules == AutoResolveRules.KillEnemiesAndWithdrawIfGoingToDie;
+        bool enemyBeaten = AutoResolve_GetStrength(enemies) <= 0;
+        bool playerWins = AutoResolve_GetStrength(playerGroup) > 0 && (enemyBeaten || rules == AutoResolveRules.LoiterACertainAmountOfTime);
+        bool playerWithdraws = !playerWins && AutoResolve_GetStrength(playerGroup) <= 0 &&
+            rules == AutoResolveRules.KillEnemiesAndWithdrawIfGoingToDie;
         CanBeDone = playerWins || playerWithdraws;
 
-        // The share of the group's strength lost, which the flagship takes as hull damage.
-        double lostPortion = playerGroupStrengthAtStart <= 0 ? 1 : 1 - (playerGroupStrength / playerGroupStrengthAtStart);
+        // The share of the player side's strength lost, which the flagship takes as hull damage.
+        double lostPortion = playerSide.AutoResolve_FightingStrengthAtStart <= 0 ? 1 :
+            1 - (playerSide.AutoResolve_FightingStrengthRemaining / playerSide.AutoResolve_FightingStrengthAtStart);
         if (lostPortion < 0) lostPortion = 0;
         if (lostPortion > 1) lostPortion = 1;
         int hullPercentLost = Mathf.RoundToInt((float)(lostPortion * 100));
@@ -340,11 +362,20 @@ public partial class CombatEncounter
         {
             if (playerWins)
             {
+                if (rules == AutoResolveRules.Docking)
+                    DoForShips(delegate (Ship ship)
+                    {
+                        if (targetTypes.Contains(ship.Design.TypeData.Type))
+                            ship.IsCaptured = true;
+                    });
                 List<Ship> toDestroy = new List<Ship>();
-                playerSide.DoForShipsThatAreHostileToMe(delegate (Ship ship)
-                {
-                    toDestroy.Add(ship);
-                });
+                if (enemyBeaten)
+                    for (int i = 0; i < enemies.Count; i++)
+                        enemies[i].DoForShips(delegate (Ship ship)
+                        {
+                            if (!ship.IsCaptured)
+                                toDestroy.Add(ship);
+                        });
                 for (int i = 0; i < toDestroy.Count; i++)
                     toDestroy[i].TakeDamage(999999999, null, null, true, false);
                 int maxHull = PlayerShip.GetMaxHullStrength();
@@ -353,6 +384,7 @@ public partial class CombatEncounter
                     newHullLost = maxHull - 1;
                 if (newHullLost > PlayerShip.HullStrengthLost)
                     PlayerShip.HullStrengthLost = newHullLost;
+                DeliveriesMade += scenario.AutoResolve_GetNumberOfDeliveriesToLog();
                 AutoResolveResult = ContractConclusionType.Won;
             }
             else
@@ -360,6 +392,26 @@ public partial class CombatEncounter
                 IsPlayerWithdrawing = true;
                 AutoResolveResult = ContractConclusionType.OverButInconclusive;
             }
+
+            // The tallies of the rounds fought go where the kills of a fight by hand go.
+            DoForSides(delegate (CombatSide side)
+            {
+                int kills = Mathf.RoundToInt((float)side.AutoResolve_TotalKillsByThisSide);
+                if (side == playerSide)
+                    Stats_KillsByPlayerSide += kills;
+                else if (enemies.Contains(side))
+                    Stats_KillsByHostileSides += kills;
+                else
+                    Stats_KillsByNonHostileSides += kills;
+                if (scenario.AllowedToRescuePilotsDuringAutoResolve)
+                    PlayerRescuedPilotsByRace[side.Race] += side.AutoResolve_CountOfRescuedPilots;
+                InfluenceLossFromShootingStuffByRace[side.Race] += (float)side.AutoResolve_TotalInfluencePlayerHasLostViaAutoResolve;
+            });
+            // Each ship the player kills pays AUTORESOLVE_CREDITS_AMOUNT_TO_GAIN_WHEN_PLAYER_KILLS_SHIP,
+            // up to what killing all of that side by hand would pay (nothing where its kills pay none).
+            foreach (KeyValuePair<CombatSide, double> pair in killsByPlayerOn)
+                CreditGainedInCombat += Mathf.RoundToInt((float)Math.Min(pair.Value * AUTORESOLVE_CREDITS_AMOUNT_TO_GAIN_WHEN_PLAYER_KILLS_SHIP,
+                    pair.Key.AutoResolve_Reference_CreditsWouldHaveIf100PercentKilledAll));
             // Marks the fight as auto-resolved for the end-of-combat logic and the results.
             Contract.AddConsequence(ConsequenceType.AutoResolved, false);
         }
@@ -368,7 +420,56 @@ public partial class CombatEncounter
             return string.Format(Language.Current.GetValue("AutoResolve_Body_Win"), rounds, hullPercentLost);
         if (playerWithdraws)
             return string.Format(Language.Current.GetValue("AutoResolve_Body_Withdraw"), rounds);
-        return string.Format(Language.Current.GetValue("AutoResolve_Body_WouldTakeTooManyTurns"), AUTORESOLVE_MAX_ROUNDS);
+        return string.Format(Language.Current.GetValue("AutoResolve_Body_WouldTakeTooManyTurns"), maxRounds);
+    }
+
+    private static double AutoResolve_GetStrength(List<CombatSide> Group)
+    {
+        double result = 0;
+        for (int i = 0; i < Group.Count; i++)
+            result += Group[i].AutoResolve_FightingStrengthRemaining;
+        return result;
+    }
+
+    /// <summary>
+    /// One strike: Portion of the attackers' strength comes off the defenders, spread over the
+    /// defending sides by their strength. A defending side's loss is worth AutoResolve_ShipKillFactor
+    /// ships per point, and lets a pilot escape for every AutoResolve_PilotGrantedEvery points.
+    /// The attackers share those kills by their strength; the player side's share also costs the
+    /// player AutoResolve_InfluenceLossFactor influence per point, and is added to KillsByPlayerOn.
+    /// </summary>
+    private static void AutoResolve_DealDamage(List<CombatSide> Attackers, List<CombatSide> Defenders, double Portion,
+        CombatSide PlayerSide, Dictionary<CombatSide, double> KillsByPlayerOn)
+    {
+        double attackersStrength = AutoResolve_GetStrength(Attackers);
+        double defendersStrength = AutoResolve_GetStrength(Defenders);
+        for (int d = 0; d < Defenders.Count; d++)
+        {
+            CombatSide defender = Defenders[d];
+            double lost = Math.Min(defender.AutoResolve_FightingStrengthRemaining,
+                attackersStrength * Portion * defender.AutoResolve_FightingStrengthRemaining / defendersStrength);
+            if (lost <= 0)
+                continue;
+            defender.AutoResolve_FightingStrengthRemaining -= lost;
+            double kills = lost * defender.AutoResolve_ShipKillFactor;
+            defender.AutoResolve_ProgressTowardGrantedPilot += lost;
+            while (defender.AutoResolve_ProgressTowardGrantedPilot >= defender.AutoResolve_PilotGrantedEvery)
+            {
+                defender.AutoResolve_ProgressTowardGrantedPilot -= defender.AutoResolve_PilotGrantedEvery;
+                defender.AutoResolve_CountOfRescuedPilots++;
+            }
+            for (int a = 0; a < Attackers.Count; a++)
+            {
+                double share = Attackers[a].AutoResolve_FightingStrengthRemaining / attackersStrength;
+                Attackers[a].AutoResolve_TotalKillsByThisSide += kills * share;
+                if (Attackers[a] != PlayerSide)
+                    continue;
+                defender.AutoResolve_TotalInfluencePlayerHasLostViaAutoResolve += lost * share * defender.AutoResolve_InfluenceLossFactor;
+                double killsSoFar;
+                KillsByPlayerOn.TryGetValue(defender, out killsSoFar);
+                KillsByPlayerOn[defender] = killsSoFar + kills * share;
+            }
+        }
     }
     #endregion
 }

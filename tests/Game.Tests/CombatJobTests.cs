@@ -218,6 +218,7 @@ public class CombatJobAutoResolveTests
     {
         CombatEncounter combat = CombatJobPlayer.StartFirstBattle();
         int hullBefore = combat.PlayerShip.GetCurrentHullStrength();
+        float creditBefore = World.Instance.Credit;
         Assert.NotEmpty(CombatJobPlayer.HostileShipsAlive(combat));
 
         // The Auto-resolve button sits at the bottom left of the combat HUD.
@@ -241,6 +242,16 @@ public class CombatJobAutoResolveTests
         Assert.DoesNotContain(contract, contract.ParentNode.Contracts);
         Assert.True(GameSession.ScreenShows("Contract complete: First Battle"), string.Join("\n", GameSession.Screen()));
         Assert.True(GameSession.ScreenShows("Auto Resolved."), string.Join("\n", GameSession.Screen()));
+
+        // The resolved rounds pay as a fight by hand does: kills, credit, rescued pilots.
+        int credit = Mathf.RoundToInt(World.Instance.Credit - creditBefore);
+        Assert.True(combat.Stats_KillsByPlayerSide > 0 && credit > 0, combat.Stats_KillsByPlayerSide + " kills, " + credit + " credit");
+        Assert.Equal(combat.CreditGainedInCombat * contract.TypeData.GainCreditHostileStyle, credit);
+        Assert.True(GameSession.ScreenShows("Your kills: " + combat.Stats_KillsByPlayerSide.ToString("#,##0")), string.Join("\n", GameSession.Screen()));
+        Assert.True(GameSession.ScreenShows("Credit gained: " + credit + "."), string.Join("\n", GameSession.Screen()));
+        Assert.True(GameSession.ScreenShows("Acutian pilots were rescued."), string.Join("\n", GameSession.Screen()));
+        CombatJobPlayer.PressUntil("Escape", () => !PostContractResultsWindow.Instance.ShouldBeDrawnNextGUIFrame);
+        Assert.True(GameSession.ScreenShows("Credit: " + World.Instance.Credit.ToString("#,##0")), string.Join("\n", GameSession.Screen()));
         GameSession.ToMainMenu();
     }
 
