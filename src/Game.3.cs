@@ -246,19 +246,15 @@ public partial class Game
             buffer.Add( "," ).Add( "Race" );
             for ( RCIBarType barType = RCIBarType.Economic; barType < RCIBarType.Length; barType++ )
                 buffer.Add( "," ).Add( barType.ToString() );
-            World.Instance.DoForPlanets( delegate ( MetaMapNode meta )
-            {
-                buffer.Add( System.Environment.NewLine );
-            } );
+            NodeReportWriter writer = new NodeReportWriter { buffer = buffer };
+            World.Instance.DoForPlanets( writer.AppendRCIImpacts );
             buffer.Add( System.Environment.NewLine );
             buffer.Add( System.Environment.NewLine );
             buffer.Add( "Planet" );
             buffer.Add( "," ).Add( "Race" );
             buffer.Add( "," ).Add( "EventType" );
             buffer.Add( "," ).Add( "Likelihood" );
-            World.Instance.DoForPlanets( delegate ( MetaMapNode meta )
-            {
-            } );
+            World.Instance.DoForPlanets( writer.AppendEventLikelihoods );
             ClearErrorFileIfExists( "EventsExport.csv" );
             Configuration.WriteToInfoFile( "EventsExport.csv", buffer.ToString(), false );
         }

@@ -429,35 +429,14 @@ public partial class Game {
           World.Instance.CurrentOverlay == OverlayType.AdvancedNodeDetails
             ? this.imgButtonDisablePlanetSidebar
             : this.imgButtonEnablePlanetSidebar;
+          PlanetSidebarButtonHandler planetSidebarButton = new PlanetSidebarButtonHandler();
+          planetSidebarButton.Buttons = empireButtons;
+          planetSidebarButton.imgTogglePlanetSidebar = imgTogglePlanetSidebar;
         Helper_AddNonSystemButton( R, firstX, firstY, 64, 17, 126, 32,
                                          imgTogglePlanetSidebar,
                                          ColorMath.White,
-                                         new RawGUIMouseEventHandler( delegate(
-                                                                           ZenmevelMouseInput
-                                                                             input ) {
-          // Turning the sidebar off always sets the overlay to None, so it also clears any other
-          // overlay that might have been set, not just AdvancedNodeDetails.
-          if ( World.Instance.CurrentOverlay ==
-               OverlayType.AdvancedNodeDetails ) {
-            World.Instance.CurrentOverlay = OverlayType.None;
-            imgTogglePlanetSidebar =
-              this.imgButtonEnablePlanetSidebar;
-          }
-          else {
-            World.Instance.CurrentOverlay =
-              OverlayType.AdvancedNodeDetails;
-            imgTogglePlanetSidebar =
-              this.imgButtonDisablePlanetSidebar;
-          }
-          // This redraws immediately so the sidebar overlay change is visible at once.
-          this.SoftRender_MetaMap();
-          if ( !input
-               .RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
-            return
-              true; //we didn't handle it - let it fall through to the next zone
-          this.ButtonImageToDrawTwice = imgTogglePlanetSidebar;
-          return true;
-        } ), DrawLayer.GUI_ButtonsUnsorted );
+                                         new RawGUIMouseEventHandler( planetSidebarButton
+                                                                          .OnPlanetSidebarToggle ), DrawLayer.GUI_ButtonsUnsorted );
         }
 
         firstX += 130;
@@ -501,23 +480,13 @@ public partial class Game {
                                    ? this.imgButtonDisableClickToAttack
                                    : this.imgButtonEnableClickToAttack;
 
+          ClickToAttackButtonHandler clickToAttackButton = new ClickToAttackButtonHandler();
+          clickToAttackButton.Buttons = empireButtons;
+          clickToAttackButton.imgToggleClickToAttack = imgToggleClickToAttack;
           Helper_AddNonSystemButton(R, firstX, firstY, 64, 17, 126, 32,
             imgToggleClickToAttack,
             ColorMath.White,
-            new RawGUIMouseEventHandler(delegate(
-                                              ZenmevelMouseInput
-                                                input)
-            {
-              // This handler toggles on any event the zone receives; it does not check
-              // RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent like the other buttons do.
-              World.Instance.AllowClickToAttackArmadas =
-                !World.Instance.AllowClickToAttackArmadas;
-              imgToggleClickToAttack = World.Instance.AllowClickToAttackArmadas
-                                       ? this.imgButtonDisableClickToAttack
-                                       : this.imgButtonEnableClickToAttack;
-              this.ButtonImageToDrawTwice = imgToggleClickToAttack;
-              return true;
-            }), DrawLayer.GUI_ButtonsUnsorted);
+            new RawGUIMouseEventHandler(clickToAttackButton.OnClickToAttackToggle), DrawLayer.GUI_ButtonsUnsorted);
         }
 
         break;
@@ -818,40 +787,23 @@ public partial class Game {
         World.Instance.SimulationSpeedSetByPlayer == 5
           ? this.imgFF_Active
           : this.imgFF;
+      FastForwardButtonHandler ffButton = new FastForwardButtonHandler();
+      ffButton.ffButtonImage = ffButtonImage;
       Helper_AddNonSystemButton( R, button4X, y2, 42, 20, 44, 30, ffButtonImage,
                                        ColorMath.White,
-                                       new RawGUIMouseEventHandler( delegate(
-                                                                         ZenmevelMouseInput
-                                                                           input ) {
-        this.ButtonImageToDrawTwice = ffButtonImage;
-        if ( !input
-             .RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
-          return
-            true; //we didn't handle it - let it fall through to the next zone
-        // Fast-forward always unpauses as well as setting the speed.
-        World.Instance.IsSimulationPaused = false;
-        World.Instance.SimulationSpeedSetByPlayer = 5;
-        return true; //this is not cosmetic; it means we handled it
-      } ), DrawLayer.GUI_ButtonsUnsorted );
+                                       new RawGUIMouseEventHandler( ffButton
+                                                                        .OnFastForwardButton ), DrawLayer.GUI_ButtonsUnsorted );
       int button5X = x + 128 + 64;
       GameImage ff2ButtonImage =
         World.Instance.SimulationSpeedSetByPlayer == 80
           ? this.imgFF2_Active
           : this.imgFF2;
+      UltraFastForwardButtonHandler ff2Button = new UltraFastForwardButtonHandler();
+      ff2Button.ff2ButtonImage = ff2ButtonImage;
       Helper_AddNonSystemButton( R, button5X, y2, 42, 20, 44, 30, ff2ButtonImage,
                                        ColorMath.White,
-                                       new RawGUIMouseEventHandler( delegate(
-                                                                         ZenmevelMouseInput
-                                                                           input ) {
-        if ( !input
-             .RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
-          return
-            true; //we didn't handle it - let it fall through to the next zone
-        World.Instance.IsSimulationPaused = false;
-        World.Instance.SimulationSpeedSetByPlayer = 80;
-        this.ButtonImageToDrawTwice = ff2ButtonImage;
-        return true; //this is not cosmetic; it means we handled it
-      } ), DrawLayer.GUI_ButtonsUnsorted );
+                                       new RawGUIMouseEventHandler( ff2Button
+                                                                        .OnUltraFastForwardButton ), DrawLayer.GUI_ButtonsUnsorted );
       if ( World.Instance.PlayerIsInDispatch ) {
         int buttonCancelX = x + 128 + (2 * 64);
         Helper_AddNonSystemButton

@@ -571,36 +571,72 @@ public class WorldJobSimulation
         GameSession.ToMainMenu();
     }
 
-    [Fact]
-    public void AnObserverFastForwardsWhileTheKeyIsHeld()
+    /// <summary>
+    /// A game with the advanced start's Observer Mode conduct, on the solar map.
+    /// </summary>
+    internal static void ObserverGame()
     {
         GameSession.ToMainMenu();
-        // An observer game, as the advanced start's Observer Mode conduct makes it.
         MainMenu.Instance.StartGameButton_HandleClick(MetaMapType.Default, CombatDifficultyType.LowerNormal, StrategicDifficultyType.Normal,
             RaceType.Peltian, new List<ConductType> { ConductType.ObserverMode }, false, false, 0, SolarMapBackgroundType.Random, GameModeType.Standard);
         WorldJobPlay.WaitUntilRunning();
         Assert.Null(World.Instance.CurrentCombat);
+    }
 
-        // Held down, ']' runs the months at 80 times the speed ('[' at 5 times).
+    [Fact]
+    public void AnObserverFastForwardsFromTheHudButtonUntilPaused()
+    {
+        ObserverGame();
         double start = World.Instance.SolarMonths;
-        UnityEngine.Input.SetKey(UnityEngine.KeyCode.RightBracket, true);
-        try
-        {
-            GameSession.Run("frames 2");
-            for (int i = 0; i < 300 && World.Instance.SolarMonths < start + 1; i++)
-            {
-                GameSession.Run("frames 2");
-                Assert.Equal(80f, World.Instance.SimulationSpeedSetByPlayer);
-            }
-        }
-        finally
-        {
-            UnityEngine.Input.SetKey(UnityEngine.KeyCode.RightBracket, false);
-        }
-        Assert.True(World.Instance.SolarMonths >= start + 1, start + " -> " + World.Instance.SolarMonths);
-        // Let go, the months run at normal speed again.
-        GameSession.Run("frames 3");
+        GameSession.Run("frames 600");
+        double normal = World.Instance.SolarMonths - start;
+
+        // The fast-forward button at the bottom left of the solar map, left alone after the click.
+        start = World.Instance.SolarMonths;
+        GameSession.Run("click 184 495", "frames 600");
+        Assert.True(World.Instance.SolarMonths - start > 5 * normal, normal + " months at normal speed, " + (World.Instance.SolarMonths - start) + " fast");
+        Assert.True(GameSession.ScreenShows("Lets the months pass faster"), string.Join("\n", GameSession.Screen()));
+
+        // Until paused; a second press of pause goes on at normal speed.
+        GameSession.Run("key Space", "frames 3");
+        double paused = World.Instance.SolarMonths;
+        GameSession.Run("frames 120");
+        Assert.Equal(paused, World.Instance.SolarMonths);
+        GameSession.Run("key Space", "frames 3");
         Assert.Equal(1f, World.Instance.SimulationSpeedSetByPlayer);
+        GameSession.ToMainMenu();
+    }
+}
+
+public class WorldJobEventsExport
+{
+    [Fact]
+    public void F8WritesARowPerPlanetAndPerLikelyEvent()
+    {
+        WorldJobSimulation.ObserverGame();
+        GameSession.Run("key Space", "frames 3", "key F8", "frames 2");
+        List<string> planets = new List<string>();
+        List<string> events = new List<string>();
+        World.Instance.DoForPlanets(node =>
+        {
+            planets.Add(node.Name + "," + node.Owner.Type + ",");
+            for (NodeEventType type = NodeEventType.PatritotismRises; type < NodeEventType.Length; type++)
+                if (type.GetData().GetLikelihoodFor(node) > 0)
+                    events.Add(node.Name + "," + node.Owner.Type + "," + type + "," + type.GetData().GetLikelihoodFor(node));
+        });
+        Assert.NotEmpty(events);
+
+        List<string> lines = new List<string>(File.ReadAllLines(Configuration.GetLocalApplicationDataFolder() + "EventsExport.csv"));
+        Assert.Equal("Planet,Race,Economic,Medical,Environmental,PublicOrder", lines[0]);
+        int blank = lines.IndexOf("");
+        Assert.Equal(planets.Count, blank - 1);
+        for (int i = 0; i < planets.Count; i++)
+        {
+            Assert.StartsWith(planets[i], lines[1 + i]);
+            Assert.Equal(6, lines[1 + i].Split(',').Length);
+        }
+        Assert.Equal("Planet,Race,EventType,Likelihood", lines[blank + 1]);
+        Assert.Equal(events, lines.GetRange(blank + 2, lines.Count - blank - 2));
         GameSession.ToMainMenu();
     }
 }
