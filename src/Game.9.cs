@@ -99,15 +99,8 @@ public partial class Game
         int tooltipY = mouseZone.Bottom - 20;
 
         // Only the text's own rectangle is clickable, not the whole banner; zones must be re-added
-        // every frame. The handler returns true even when the event is not a first left press.
-        AddMouseZone_ThisFrameOnly(ZenmevelRectangle.Create(LinePos, mouseZone.Y, sizeLine1.Width, sizeLine1.Height), (ZenmevelMouseInput input) =>
-        {
-            if (input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
-            {
-                Popup.Instance.Show(Language.Current.GetValue("SolarMapText_Tactic_Header"), Instance.SolarMapTooltipTextForStandardAnchoring);
-            }
-            return true;
-        });
+        // every frame. A click offers the quest for acceptance.
+        AddMouseZone_ThisFrameOnly(ZenmevelRectangle.Create(LinePos, mouseZone.Y, sizeLine1.Width, sizeLine1.Height), new QuestButtonHandler { tooltipX = tooltipX, tooltipY = tooltipY }.OnQuestButton);
         if (QuestTextLine2.Length > 0)
         {
             int LinePos2 = drawPointCenter - sizeLine2.Width / 2;
@@ -117,14 +110,7 @@ public partial class Game
             R.DrawSpriteText(QuestTextLine2, LinePos2, LinePos2Y + 4, 14f, ColorMath.White, BitmapFontType.UnispaceGlow, DrawIn.ScreenUnits, DrawLayer.PreGUI_MetamapQuests);
 
 
-            AddMouseZone_ThisFrameOnly(ZenmevelRectangle.Create(LinePos2, LinePos2Y, sizeLine2.Width, sizeLine2.Height), (ZenmevelMouseInput input) =>
-            {
-                if (input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
-                {
-                    Popup.Instance.Show(Language.Current.GetValue("QuestLogTitle"), Language.Current.GetValue("QuestDescriptions_0"));
-                }
-                return true;
-            });
+            AddMouseZone_ThisFrameOnly(ZenmevelRectangle.Create(LinePos2, LinePos2Y, sizeLine2.Width, sizeLine2.Height), new py { tooltipX = tooltipX, tooltipY = tooltipY }.HandleQuestOfferZone);
         }
     }
 
