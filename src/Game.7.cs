@@ -202,15 +202,7 @@ public partial class Game
         if ((Instance.OfficialUpdates.Count > 0 || Instance.BetaUpdates.Count > 0) && Instance.DownloadedUpdates.Count == 0)
         {
             GameImage updateImage = Instance.OfficialUpdates.Count > 0 ? imgButtonVersionOfficial : imgButtonVersionBeta;
-            Helper_AddNonSystemButton(R, width, height, 64, 17, 126, 32, updateImage, ColorMath.White, delegate (ZenmevelMouseInput input)
-            {
-                Instance.ButtonImageToDrawTwice = updateImage;
-                if (!input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
-                    return true;
-
-                System.Diagnostics.Process.Start("http://downloads.example/download-links/");
-                return true;
-            }, DrawLayer.GUI_ButtonsUnsorted);
+            Helper_AddNonSystemButton(R, width, height, 64, 17, 126, 32, updateImage, ColorMath.White, new UpdateButtonScope { updateImage = updateImage }.HandleUpdateButton, DrawLayer.GUI_ButtonsUnsorted);
         }
 
         if (Instance.CurrentLocalPlayerProfile != null)

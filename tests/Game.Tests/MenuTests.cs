@@ -477,6 +477,24 @@ public class MenuLicenceTests
 
 public class MenuUpdateTests
 {
+    private static int serverPort;
+
+    /// <summary>
+    /// The game reads the proxy setting once, at its first download (the update check at start),
+    /// so the tests' game gets it before it starts, as `http_proxy=http://localhost:PORT dotnet run
+    /// --project stubs/Player` does. The replacement update server listens on that port only
+    /// during the update test; the other checks fail as offline ones do.
+    /// </summary>
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void PointTheGameAtTheUpdateServer()
+    {
+        System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        serverPort = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        Environment.SetEnvironmentVariable("http_proxy", "http://localhost:" + serverPort);
+    }
+
     private static void WaitForTheCheck()
     {
         Stopwatch watch = Stopwatch.StartNew();
@@ -520,6 +538,53 @@ public class MenuUpdateTests
         finally
         {
             Game.Instance.GameSettings.AutomaticallyCheckForUpdates = true;
+        }
+    }
+
+    [Fact]
+    public void TheUpdateNoticeOpensTheUpdaterWhoseDownloadEndsAtTheMissingUpdater()
+    {
+        GameSession.ToMainMenu();
+        MenuUi.CloseWindows();
+        WaitForTheCheck();
+        string serverFolder = AppContext.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(serverFolder, "stubs", "UpdateServer")))
+            serverFolder = Path.GetDirectoryName(serverFolder.TrimEnd('/'));
+        serverFolder = Path.Combine(serverFolder, "stubs", "UpdateServer");
+        ProcessStartInfo start = new ProcessStartInfo("python3", "server.py " + serverPort) { WorkingDirectory = serverFolder, RedirectStandardOutput = true, RedirectStandardError = true };
+        using (Process server = Process.Start(start))
+        {
+            try
+            {
+                server.BeginErrorReadLine();
+                Assert.StartsWith("Update server on port", server.StandardOutput.ReadLine());
+                Game.Instance.CheckForUpdates(MainCameraLogic.Instance);
+                WaitForTheCheck();
+                Assert.Equal(1028, Assert.Single(Game.Instance.OfficialUpdates).VersionNumber);
+
+                // The middle of the update notice, two rows under the quick-load slot (Game.7.cs
+                // RenderMainMenuHUD).
+                GameSession.Run("frames 2");
+                MenuUi.ClickAt(539, Game.Instance.ActualHeight - Game.Instance.imgPanelSmallShort.SpriteHeight - 32 + 70 + 33);
+                Assert.True(GameSession.ScreenShows("Update the game"));
+                MenuUi.Click("Download the updates");
+
+                string updates = Configuration.GetLocalApplicationDataFolder() + "updates/";
+                Stopwatch watch = Stopwatch.StartNew();
+                while (!File.Exists(updates + "updatelist.txt") && watch.Elapsed.TotalSeconds < 30)
+                    GameSession.Run("frames 1");
+                Assert.Equal(File.ReadAllBytes(Path.Combine(serverFolder, "1028.zip")), File.ReadAllBytes(updates + "1028.zip"));
+                Assert.Equal("1028", File.ReadAllText(updates + "updatelist.txt"));
+                // The game's catch reports the missing updater program in the message log.
+                Assert.Contains(ZenmevelGUIManager.Instance.LocalMessages, m => m.DrawnText.Replace("\n", "").Contains("UDA/ZenmevelUpdater"));
+            }
+            finally
+            {
+                server.Kill();
+                server.WaitForExit();
+                Game.Instance.OfficialUpdates.Clear();
+                MenuUi.CloseWindows();
+            }
         }
     }
 }
