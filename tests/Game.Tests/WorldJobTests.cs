@@ -209,13 +209,22 @@ public class WorldJobQuickStart
     }
 }
 
+/// <summary>
+/// Clicks on the main menu's image buttons, in the middle of the zones Game.7.cs RenderMainMenuHUD
+/// lays out on its bottom panels.
+/// </summary>
+public static class MainMenuButtons
+{
+    public const string AdvancedStart = "click 274 627";
+    public const string LoadGame = "click 274 661";
+    public const string QuickLoad = "click 539 593";
+}
+
 public class WorldJobAdvancedStart
 {
     private static void OpenAdvancedStart()
     {
-        // The main menu's Advanced Start image button.
-        MainMenu.Instance.DoStartNewWorldPopup(true);
-        GameSession.Run("frames 3");
+        GameSession.Run(MainMenuButtons.AdvancedStart, "frames 3");
         // The hot tips come up over the window each time it opens.
         if (Popup.Instance.ShouldBeDrawnNextGUIFrame)
             Popup.Instance.HandleOKClick(false);
@@ -448,9 +457,7 @@ public class WorldJobLoad
 
             GameSession.ToMainMenu();
             Assert.Equal(0, World.Instance.AllMetaMapNodes.Count);
-            // The main menu's Load Game image button.
-            LoadGameMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
-            GameSession.Run("frames 3");
+            GameSession.Run(MainMenuButtons.LoadGame, "frames 3");
             Assert.True(GameSession.ScreenShows("Load game"), string.Join("\n", GameSession.Screen()));
             Assert.True(GameSession.ScreenShows("WJLoadMe"), string.Join("\n", GameSession.Screen()));
             GameSession.Run("frames 3");
@@ -495,14 +502,13 @@ public class WorldJobLoad
             GameSession.ToMainMenu();
 
             // The Quick Load button of the main menu's profile panel loads the last save.
-            GameSession.Run("frames 3", "click 540 712");
+            GameSession.Run("frames 3", MainMenuButtons.QuickLoad);
             WorldJobPlay.WaitUntilRunning();
             Assert.Equal(identifier, World.Instance.UniqueGameIdentifier);
             GameSession.ToMainMenu();
 
             // Delete from the load list, after a confirmation.
-            LoadGameMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
-            GameSession.Run("frames 3");
+            GameSession.Run(MainMenuButtons.LoadGame, "frames 3");
             string item = GameSession.Screen().Find(line => line.Contains("WJDeleteMe"));
             Assert.NotNull(item);
             string[] position = item.Substring(0, item.IndexOf(": ")).Split(',');
