@@ -293,6 +293,20 @@ public class StoryNotificationTests
 
 public class StoryGraphTests
 {
+    /// <summary>
+    /// The graph's value labels, and the given values, are drawn in the strip left of its vertical axis.
+    /// </summary>
+    private static void AssertShowsAxisValues(ZenmevelNonGUILineGraph graph, params string[] values)
+    {
+        string strip = (graph.Bounds.X + graph.Padding) + ",";
+        List<string> texts = new List<string>(values);
+        Assert.True(graph.YAxisLabels.Count > 1, "no values on the vertical axis");
+        foreach (RefPair<int, string> label in graph.YAxisLabels)
+            texts.Add(label.RightItem);
+        foreach (string text in texts)
+            Assert.True(GameSession.Screen().Exists(line => line.StartsWith(strip) && line.EndsWith(": " + text)), "'" + text + "' is not beside the vertical axis:\n" + string.Join("\n", GameSession.Screen()));
+    }
+
     [Fact]
     public void GraphsFromTheHudGrowAsTheMonthsPass()
     {
@@ -319,13 +333,28 @@ public class StoryGraphTests
         Assert.True(PopulationGraphWindow.Instance.Graph.XAxisMax > PopulationGraphWindow.Instance.Graph.XAxisMin);
         Assert.True(GameSession.ScreenShows("Population graphs"), string.Join("\n", GameSession.Screen()));
         Assert.True(GameSession.ScreenShows(race.TypeData.Name), string.Join("\n", GameSession.Screen()));
+        // The top of the vertical axis reads the largest population recorded.
+        int most = 0;
+        foreach (RaceState each in World.Instance.Races)
+            foreach (HistoricalDataPoint point in each.HistoricalPopulationGraphData[PopulationGraphWindowDisplayType.Population])
+                most = Math.Max(most, point.Value);
+        AssertShowsAxisValues(PopulationGraphWindow.Instance.Graph, most.ToString("#,##0") + "m");
         StoryGame.CloseWindows();
 
-        // The armada graph beside it, and the racial power grid on the Basic Info tab.
+        // The armada graph beside it.
         GameSession.Run("click 350 533", "frames 2", "click 250 586", "frames 5");
         Assert.True(FleetGraphWindow.Instance.ShouldBeDrawnNextGUIFrame);
         Assert.True(GameSession.ScreenShows("Armada graphs"), string.Join("\n", GameSession.Screen()));
+        AssertShowsAxisValues(FleetGraphWindow.Instance.Graph);
         StoryGame.CloseWindows();
+
+        // The planetary health graph beside that: health from -100 to 100.
+        GameSession.Run("click 350 533", "frames 2", "click 510 586", "frames 5");
+        Assert.True(PlanetaryHealthGraphWindow.Instance.ShouldBeDrawnNextGUIFrame);
+        AssertShowsAxisValues(PlanetaryHealthGraphWindow.Instance.Graph, "100", "0", "-100");
+        StoryGame.CloseWindows();
+
+        // The racial power grid on the Basic Info tab.
         GameSession.Run("click 250 533", "frames 2", "click 250 654", "frames 5");
         Assert.True(RacialPowerGridWindow.Instance.ShouldBeDrawnNextGUIFrame);
         Assert.True(GameSession.ScreenShows("Racial power grid"), string.Join("\n", GameSession.Screen()));
