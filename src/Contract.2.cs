@@ -1389,20 +1389,16 @@ public partial class Contract
                     }
                     break;
                 case ContractType.SmuggleInResistanceFighters:
+                    int rescueSquadCount = 10;
+                    // In combat, the deliveries actually made replace the default squad count
+                    // of 10.
+                    if ( World.Instance.CurrentCombat != null )
+                        rescueSquadCount = World.Instance.CurrentCombat.DeliveriesMade;
+                    AddConsequence( ConsequenceType.SmuggleInResistanceFighters, DoPredictionOnly, RelatedFirstRace.GetData().Name, rescueSquadCount.ToString() );
                     if ( !DoPredictionOnly )
                     {
                         World.Instance.RemovePirateBaseOfRace( RelatedFirstRace );
-                        int rescueSquadCount = 10;
-                        // In combat, the deliveries actually made replace the default squad count
-                        // of 10.
-                        if ( World.Instance.CurrentCombat != null )
-                            rescueSquadCount = World.Instance.CurrentCombat.DeliveriesMade;
-                        AddConsequence( ConsequenceType.SmuggleInResistanceFighters, DoPredictionOnly, RelatedFirstRace.GetData().Name, rescueSquadCount.ToString() );
                         ParentNode.MinorityPopulation[RelatedFirstRace][MinorityPopulationType.ResistanceFighter] += rescueSquadCount;
-                    }
-                    else
-                    {
-                        AddConsequence( ConsequenceType.SmuggleInResistanceFighters, DoPredictionOnly, RelatedFirstRace.GetData().Name );
                     }
                     break;
                 case ContractType.RaidPlanetForTechnology:

@@ -34,6 +34,7 @@ public partial class Game
                 {
                     case KeyBind.Cancel:
                         NarrativeSceneHandler.ClearAllPagesOfCurrentGroup();
+                        EscapeMenu.Instance.LastTimeAWindowCanceled = DateTime.Now;
                         return;
                     case KeyBind.Ingame_ConfirmOrAction:
                         NarrativeWindow.Instance.DoOKButtonClickBehavior();
@@ -52,6 +53,7 @@ public partial class Game
                 {
                     case KeyBind.Cancel:
                         Cutscene.CurrentScene.End();
+                        EscapeMenu.Instance.LastTimeAWindowCanceled = DateTime.Now;
                         return;
                     case KeyBind.TakeScreenshot:
                         break;

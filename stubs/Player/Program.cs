@@ -26,6 +26,7 @@ public static class Program
     private const string EntrySeparator = "-----------";
     private static int developerNotes = 0;
     private static Vector2 mouse = new Vector2(0, 0);
+    private static readonly MethodInfo logCallback = typeof(Application).GetMethod("CallLogCallback", BindingFlags.Static | BindingFlags.NonPublic);
 
     public static int Main(string[] args)
     {
@@ -204,7 +205,7 @@ public static class Program
 
     /// <summary>
     /// Calls the named parameterless method, public or private, on every component that has it,
-    /// as the engine does; an exception it throws is printed and play goes on.
+    /// as the engine does; an exception it throws is printed, logged and play goes on.
     /// </summary>
     private static void CallAll(string name)
     {
@@ -220,6 +221,8 @@ public static class Program
             catch (TargetInvocationException e)
             {
                 Console.WriteLine("ERROR exception in " + behaviour.GetType().Name + "." + name + ": " + e.InnerException);
+                // As the engine does, the exception also goes to the registered log callback.
+                logCallback.Invoke(null, new object[] { e.InnerException.ToString(), e.InnerException.StackTrace, LogType.Exception });
             }
         }
     }

@@ -175,6 +175,23 @@ public class StoryNarrativeTests
             StoryGame.Leave();
         }
     }
+
+    [Fact]
+    public void OneEscapeSkipsAStoryPageOnTheMapWithoutOpeningTheEscapeMenu()
+    {
+        StoryGame.FreshSolarMapGame();
+        World.Instance.QueueNarrativePage(NarrativePage.Create("", "A page of the story", NotificationTypeData.STANDARD_RECT, NarrativeBackgroundBoxStyle.Normal,
+            OptOutType.None, NarrativeGUILayoutStyle.Normal, MusicTypeData.Lookup[1], "", NarrativePageGroup.BlackMarket), true);
+        GameSession.Run("frames 60");
+        Assert.True(GameSession.ScreenShows("A page of the story"), StoryGame.Describe());
+
+        Thread.Sleep(250);
+        GameSession.Run("key Escape", "frames 5");
+        Assert.Empty(World.Instance.QueuedNarrativePages);
+        Assert.False(EscapeMenu.Instance.ShouldBeDrawnNextGUIFrame, StoryGame.Describe());
+        Assert.True(GameSession.ScreenShows(World.Instance.GetHomeFleetDockedNode(false, false).Name), StoryGame.Describe());
+        StoryGame.Leave();
+    }
 }
 
 public class StoryCutsceneTests
@@ -376,6 +393,20 @@ public class StoryErrorLogTests
             Assert.Contains("story coroutine failure", engineText);
             Assert.Equal(engineText.IndexOf("story coroutine failure"), engineText.LastIndexOf("story coroutine failure"));
             Assert.DoesNotContain("story coroutine failure", Read(unhandled));
+
+            // So is an exception that escapes a component's Update, here for want of the camera.
+            UnityEngine.Camera camera = Game.Instance.MainCameraCamera;
+            try
+            {
+                Game.Instance.MainCameraCamera = null;
+                GameSession.Run("frames 1");
+            }
+            finally
+            {
+                Game.Instance.MainCameraCamera = camera;
+            }
+            Assert.Contains("MainUpdateLogic", Read(engine).Substring(engineBefore.Length));
+            Assert.DoesNotContain("MainUpdateLogic", Read(unhandled));
 
             // Plain log lines are not errors.
             UnityEngine.Debug.Log("story plain log line");
