@@ -278,6 +278,35 @@ public class CombatJobAutoResolveTests
     }
 }
 
+public class CombatJobQuestTests
+{
+    [Fact]
+    public void AClickOnTheQuestBannerOffersTheQuestAndAcceptingSendsTheFlagshipToItsFight()
+    {
+        PoliticsGame.StartDocked();
+        Quest quest = null;
+        for (QuestType type = QuestType.FreighterDistressCall; quest == null && type < QuestType.Length; type++)
+            for (int i = 0; quest == null && i < 20; i++)
+                quest = Quest.TryToBlindlyCreate(type);
+        Assert.NotNull(quest);
+        World.Instance.IsSimulationPaused = true;
+        World.Instance.CurrentQuests.Clear();
+        World.Instance.CurrentQuests.Add(quest);
+        GameSession.Run("frames 3");
+
+        // The banner's line at the top of the solar map is where the quest is clicked.
+        string line = GameSession.Screen().Find(l => l.Contains(": Quest: " + quest.GetQuestName()));
+        Assert.NotNull(line);
+        MenuUi.Click(line.Substring(line.IndexOf(": ") + 2));
+        Assert.True(TriConfirmPopup.Instance.ShouldBeDrawnNextGUIFrame);
+        Assert.True(GameSession.ScreenShows("Accept this quest?"), string.Join("\n", GameSession.Screen()));
+        MenuUi.Click("Accept");
+        Assert.DoesNotContain(quest, World.Instance.CurrentQuests);
+        Assert.Same(quest, World.Instance.PlayerMustFight_Contract.RelatedQuest);
+        GameSession.ToMainMenu();
+    }
+}
+
 public class CombatJobArmadaTests
 {
     [Fact]

@@ -165,8 +165,7 @@ public class WorldJobQuickStart
     public void QuickStartGeneratesTheDefaultMapAndTellsTheIntroStory()
     {
         GameSession.ToMainMenu();
-        // The main menu's Quick Start image button.
-        MainMenu.Instance.DoStartNewWorldPopup(false);
+        GameSession.Run(MainMenuButtons.QuickStart, "frames 3");
         WorldJobPlay.Click("OK");
         WorldJobPlay.WaitUntilRunning();
 
@@ -215,6 +214,7 @@ public class WorldJobQuickStart
 /// </summary>
 public static class MainMenuButtons
 {
+    public const string QuickStart = "click 274 593";
     public const string AdvancedStart = "click 274 627";
     public const string LoadGame = "click 274 661";
     public const string QuickLoad = "click 539 593";
