@@ -599,9 +599,10 @@ public class WorldJobSimulation
 
         // The fast-forward button at the bottom left of the solar map, left alone after the click.
         start = World.Instance.SolarMonths;
-        GameSession.Run("click 184 495", "frames 600");
-        Assert.True(World.Instance.SolarMonths - start > 5 * normal, normal + " months at normal speed, " + (World.Instance.SolarMonths - start) + " fast");
+        GameSession.Run("click 184 495", "frames 3");
         Assert.True(GameSession.ScreenShows("Lets the months pass faster"), string.Join("\n", GameSession.Screen()));
+        GameSession.Run("frames 597");
+        Assert.True(World.Instance.SolarMonths - start > 5 * normal, normal + " months at normal speed, " + (World.Instance.SolarMonths - start) + " fast");
 
         // Until paused; a second press of pause goes on at normal speed.
         GameSession.Run("key Space", "frames 3");
