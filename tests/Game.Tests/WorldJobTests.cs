@@ -598,6 +598,7 @@ public class WorldJobSimulation
         double normal = World.Instance.SolarMonths - start;
 
         // The fast-forward button at the bottom left of the solar map, left alone after the click.
+        MenuUi.WaitOutPopupBlock();
         start = World.Instance.SolarMonths;
         GameSession.Run("click 184 495", "frames 3");
         Assert.True(GameSession.ScreenShows("Lets the months pass faster"), string.Join("\n", GameSession.Screen()));
