@@ -173,7 +173,7 @@ public partial class World
 			}
 			DoHandlingOfPrimarySimPerTurnStuff = true;
 		}
-		if (!Instance.GetIsInNonSimulationCombat() && Game.Instance.IsDeveloperMode)
+		if (!Instance.GetIsInNonSimulationCombat() && (Game.Instance.IsDeveloperMode || Instance.EnabledConducts.Contains(ConductType.ObserverMode)))
 		{
 			float num3 = 1f;
 			// Speed is reset to 1 only when the player is not holding speed keys or mouse buttons

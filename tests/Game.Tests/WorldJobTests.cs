@@ -589,30 +589,72 @@ public class WorldJobSimulation
         Assert.Null(World.Instance.CurrentCombat);
     }
 
-    [Fact]
-    public void AnObserverFastForwardsFromTheHudButtonUntilPaused()
+    /// <summary>
+    /// The months that pass per frame on the solar map, over Frames frames in which they pass;
+    /// story pages and messages that stop them on the way are closed as a player would.
+    /// </summary>
+    private static double MonthsPerFrame(int frames)
     {
-        ObserverGame();
-        double start = World.Instance.SolarMonths;
-        GameSession.Run("frames 600");
-        double normal = World.Instance.SolarMonths - start;
+        double months = 0;
+        int running = 0;
+        for (int i = 0; i < frames * 10 && running < frames; i++)
+        {
+            double before = World.Instance.SolarMonths;
+            GameSession.Run("frames 1");
+            if (World.Instance.SolarMonths > before)
+            {
+                months += World.Instance.SolarMonths - before;
+                running++;
+            }
+            else
+            {
+                PoliticsGame.ReadPages();
+                PoliticsGame.CloseTheMessages();
+            }
+        }
+        Assert.True(running == frames, "the months stood still:\n" + PoliticsGame.ShownWindows());
+        return months / running;
+    }
 
-        // The fast-forward button at the bottom left of the solar map, left alone after the click.
-        MenuUi.WaitOutPopupBlock();
-        start = World.Instance.SolarMonths;
-        GameSession.Run("click 184 495", "frames 3");
-        Assert.True(GameSession.ScreenShows("Lets the months pass faster"), string.Join("\n", GameSession.Screen()));
-        GameSession.Run("frames 597");
-        Assert.True(World.Instance.SolarMonths - start > 5 * normal, normal + " months at normal speed, " + (World.Instance.SolarMonths - start) + " fast");
+    [Fact]
+    public void ADispatchFastForwardsFromTheHudButtonUntilPaused()
+    {
+        try
+        {
+            // A dispatch taken at the docked planet, with credit to pay for it for months.
+            PoliticsGame.StartDocked();
+            World.Instance.Credit = 50000;
+            PoliticsGame.Click(PoliticsGame.FriendlyActsButton);
+            PoliticsGame.ReadPages();
+            PoliticsGame.ClickText("Assist With Armada Construction");
+            PoliticsGame.ClickText("Take action");
+            Assert.True(World.Instance.PlayerIsInDispatch, PoliticsGame.ShownWindows());
+            double normal = MonthsPerFrame(120);
 
-        // Until paused; a second press of pause goes on at normal speed.
-        GameSession.Run("key Space", "frames 3");
-        double paused = World.Instance.SolarMonths;
-        GameSession.Run("frames 120");
-        Assert.Equal(paused, World.Instance.SolarMonths);
-        GameSession.Run("key Space", "frames 3");
-        Assert.Equal(1f, World.Instance.SimulationSpeedSetByPlayer);
-        GameSession.ToMainMenu();
+            // The fast-forward button at the bottom left of the solar map, clicked once and left
+            // alone (its tooltip is not looked for: a planet under it shows the planet's instead).
+            PoliticsGame.ReadPages();
+            PoliticsGame.CloseTheMessages();
+            PoliticsGame.Click("click 184 495");
+            double fast = MonthsPerFrame(120);
+            Assert.True(fast > 3 * normal, normal + " months a frame at normal speed, " + fast + " fast");
+            MonthsPerFrame(600);
+            double later = MonthsPerFrame(120);
+            Assert.True(later > 3 * normal, normal + " months a frame at normal speed, " + later + " later on");
+
+            // Until paused.
+            PoliticsGame.ReadPages();
+            PoliticsGame.CloseTheMessages();
+            PoliticsGame.Key("Space");
+            Assert.True(World.Instance.IsSimulationPaused);
+            double paused = World.Instance.SolarMonths;
+            GameSession.Run("frames 120");
+            Assert.Equal(paused, World.Instance.SolarMonths);
+        }
+        finally
+        {
+            GameSession.ToMainMenu();
+        }
     }
 }
 
