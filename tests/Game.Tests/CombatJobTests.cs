@@ -305,6 +305,44 @@ public class CombatJobQuestTests
         Assert.Same(quest, World.Instance.PlayerMustFight_Contract.RelatedQuest);
         GameSession.ToMainMenu();
     }
+
+    [Fact]
+    public void AWonScientistDefectionNamesEachStolenTechnologyInItsResults()
+    {
+        PoliticsGame.StartDocked();
+        Quest quest = null;
+        for (int i = 0; quest == null && i < 20; i++)
+            quest = Quest.TryToBlindlyCreate(QuestType.ScientistDefection);
+        Assert.NotNull(quest);
+        World.Instance.IsSimulationPaused = true;
+        World.Instance.CurrentQuests.Clear();
+        World.Instance.CurrentQuests.Add(quest);
+        List<TechType> techsBefore = new List<TechType>(World.Instance.PlayerTechs);
+        GameSession.Run("frames 3");
+        string line = GameSession.Screen().Find(l => l.Contains(": Quest: " + quest.GetQuestName()));
+        MenuUi.Click(line.Substring(line.IndexOf(": ") + 2));
+        MenuUi.Click("Accept");
+        for (int i = 0; i < 200 && World.Instance.CurrentCombat == null; i++)
+            GameSession.Run("frames 5");
+        // The battle's explanations open one after another as its first frames render.
+        CombatJobPlayer.Settle();
+        for (int i = 0; i < 10 && Popup.Instance.ShouldBeDrawnNextGUIFrame; i++)
+            CombatJobPlayer.Settle();
+
+        // Won by the Auto-resolve button, the quest's results name each technology the scientist
+        // brought, in a sentence.
+        GameSession.Run("click 38 697", "frames 3");
+        MenuUi.Click("Resolve");
+        CombatJobPlayer.Settle();
+        CombatJobPlayer.EndCombat();
+        Assert.True(PostContractResultsWindow.Instance.ShouldBeDrawnNextGUIFrame);
+        List<TechType> stolen = World.Instance.PlayerTechs.FindAll(tech => !techsBefore.Contains(tech));
+        Assert.NotEmpty(stolen);
+        foreach (TechType tech in stolen)
+            Assert.True(GameSession.ScreenShows("A scientist defected with the " + quest.ClientRace.GetData().Name + " technology " + tech.GetData().Name + "."), string.Join("\n", GameSession.Screen()));
+        Assert.False(GameSession.ScreenShows("ERROR RESULT"), string.Join("\n", GameSession.Screen()));
+        GameSession.ToMainMenu();
+    }
 }
 
 public class CombatJobArmadaTests
