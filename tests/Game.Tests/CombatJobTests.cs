@@ -431,7 +431,9 @@ public class CombatJobSaveTests
         MainMenu.Instance.LoadGame(name);
         for (int i = 0; i < 300 && Game.Instance.RunStatus == RunStatus.GameStart; i++)
             GameSession.Run("frames 1");
-        GameSession.Run("frames 3");
+        // The battle is drawn once its art has loaded.
+        for (int i = 0; i < 600 && !GameSession.ScreenShows("Turn " + turn); i++)
+            GameSession.Run("frames 1");
 
         // World.3.cs drops a loaded combat with any ship placed below 10000 on either axis.
         CombatEncounter loaded = World.Instance.CurrentCombat;

@@ -44,11 +44,13 @@ public static class GameSession
     }
 
     /// <summary>
-    /// The texts drawn in the last frame, as "x,y: text".
+    /// The texts drawn in the last frame, as "x,y: text". The game word-wraps a text to its box by
+    /// turning spaces into line breaks, so a text is read with its line breaks as spaces, and what
+    /// a test looks for is found wherever the text wraps.
     /// </summary>
     public static List<string> Screen()
     {
-        return new List<string>(SpriteText.DrawnThisFrame);
+        return SpriteText.DrawnThisFrame.ConvertAll(text => text.Replace('\n', ' '));
     }
 
     public static bool ScreenShows(string text)
@@ -67,8 +69,9 @@ public static class GameSession
             Game.QuitGameAndTransitionToMainMenu();
             Run("frames 10");
         }
-        // The main menu fades in after a game is left.
-        for (int i = 0; i < 600 && !ScreenShows("Play"); i++)
+        // The main menu fades in after a game is left, once the move out of the game has played
+        // and the menu's art has loaded.
+        for (int i = 0; i < 600 && !(ScreenShows("Play") && Game.Instance.QueuedCrossChunkEffects.Count == 0); i++)
             Run("frames 1");
         WaitOutInputLatches();
     }
@@ -102,6 +105,9 @@ public static class GameSession
         for (int i = 0; i < 600 && Game.Instance.RunStatus == RunStatus.GameStart; i++)
             Run("frames 1");
         Run("frames 10");
+        // Keys are not taken while the art loads or the move from the menu still plays.
+        for (int i = 0; i < 600 && (Game.Instance.ShouldDisableInput || Game.Instance.QueuedCrossChunkEffects.Count > 0); i++)
+            Run("frames 1");
     }
 
     private static void CopyFolder(string from, string to)

@@ -250,13 +250,16 @@ public class PoliticsContractTests
 
             // A month passes, then the HUD's cancel-dispatch button asks first.
             World.Instance.SimulationSpeedSetByPlayer = 1f;
-            GameSession.Run("frames 600");
+            for (int i = 0; i < 200 && World.Instance.Credit >= 50000; i++)
+                GameSession.Run("frames 30");
             Assert.True(World.Instance.Credit < 50000);
             Game.Instance.HelperShowCancelDispatchOption();
             GameSession.Run("frames 3");
             PoliticsGame.AssertShows("Cancel the dispatch?");
             ConfirmPopup.Instance.HandleConfirmClick(false);
-            GameSession.Run("frames 600");
+            // The results show once the game has ended the dispatch.
+            for (int i = 0; i < 200 && !PostContractResultsWindow.Instance.ShouldBeDrawnNextGUIFrame; i++)
+                GameSession.Run("frames 30");
 
             Assert.False(World.Instance.PlayerIsInDispatch);
             Assert.True(PostContractResultsWindow.Instance.ShouldBeDrawnNextGUIFrame);

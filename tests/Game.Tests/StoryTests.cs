@@ -31,6 +31,9 @@ public static class StoryGame
             new List<ConductType> { ConductType.AllGameMechanicsOnFromStart }, false, false, 0, SolarMapBackgroundType.Random, GameModeType.Standard);
         RunUntil(() => Game.Instance.RunStatus != RunStatus.GameStart, 600);
         GameSession.Run("frames 10");
+        // The intro pages come up once the art has loaded and the move from the menu has played;
+        // keys are not taken before.
+        RunUntil(() => NarrativeWindow.Instance.ShouldBeDrawnNextGUIFrame && !Game.Instance.ShouldDisableInput && Game.Instance.QueuedCrossChunkEffects.Count == 0, 600);
         // Escape skips the intro pages; a press inside the escape latch is ignored, so the
         // player presses again.
         for (int i = 0; i < 5 && (i == 0 || NarrativeWindow.Instance.ShouldBeDrawnNextGUIFrame); i++)
