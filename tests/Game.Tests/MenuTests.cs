@@ -633,8 +633,9 @@ public class MenuQuitTests
         MenuUi.WaitOutPopupBlock();
         for (int i = 0; i < 300 && Game.Instance.RunStatus != RunStatus.GameStart; i++)
             GameSession.Run("frames 1");
-        GameSession.Run("frames 3");
         Assert.Equal(RunStatus.GameStart, Game.Instance.RunStatus);
+        // The menu is drawn again once the move out of the game has played.
+        GameSession.ToMainMenu();
         Assert.True(GameSession.ScreenShows(Game.Instance.CurrentLocalPlayerProfile.ProfileName));
 
         // The main menu's Quit button asks the player to end the program.
