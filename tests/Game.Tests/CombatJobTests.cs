@@ -280,12 +280,15 @@ public class CombatJobAutoResolveTests
 
 public class CombatJobQuestTests
 {
-    [Fact]
-    public void AClickOnTheQuestBannerOffersTheQuestAndAcceptingSendsTheFlagshipToItsFight()
+    /// <summary>
+    /// A docked game whose quest banner offers one quest, of the first type from the given one on
+    /// that the game can create (the game paused), clicked on the banner.
+    /// </summary>
+    private static Quest ClickTheBannerOfAQuest(QuestType from)
     {
         PoliticsGame.StartDocked();
         Quest quest = null;
-        for (QuestType type = QuestType.FreighterDistressCall; quest == null && type < QuestType.Length; type++)
+        for (QuestType type = from; quest == null && type < QuestType.Length; type++)
             for (int i = 0; quest == null && i < 20; i++)
                 quest = Quest.TryToBlindlyCreate(type);
         Assert.NotNull(quest);
@@ -298,6 +301,13 @@ public class CombatJobQuestTests
         string line = GameSession.Screen().Find(l => l.Contains(": Quest: " + quest.GetQuestName()));
         Assert.NotNull(line);
         MenuUi.Click(line.Substring(line.IndexOf(": ") + 2));
+        return quest;
+    }
+
+    [Fact]
+    public void AClickOnTheQuestBannerOffersTheQuestAndAcceptingSendsTheFlagshipToItsFight()
+    {
+        Quest quest = ClickTheBannerOfAQuest(QuestType.FreighterDistressCall);
         Assert.True(TriConfirmPopup.Instance.ShouldBeDrawnNextGUIFrame);
         Assert.True(GameSession.ScreenShows("Accept this quest?"), string.Join("\n", GameSession.Screen()));
         MenuUi.Click("Accept");
@@ -309,18 +319,9 @@ public class CombatJobQuestTests
     [Fact]
     public void AWonScientistDefectionNamesEachStolenTechnologyInItsResults()
     {
-        PoliticsGame.StartDocked();
-        Quest quest = null;
-        for (int i = 0; quest == null && i < 20; i++)
-            quest = Quest.TryToBlindlyCreate(QuestType.ScientistDefection);
-        Assert.NotNull(quest);
-        World.Instance.IsSimulationPaused = true;
-        World.Instance.CurrentQuests.Clear();
-        World.Instance.CurrentQuests.Add(quest);
+        Quest quest = ClickTheBannerOfAQuest(QuestType.ScientistDefection);
+        Assert.Equal(QuestType.ScientistDefection, quest.Type);
         List<TechType> techsBefore = new List<TechType>(World.Instance.PlayerTechs);
-        GameSession.Run("frames 3");
-        string line = GameSession.Screen().Find(l => l.Contains(": Quest: " + quest.GetQuestName()));
-        MenuUi.Click(line.Substring(line.IndexOf(": ") + 2));
         MenuUi.Click("Accept");
         for (int i = 0; i < 200 && World.Instance.CurrentCombat == null; i++)
             GameSession.Run("frames 5");

@@ -81,8 +81,7 @@ public class NetLoopbackTests
             NetHelpers.RunFramesUntil(() => !NetworkClientWrapper.Instance.IsClientRunning, WAIT_MILLISECONDS);
             GameSession.Run("frames 2");
             Assert.False(NetworkClientWrapper.Instance.IsClientRunning);
-            string screen = string.Join("\n", GameSession.Screen());
-            Assert.Contains("The host refused the login: your profile has the same name as the host's.", screen.Replace("\n", " "));
+            Assert.True(GameSession.ScreenShows("The host refused the login: your profile has the same name as the host's."), string.Join("\n", GameSession.Screen()));
             Assert.Equal(ProcessMode.SinglePlayerOrMultiplayerHost, Game.Instance.ProcessMode);
             Assert.Equal(accountsBefore, World.Instance.AllPlayerAccounts.Count);
         }
