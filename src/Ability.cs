@@ -1438,7 +1438,8 @@ public static class Ability
 
                     // In these scenarios, victory wipes out every armada on the contract's node
                     // that took a flagship loss.
-                    if (World.Instance.CurrentCombat.Scenario.GetData().VictoryDestroysAllParentNodeArmadas &&
+                    if (result == ContractConclusionType.Won &&
+                        World.Instance.CurrentCombat.Scenario.GetData().VictoryDestroysAllParentNodeArmadas &&
                         node == World.Instance.CurrentCombat.RelatedContract.ParentNode)
                         armada.LosePower(armada.BasePowerLevel);
                 }
