@@ -84,10 +84,18 @@
                 // If both chunks contain numeric characters, sort them numerically
                 if (Char.IsDigit(thisChunk[0]) && Char.IsDigit(thatChunk[0]))
                 {
-                    // Convert.ToInt32 throws on a digit run beyond Int32 range, for example eleven
-                    // or more digits.
-                    thisNumericChunk = Convert.ToInt32(thisChunk.ToString());
-                    thatNumericChunk = Convert.ToInt32(thatChunk.ToString());
+                    // Digit runs compare by length once leading zeros are dropped, then digit by
+                    // digit, so runs of any length order by value.
+                    string thisDigits = thisChunk.ToString().TrimStart('0');
+                    string thatDigits = thatChunk.ToString().TrimStart('0');
+                    thisNumericChunk = thisDigits.Length;
+                    thatNumericChunk = thatDigits.Length;
+
+                    if (thisNumericChunk == thatNumericChunk)
+                    {
+                        thisNumericChunk = string.CompareOrdinal(thisDigits, thatDigits);
+                        thatNumericChunk = 0;
+                    }
 
                     if (thisNumericChunk < thatNumericChunk)
                     {
