@@ -183,11 +183,13 @@ public class ArmadaManagementWindow : AbstractZenmevelWindow {
                 else
                     name = string.Format(Item.TypeData.Name, Item.Owner.Name);
                 MetaMapNode node;
-                // node is dereferenced without a null check, so this assumes the selected armada
-                // is docked whenever a non-null destination item is labeled.
+                // When the selected armada is not docked anywhere, its own parent node's owner is
+                // compared instead.
                 if (this.SelectedArmada.ParentNode.TypeData.IsFleetNode)
                     node = this.SelectedArmada.ParentNode.GetNodeIsDockedAt(false, false);
                 else
+                    node = this.SelectedArmada.ParentNode;
+                if (node == null)
                     node = this.SelectedArmada.ParentNode;
                 string localized;
                 if (Item.Owner.Type == node.Owner.Type)
