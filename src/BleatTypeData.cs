@@ -240,6 +240,7 @@ private RacialBleat( BleatType Type ) {
 
 #region Interface
 	public GameImage GetIcon() {
+		if ( Author == null ) return null;
 		return Author.Race.GetData().Icon;
 	}
 
@@ -274,7 +275,7 @@ private RacialBleat( BleatType Type ) {
         // The author name is tinted with the species colour, and "[#ffffff]" resets the colour to
         // white for the rest of the line.
         workingUnwrappedText = System.String.Format( Language.Current.GetValue("Bleat"),
-            Author.Race.GetData().ColorHex + Author.Name + "[#ffffff]",
+            Author == null ? "" : Author.Race.GetData().ColorHex + Author.Name + "[#ffffff]",
             savedUnwrappedTextInternal,
             Configuration.GetStringForSolarMonths( SolarMonth, true ) );
 		return workingUnwrappedText;
