@@ -272,11 +272,11 @@ public partial class CombatEncounter
         for (int i = 0; i < list.Count; i++)
         {
             ShipTypeData type = list[i];
-            // The comparison uses >, so seeding stops only once the count already in the list is
-            // above the allowed amount. A type with a limit of 1 can still be added when one copy
+            // The comparison uses >=, so seeding stops once the count already in the list reaches
+            // the allowed amount. A type with a limit of 1 cannot be added when one copy
             // is already present.
             if (type.AllowedSeedingAmount > 0 &&
-                Helper_GetNumberAlreadyIn(type.Type, constellationPieces) > type.AllowedSeedingAmount)
+                Helper_GetNumberAlreadyIn(type.Type, constellationPieces) >= type.AllowedSeedingAmount)
                 continue;
             if(type.AllowedSeedingLocations.Count > 0 &&
                 !type.AllowedSeedingLocations.Contains(result.Location))
@@ -487,10 +487,10 @@ public partial class CombatEncounter
             ShipType special = armadaOrNull.SpecialCenterpieceType;
 
             // powerLevel starts at 1 and rises only for assassin-defense contracts: 3, then 4
-            // after 3 game hours (10800 s), then 5 after 5 hours (18000 s). This line reads
-            // RelatedContract without a null check, unlike the earlier code.
+            // after 3 game hours (10800 s), then 5 after 5 hours (18000 s). A missing
+            // RelatedContract leaves the level at 1, like the earlier code.
             int powerLevel = 1;
-            if(this.RelatedContract.TypeData.Type == ContractType.DefendYourselfFromAssassinFleet)
+            if(this.RelatedContract != null && this.RelatedContract.TypeData.Type == ContractType.DefendYourselfFromAssassinFleet)
             {
                 if (powerLevel < 3) powerLevel = 3;//bump up to level three
                 if (World.Instance.GetGameSecond() > 90 * 60 * 2 && powerLevel < 4) powerLevel = 4; //bump it up to 4 after a point
