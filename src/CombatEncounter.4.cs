@@ -13,7 +13,7 @@ public partial class CombatEncounter
         public void SerializeTo( ZenmevelSerializationBuffer Buffer, bool IsForSendingOverNetwork )
         {
             Buffer.AddItem(this.BackgroundImageName);
-            Buffer.AddItem(this.RelatedContract.PrimaryKeyID);
+            Buffer.AddItem(this.RelatedContract != null ? this.RelatedContract.PrimaryKeyID : -1);
             Buffer.AddItem(this.CurrentTurn);
             Buffer.AddItem(this.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn);
             Buffer.AddItem(this.PlayerCurrentlyDirectFiringAt.X);
@@ -67,10 +67,10 @@ public partial class CombatEncounter
             Buffer.AddItem(this.TurnProgressTowardReplacingAbility.Length);
             for (int i = 0; i < this.TurnProgressTowardReplacingAbility.Length; i++)
                 Buffer.AddItem(this.TurnProgressTowardReplacingAbility[i]);
-            // This flag is true whenever a contract exists, but the node ID and contract body
-            // follow only when it also has a parent node. A contract without a node would make the
-            // reader expect data that was never written.
-            Buffer.AddItem(this.RelatedContract != null);
+            // This flag is true only when a contract exists and has a parent node, matching
+            // exactly when the node ID and contract body follow, so the reader never expects data
+            // that was never written.
+            Buffer.AddItem(this.RelatedContract != null && RelatedContract.ParentNode != null);
             if (this.RelatedContract != null && RelatedContract.ParentNode != null)
             {
                 Buffer.AddItem(RelatedContract.ParentNode.PrimaryKeyID);
