@@ -499,7 +499,7 @@ public partial class CombatEncounter
                         return;
                     }
                     // If several powerups are in range, the last one enumerated wins.
-                    if (this.PlayerShip.GetDistanceTo(ship, false) <= 1000)
+                    if (this.PlayerShip.GetDistanceTo(ship, false) <= 1000 && !ship.IsCaptured)
                     {
                         foundCapturable = ship;
                     }
@@ -518,11 +518,11 @@ public partial class CombatEncounter
                     this.PlayerShip.CurrentRedockingTargetCenter = foundCapturable.WorldLocation;
                     this.PlayerShip.CurrentRedockingTarget = foundCapturable;
                     this.PlayerShip.TimeSpentRedocking += EffectiveDeltaTime;
-                    // TimeSpentRedocking is not reset after a capture. While the player stays near
-                    // any dockable target it keeps accumulating, so the next target in range
-                    // completes immediately.
+                    // TimeSpentRedocking is reset after a capture, so the next target in range
+                    // needs its own full docking time.
                     if (this.PlayerShip.TimeSpentRedocking >= this.PlayerShip.CurrentRedockingCountdownThreshold)
                     {
+                        this.PlayerShip.TimeSpentRedocking = 0f;
                         foundCapturable.DoOnPowerUpCaptureLogic();
 
                         // Claimed pickups are either destroyed or flagged as captured, depending
@@ -753,9 +753,8 @@ public partial class CombatEncounter
                 int numberOfAlliedFlagshipsNotOnAttackFound = 0;
                 side.DoForFlocksThatAreFriendlyToMe((Flock flock) =>
                 {
-                    // GetLeadShip is dereferenced without a null check here, unlike the later
-                    // sections.
-                    if (flock.GetLeadShip().Design.TypeData.IsNonDeployable)
+                    // Flocks without a lead ship are skipped here, as in the later sections.
+                    if (flock.GetLeadShip() == null || flock.GetLeadShip().Design.TypeData.IsNonDeployable)
                         return; //Ship-AI related
                     if (flock.Behavior != FlockBehaviorType.Attacker)
                     {
@@ -777,7 +776,7 @@ public partial class CombatEncounter
                     if (subTask2 == null)
                         subTask2 = (Flock flock) =>
                         {
-                            if (flock.GetLeadShip().Design.TypeData.IsNonDeployable)
+                            if (flock.GetLeadShip() == null || flock.GetLeadShip().Design.TypeData.IsNonDeployable)
                                 return; //Ship-AI related
                             // The shared counter is adjusted as flocks are converted, so
                             // conversions stop as soon as the target is reached, whichever
