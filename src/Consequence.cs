@@ -50,8 +50,8 @@ public class Consequence
 
     /// <summary>
     /// On a format failure, such as a placeholder index larger than the parameter count, returns a
-    /// readable error string instead of throwing. If FormatParameters is null, the fallback loop
-    /// itself throws.
+    /// readable error string instead of throwing. If FormatParameters is null, the fallback lists
+    /// no parameters.
     /// </summary>
     public string GetPredictionString()
     {
@@ -62,7 +62,7 @@ public class Consequence
         catch
         {
             string errorPredictionString = "ERROR PREDICT ("+TypeData.Type+"): "+TypeData.PredictionString+" -- PARAMS: ";
-            for ( int i = 0; i < FormatParameters.Length; i++ )
+            for ( int i = 0; FormatParameters != null && i < FormatParameters.Length; i++ )
                 errorPredictionString += FormatParameters[i] + " -- ";
             return errorPredictionString;
         }
@@ -79,7 +79,7 @@ public class Consequence
         catch
         {
             string errorResultString = "ERROR RESULT (" + TypeData.Type + "): " + TypeData.ResultString + " -- PARAMS: ";
-            for (int i = 0; i < FormatParameters.Length; i++)
+            for (int i = 0; FormatParameters != null && i < FormatParameters.Length; i++)
                 errorResultString += FormatParameters[i] + " -- ";
             return errorResultString;
         }
