@@ -203,8 +203,9 @@ public class ConstellationTemplate
         }
         for ( int i = 0; i < objectDebris.Count; i++ )
         {
-            // Debris is moved to the centre itself, not to centre plus offset.
-            objectDebris[i].SetWorldLocation( toAdd.CentralPoint.X, toAdd.CentralPoint.Y );
+            // Debris is moved to centre plus its offset, like the ships.
+            objectDebris[i].SetWorldLocation( objectDebris[i].WorldLocation.x + toAdd.CentralPoint.X,
+                    objectDebris[i].WorldLocation.y + toAdd.CentralPoint.Y );
         }
 
         // One random rotation, from 0 to 2π, is applied about the centre to the whole formation,
