@@ -1011,10 +1011,10 @@ public partial class ContractTypeData
 								}
 							});
 							int thisEffectivePower = Node.Owner.State.GetTotalEffectiveArmadaPower();
-							// The owner must have at least a tenth of the largest rival's power.
-							// For example, an owner with 1500 is blocked by a rival at 16000,
-							// since 16000 > 15000, but passes against a rival at 15000.
-							if(highestEffectivePower > thisEffectivePower * 10) tempStatic_WhyThisIsInvalidList.Add(AbilityUseResultType.CV_MustHaveArmadaPower10xLargerThanAnyOtherRace);
+							// The owner must have at least ten times the largest rival's power.
+							// For example, an owner with 15000 is blocked by a rival at 1600,
+							// since 15000 < 16000, but passes against a rival at 1500.
+							if(thisEffectivePower < highestEffectivePower * 10) tempStatic_WhyThisIsInvalidList.Add(AbilityUseResultType.CV_MustHaveArmadaPower10xLargerThanAnyOtherRace);
 							// This floor applies on its own, so a race that is far ahead but has
 							// less than 10000 power is still blocked.
 							if(thisEffectivePower < 10000) tempStatic_WhyThisIsInvalidList.Add(AbilityUseResultType.CV_MustHaveArmadaPowerOfAtLeast10000);
