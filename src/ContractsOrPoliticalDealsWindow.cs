@@ -1457,6 +1457,10 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow {
         if ( this.SelectedContract != null )
         {
             Contract updatedVersionOfOldContract = World.Instance.FindContractByID( this.SelectedContract.PrimaryKeyID );
+            if ( updatedVersionOfOldContract != null )
+            {
+                this.SelectedContract = updatedVersionOfOldContract;
+            }
             if ( updatedVersionOfOldContract == null )
             {
                 ContractType type = this.SelectedContract.TypeData.Type;
