@@ -399,7 +399,7 @@ public abstract class CustomPositioningWindow : AbstractZenmevelWindow
 	private void CustomPositioning_PositionControlJustifyHelper(AbstractZenmevelControl Control, CustomPositioning_Justification JustificationToUse, AbstractZenmevelControl OtherControl)
 	{
 		int xToUse = 0;
-		int yToUse = 0;
+		int yToUse = customPositioning_currentY;
 
 		// In a row, left and center justification start from the row's current x; otherwise they
 		// start at 0.
@@ -414,17 +414,17 @@ public abstract class CustomPositioningWindow : AbstractZenmevelWindow
 				// Centers in the space right of xToUse, e.g. window width 400, xToUse 100, control
 				// width 50 gives x = 100 + 150 - 25 = 225.
 				Control.childBounds.x = xToUse + (Bounds.width - xToUse) / 2 - Control.childBounds.width / 2;
-				// The first three justifications always use the running Y, not the vertical
-				// group's Y; yToUse computed above is not read by any case.
-				Control.childBounds.y = customPositioning_currentY;
+				// The first three justifications use the vertical group's Y when in a group, and
+				// the running Y otherwise.
+				Control.childBounds.y = yToUse;
 				break;
 			case CustomPositioning_Justification.Left:
 				Control.childBounds.x = xToUse;
-				Control.childBounds.y = customPositioning_currentY;
+				Control.childBounds.y = yToUse;
 				break;
 			case CustomPositioning_Justification.Right:
 				Control.childBounds.x = Bounds.width - Control.childBounds.width;
-				Control.childBounds.y = customPositioning_currentY;
+				Control.childBounds.y = yToUse;
 				break;
 			case CustomPositioning_Justification.LeftJustifiedAgainstLastControlAlignVertically:
 				// The four pixels are the gap between side-by-side controls; before anything is
@@ -475,7 +475,7 @@ public abstract class CustomPositioningWindow : AbstractZenmevelWindow
 	public void CustomPositioning_BeginVerticalGroupWithinRow()
 	{
 		customPositioning_inVerticalGroupWithinRow = true;
-		customPositioning_yToPutNextControlAtDuringCurrentVerticalGroupWithinRow = 0;
+		customPositioning_yToPutNextControlAtDuringCurrentVerticalGroupWithinRow = customPositioning_currentY;
 		// The group begins at the row's current x, and its right edge grows as controls are added;
 		// ending the group moves the row's x there.
 		customPositioning_xToPutNextControlAtAfterEndingCurrentVerticalGroupWithinRow = customPositioning_xToPutNextControlAtDuringCurrentRow;
