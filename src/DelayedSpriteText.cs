@@ -78,7 +78,11 @@ public class DelayedSpriteText
         
         //bail if we can't get the texture
         if ( this.sprite.fontImage == null || this.sprite.fontImage.Texture == null )
+        {
+            if ( this.sprite.fontImage != null )
+                this.sprite.fontImage.QueueForLoading();
             return;
+        }
         
         // Each setter reports a change. Any change forces a relayout when the text itself is
         // unchanged, because the glyph mesh depends on these settings.
