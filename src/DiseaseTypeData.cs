@@ -203,14 +203,15 @@ public class DiseaseTypeData {
             case DiseaseType.PlumpingTubers:
                 Node.KillPopulation( Mathf.CeilToInt( Node.GetTotalPopulation(false) * 
                                                              Magnitude * 
-                                                             Configuration.PermanentRandom.NextInclus(0,20) * 
-                                                           100 ),
+                                                             Configuration.PermanentRandom.NextInclus(0,20) / 
+                                                           100.0f ),
                                      false, true, false, false );
                 break;
             case DiseaseType.i42:
                 Node.KillPopulation( Mathf.CeilToInt( Node.GetTotalPopulation(false) * 
                                                              Magnitude * 
-                                                             Configuration.PermanentRandom.NextInclus(0,20) ), 
+                                                             Configuration.PermanentRandom.NextInclus(0,20) / 
+                                                           100.0f ), 
                                      false, true, false, false );
                 break;
             case DiseaseType.LxA:
