@@ -370,6 +370,7 @@ public class FindInternetGames : AbstractZenmevelWindow {
                 GetInternetServersWaitingOnResult = false;
 
                 RefreshHostListGridFromData();
+                StopDiscovery();
             }
             );
     }
