@@ -651,6 +651,7 @@ public class Flock {
                             buddyShip.Side.DoForFlocksThatAreHostileToMe( fillIt4 ?? (
                                 fillIt4 = delegate( Flock flock ) {
                                     Ship flockLead = flock.GetLeadShip();
+                                    if ( flockLead == null ) return;
                                     // A threat counts only when it is within twice its own longest
                                     // weapon range of the buddy, and also within twice the
                                     // protector's longest range.
@@ -766,6 +767,7 @@ public class Flock {
                     Side.DoForFlocksThatAreFriendlyToMe( delegate( Flock otherFlock ) {
                                                              if ( otherFlock == this ) return;
                                                              Ship otherFlockLead = otherFlock.GetLeadShip();
+                                                             if ( otherFlockLead == null ) return;
                                                              if ( otherFlockLead.Design.TypeData.IsFlagshipType == false ) return;
                                                              if ( otherFlockLead.GetSquadronBeingDeployed() == null ) return;
                                                              nearestSameSide.Add( otherFlockLead );
@@ -823,6 +825,7 @@ public class Flock {
                     Side.DoForFlocksThatAreFriendlyToMe( delegate( Flock otherFlock ) {
                                                              if ( otherFlock == this ) return;
                                                              Ship otherFlockLead = otherFlock.GetLeadShip();
+                                                             if ( otherFlockLead == null ) return;
                                                              if ( otherFlockLead.Design.TypeData
                                                                                 .MayBeCenterpiece == false ) return;
                                                              if ( otherFlock.Side.SideType == CombatSideType.Player ) return;
@@ -1106,7 +1109,7 @@ public class Flock {
                                                      }
                                                  }
                                              } );
-        return false;
+        return foundSomethingTooClose;
     }
     /// <summary>
     /// Retries random points around Point, widening the search by 100 after every 10 tries,
