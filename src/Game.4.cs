@@ -276,7 +276,7 @@ public void SendIngameChat(ZenmevelSerializationBuffer Buffer) {
                   IfServerThenSendStringAsChatMessageToPlayer( callingPlayerAccount, Language.Current.GetValue( "CmdResponse_" + adminType.ToString() + "_Failure_TargetParameterNotInteger" ) );
                   break;
                 }
-                if ( adminType == AdminCommandType.kick_player && Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost ) {
+                if ( adminType == AdminCommandType.kick_player && !NetworkServerWrapper.Instance.IsServerRunning ) {
                   IfServerThenSendStringAsChatMessageToPlayer( callingPlayerAccount, Language.Current.GetValue( "CmdResponse_" + adminType.ToString() + "_Failure_ProcessModeIsSinglePlayer" ) );
                   break;                  
                 }
