@@ -162,9 +162,9 @@ public partial class Game
         width2 += 178;
         R.DrawImage(imgPanelUpperMidsize, width2, height2, DrawFrom.UpperLeftScreen, DrawLayer.GUI_MenuBackgroundCenterUnsorted);
         AddMouseBlockingZone_ThisFrameOnly(width2, height2, 256, 127);
-        // Unlike the statistics below, the profile name is read without a null check on the
-        // profile.
-        R.DrawSpriteText(Instance.CurrentLocalPlayerProfile.ProfileName, width2 + 13, height2 - 5, 10f, ColorMath.White, BitmapFontType.UnispaceTabHeader, DrawIn.ScreenUnits, DrawLayer.GUI_ButtonsUnsorted);
+        // Like the statistics below, the profile name is only drawn when a profile is loaded.
+        if (Instance.CurrentLocalPlayerProfile != null)
+            R.DrawSpriteText(Instance.CurrentLocalPlayerProfile.ProfileName, width2 + 13, height2 - 5, 10f, ColorMath.White, BitmapFontType.UnispaceTabHeader, DrawIn.ScreenUnits, DrawLayer.GUI_ButtonsUnsorted);
 
         width = width2 - 36;
         height = height2;
