@@ -444,7 +444,7 @@ public void OnRightMouseDownFirst() {
         } else {//if (!World.Instance.GetIsInNonSimulationCombat())
             // Turn orders can only be changed once the last turn's action display has finished
             // playing.
-            if ( World.Instance.CurrentCombat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn <= 0 ) { //this always must be met
+            if ( !DoNotActuallyExecuteAction && World.Instance.CurrentCombat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn <= 0 ) { //this always must be met
 
                 if ( IsLeft ) {
                     // Left clicks first set movement. Once movement is set, later left clicks set
