@@ -605,12 +605,13 @@ public class GameImage : IGameImage
       // pixel copy with no mipmaps.
       if ((UnityEngine.Object) this.clampTexture == (UnityEngine.Object) this.rootTexture)
       {
-        this.repeatTexture = new Texture2D(this.rootTexture.width, this.rootTexture.height, this.rootTexture.format, false);
+        this.repeatTexture = new Texture2D(this.rootTexture.width, this.rootTexture.height, TextureFormat.ARGB32, false);
         this.repeatTexture.SetPixels(this.rootTexture.GetPixels());
         this.repeatTexture.Apply();
       }
       else
         this.repeatTexture = this.rootTexture;
+      this.repeatTexture.wrapMode = TextureWrapMode.Repeat;
       return this.repeatTexture;
     }
 
@@ -620,12 +621,13 @@ public class GameImage : IGameImage
         return this.clampTexture;
       if ((UnityEngine.Object) this.repeatTexture == (UnityEngine.Object) this.rootTexture)
       {
-        this.clampTexture = new Texture2D(this.rootTexture.width, this.rootTexture.height, this.rootTexture.format, false);
+        this.clampTexture = new Texture2D(this.rootTexture.width, this.rootTexture.height, TextureFormat.ARGB32, false);
         this.clampTexture.SetPixels(this.rootTexture.GetPixels());
         this.clampTexture.Apply();
       }
       else
         this.clampTexture = this.rootTexture;
+      this.clampTexture.wrapMode = TextureWrapMode.Clamp;
       return this.clampTexture;
     }
 
