@@ -410,7 +410,7 @@ public class	WeatherAnimator
 
 	/// <summary>
 	/// An offset that opposes ToAdd is dropped, so sway can slow or speed the motion but never
-	/// reverse it. The result wraps into 0..TILE_SIZE. A ToAdd of 0 skips the wrap.
+	/// reverse it. The result wraps into 0..TILE_SIZE. A ToAdd of 0 wraps in both directions.
 	/// </summary>
 	public void	AddToLocation( ref int Value, int ToAdd, int OffstToAdd )
 	{
@@ -428,6 +428,13 @@ public class	WeatherAnimator
 		}
 		else if ( ToAdd < 0 )
 		{
+			while ( Value < 0 )
+				Value = TILE_SIZE + Value;
+		}
+		else
+		{
+			while ( Value > TILE_SIZE )
+				Value = Value - TILE_SIZE;
 			while ( Value < 0 )
 				Value = TILE_SIZE + Value;
 		}
