@@ -839,9 +839,8 @@ public class GameTheme
         int Count = 0;
         foreach (GameImage I in this.ThemeImages)
         {
-            // Entries can be null when a background tile was not loaded, and this dereference does
-            // not check for that.
-            if (I.Texture == null && !I.FailedToLoad)
+            // Entries can be null when a background tile was not loaded; those are skipped.
+            if (I != null && I.Texture == null && !I.FailedToLoad)
                 Count++;
         }
         return Count;
@@ -852,7 +851,7 @@ public class GameTheme
 
         foreach (GameImage I in this.ThemeImages)
         {
-            if (I.Texture == null && !I.FailedToLoad)
+            if (I != null && I.Texture == null && !I.FailedToLoad)
             {
                 // Queues loading for the whole list as a side effect; callers polling this each
                 // frame keep requeuing until all images settle.
