@@ -255,10 +255,11 @@ public class LoadProfileWindow : AbstractZenmevelWindow
         {
             // The last-selected name is saved before loading is attempted. A load that returns
             // null still leaves that name recorded.
-            ShouldBeDrawnNextGUIFrame = false;
             Game.Instance.GameSettings.LastProfileNameSelected = tempProfileList[0];
             Game.Instance.GameSettings.SaveToDisk();
             Game.Instance.CurrentLocalPlayerProfile = PlayerProfile.LoadFromDisk(tempProfileList[0]);
+            if (Game.Instance.CurrentLocalPlayerProfile != null)
+                ShouldBeDrawnNextGUIFrame = false;
 
             return Game.Instance.CurrentLocalPlayerProfile != null;
         }
