@@ -94,7 +94,7 @@ public partial class MainCameraLogic : MonoBehaviour
         {
             Game.Instance.DoFirstFixedUpdateInitialization();
             // Each list gets a width, half that width, a height and half that height, e.g. 64, 32,
-            // 128, 64. sn768x384 passes 174 instead of 192 for its last value.
+            // 128, 64.
             Game.Instance.sn2x2 = new SpriteObjectList(2, 1, 2, 1);
 			Game.Instance.sn4x4 = new SpriteObjectList(4, 2, 4, 2);
 			Game.Instance.sn4x128 = new SpriteObjectList(4, 2, 128, 64);
@@ -175,7 +175,7 @@ public partial class MainCameraLogic : MonoBehaviour
 			Game.Instance.sn2048x1024 = new SpriteObjectList(2048, 1024, 1024, 512);
 			Game.Instance.sn3072x3072 = new SpriteObjectList(3072, 1536, 3072, 1536);
 			Game.Instance.sn768x512 = new SpriteObjectList(768, 384, 512, 256);
-			Game.Instance.sn768x384 = new SpriteObjectList(768, 384, 384, 174);
+			Game.Instance.sn768x384 = new SpriteObjectList(768, 384, 384, 192);
 			Game.Instance.sn768x768 = new SpriteObjectList(768, 384, 768, 384);
 			Game.Instance.sn256x768 = new SpriteObjectList(256, 128, 768, 384);
 			Game.Instance.sn768x256 = new SpriteObjectList(768, 384, 256, 128);
