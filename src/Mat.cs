@@ -572,7 +572,7 @@ public static class Mat
 				break;
 			}
 		}
-		if ( d == Max ) return 0;
+		if ( d >= Max ) return 0;
 		return d;
 	}
 	
@@ -786,6 +786,7 @@ public static class Mat
 		// misBehavior is the sign of multiple (1 or -1), used so that num rounds up toward the
 		// next multiple of a positive multiple; for example, (7, 5) gives 10 and (10, 5) gives 10.
 		int misBehavior = multiple / System.Math.Abs(multiple);
+		if ( multiple > 0 && num < 0 ) return ( num / multiple ) * multiple;
 
 		return ( ( num + multiple - misBehavior ) / multiple) * multiple;
 	}
