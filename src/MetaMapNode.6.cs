@@ -451,11 +451,9 @@ using System.IO;
 					while ( this.MinorityPopulation[AttackingRace][MinorityPopulationType.InvadingGroundTroop] < desiredTroops ) {
 						MetaMapNode bestPlanetToDrawFrom = null;
 						attackerRaceState.DoForPlanets( delegate ( MetaMapNode node ) {
-							// Skips a node only when it has no soldiers, or when its transport
-							// stock is strictly between 0 and 1; a stock of exactly 0 or any
-							// negative value passes this test.
-							if ( ( node.Stockpile[StockpileItemType.PersonnelTransports] < 1
-								&& node.Stockpile[StockpileItemType.PersonnelTransports] > 0 )
+							// Skips a node when it has no soldiers or less than one transport
+							// in stock.
+							if ( node.Stockpile[StockpileItemType.PersonnelTransports] < 1
 								|| node.Population[ProfessionType.GroundSoldiers] < 1 )
 								return;
 							// The first node that passes the filter is always taken, and so is any
@@ -654,11 +652,14 @@ using System.IO;
 		void Autoresolve_TakePartialPopulationDamageAsInvasionDefender( float amountToLose, RaceType Attacker ) {
 			int damage = Inner_PartialPopDamage( amountToLose, false, false, null, Attacker, false );
 			if ( damage > 0 ) {
-				// This subtracts the whole damage from soldiers whenever any are left, so the
-				// count can go below zero; civilians die only once no soldiers remain.
-				if ( this.Population[ProfessionType.GroundSoldiers] > 0 )
-					this.Population[ProfessionType.GroundSoldiers] -= damage;
-				else
+				// Soldiers take the damage first, up to their number; any excess kills the
+				// rest of the population.
+				if ( this.Population[ProfessionType.GroundSoldiers] > 0 ) {
+					int count = Math.Min( damage, this.Population[ProfessionType.GroundSoldiers] );
+					this.Population[ProfessionType.GroundSoldiers] -= count;
+					damage -= count;
+				}
+				if ( damage > 0 )
 					this.KillPopulation( damage, true, true, false, true );
 			}
 		}
