@@ -375,10 +375,10 @@ public partial class MetaMapNode
         if ( num3 > 0.0 ) {
           if (this.ArmadaConstructionMonthsRemaining > 0.0 ) {
             if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("for reference, original ArmadaConstructionMonthsTotalMonthsRequired: ").Add(this.ArmadaConstructionMonthsRemaining.ToString());
-            // The construction countdown subtracts num3 times effectiveDeltaTime, and num3 already
-            // includes effectiveDeltaTime, so progress here scales with the square of the step
-            // length. Example: a step of 2 at multiplier 1 removes 4 months, not 2.
-            this.ArmadaConstructionMonthsRemaining -= (float) num3 * effectiveDeltaTime;
+            // The construction countdown subtracts num3 directly, since num3 already includes
+            // effectiveDeltaTime, so progress scales linearly with the step length. Example: a
+            // step of 2 at multiplier 1 removes 2 months.
+            this.ArmadaConstructionMonthsRemaining -= (float) num3;
             if ( this.ArmadaConstructionMonthsRemaining <= 0.0 ) {
               // A true result from GetMayBuildMoreArmadas leads to a new armada; when it is false
               // the finished cycle is spent on an armada improvement instead, so the progress is
