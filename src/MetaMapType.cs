@@ -162,6 +162,8 @@ public class MetaMapTypeData
             else
             {
                 //no good nodes?  decrease the distance.  try again.
+                if (distanceToSpace <= 0)
+                    break;
                 distanceToSpace -= 50;
             }
         }
