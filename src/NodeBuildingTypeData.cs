@@ -1995,7 +1995,7 @@ public class NodeBuildingTypeData
                 });
                 if (!foundTroll)
                     return false;
-                return false;
+                break;
             default:
                 break;
         }
