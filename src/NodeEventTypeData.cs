@@ -877,6 +877,9 @@ public class NodeEventTypeData {
 						// Clears every minority table, starting at the None index, before killing
 						// half of the total population counted with the true flag.
 						for ( ; race < RaceType.Length; race++ ) {
+							if ( Node.MinorityPopulation[race] == null ) {
+								continue;
+							}
 							for ( MinorityPopulationType type = MinorityPopulationType.None; type < MinorityPopulationType.Length; type++ ) {
 								Node.MinorityPopulation[race][type] = 0;
 							}
@@ -962,7 +965,7 @@ public class NodeEventTypeData {
 									return;
 								}
 								if ( planet.GetOutgoingTradeRouteMax( rawType ) 
-										>= planet.GetOutgoingTradeRouteCount( rawType ) ) {
+										<= planet.GetOutgoingTradeRouteCount( rawType ) ) {
 									return;
 								}
 								if ( !Node.GetMayFormTradeRouteWith( planet ) ) {
