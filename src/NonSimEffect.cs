@@ -81,11 +81,13 @@ public class NonSimEffect
     {
         this.currentLocationF.x += XDiff;
         this.currentLocation.X = Mathf.RoundToInt( this.currentLocationF.x );
+        this.OffsetFromEntity.x += XDiff;
     }
     private void AddToLocationYRelativeOrNormal( float YDiff )
     {
         this.currentLocationF.y += YDiff;
         this.currentLocation.Y = Mathf.RoundToInt( this.currentLocationF.y );
+        this.OffsetFromEntity.y += YDiff;
     }
 
     
@@ -143,7 +145,7 @@ public class NonSimEffect
                 this.IsFadingIn = false; //and continue on to the next branch
             }
         }
-        else if ( this.AlphaFadeOutSpeed > 0 && !this.IsFadingIn )
+        else if ( this.AlphaFadeOutSpeed > 0 && ( !this.IsFadingIn || this.AlphaFadeInSpeed <= 0 ) )
         {
             this.CurrentAlpha -= this.AlphaFadeOutSpeed * EffectiveDeltaTime;
             if ( this.CurrentAlpha <= this.MinimumFadeOutAlpha )
