@@ -79,7 +79,7 @@ public class Notification
 
 
         // The alternate sound plays without checking the sidebar or the minor-notice setting.
-        if (Action.TypeData.PlayAlternateSoundsIfNoMorePlanetsLeft && ActingRace.GetData().State.GetIsStillAlive(true))
+        if (Action.TypeData.PlayAlternateSoundsIfNoMorePlanetsLeft && !ActingRace.GetData().State.GetIsStillAlive(true))
             Game.Instance.PlayRandomSound(SoundType.Interface, Configuration.ActionTypeSounds_RaceLostLastPlanet);
         else
         {
