@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.IO;
 using System.Xml;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -482,7 +483,7 @@ public class ParticlePatternData
     {
         try
         {
-            return Convert.ToSingle( Value );
+            return Convert.ToSingle( Value, CultureInfo.InvariantCulture );
         }
         catch
         {
