@@ -85,6 +85,7 @@ public class PlayerProfile
             // The last argument is passed as 0 to AppendTextToFile; after a successful move to
             // backup no file remains at OriginalFN, so the text lands in a new file.
             Configuration.AppendTextToFile( NewFN, profileMetadataBuffer.ToString(), 0 );
+            this.OriginalProfileName = this.ProfileName;
         }
         catch ( Exception e )
         {
