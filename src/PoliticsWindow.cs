@@ -278,10 +278,6 @@ public class PoliticsWindow : AbstractZenmevelWindow
         MetaMapNode dockedNode = World.Instance.GetHomeFleetDockedNode();
         if (dockedNode == null) return;
 
-        // The window refuses to open while a Thoraxian hive is waiting on a new queen; the summary
-        // branch for a missing queen is only reached if this counter is already 0 or less.
-        if (dockedNode.MonthsUntilNextHiveQueen > 0) return;
-
         PopulateData();
         this.ShouldBeDrawnNextGUIFrame = true;
 
