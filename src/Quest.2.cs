@@ -275,8 +275,8 @@ public class Quest
                     // below -1000 in the second loop.
                     if (QTD.MustHavePlanetWithRCIValueAtMostToStart[i] > 1000) continue;
 
-                    // The race is rejected when this check returns true.
-                    if (TheoreticalRace.GetData().State.GetHasPlanetWithRCILowEnoughForQuest((RCIBarType)i, Type))
+                    // The race is rejected when this check returns false.
+                    if (!TheoreticalRace.GetData().State.GetHasPlanetWithRCILowEnoughForQuest((RCIBarType)i, Type))
                     {
                         if (WriteInvalidString) invalidString = Language.Current.GetValue("QuestCanceled_MustHavePlanetWithRCIValueAtMostToStart");
                         return false;
@@ -286,7 +286,7 @@ public class Quest
                 {
                     if (QTD.MustHavePlanetWithRCIValueAtLeastToStart[i] < -1000) continue;
 
-                    if (TheoreticalRace.GetData().State.GetHasPlanetWithRCIHighEnoughForQuest((RCIBarType)i, Type))
+                    if (!TheoreticalRace.GetData().State.GetHasPlanetWithRCIHighEnoughForQuest((RCIBarType)i, Type))
                     {
                         if (WriteInvalidString) invalidString = Language.Current.GetValue("QuestCanceled_MustHavePlanetWithRCIValueAtLeastToStart");
                         return false;
