@@ -325,7 +325,7 @@ public class RaceAction
                     continue;
                 // Each armada becomes its own attack fleet node heading for the target. The armada
                 // is added to the new node before it is removed here, so it is never left unowned.
-                while ( node.DefenseArmadas.Count > 0 && node.DefenseArmadas.Count >= fleetSizeFinal )
+                while ( node.DefenseArmadas.Count > 0 && node.DefenseArmadas.Count > fleetSizeFinal )
                 {
                     MetaMapNode newNode = MetaMapNode.CreateNewOnServerOnly( MetaMapNodeType.AttackFleet, node.Location, node.Owner );
                     newNode.SetDestination( TargetNode );
