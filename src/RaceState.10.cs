@@ -249,9 +249,9 @@ public partial class RaceState {
 		public void ConsiderRace( RaceState race ) {
 			if ( race == this.parentScope.owner ) return;
 			if ( !this.parentScope.owner.GetIsAttacking( race ) ) return;
-			// Truce is only possible when my power exactly equals the rival's effective armada
-			// power; any other balance skips the roll.
-			if ( this.myNumberOfShips == race.GetTotalEffectiveArmadaPower() ) {
+			// Truce is only possible when my power is at most the rival's effective armada
+			// power; if I am stronger the roll is skipped.
+			if ( this.myNumberOfShips <= race.GetTotalEffectiveArmadaPower() ) {
 				// Chance of truce is attitude plus 90 out of 100. Example: attitude -30 gives 60,
 				// so a roll of 0..59 succeeds; attitude -90 or lower never succeeds.
 				float num = this.parentScope.owner.GetAttitude( race.TypeData.Type ) + 90f;
