@@ -483,6 +483,7 @@ public partial class RaceState  {
 	public void StartNewAction( RaceAction Action, BleatType OverrideBleatType ) {
 		if ( !GetIsStillAlive( true ) ) return;
 		if ( this.IsBetrayalControlledRace ) return; //Betrayal is fully in control
+		bool wasAlreadyAtWar = Action.TypeData.IsAttackAction && ( GetIsAttacking( Action.TargetNode.Owner.State ) || Action.TargetNode.Owner.State.GetIsAttacking( this ) );
 		if ( Action.TypeData.GoesInMilitaryActionSlots ) {
 			// At most two actions per slot group. Extra actions are dropped without notice.
 			if ( CurrentMilitaryActions.Count >= 2 ) return;
@@ -496,7 +497,7 @@ public partial class RaceState  {
 		// A declaration of war is announced only when neither side already has an attack action
 		// against the other. This relies on TargetNode being set for every attack action.
 		if ( Action.TypeData.IsAttackAction ) {
-			if ( !GetIsAttacking( Action.TargetNode.Owner.State ) && !Action.TargetNode.Owner.State.GetIsAttacking( this ) ) //if no current war
+			if ( !wasAlreadyAtWar ) //if no current war
 				NotificationTypeData.Hook_DeclarationOfWar( this.TypeData.Type, Action.TargetNode.Owner.Type, Action.TargetNode );
 		}
 
@@ -711,10 +712,10 @@ public partial class RaceState  {
 			//these are placeholders for now
 			if ( myPlanets < 5 && otherPlanets > 40 )
 				return true;
-			if ( myMilPower < otherMilPower*20 )
+			if ( myMilPower*20 < otherMilPower )
 				return true;
 
-			return true;
+			continue;
 		}
 
 		return false;
