@@ -1016,7 +1016,7 @@ public partial class RaceState
         {
             otherRace = World.Instance.Races[i];
             if (otherRace.TypeData.Type == this.TypeData.Type) continue;
-            if (this.CurrentAlliance != AllianceType.Federation) continue;
+            if (otherRace.CurrentAlliance != AllianceType.Federation) continue;
             ++numFederationRaces;
             combinedAttitude += this.GetAttitude(otherRace.TypeData.Type);
         }
@@ -1037,7 +1037,7 @@ public partial class RaceState
         {
             otherRace = World.Instance.Races[i];
             if (otherRace.TypeData.Type == this.TypeData.Type) continue;
-            if (this.CurrentAlliance != AllianceType.Federation) continue;
+            if (otherRace.CurrentAlliance != AllianceType.Federation) continue;
             ++numFederationRaces;
             combinedAttitude += otherRace.GetAttitude(this.TypeData.Type);
         }
