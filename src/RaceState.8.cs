@@ -679,7 +679,7 @@ public partial class RaceState
 					}
 				} );
 				if ( nodeWithHighestEconomy != null )
-					nodeWithHighestEconomy.ShiftRCIValue ( RCIBarType.Economic, BasePowerToYoink / 4f, false );
+					nodeWithHighestEconomy.ShiftRCIValue ( RCIBarType.Economic, -BasePowerToYoink / 4f, false );
 			}
 		}
 		else
