@@ -791,7 +791,7 @@ public partial class RaceState {
             // test is hard to read. Check it carefully before changing anything here.
             Temp = GetAttitude(state.TypeData.Type);
             // if at war, or if they like me a lot, or if I don't like them much
-            if (! (state.GetIsAttacking(state) ||
+            if (! (GetIsAttacking(state) || state.GetIsAttacking(this) ||
                 (Temp >= 25f || Temp <= -25f && (Temp = state.GetAttitude(TypeData.Type)) <= -25f || Temp >= 25f)))
                 return; // we're at Peace and they think we're neutral, so do nothing.
             Temp = InfluenceGain;
