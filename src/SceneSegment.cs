@@ -566,7 +566,7 @@ public class SceneSpriteDisplay
             }
 
             //got this far?
-            if ( LoopsMovement )
+            if ( LoopsMovement && Phases.Exists( p => p.DurationInSeconds > 0 ) )
             {
                 GoingBackwards = !GoingBackwards;
                 //and it'll now repeat in reverse if we looped forward, or vice versa
