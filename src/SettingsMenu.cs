@@ -825,11 +825,14 @@ public class SettingsMenu : AbstractZenmevelWindow
 
     protected override bool CustomHandleKeyboard(KeyBind Bind)
     {
-        // The cancel key only hides the window. It returns true so the key is consumed and not
+        // The cancel key acts like the Cancel button. It returns true so the key is consumed and not
         // handled elsewhere.
         if (Bind == KeyBind.Cancel)
         {
+            this.RevertToStartingVolume();
             this.Close();
+            if (Game.Instance.RunStatus != RunStatus.GameStart)
+                EscapeMenu.Instance.Show(); //have to reshow escape menu
             return true;
         }
         return false;
