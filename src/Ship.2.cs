@@ -582,7 +582,7 @@ public partial class Ship
         // BleedThroughDamage.
         if (BaseDamage > currentShieldStrength)
         {
-            BleedThroughDamage = currentShieldStrength - BaseDamage;
+            BleedThroughDamage = BaseDamage - currentShieldStrength;
             BaseDamage = currentShieldStrength;
         }
         //Player only gets to buffer the shields with power management
