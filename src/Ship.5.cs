@@ -388,7 +388,7 @@ public partial class Ship
                 this.RemainingStrafingTime -= EffectiveDeltaTime;
                 // Strafing overrides stopping and steers 100 units ahead along the current
                 // heading, so the ship keeps its line.
-                EndLocationVector = Mat.GetPointFromCircleCenterD(ZenmevelPoint.FromUnityVector2(this.WorldLocation), 100, this.CurrentAngleRadians).ToVector2();
+                EndLocationVector = Mat.GetPointFromCircleCenterD(ZenmevelPoint.FromUnityVector2(this.WorldLocation), 100, Mat.RadiansToDegrees((float)this.CurrentAngleRadians)).ToVector2();
                 if (shouldLog)
                 {
                     Ship.loggingBuffer.Add(Environment.NewLine).Add("Strafing overrides destination:").Add(EndLocationVector.ToString());
