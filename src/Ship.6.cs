@@ -415,14 +415,14 @@ public partial class Ship
 
         for (int i = 0; i < Squadron.CurrentCount; i++)
         {
-            PilotType s_pilotType = PilotType.None;
+            PilotType s_pilotType = Squadron.PilotType;
             if (s_pilotType == PilotType.None)
                 s_pilotType = PilotTypeData.GetRandomPilotTypeForRace(this.Design.CreatedByRace);
 
             Ship ship = Ship.CreateNewOnServerOnly(flock, Squadron.Type, s_pilotType, GetArmadaIfAny());
             ship.DeployedByShipID = this.PrimaryKeyID;
             ship.DeployedOnTurn = Combat.CurrentTurn;
-            ship.PilotType = Squadron.PilotType;
+            ship.PilotType = s_pilotType;
             ship.SquadronIndex = squadronIndex;
             // The opening deployment scatters ships 100 to 200 units around the carrier. Later
             // deployments emerge from the carrier itself and fade in, more slowly from an
