@@ -108,9 +108,8 @@ public class ShipModifierTypeData
                 Magnitude = -0.25f;
                 break;
             case ShipModifierType.AttackPenalty50:
-                // This entry sets a Hull effect, not an Attack effect, so it lowers hull by 50%
-                // despite its name.
-                EffectType = ShipModifierEffectType.Hull;
+                // This entry sets an Attack effect, so it lowers attack by 50% as its name says.
+                EffectType = ShipModifierEffectType.Attack;
                 Magnitude = -0.50f;
                 break;
 
