@@ -1339,7 +1339,7 @@ public class ShipSystem
                         ship.Systems.Add(ShipSystem.Create(ship, TypeData.AddsWeaponType));
                     
                     if (TypeData.RestoresAllShieldsToAffectedTargets)
-                        ship.HullStrengthLost = 0;
+                        ship.ShieldStrengthLost = 0;
 
                     switch (this.TypeData.Type)
                     {
