@@ -2237,7 +2237,7 @@ public class ShipSystemTypeData
             resultant *= shipHullDamageMultiplier;
         }
 
-        if (AgainstShip.Side.Race != RaceType.None && FiringSide.Race != RaceType.None)
+        if (FiringSide != null && AgainstShip.Side.Race != RaceType.None && FiringSide.Race != RaceType.None)
         {
             int relevantSpyProbeCount = 0;
             AgainstShip.Side.Race.GetData().State.DoForPlanets(delegate (MetaMapNode planet)
