@@ -554,7 +554,7 @@ public class Shot
 
             return true;
         }
-        else if ( Origin.TypeData.ShotSticksForSeconds > 0 )
+        else if ( Origin.TypeData.ShotSticksForSeconds > 0 && SecondsStuckToTarget > 0 )
         {
             if ( this.Target == null || Combat.GetShipByID( this.Target.PrimaryKeyID ) == null )
             {
@@ -566,11 +566,12 @@ public class Shot
             }
             else
             {
-                CheckForCollision( this.Target, EffectiveDeltaTime );
+                this.SetWorldLocation( this.Target.WorldLocation ); //stuck shots ride along on their target
+                bool finishedStick = CheckForCollision( this.Target, EffectiveDeltaTime );
                 #region Output
                 if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Prefix" );
                 #endregion
-                return true; //we're in that stasis thing
+                return finishedStick; //we're in that stasis thing
             }
         }
         #region Output
@@ -1350,7 +1351,7 @@ public class Shot
         if ( Mat.VeryBasicWrongRange( this.WorldLocation, Debris.WorldLocation ) > combinedCollisionRadius )
             return false;
 
-        if ( this.Origin.TypeData.ShotAreaOfEffect > 0 )
+        if ( this.Origin.TypeData.ShotAreaOfEffect > 0 && this.Origin.TypeData.IsNotStoppedByDebris )
             this.DoAOEDetonation();
         return true;
     }
