@@ -395,10 +395,10 @@ public class SpriteObject
                 colors[BoundRightAndBottom] = Diffuse;
                 break;
             case FadeType.Top:
-                colors[BoundLeftAndBottom] = ColorMath.Transparent;
-                colors[BoundLeftAndTop] = Diffuse;
-                colors[BoundRightAndTop] = Diffuse;
-                colors[BoundRightAndBottom] = ColorMath.Transparent;
+                colors[0] = ColorMath.Transparent;
+                colors[1] = Diffuse;
+                colors[2] = Diffuse;
+                colors[3] = ColorMath.Transparent;
                 break;
         }
 
