@@ -1438,6 +1438,8 @@ public class UnityRenderer
 		#endregion
 
 		#region ci test
+		DiffuseColor = ApplyDiffuseOffsets(DiffuseColor, ShaderType);
+
 		if (this.GetUseDiffuseAlternative(Layer))
 			DiffuseColor *= DiffuseAlternative;
 		#endregion
