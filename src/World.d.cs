@@ -469,7 +469,7 @@ public void GenerateNewGame(MetaMapType MetaMapType)
             bool allOK = true;
             for (int preIndex=0; preIndex < techsUnlockedAtStart[index].GetData().AllPrerequisites.Count; preIndex++ )
             {
-                if ( World.Instance.PlayerTechs.Contains(techsUnlockedAtStart[index]) )
+                if ( World.Instance.PlayerTechs.Contains(techsUnlockedAtStart[index].GetData().AllPrerequisites[preIndex]) )
                     continue;
                 
                 allOK = false;
