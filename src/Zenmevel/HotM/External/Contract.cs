@@ -636,11 +636,11 @@ using UnityEngine;
 								existing.FormatParameters[3] = AddDoubleAtIndex( existing.FormatParameters, FormatParameters, 3 );
 								// Attitude keeps two deltas, in slots 2 and 3. Their totals in
 								// slots 6 and 7 are built from slots 4 and 5. Range names in slots
-								// 10 and 11 come from slots 4 and 5.
+								// 8 and 9 come from slots 6 and 7.
 								existing.FormatParameters[6] = AddDoublesAtIndexes( existing.FormatParameters, 2, 4 );
 								existing.FormatParameters[7] = AddDoublesAtIndexes( existing.FormatParameters, 3, 5 );
-								existing.FormatParameters[10] = AttitudeRangeTypeData.GetRangeFor( (float)ParseDoubleAtIndex( existing.FormatParameters, 4 ) ).GetData().Name;
-								existing.FormatParameters[11] = AttitudeRangeTypeData.GetRangeFor( (float)ParseDoubleAtIndex( existing.FormatParameters, 5 ) ).GetData().Name;
+								existing.FormatParameters[8] = AttitudeRangeTypeData.GetRangeFor( (float)ParseDoubleAtIndex( existing.FormatParameters, 6 ) ).GetData().Name;
+								existing.FormatParameters[9] = AttitudeRangeTypeData.GetRangeFor( (float)ParseDoubleAtIndex( existing.FormatParameters, 7 ) ).GetData().Name;
 								return existing;
 							}
 							break;
