@@ -33,7 +33,7 @@ using UnityEngine;
       animator.LastAnimation = 0;
       // The copy starts at 0 and keeps the source's speed and up-and-down mode, but not its
       // current position.
-      animator.Counter = new Counter( this.Counter.Increment, 0, this.Images.Length, this.Counter.CountsUpAndDown );
+      animator.Counter = this.Counter == null ? null : new Counter( this.Counter.Increment, 0, this.Images.Length, this.Counter.CountsUpAndDown );
       return animator;
     }
     public OtherAnimator CreateCopyStartingOnRandomFrame() {
