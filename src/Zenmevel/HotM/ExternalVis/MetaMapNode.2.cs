@@ -244,9 +244,9 @@ public partial class MetaMapNode {
                 });
                 // For these races the strongest rival's armada count is raised by half before the
                 // comparison, using integer math, so 7 becomes 10. Note that the comparison is
-                // against base armada power, not against an armada count.
+                // between armada counts, not against armada power.
                 if ( raceData.TypeData.Type == RaceType.Burlust || raceData.TypeData.Type == RaceType.Acutian || raceData.TypeData.Type == RaceType.Skylaxian ) highestShipCount = highestShipCount * 3 / 2;
-                if ( raceData.GetTotalBaseArmadaPower() > highestShipCount ) return PlanetaryBudgetPriority.PrettyLow;
+                if ( raceData.GetTotalArmadas() > highestShipCount ) return PlanetaryBudgetPriority.PrettyLow;
                 return PlanetaryBudgetPriority.Normal;
             case PlanetaryBudgetCategory.ArmadaConstruction:
                 if ( !this.Owner.State.IsSpacefaring ) return PlanetaryBudgetPriority.None;
