@@ -67,7 +67,7 @@ using System.Collections.Generic;
                 // as a format string filled with the owner's name.
                 string empty = "";
                 if (this.Destination != null)
-                    empty = !this.Destination.TypeData.IsMajorDockableNode ? string.Format(this.TypeData.Name, (object)this.Owner.Name) : this.Name;
+                    empty = !this.Destination.TypeData.IsMajorDockableNode ? string.Format(this.TypeData.Name, (object)this.Owner.Name) : this.Destination.Name;
                 Game game = Game.Instance;
                 game.SolarMapTooltipTextForStandardAnchoring += "\n" + string.Format(Language.Current.GetValue("NodeTooltip_CollisionTarget"), (object)empty);
             }
