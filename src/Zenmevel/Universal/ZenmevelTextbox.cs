@@ -152,7 +152,7 @@ using UnityEngine;
             {
                 R.Draw9PartSprite(Game.defTextbox, Mathf.RoundToInt(bounds.x + 7), Mathf.RoundToInt(bounds.y + 8),
                     Mathf.RoundToInt(bounds.width - 16), Mathf.RoundToInt(bounds.height - 16), true, DrawIn.ScreenUnits, DrawColor, DrawLayer);
-                Game.Instance.renderer.DrawSpriteText(content,
+                Game.Instance.renderer.DrawSpriteText(IsPasswordField ? new string('*', content.Length) : content,
                     (int)Mathf.Round(bounds.x + 6), (int)Mathf.Round(bounds.y - 2), 14f,
                     ColorMath.MenuTextColor * DrawColor, BitmapFontType.ZektonWhiteSmall, DrawIn.ScreenUnits, DrawLayer);
             }
