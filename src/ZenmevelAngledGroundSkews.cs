@@ -54,7 +54,7 @@ public class ZenmevelAngledGroundSkews : IZenmevelSkews
    /// </summary>
    public void SkewVertices( ref Vector3[] vertices, float width, float height )
    {
-      vertices[0].x = NWYSkew; vertices[0].y = height - NWYSkew; vertices[0].z = 0;
+      vertices[0].x = -NWYSkew; vertices[0].y = height - NWYSkew; vertices[0].z = 0;
       // The SW corner moves left and down by the same amount, giving a 45-degree slant. With
       // SWYSkew 4 it lands at (-4,-4).
       vertices[1].x = -SWYSkew; vertices[1].y = -SWYSkew; vertices[1].z = 0;
