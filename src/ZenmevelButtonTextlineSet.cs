@@ -205,10 +205,10 @@ using UnityEngine;
                 Scrollbar.MaxScrollingOffset = LastMaxInnerY - this.childBounds.height;
                 Scrollbar.RenderNonGUI( R, DrawLayer, DrawColor, lastAdjustedScreenBounds, EffectiveScrollPosition, MousePositionFromTopLeft );
             } else {
-                // With no scrollbar, positions start at the control's own x and y, which are then
-                // added to myBounds again in returnBounds.
-                currentPosX = myBounds.x;
-                currentPosY = myBounds.y;
+                // With no scrollbar, positions start at zero, and myBounds is added in
+                // returnBounds.
+                currentPosX = 0;
+                currentPosY = 0;
             }
 
             currentPosY += TopOffsetY;
@@ -246,10 +246,10 @@ using UnityEngine;
                 // relative to the start position.
                 LastMaxInnerY = startingYPos + returnBounds.height;
 
-                if ( singleRenderWindow.DrawnText != null && singleRenderWindow.DrawnText != "" ) {
+                if ( !NeverShowScrollbar )
+                    returnBounds.y -= Scrollbar.CurrentScrollingOffset;
 
-                    if ( !NeverShowScrollbar )
-                        returnBounds.y -= Scrollbar.CurrentScrollingOffset;
+                if ( singleRenderWindow.DrawnText != null && singleRenderWindow.DrawnText != "" ) {
 
                     float forTextX = returnBounds.xMin + TextOffset.x;
                     float forTextY = returnBounds.yMin + TextOffset.y;
