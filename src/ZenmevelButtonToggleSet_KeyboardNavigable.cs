@@ -228,7 +228,7 @@ public class ZenmevelButtonToggleSet_KeyboardNavigable<ItemType>: AbstractZenmev
                 ZenmevelGUIManager.Instance.ControlLastReceivingKeyboardConfirmPress = null;//so we don't do other stuff in future frames
             }
 
-            if ( isValid  )
+            if ( isValid && itemClickedDelegate != null )
                 isValid = itemClickedDelegate( subControl.Item, !subControl.IsSelected );
 
             if ( isValid )
