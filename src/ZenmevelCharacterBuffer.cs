@@ -134,8 +134,13 @@ public class ZenmevelCharacterBuffer : IDisposable
     { return this.Add( Item, 4 ); }
     private ZenmevelCharacterBuffer Add( float Item, int NumberOfPlacesAfterTheDecimal )
     {
-        // Floor rounds negative numbers downward, so -1.25 splits into a whole part of -2 and a
-        // fraction of 0.75.
+        // Negative values are written as '-' followed by their magnitude, so Floor only sees
+        // non-negative numbers here.
+        if ( Item < 0 )
+        {
+            this.Add( '-' );
+            Item = -Item;
+        }
         float Float = Mathf.Floor( Item );
 
         int Left = Mathf.RoundToInt( Float );
