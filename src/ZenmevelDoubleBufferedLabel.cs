@@ -250,12 +250,12 @@ public class ZenmevelDoubleBufferedLabel : AbstractZenmevelControl
         else
         {
 
-            // Centering sets x and y from the width and height alone, without the bounds' own
+            // Centering shifts x and y by half the spare width and height, keeping the bounds' own
             // offset.
             if (this.CenterHorizontally)
-                innerRect.x = (innerRect.width - image.SpriteWidth) / 2;
+                innerRect.x += (innerRect.width - image.SpriteWidth) / 2;
             if (this.CenterVertically)
-                innerRect.y = (innerRect.height - image.SpriteHeight) / 2;
+                innerRect.y += (innerRect.height - image.SpriteHeight) / 2;
             innerRect.x += this.TextureOffsetX;
             innerRect.y += this.TextureOffsetY;
             innerRect.height = image.SpriteHeight;
