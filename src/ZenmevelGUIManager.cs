@@ -140,8 +140,8 @@ public class ZenmevelGUIManager
             {
                 // Selection rule: the first visible keyboard window wins, an interrupt window
                 // replaces a non-interrupt one, and later non-interrupt windows are skipped once
-                // an interrupt window is chosen. Returns early when a second candidate of the same
-                // kind appears, so the earliest registered one wins ties.
+                // an interrupt window is chosen. Later candidates of the same kind are skipped, so
+                // the earliest registered one wins ties.
                 if ( toReturn == null ||
                     ( (!toReturn.IsInterruptWindow) && window.IsInterruptWindow ) )
                     toReturn = window;
@@ -149,7 +149,7 @@ public class ZenmevelGUIManager
                     ( toReturn.IsInterruptWindow && (!window.IsInterruptWindow) ) )
                     continue; //this would be used to explicitly exclude the non-interrupt window
                 else
-                    return toReturn;
+                    continue;
             }
         }
 
@@ -681,9 +681,9 @@ public class ZenmevelGUIManager
         if (!DuringCutscene)
         {
             // The expanded dropdown still renders under an interrupt window only if it belongs to
-            // that interrupt window. ExpandedDropdown.LastDrawnInWindow is read without a null
-            // check when an interrupt window is open.
-            bool RenderingExpandedDropdownThisFrame = this.ExpandedDropdown != null && (!HasInterruptWindow || this.ExpandedDropdown.LastDrawnInWindow.IsInterruptWindow);
+            // that interrupt window. A dropdown drawn in no window does not render while an
+            // interrupt window is open.
+            bool RenderingExpandedDropdownThisFrame = this.ExpandedDropdown != null && (!HasInterruptWindow || (this.ExpandedDropdown.LastDrawnInWindow != null && this.ExpandedDropdown.LastDrawnInWindow.IsInterruptWindow));
             bool RenderingTooltipThisFrame = this.NextToolTipText != null && this.ContainsNonWhitespace(this.NextToolTipText);
 
             if (RenderingExpandedDropdownThisFrame)
