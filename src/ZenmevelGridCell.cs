@@ -141,11 +141,12 @@ public class ZenmevelGridCell
                     effectiveHeight += highestHeightInThisRow + ZenmevelGrid.GRID_ROW_DIVIDER_WIDTH;
                     runningWidth = 0;
                     highestHeightInThisRow = 0;
-                    // runningWidth is reset to 0 and not advanced, so the image that caused the
-                    // wrap is placed at x 0 without being counted. The next image therefore lands
-                    // on top of it, and its height is left out of the line.
+                    // The image that caused the wrap starts the new line at x 0 and is counted in
+                    // that line's width and height.
                     temp.x = runningWidth;
                     temp.y = effectiveHeight;
+                    runningWidth += image.SpriteWidth + ZenmevelGrid.GRID_COLUMN_DIVIDER_WIDTH;
+                    highestHeightInThisRow = image.SpriteHeight;
                 }
                 else
                 {
@@ -216,7 +217,7 @@ public class ZenmevelGridCell
 
     public void OnInput(int RowIndex, int ColumnIndex)
     {
-        if ( this.ClickDelegate != null )
+        if ( this.ClickDelegate != null || this.Table.OverallClickDelegate != null )
         {
             // One press fires once: IsMouseDown blocks repeats until a MouseUp comes through this
             // method. The down event is consumed so controls underneath do not also react.
@@ -224,8 +225,7 @@ public class ZenmevelGridCell
             {
                 ZenmevelMouseInput.Instance.ConsumeMouseDownEvent();
                 IsMouseDown = true;
-                // This check repeats the outer one, so the grid-wide click delegate is never
-                // reached from here.
+                // The cell's own click delegate takes priority over the grid-wide one.
                 if ( this.ClickDelegate != null )
                     this.ClickDelegate( false );
                 else if ( this.Table.OverallClickDelegate != null )
@@ -299,6 +299,11 @@ public class ZenmevelGridCell
                 this.imageRectangles = new List<Rect>();
 
             Rect temp;
+            // Width of the laid-out images alone, without the cell's margins or column minimum.
+            float imagesWidth = 0;
+            foreach ( Rect laidOut in imageRectangles )
+                if ( imagesWidth < laidOut.xMax )
+                    imagesWidth = laidOut.xMax;
             for ( int i = 0; i < images.Count; i++ )
             {
                 IGameImage image = images[i];
@@ -310,13 +315,12 @@ public class ZenmevelGridCell
                     switch (Table.ColumnDefinitions[ColumnIndex].Alignment)
                     {
                         case TextAlign.Right:
-                            // Right and centre alignment work from the cell width and ignore the x
-                            // set during layout. Every image in the cell then shares one x, so
-                            // images on the same line overlap.
-                            temp.x = (int)Mathf.Round(LastAdjustedRect.width - image.SpriteWidth);
+                            // Right and centre alignment shift the laid-out images by the space
+                            // left in the cell, keeping each image's x from layout.
+                            temp.x = (int)Mathf.Round(temp.x + LastAdjustedRect.width - imagesWidth);
                             break;
                         case TextAlign.Center:
-                            temp.x = (int)Mathf.Round((LastAdjustedRect.width - image.SpriteWidth) / 2);
+                            temp.x = (int)Mathf.Round(temp.x + (LastAdjustedRect.width - imagesWidth) / 2);
                             break;
                     }
 
