@@ -96,12 +96,12 @@ public class ZenmevelGridRow
     {
         for ( int i = 0; i < Table.ColumnDefinitions.Count; i++ )
         {
-            // Only cells that were drawn in full on the last render can be hit. LastDidRender is
-            // checked before the null test, so a null entry in Cells would throw here.
+            // Only cells that were drawn in full on the last render can be hit. Null entries in
+            // Cells are skipped before LastDidRender is read.
             if (i < Cells.Count)
             {
                 ZenmevelGridCell cell = Cells[i];
-                if (!cell.LastDidRender)
+                if (cell == null || !cell.LastDidRender)
                     continue; //there are some column spans we don't need to process
                 if (cell != null && cell.LastAdjustedRect.Contains(MousePositionFromTopLeft))
                 {
