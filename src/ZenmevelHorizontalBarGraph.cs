@@ -157,10 +157,9 @@ public class ZenmevelHorizontalBarGraph : AbstractZenmevelControl
         }       
         else
         {
-            // With a scrollbar, x and y start at 0 and safeBounds is added per bar; without one,
-            // the bounds are added here and again per bar.
-            startX = safeBounds.x;
-            startY = safeBounds.y;
+            // With or without a scrollbar, x and y start at 0 and safeBounds is added per bar.
+            startX = 0;
+            startY = 0;
         }
 
         startY += this.TopOffsetY;
