@@ -154,6 +154,7 @@ public class ZenmevelProfilingStopwatchSet
             pair.Value.LeftItem.Reset();
             SamplesEncounteredSinceLastClear.Clear();
         }
+        CurrentSample = "";
     }
 
     #region Class Members
