@@ -89,10 +89,10 @@ public class ZenmevelRandomDrawBag<T>
    {
       if ( internalList.Count == 0 )
          return default( T );
-      // The roll runs from 0 to totalCount inclusive, so 0 and 1 both land on the first item. With
-      // weights 2 and 3 (total 5), the values 0, 1 and 2 pick the first item and 3 to 5 pick the
+      // The roll runs from 1 to totalCount inclusive, so each value lands on exactly one item. With
+      // weights 2 and 3 (total 5), the values 1 and 2 pick the first item and 3 to 5 pick the
       // second.
-      int whichItem = RandomToUse.NextWithInclusiveUpperBound( 0, totalCount );
+      int whichItem = RandomToUse.NextWithInclusiveUpperBound( 1, totalCount );
 
       RefPair<T, int> pair;
       for (int i = 0; i < internalList.Count; i++)
@@ -111,7 +111,7 @@ public class ZenmevelRandomDrawBag<T>
    {
       if ( internalList.Count == 0 )
          return default( T );
-      int whichItem = RandomToUse.NextWithInclusiveUpperBound( 0, totalCount );
+      int whichItem = RandomToUse.NextWithInclusiveUpperBound( 1, totalCount );
 
       T toReturn;
       RefPair<T, int> pair;
