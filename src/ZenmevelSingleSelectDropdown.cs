@@ -283,9 +283,12 @@ public class ZenmevelSingleSelectDropdown<ItemType> : AbstractZenmevelControl {
         //we do that via RegisterControlForInputInLayer
     }
     public void SortItems( System.Comparison<ItemType> Sorter ) {
-        // Sorting reorders the list but leaves selectedIndex unchanged, so afterwards it can point
-        // at a different item.
+        // Sorting reorders the list; selectedIndex is moved so it still points at the same item.
+        bool hadSelection = selectedIndex >= 0 && selectedIndex < this.items.Count;
+        ItemType selectedItem = hadSelection ? this.items[selectedIndex] : default( ItemType );
         this.items.Sort( Sorter );
+        if ( hadSelection )
+            selectedIndex = this.items.IndexOf( selectedItem );
     }
 
     public override void HandleMouseWheel( float MouseWheelDelta ) {
