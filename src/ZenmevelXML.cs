@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 
 public static class ZenmevelXML{
@@ -123,9 +124,9 @@ public static class ZenmevelXML{
 
         if ( Element.HasAttribute( AttributeName ) ) {
             float Result;
-            // Parsing uses the current culture, so the decimal separator depends on the machine's
-            // locale.
-            if ( float.TryParse( Element.GetAttribute( AttributeName ), out Result ) )
+            // Parsing uses the invariant culture, so the decimal separator is always a dot
+            // whatever the machine's locale.
+            if ( float.TryParse( Element.GetAttribute( AttributeName ), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Result ) )
                 return Result;
         }
 
@@ -143,7 +144,7 @@ public static class ZenmevelXML{
             float[] floats = new float[strings.Length];
             for ( int i = 0; i < strings.Length; i++ ) {
                 float Result;
-                if ( float.TryParse( strings[i], out Result ) )
+                if ( float.TryParse( strings[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Result ) )
                     floats[i] = Result;
                 else
                     //if one fails, they all fail 
