@@ -92,7 +92,7 @@ public class KeyframeAnimation
 					if ( highestFrameDefinedInTheSource > highestFrameIndex )
 						highestFrameIndex = highestFrameDefinedInTheSource;
 
-					subCommand = subComponents[1];
+					subCommand = subComponents.Length > 1 ? subComponents[1] : "";
 					try
 					{
 						// The third segment is read before the property switch, so FlipX and FlipY
