@@ -108,7 +108,8 @@ public class AlienBleatsWindow : AbstractZenmevelWindow
                 if (RelatedAlien != null && RelatedAlien != racBleat.Author)
                     continue;
 
-                bleatImage = RaceTypeExtensionMethods.GetData(racBleat.Author.Race).Portrait;
+                if (racBleat.Author != null)
+                    bleatImage = RaceTypeExtensionMethods.GetData(racBleat.Author.Race).Portrait;
             }
             else if (RelatedAlien != null)
                 continue;
