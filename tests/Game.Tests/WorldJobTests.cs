@@ -656,6 +656,44 @@ public class WorldJobSimulation
             GameSession.ToMainMenu();
         }
     }
+
+    [Fact]
+    public void PlumpingTubersTakesFewOfAPlanetsPeopleAMonth()
+    {
+        try
+        {
+            WorldJobPlay.SolarMapGame();
+            // The most populous planet that can catch the disease catches it, as in a disease
+            // outbreak event.
+            DiseaseTypeData tubers = DiseaseType.PlumpingTubers.GetData();
+            MetaMapNode node = null;
+            World.Instance.DoForPlanets(planet =>
+            {
+                if (tubers.GetIsEligibleFor(planet, false) && (node == null || planet.GetTotalPopulation(false) > node.GetTotalPopulation(false)))
+                    node = planet;
+            });
+            Assert.NotNull(node);
+            tubers.DoDiseaseStartLogic(node);
+            // A month of it takes a few of the people at most; the fewest the planet has in two
+            // months is looked at, since the disease may pass a month by and the people regrow.
+            int before = node.GetTotalPopulation(false);
+            int fewest = before;
+            int month = (int)World.Instance.SolarMonths;
+            for (int i = 0; i < 3000 && (int)World.Instance.SolarMonths < month + 2; i++)
+            {
+                GameSession.Run("frames 5");
+                fewest = Math.Min(fewest, node.GetTotalPopulation(false));
+                PoliticsGame.ReadPages();
+                PoliticsGame.CloseTheMessages();
+            }
+            Assert.True((int)World.Instance.SolarMonths >= month + 2, "the months stood still:\n" + PoliticsGame.ShownWindows());
+            Assert.True(fewest > before * 3 / 4, before + " people before the disease, " + fewest + " at the fewest in two months of it");
+        }
+        finally
+        {
+            GameSession.ToMainMenu();
+        }
+    }
 }
 
 public class WorldJobEventsExport
