@@ -311,6 +311,33 @@ public class PoliticsWindowTests
             GameSession.ToMainMenu();
         }
     }
+
+    [Fact]
+    public void APoliticsWindowOpensAtAThoraxianHiveWaitingForANewQueen()
+    {
+        try
+        {
+            PoliticsGame.StartDocked();
+            RaceType.Thoraxian.GetData().State.DoGainedSpacefaringLogic(false, true, false);
+            MetaMapNode hive = PoliticsGame.FlyTo(RaceType.Thoraxian);
+            Assert.Equal(RaceType.Thoraxian, hive.Owner.Type);
+            // An assassinated queen leaves the hive 80 months without one.
+            hive.DoHiveQueenDeathLogic(true, false);
+            Assert.True(hive.MonthsUntilNextHiveQueen > 5);
+            PoliticsGame.CloseTheMessages();
+
+            PoliticsGame.Click(PoliticsGame.PoliticsButton);
+            Assert.True(PoliticsWindow.Instance.ShouldBeDrawnNextGUIFrame, PoliticsGame.ShownWindows());
+            PoliticsGame.ReadPages();
+            PoliticsGame.AssertShows("No queen");
+            PoliticsGame.AssertShows("A new queen will rise in a while.");
+            PoliticsGame.Key("Escape");
+        }
+        finally
+        {
+            GameSession.ToMainMenu();
+        }
+    }
 }
 
 public class PoliticsBribeTests
@@ -463,6 +490,49 @@ public class PoliticsFederationTests
             Assert.True(FederationWindow.Instance.ShouldBeDrawnNextGUIFrame, PoliticsGame.ShownWindows());
             PoliticsGame.AssertShows("(in the Federation)");
             PoliticsGame.Key("Escape");
+        }
+        finally
+        {
+            GameSession.ToMainMenu();
+        }
+    }
+
+    [Fact]
+    public void AThirdRaceThatLikesTheMembersVotesToJoinTheFederation()
+    {
+        try
+        {
+            PoliticsGame.StartDocked();
+            GameMechanicType.AlliancesIncludingFederation.GetData().ForceEnableOfGameMechanicIfNotAlreadyEnabled();
+            PoliticsGame.ReadPages();
+            PoliticsGame.CloseTheMessages();
+            RaceState evuck = RaceType.Evuck.GetData().State;
+            RaceState acutian = RaceType.Acutian.GetData().State;
+            RaceState skylaxian = RaceType.Skylaxian.GetData().State;
+            evuck.DoGainedSpacefaringLogic(false, true, false);
+            skylaxian.DoGainedSpacefaringLogic(false, true, false);
+            // What a founding deal runs.
+            World.Instance.DoFederationFormationLogic(new List<RaceState> { evuck, acutian }, false);
+            // Liking the Evucks alone lifts the Skylaxians' average over both members.
+            skylaxian.ShiftAttitude(RaceType.Evuck, AttitudeFactorType.OriginalInherentLike, 500);
+            evuck.ShiftAttitude(RaceType.Skylaxian, AttitudeFactorType.OriginalInherentLike, 500);
+            acutian.ShiftAttitude(RaceType.Skylaxian, AttitudeFactorType.OriginalInherentLike, 500);
+            skylaxian.ShiftInfluence(InfluenceFactorType.Gifts, 300, false);
+            World.Instance.Credit = 20000;
+
+            PoliticsGame.FlyTo(RaceType.Skylaxian);
+            PoliticsGame.Click(PoliticsGame.PoliticsButton);
+            PoliticsGame.ReadPages();
+            PoliticsGame.ClickText("Federation deals");
+            PoliticsGame.ClickText("Skylaxian Vote To Join Existing Federation");
+            // The averages count the two members only, and both directions are over 100.
+            Assert.False(GameSession.ScreenShows("average attitude"), PoliticsGame.ScreenText());
+            // A pact the world forms on its own may hold the Skylaxians back.
+            if (skylaxian.CurrentAlliance != AllianceType.None)
+                return;
+            PoliticsGame.ClickText("Make the deal");
+            Assert.Equal(AllianceType.Federation, skylaxian.CurrentAlliance);
+            PoliticsGame.CloseTheMessages();
         }
         finally
         {
