@@ -284,9 +284,11 @@ public class CombatJobQuestTests
     /// A docked game whose quest banner offers one quest, of the first type from the given one on
     /// that the game can create (the game paused), clicked on the banner.
     /// </summary>
-    private static Quest ClickTheBannerOfAQuest(QuestType from)
+    private static Quest ClickTheBannerOfAQuest(QuestType from, Action<MetaMapNode> setUp = null)
     {
-        PoliticsGame.StartDocked();
+        MetaMapNode home = PoliticsGame.StartDocked();
+        if (setUp != null)
+            setUp(home);
         Quest quest = null;
         for (QuestType type = from; quest == null && type < QuestType.Length; type++)
             for (int i = 0; quest == null && i < 20; i++)
@@ -319,7 +321,8 @@ public class CombatJobQuestTests
     [Fact]
     public void AWonScientistDefectionNamesEachStolenTechnologyInItsResults()
     {
-        Quest quest = ClickTheBannerOfAQuest(QuestType.ScientistDefection);
+        // The defection only starts from a client planet whose economy is at -80 or below.
+        Quest quest = ClickTheBannerOfAQuest(QuestType.ScientistDefection, home => home.ShiftRCIValue(RCIBarType.Economic, -200f, false));
         Assert.Equal(QuestType.ScientistDefection, quest.Type);
         List<TechType> techsBefore = new List<TechType>(World.Instance.PlayerTechs);
         MenuUi.Click("Accept");
