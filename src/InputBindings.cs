@@ -731,7 +731,7 @@ public class InputBindings {
                 else if ( TextboxInputPopupDark.Instance.ShouldBeDrawnNextGUIFrame ) TextboxInputPopupDark.Instance.TextboxInputPopupDark_Cancel ( false );
                 else if ( NewGameQuickStart.Instance.ShouldBeDrawnNextGUIFrame ) NewGameQuickStart.Instance.NewGameQuickStart_Cancel ( false );
                 else if ( NewGameAdvancedStart.Instance.ShouldBeDrawnNextGUIFrame ) NewGameAdvancedStart.Instance.NewGameAdvancedStart_Cancel ( false );
-                else if ( SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame ) SettingsMenu.Instance.Close();
+                else if ( SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame ) SettingsMenu.Instance.HandleKeyboardNavigation ( KeyBind.Cancel );
                 return;
             }
         }
