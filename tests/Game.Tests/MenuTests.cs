@@ -366,6 +366,33 @@ public class MenuSettingsTests
             Game.Instance.GameSettings.SaveToDisk();
         }
     }
+
+    [Fact]
+    public void EscapeInSettingsPutsPreviewedVolumesBackLikeCancel()
+    {
+        GameSession.ToMainMenu();
+        MenuUi.CloseWindows();
+        int old = Game.Instance.GameSettings.MusicVolume;
+        try
+        {
+            // A stored level other than the default 70, so the default levels are a change.
+            Game.Instance.GameSettings.MusicVolume = old == 70 ? 30 : old;
+            int stored = Game.Instance.GameSettings.MusicVolume;
+            SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame = true;
+            GameSession.Run("frames 3");
+            MenuUi.Click("Audio");
+            MenuUi.Click("Default levels");
+            Assert.Equal(70, Game.Instance.GameSettings.MusicVolume);
+            GameSession.Run("key Escape", "frames 3");
+            Assert.False(SettingsMenu.Instance.ShouldBeDrawnNextGUIFrame);
+            Assert.Equal(stored, Game.Instance.GameSettings.MusicVolume);
+        }
+        finally
+        {
+            MenuUi.CloseWindows();
+            Game.Instance.GameSettings.MusicVolume = old;
+        }
+    }
 }
 
 public class MenuKeyBindingTests
