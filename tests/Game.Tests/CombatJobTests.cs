@@ -158,6 +158,21 @@ public class CombatJobFightTests
         Assert.True(GameSession.ScreenShows("Contract complete: First Battle"), string.Join("\n", GameSession.Screen()));
         GameSession.ToMainMenu();
     }
+
+    [Fact]
+    public void AHitBeyondTheShieldsTakesTheRestFromTheHull()
+    {
+        CombatEncounter combat = CombatJobPlayer.StartFirstBattle();
+        Ship target = CombatJobPlayer.HostileShipsAlive(combat).Find(ship => ship.GetCurrentShieldStrength() > 0 && ship.GetCurrentHullStrength() > 1000
+            && !ship.Design.TypeData.ImmuneToAllDamage && !ship.Design.TypeData.NeverRenders && !ship.IsCompletelyHiddenAndDisabled);
+        Assert.NotNull(target);
+        int shields = target.GetCurrentShieldStrength();
+        int hull = target.GetCurrentHullStrength();
+        target.TakeDamage(shields + 500, null, null, true, true);
+        Assert.Equal(0, target.GetCurrentShieldStrength());
+        Assert.Equal(hull - 500, target.GetCurrentHullStrength());
+        GameSession.ToMainMenu();
+    }
 }
 
 public class CombatJobControlTests
