@@ -492,6 +492,8 @@ public partial class Ship
             if (flock.Side.SideType == CombatSideType.Player)
                 return;
             Ship flockLead = flock.GetLeadShip();
+            if (flockLead == null)
+                return;
             if (!flockLead.Design.TypeData.IsFlagshipType && !flockLead.Design.TypeData.IsCivilianGoodie)
                 return;
             if (flockLead.BuddyFlockCount <= 0)
