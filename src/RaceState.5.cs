@@ -851,7 +851,7 @@ public partial class RaceState
             RacialBleat Bleat = (RacialBleat)genericBleat;
             if (Bleat.SolarMonth < MonthToStopChecking) break;
             if (Bleat.TypeData.Type != BleatType) continue;
-            if (Bleat.Author.Race != this.TypeData.Type) continue;
+            if (Bleat.Author == null || Bleat.Author.Race != this.TypeData.Type) continue;
             return true;
         }
         return false;
@@ -866,7 +866,7 @@ public partial class RaceState
                 continue;
 
             RacialBleat Bleat = (RacialBleat)genericBleat;
-            if (Bleat.Author.Race != this.TypeData.Type) continue;
+            if (Bleat.Author == null || Bleat.Author.Race != this.TypeData.Type) continue;
             // Only this race's latest racial bleat decides the result. Bleats from other races are
             // passed over.
             return Bleat.TypeData.Type == BleatType;
