@@ -1,37 +1,24 @@
-using System;
-
-
-public static class CombatLocationTypeExtensionMethods
-{
-    public static CombatLocationTypeData GetData( this CombatLocationType Type )
-    {
-        // Reads CombatLocationTypeData.Lookup directly, so it returns null until that table has
-        // been filled.
-        return CombatLocationTypeData.Lookup[(int)Type];
-    }
-}
-
 /// <summary>
-/// Array indexed by CombatLocationType, sized by the Length value given; keys outside that range
-/// throw.
+/// Orbit entries share an Orbit_ prefix; Length stays last to count locations plus None.
 /// </summary>
-public class ZenmevelEnumIndexedArray_CombatLocationType<T>
+public enum CombatLocationType
 {
-    private readonly T[] internalArray = null;
-    public ZenmevelEnumIndexedArray_CombatLocationType( CombatLocationType Length )
-    {
-        internalArray = new T[(int)Length];
-    }
-
-    public T this[CombatLocationType key]
-    {
-        get
-        {
-            return internalArray[(int)key];
-        }
-        set
-        {
-            internalArray[(int)key] = value;
-        }
-    }
+	None,
+	EmptySpace,
+	AsteroidBelt,
+	IceBelt,
+	Orbit_Terrestrial,
+	Orbit_OverIndustrialized,
+	Orbit_TransitionDesert,
+	Orbit_IceDwarf,
+	Orbit_DenseTurbulent,
+	Orbit_HeliosalDesert,
+	Orbit_IronSilicate,
+	Orbit_Molten,
+	Orbit_HypertonicGasGiant,
+	Orbit_GaussGasGiant,
+	Orbit_EquatorialRing,
+	NearMilitaryOutpost,
+	NearNonMilitaryOutpost,
+	Length
 }

@@ -1,31 +1,86 @@
-using System;
-using UnityEngine;
 
-public static class NodeEventTypeExtensionMethods
-{
-    public static NodeEventTypeData GetData(this NodeEventType Type)
-    {
-        // The enum value is used directly as the index, so the Lookup order must match the enum
-        // order.
-        return NodeEventTypeData.Lookup[(int)Type];
-    }
-}
-
-
-public class ZenmevelEnumIndexedArray_NodeEventType<T>
-{
-    readonly T[] internalArray = null;
-    //the enums have to match exactly in length and order, or you'll get exceptions. Using this
-    //class just avoid stupid mistakes like "int Evuck = 0, Human = 1;"
-    public ZenmevelEnumIndexedArray_NodeEventType( NodeEventType Length )
-    {
-        // The enum value passed in is the array length, so it is normally the count entry after
-        // the last real type.
-        this.internalArray = new T[(int)Length];
-    }
-    public T this[NodeEventType key]
-    {
-        get { return internalArray[(int)key]; }
-        set { internalArray[(int)key] = value; }
-    }
+/// <summary>
+/// Values are implicit ints numbered in declaration order, so inserting or reordering members
+/// shifts every later value; Length stays last as the count of real members.
+/// </summary>
+public enum NodeEventType {
+	None,
+	PatritotismRises,
+	MilitaryProductionSlowDown,
+	SoldiersStrike,
+	SplinterFactionsAttacking,
+	CitizensTurnAgainstSoldiers,
+	Coup,
+	WorkersTurnAgainstTheQueen,
+	SoldierInfightingBrawl,
+	StockMarketBoom,
+	StockMarketCrash,
+	AgroSharesBoom,
+	AgroSharesCrash,
+	CasinoProfiteeringBoom,
+	BacklashAgainstCasinos,
+	LargeScaleBankingFailure,
+	BlueCollarWorkersWidespreadStrike,
+	PlagueOfLocusts,
+	AncientArtifactFound,
+	PlanetBecomesRecognizedAsTourismHotSpot,
+	HousingBoom,
+	BabyBoom,
+	SuddenDropInBirthRate,
+	GlobalFactoryMalfunction,
+	NuclearPlantAccident,
+	BiologicalWeaponTestGoneWrong,
+	RevoltAgainstTheAristocracy,
+	FarmersMassSuicide,
+	PeltianFarmersMassSuicide,
+	RepairPartsShortage,
+	GeneralRiseInSuicideRate,
+	MassRiots,
+	MassBrawls,
+	DiseaseAppears,
+	PlanetGainsVaccineForDisease,
+	MedicalDoctorsToTheRescue,
+	DiseaseRelapse,
+	TechnologyResearchStagnation,
+	NavigationAccidentInstallationCrashesIntoMoon,
+	SuddenCollisionWithSpaceJunk,
+	IncomingAsteroid,
+	DepressurizationEvent,
+	RadiationBurst,
+	Wildfires,
+	SmallCreatureBeginsToOverReproduce,
+	SeaLevelDropping,
+	PlantlifeIsSurging,
+	DisappearingRainforest,
+	GlobalCooling,
+	GlobalWarming,
+	Typhoon,
+	NewDangerousHallucinogenicDrugCraze,
+	MassInsanityHitsThePlanet,
+	GeneticTestingLeadsToASuperBreed,
+	WidespreadFlooding,
+	ScientificBreakthrough,
+	ResourceMotherloadFound,
+	RadiationEvent,
+	PollutionOvertakesPlanet,
+	SignificantMedicalBreakthrough,
+	IncreasedVolcanicActivity,
+	ShortageOfDoctors,
+	DrugResearchGoneBadKillsMillions,
+	DrugResearchBreakthrough,
+	AncientArtifactFoundDiseaseSpreads,
+	AncientArtifactFoundVirusSpreads,
+	MeteorStrike,
+	BountyForResourceType,
+	DesperateNeedForResourceType,
+	/// <summary>
+	/// Length equals the number of members before it, including None, so it can size arrays indexed
+	/// by this enum.
+	/// </summary>
+	Length,
+	/// <summary>
+	/// Named by the code for an event this game does not have. It sits past Length, so it has no
+	/// NodeEventTypeData and no event of this type occurs.
+	/// </summary>
+	Sanctum,
 }

@@ -1,29 +1,30 @@
-public static class ContractTypeExtensionMethods
-{
-    /// <summary>
-    /// Indexed by the enum's int value. ContractTypeData.Lookup must be filled first.
-    /// </summary>
-    public static ContractTypeData GetData(this ContractType Type)
-    {
-        return ContractTypeData.Lookup[(int)Type];
-    }
-}
 
-//For better Inspector Visibility
-public class ZenmevelEnumIndexedArray_ContractType<T>
-{
-    private readonly T[] internalArray = null;
-    /// <summary>
-    /// Sized by the passed Length value, so every enum value below it has a slot.
-    /// </summary>
-    public ZenmevelEnumIndexedArray_ContractType(ContractType Length) { internalArray = new T[(int)Length]; }
-    public T this[ContractType key] { get { return internalArray[(int)key]; } set { internalArray[(int)key] = value; } }
-}
-
-//For better Inspector Visibility
-public class ZenmevelEnumIndexedArray_ContractDivision<T>
-{
-    private readonly T[] internalArray = null;
-    public ZenmevelEnumIndexedArray_ContractDivision(ContractDivision Length) { internalArray = new T[(int)Length]; }
-    public T this[ContractDivision key] { get { return internalArray[(int)key]; } set { internalArray[(int)key] = value; } }
+/// <summary>
+/// Length is nine, counting None and eight races.
+/// </summary>
+public enum RaceType {
+	None,
+	Acutian,
+	Andor,
+	Boarine,
+	Burlust,
+	Evuck,
+	Peltian,
+	Skylaxian,
+	Thoraxian,
+	Length,
+	/// <summary>
+	/// Names the code compares against for factions that are not races of this game. They sit past
+	/// Length, so they have no RaceTypeData, no race state carries them and no array holds them.
+	/// </summary>
+	Hydral,
+	Scholar,
+	Betrayal,
+	Dross,
+	Obscura,
+	ObscuraAncientsUnderAttack,
+	Flayed,
+	ShadowAvatar,
+	Small,
+	PirateEmpire,
 }

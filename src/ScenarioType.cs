@@ -1,25 +1,60 @@
-using UnityEngine;
 
 /// <summary>
-/// Lookup is read by enum index with no bounds or null check.
+/// Quest_ members are spread through the list, so members cannot be grouped by value range; append
+/// new ones before Length.
 /// </summary>
-public static class ScenarioTypeExtensionMethods
-{
-  public static ScenarioTypeData GetData( this ScenarioType Type )
-  {
-    return ScenarioTypeData.Lookup[(int)Type];
-  }
-}
-public class ZenmevelEnumIndexedArray_ScenarioType<T>
-{
-  private readonly T[] internalArray = null;
-  public ZenmevelEnumIndexedArray_ScenarioType( ScenarioType Length )
-  {
-    internalArray = new T[(int)Length];
-  }
-  public T this[ ScenarioType key ]
-  {
-    get { return internalArray[(int)key]; }
-    set { internalArray[(int)key] = value; }
-  }
+public enum ScenarioType {
+	None,
+	ExposedConflict,
+	FreighterConvoy,
+	DestroyPirateBase,
+	SmuggleInResistanceFighters,
+	ConflictInterventionEmptySpace,
+	ConflictInterventionHighOrbit,
+	ConflictInterventionMiddleOrbit,
+	ConflictInterventionLowOrbit,
+	ExploringLowOrbitAlliedOrNeutralSpace,
+	ExploringLowOrbitEnemy,
+	ConflictInterventionNearCivilianOutpost,
+	ConflictInterventionNearMilitaryOutpost,
+	PirateDefenseHighOrbit,
+	PirateDefenseMiddleOrbit,
+	PirateDefenseLowOrbit,
+	PirateDefenseNearCivilianOutpost,
+	HoldOffOverwhelmingAttack,
+	AttackedByAFA,
+	AttackedByAssassins,
+	DuelingBurlustWarlord,
+	ApproachingPirateBase,
+	RaidPirateConvoy,
+	RaidHydralTechnologyLab,
+	CaptureCivilianOutpost,
+	DestroyMilitaryOutpost,
+	AttackPlanetaryDefensiveArmadas,
+	AttackCivilianOutpostDefensiveArmadas,
+	AttackMilitaryOutpostDefensiveArmadas,
+	CaptureTechnology,
+	AssistOrbitalBombardment,
+	DeliverSpacefaringTech,
+	FirstEncounter,
+	AttackLocalSpyProbes,
+	AttackLocalSmugglers,
+	Quest_BringSomethingToRaceWhileBlockedByAnotherRace,
+	Quest_FreighterDistressCall,
+	Quest_ScientistDefection,
+	Quest_AttackDetentionFacility,
+	Quest_DestroyFlagshipsForBounty_EnemyAll,
+	Quest_DeliverTechnicalDocuments,
+	CleaningUpAFA,
+	AttackPlanetaryDefensiveArmadasOnYourOwn,
+	Quest_PunchAHoleForRacInDefensesOfAnotherRace,
+	Quest_DestroyFlagshipsForBounty_AlliedFirst,
+	Length,
+	/// <summary>
+	/// Names the code compares against for scenarios this game does not have. They sit past Length,
+	/// so they have no ScenarioTypeData and no combat is set up with them.
+	/// </summary>
+	DefendFromHydralTech,
+	Generic_ResearchExperiment,
+	StealFromDerelictAlliedShip,
 }

@@ -492,7 +492,7 @@ public class CombatJobSaveTests
         for (int i = 0; i < 600 && !GameSession.ScreenShows("Turn " + turn); i++)
             GameSession.Run("frames 1");
 
-        // World.3.cs drops a loaded combat with any ship placed below 10000 on either axis.
+        // World.Loading.cs drops a loaded combat with any ship placed below 10000 on either axis.
         CombatEncounter loaded = World.Instance.CurrentCombat;
         Assert.NotNull(loaded);
         Assert.Equal(turn, loaded.CurrentTurn);

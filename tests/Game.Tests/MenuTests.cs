@@ -73,7 +73,7 @@ public static class MenuUi
 
     /// <summary>
     /// Clicks one of the main menu's image buttons, whose clickable zones sit at fixed offsets from
-    /// the bottom-left corner (Game.7.cs RenderMainMenuHUD).
+    /// the bottom-left corner (Game.MainMenuHud.cs RenderMainMenuHUD).
     /// </summary>
     public static void ClickMainMenuIcon(int x, int yFromBottom)
     {
@@ -610,7 +610,7 @@ public class MenuUpdateTests
                 WaitForTheCheck();
                 Assert.Equal(1028, Assert.Single(Game.Instance.OfficialUpdates).VersionNumber);
 
-                // The middle of the update notice, two rows under the quick-load slot (Game.7.cs
+                // The middle of the update notice, two rows under the quick-load slot (Game.MainMenuHud.cs
                 // RenderMainMenuHUD).
                 GameSession.Run("frames 2");
                 MenuUi.ClickAt(539, Game.Instance.ActualHeight - Game.Instance.imgPanelSmallShort.SpriteHeight - 32 + 70 + 33);

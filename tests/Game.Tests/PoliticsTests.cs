@@ -10,13 +10,13 @@ using Xunit;
 /// </summary>
 public static class PoliticsGame
 {
-    // The docked-planet panel (Game.8.cs): details, friendly acts, hostile acts, then politics,
+    // The docked-planet panel (Game.SolarMapHud.cs): details, friendly acts, hostile acts, then politics,
     // 34 pixels apart; hostile acts is left out at a planet whose owner is not spacefaring.
     public const string FriendlyActsButton = "click 706 594";
     public const string HostileActsButton = "click 706 628";
     // Only a planet of a spacefaring race has hostile acts and a politics button.
     public const string PoliticsButton = "click 706 662";
-    // The basic-info panel's button grid (Game.8.cs).
+    // The basic-info panel's button grid (Game.SolarMapHud.cs).
     public const string FederationButton = "click 534 631";
     public const string RacialPowerGridButton = "click 274 665";
     public const string RaceRelationsButton = "click 404 665";

@@ -209,7 +209,7 @@ public class WorldJobQuickStart
 }
 
 /// <summary>
-/// Clicks on the main menu's image buttons, in the middle of the zones Game.7.cs RenderMainMenuHUD
+/// Clicks on the main menu's image buttons, in the middle of the zones Game.MainMenuHud.cs RenderMainMenuHUD
 /// lays out on its bottom panels.
 /// </summary>
 public static class MainMenuButtons
