@@ -676,8 +676,8 @@ public partial class RaceState {
                 break;
         }
         // This large negative sentinel is compared against Influence by GetCanDoContractsOf. No
-        // realistic influence value reaches it, so any race or category not listed above is
-        // effectively unable to do the contract.
+        // realistic influence value falls below it, so any race or category not listed above needs
+        // no influence for the contract (the Andor parliament's deals rely on this).
         return -1000000; //not able to do contracts in this category, at all, no matter what
     }
 
