@@ -438,7 +438,7 @@ public class StoryErrorLogTests
                 Game.Instance.MainCameraCamera = camera;
             }
             Assert.Contains("MainUpdateLogic", Read(engine).Substring(engineBefore.Length));
-            Assert.DoesNotContain("MainUpdateLogic", Read(unhandled));
+            Assert.DoesNotContain("MainUpdateLogic", Read(unhandled).Substring(unhandledBefore.Length));
 
             // Plain log lines are not errors.
             UnityEngine.Debug.Log("story plain log line");
