@@ -13,23 +13,23 @@ public partial class Game
 			this.lastDebugTextTime = DateTime.Now;
 			if (Game.Instance.RunStatus != RunStatus.GameStart)
 			{
-				string text = "";
+				string raceDebugText = "";
 				for (int i = 0; i < World.Instance.Races.Count; i++)
 				{
 					if (World.Instance.Races[i].DebugText != "")
 					{
-						if (text.Length > 0)
+						if (raceDebugText.Length > 0)
 						{
-							text += "\n";
+							raceDebugText += "\n";
 						}
-						text = text + World.Instance.Races[i].TypeData.Name + ": " + World.Instance.Races[i].DebugText;
+						raceDebugText = raceDebugText + World.Instance.Races[i].TypeData.Name + ": " + World.Instance.Races[i].DebugText;
 					}
 				}
 				// Race debug text is staged in NextDebugText and only shown while Running. This
 				// keeps the last visible text through pauses, and an empty poll does not clear it.
-				if (text != "")
+				if (raceDebugText != "")
 				{
-					this.NextDebugText = text;
+					this.NextDebugText = raceDebugText;
 				}
 			}
 			if (this.NextDebugText != "" && this.RunStatus == RunStatus.Running)
@@ -37,14 +37,14 @@ public partial class Game
 				this.DebugText = this.NextDebugText;
 				this.NextDebugText = "";
 			}
-			string text2;
+			string debugTextToShow;
 			if (this.DebugOutputOn)
 			{
-				int num;
-				int num2;
-				int num3;
-				int num4;
-				GameImage.CountImagesInUnmanagedMemory(out num, out num2, out num3, out num4);
+				int activeImageCount;
+				int inactiveImageCount;
+				int customImageCount;
+				int permanentImageCount;
+				GameImage.CountImagesInUnmanagedMemory(out activeImageCount, out inactiveImageCount, out customImageCount, out permanentImageCount);
 				StringBuilder stringBuilder = new StringBuilder();
 				stringBuilder.AppendLine();
 				stringBuilder.AppendLine("------------- GAME SPEED -----------------");
@@ -58,30 +58,30 @@ public partial class Game
 				stringBuilder.AppendLine();
 				if (World.Instance.CurrentCombat != null)
 				{
-					int num5 = 0;
+					int shipCount = 0;
 					// The counting callbacks visit every ship and flock.
 					World.Instance.CurrentCombat.DoForShips(delegate(Ship ship)
 					{
-						num5++;
+						shipCount++;
 					});
-					int num6 = 0;
+					int flockCount = 0;
 					World.Instance.CurrentCombat.DoForFlocks(delegate(Flock flock)
 					{
-						num6++;
+						flockCount++;
 					});
-					int count = World.Instance.CurrentCombat.Shots.Count;
-					int count2 = World.Instance.CurrentCombat.DebrisObjects.Count;
-					stringBuilder.Append("Ships:").Append(num5);
-					stringBuilder.Append(", Flocks:").Append(num6);
-					stringBuilder.Append(", Shots:").Append(count);
-					stringBuilder.Append(", Debris:").Append(count2);
+					int shotCount = World.Instance.CurrentCombat.Shots.Count;
+					int debrisCount = World.Instance.CurrentCombat.DebrisObjects.Count;
+					stringBuilder.Append("Ships:").Append(shipCount);
+					stringBuilder.Append(", Flocks:").Append(flockCount);
+					stringBuilder.Append(", Shots:").Append(shotCount);
+					stringBuilder.Append(", Debris:").Append(debrisCount);
 					stringBuilder.AppendLine();
 					stringBuilder.Append("PlayerShip.PartitionedWorldLocation:").Append(World.Instance.CurrentCombat.PlayerShip.WorldLocation.ToZenmevelPoint().X - PartitionedSpace.OverallWorldAreaRectangle.Left).Append(",").Append(World.Instance.CurrentCombat.PlayerShip.WorldLocation.ToZenmevelPoint().Y - PartitionedSpace.OverallWorldAreaRectangle.Top).AppendLine();
 				}
 				stringBuilder.AppendLine();
 				stringBuilder.AppendLine("------------- MEMORY -----------------");
 				stringBuilder.Append("Managed Memory: ").Append(GC.GetTotalMemory(false).ToString("#,##0")).Append(" / Max Gen: ").Append(GC.MaxGeneration.ToString()).Append(" / Collect0: ").Append(GC.CollectionCount(0).ToString()).Append(" / CollectMax: ").AppendLine(GC.CollectionCount(GC.MaxGeneration).ToString());
-				stringBuilder.Append("Active Images In Unmanaged Mem: ").Append(num.ToString("#,##0")).Append(" / Inactive: ").Append(num2.ToString("#,##0")).Append(" / Custom: ").Append(num3.ToString("#,##0")).Append(" / Permanent: ").Append(num4.ToString("#,##0")).Append(" / Texture Loads: ").AppendLine(GameImage.LoadedTextureCallCounts.ToString("#,##0"));
+				stringBuilder.Append("Active Images In Unmanaged Mem: ").Append(activeImageCount.ToString("#,##0")).Append(" / Inactive: ").Append(inactiveImageCount.ToString("#,##0")).Append(" / Custom: ").Append(customImageCount.ToString("#,##0")).Append(" / Permanent: ").Append(permanentImageCount.ToString("#,##0")).Append(" / Texture Loads: ").AppendLine(GameImage.LoadedTextureCallCounts.ToString("#,##0"));
 				stringBuilder.Append("NV: ").Append(DelayedRenderer.matNormalVectors.Count.ToString("#,##0")).Append(" ND: ").Append(DelayedRenderer.matNormalDelayeds.Count.ToString("#,##0")).Append(" NI: ").Append(DelayedRenderer.matNormalImmediates.Count.ToString("#,##0")).Append(" A: ").Append(DelayedRenderer.matAdditives.Count.ToString("#,##0")).Append(" E: ").Append(DelayedRenderer.matExperimentals.Count.ToString("#,##0")).Append(" H: ").Append(DelayedRenderer.matHSVs.Count.ToString("#,##0")).Append(" HA: ").Append(DelayedRenderer.matHSVAdditives.Count.ToString("#,##0")).Append(" IA: ").Append(DelayedRenderer.matInverseAdditives.Count.ToString("#,##0")).Append(" IAA: ").Append(DelayedRenderer.matInverseAdditiveWithAlphas.Count.ToString("#,##0")).Append(" IS: ").Append(DelayedRenderer.matInverseSubtractives.Count.ToString("#,##0")).Append(" M: ").Append(DelayedRenderer.matMultiplicatives.Count.ToString("#,##0")).Append(" PB: ").Append(DelayedRenderer.matPartialBlends.Count.ToString("#,##0")).AppendLine();
 				stringBuilder.AppendLine("------------- COMMANDS -----------------");
 				stringBuilder.Append("Total Ability Uses: ").Append(this.TotalQueuedAbilityUsesThisSession.ToString("#,##0")).Append(" / Current Queue: ").Append(this.queuedAbilityUses.Count.ToString("#,##0")).Append(" / Current Waiting-on-response: ").AppendLine(this.queuedAbilityUsesThisProcessHasSentAndIsWaitingOnResponse.Count.ToString("#,##0"));
@@ -158,14 +158,13 @@ public partial class Game
 					stringBuilder.AppendLine();
 				}
 				stringBuilder.AppendLine();
-				text2 = this.DebugText + stringBuilder.ToString();
+				debugTextToShow = this.DebugText + stringBuilder.ToString();
 			}
 			else if (this.NetworkOutputOn)
 			{
-				string text3 = this.DebugText;
-				text2 = string.Concat(new string[]
+				debugTextToShow = string.Concat(new string[]
 				{
-					text3,
+					this.DebugText,
 					"\n\n**************CLIENT**************\n",
 					NetworkClientWrapper.Instance.GetPerformanceString(),
 					"\n**************SERVER**************\n",
@@ -174,9 +173,9 @@ public partial class Game
 			}
 			else
 			{
-				text2 = this.DebugText;
+				debugTextToShow = this.DebugText;
 			}
-			this.lastDebugText = text2;
+			this.lastDebugText = debugTextToShow;
 		}
 		if (this.lastDebugText != "")
 		{
