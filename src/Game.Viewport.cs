@@ -244,41 +244,41 @@ public partial class Game
 
 	public void ClampViewportCenter()
 	{
-		ZenmevelPoint zenmevelPoint;
-		int num;
-		int num2;
-		int num3;
-		int num4;
+		ZenmevelPoint boundsCenter;
+		int rangeLeft;
+		int rangeRight;
+		int rangeUp;
+		int rangeDown;
 		if (World.Instance.CurrentCombat != null)
 		{
 			if (World.Instance.CurrentCombat.PlayerShip == null)
 			{
 				return;
 			}
-			zenmevelPoint = World.Instance.CurrentCombat.PlayerShip.WorldLocation.ToZenmevelPoint();
+			boundsCenter = World.Instance.CurrentCombat.PlayerShip.WorldLocation.ToZenmevelPoint();
 			// In combat the allowed centre is a box around the player ship: 6000 units left and
 			// right, 4800 up and down. With no player ship the method returns early and leaves the
 			// centre unclamped.
-			num = 6000;
-			num2 = 6000;
-			num3 = 4800;
-			num4 = 4800;
+			rangeLeft = 6000;
+			rangeRight = 6000;
+			rangeUp = 4800;
+			rangeDown = 4800;
 		}
 		else
 		{
 			// Outside combat the bounds are a fixed box around (1576, 640). That gives x 176..3176
 			// and y -60..1140.
-			zenmevelPoint.X = 1576;
-			zenmevelPoint.Y = 640;
-			num = 1400;
-			num2 = 1600;
-			num3 = 700;
-			num4 = 500;
+			boundsCenter.X = 1576;
+			boundsCenter.Y = 640;
+			rangeLeft = 1400;
+			rangeRight = 1600;
+			rangeUp = 700;
+			rangeDown = 500;
 		}
-		this.MinViewportCenterX = zenmevelPoint.X - num;
-		this.MaxViewportCenterX = zenmevelPoint.X + num2;
-		this.MinViewportCenterY = zenmevelPoint.Y - num3;
-		this.MaxViewportCenterY = zenmevelPoint.Y + num4;
+		this.MinViewportCenterX = boundsCenter.X - rangeLeft;
+		this.MaxViewportCenterX = boundsCenter.X + rangeRight;
+		this.MinViewportCenterY = boundsCenter.Y - rangeUp;
+		this.MaxViewportCenterY = boundsCenter.Y + rangeDown;
 		if (this.viewportCenterXActual > (float)this.MaxViewportCenterX)
 		{
 			this.viewportCenterXActual = (float)this.MaxViewportCenterX;
@@ -322,65 +322,60 @@ public partial class Game
 
 	public void RecalculateViewport()
 	{
-		bool flag = Game.Instance.RunStatus != RunStatus.GameStart;
-		bool flag2 = World.Instance.CurrentCombat != null;
-		// Key bind 32, or a change between in-game and out-of-game or in and out of combat, snaps
-		// the camera back onto the flagship. The Last* flags are updated only here, so each
-		// transition triggers just one snap.
-		if (this.ActiveKeyBinds[32] != InputSource.None || flag != this.LastFrameWasInGame || flag2 != this.LastFrameWasInCombat)
+		bool isInGame = Game.Instance.RunStatus != RunStatus.GameStart;
+		bool isInCombat = World.Instance.CurrentCombat != null;
+		// The CenterOnFlagship bind, or a change between in-game and out-of-game or in and out of
+		// combat, snaps the camera back onto the flagship. The Last* flags are updated only here, so
+		// each transition triggers just one snap.
+		if (this.ActiveKeyBinds[(int)KeyBind.CenterOnFlagship] != InputSource.None || isInGame != this.LastFrameWasInGame || isInCombat != this.LastFrameWasInCombat)
 		{
 			this.CenterOnPlayerFlagship();
-			this.LastFrameWasInGame = flag;
-			this.LastFrameWasInCombat = flag2;
+			this.LastFrameWasInGame = isInGame;
+			this.LastFrameWasInCombat = isInCombat;
 		}
-		bool flag3 = false;
-		ZenmevelRectangle zenmevelRectangle;
-		zenmevelRectangle.X = 0;
-		zenmevelRectangle.Y = 0;
-		zenmevelRectangle.Width = this.ActualWidth;
-		zenmevelRectangle.Height = this.ActualHeight;
-		ZenmevelPoint zeroZeroPoint = ZenmevelPoint.ZeroZeroPoint;
+		bool keepPlayerShipInRectangle = false;
+		ZenmevelRectangle keepInRectangle;
+		keepInRectangle.X = 0;
+		keepInRectangle.Y = 0;
+		keepInRectangle.Width = this.ActualWidth;
+		keepInRectangle.Height = this.ActualHeight;
+		ZenmevelPoint playerShipScreenPoint = ZenmevelPoint.ZeroZeroPoint;
 		// While a turn's action display is counting down, the player ship is kept inside a
 		// rectangle inset 400 px from the left and right and 200 px from the top and bottom. On a
 		// 1920x1080 screen that is x 400..1520 and y 200..880.
 		if (World.Instance.CurrentCombat != null && World.Instance.CurrentCombat.TimeRemainingInCurrentTurnActionDisplayBeforeNextTurn > 0f && World.Instance.CurrentCombat.PlayerShip != null)
 		{
-			flag3 = true;
-			int num = zenmevelRectangle.X;
-			zenmevelRectangle.X = num + 400;
-			num = zenmevelRectangle.Width;
-			zenmevelRectangle.Width = num - 800;
-			num = zenmevelRectangle.Y;
-			zenmevelRectangle.Y = num + 200;
-			num = zenmevelRectangle.Height;
-			zenmevelRectangle.Height = num - 400;
-			// zeroZeroPoint is the ship's position in screen coordinates. When the ship is inside
-			// the inset rectangle, all four differences below are zero or negative and no pan
-			// happens.
-			zeroZeroPoint = this.PointToCursor(World.Instance.CurrentCombat.PlayerShip.WorldLocation.ToZenmevelPoint());
+			keepPlayerShipInRectangle = true;
+			keepInRectangle.X += 400;
+			keepInRectangle.Width -= 800;
+			keepInRectangle.Y += 200;
+			keepInRectangle.Height -= 400;
+			// playerShipScreenPoint is the ship's position in screen coordinates. When the ship is
+			// inside the inset rectangle, all four differences below are zero or negative and no
+			// pan happens.
+			playerShipScreenPoint = this.PointToCursor(World.Instance.CurrentCombat.PlayerShip.WorldLocation.ToZenmevelPoint());
 		}
-		if (flag3)
+		if (keepPlayerShipInRectangle)
 		{
-			int num = zenmevelRectangle.X - zeroZeroPoint.X;
-			if (num > 0)
+			int distanceOutside = keepInRectangle.X - playerShipScreenPoint.X;
+			if (distanceOutside > 0)
 			{
-				float num2 = this.Helper_GetAmountForFastPan((float)num);
-				this.viewportCenterXActual = this.viewportCenterXActual - num2;
+				this.viewportCenterXActual = this.viewportCenterXActual - this.Helper_GetAmountForFastPan((float)distanceOutside);
 			}
-			num = zenmevelRectangle.Y - zeroZeroPoint.Y;
-			if (num > 0)
+			distanceOutside = keepInRectangle.Y - playerShipScreenPoint.Y;
+			if (distanceOutside > 0)
 			{
-				this.viewportCenterYActual = this.viewportCenterYActual - this.Helper_GetAmountForFastPan((float)num);
+				this.viewportCenterYActual = this.viewportCenterYActual - this.Helper_GetAmountForFastPan((float)distanceOutside);
 			}
-			num = zeroZeroPoint.X - zenmevelRectangle.Right;
-			if (num > 0)
+			distanceOutside = playerShipScreenPoint.X - keepInRectangle.Right;
+			if (distanceOutside > 0)
 			{
-				this.viewportCenterXActual = this.viewportCenterXActual + this.Helper_GetAmountForFastPan((float)num);
+				this.viewportCenterXActual = this.viewportCenterXActual + this.Helper_GetAmountForFastPan((float)distanceOutside);
 			}
-			num = zeroZeroPoint.Y - zenmevelRectangle.Bottom;
-			if (num > 0)
+			distanceOutside = playerShipScreenPoint.Y - keepInRectangle.Bottom;
+			if (distanceOutside > 0)
 			{
-				this.viewportCenterYActual = this.viewportCenterYActual + this.Helper_GetAmountForFastPan((float)num);
+				this.viewportCenterYActual = this.viewportCenterYActual + this.Helper_GetAmountForFastPan((float)distanceOutside);
 			}
 		}
 		// Clamping must run before the viewport size and rounded centre are computed. Otherwise
@@ -393,12 +388,8 @@ public partial class Game
 		// moved.
 		if (this.RunStatus != RunStatus.GameStart)
 		{
-			float num2 = this.viewportCenterXActual;
-			float num3 = this.viewportCenterYActual;
-			this.viewportCenterXActual = num2;
-			this.viewportCenterYActual = num3;
-			this.viewportCenterXRounded = Mathf.RoundToInt(num2);
-			this.viewportCenterYRounded = Mathf.RoundToInt(num3);
+			this.viewportCenterXRounded = Mathf.RoundToInt(this.viewportCenterXActual);
+			this.viewportCenterYRounded = Mathf.RoundToInt(this.viewportCenterYActual);
 		}
 		// The rectangle is centred by taking off half the width and height with >> 1. With an odd
 		// size, the extra unit falls on the right or bottom side.
@@ -415,19 +406,19 @@ public partial class Game
 		// The pan speed is the remaining distance divided by 0.33, so the distance would be
 		// covered in about a third of a second, with a floor of 50 units per second. For example,
 		// 33 units left gives 100 per second, and 60 fps gives about 1.67 units this frame.
-		double num = (double)(TotalDesiredMovement / 0.33f);
-		if (num < 50.0)
+		double panSpeed = (double)(TotalDesiredMovement / 0.33f);
+		if (panSpeed < 50.0)
 		{
-			num = 50.0;
+			panSpeed = 50.0;
 		}
-		double num2 = num * (double)Game.Instance.GameDeltaTime;
+		double panStep = panSpeed * (double)Game.Instance.GameDeltaTime;
 		// Capping the step at the remaining distance keeps a long frame from overshooting the edge
 		// of the keep-in rectangle, so the pan cannot oscillate.
-		if (num2 > (double)TotalDesiredMovement)
+		if (panStep > (double)TotalDesiredMovement)
 		{
-			num2 = (double)TotalDesiredMovement;
+			panStep = (double)TotalDesiredMovement;
 		}
-		return (float)num2;
+		return (float)panStep;
 	}
 
 	public static float MaxZoom
