@@ -520,25 +520,25 @@ public partial class Game
 		{
 			return;
 		}
-		// Direct zoom input (bind 8 to zoom in, bind 9 to zoom out) cancels any target zoom in
-		// progress. Key bind 61 doubles the speed.
-		bool flag = this.ActiveKeyBinds[8] == InputSource.Keyboard || this.ActiveKeyBinds[8] == InputSource.Mouse;
-		bool flag2 = this.ActiveKeyBinds[9] == InputSource.Keyboard || this.ActiveKeyBinds[9] == InputSource.Mouse;
-		if (flag || flag2)
+		// Direct zoom input (the SmoothZoomIn or SmoothZoomOut bind) cancels any target zoom in
+		// progress. The ZoomAtDoubleSpeed bind doubles the speed.
+		bool zoomInBindActive = this.ActiveKeyBinds[(int)KeyBind.SmoothZoomIn] == InputSource.Keyboard || this.ActiveKeyBinds[(int)KeyBind.SmoothZoomIn] == InputSource.Mouse;
+		bool zoomOutBindActive = this.ActiveKeyBinds[(int)KeyBind.SmoothZoomOut] == InputSource.Keyboard || this.ActiveKeyBinds[(int)KeyBind.SmoothZoomOut] == InputSource.Mouse;
+		if (zoomInBindActive || zoomOutBindActive)
 		{
 			this.targetZoom = 0f;
 			this.targetZoomSpeed = 0f;
 			this.isTargetZooming = false;
-			float num = this.GameSettings.KeyboardDirectZoomSpeed;
-			if (this.ActiveKeyBinds[61] != InputSource.None)
+			float directZoomStep = this.GameSettings.KeyboardDirectZoomSpeed;
+			if (this.ActiveKeyBinds[(int)KeyBind.ZoomAtDoubleSpeed] != InputSource.None)
 			{
-				num *= 2f;
+				directZoomStep *= 2f;
 			}
 			// Below 0.5 the zoom rate is scaled down in proportion. At zoom 0.25 the speed is
 			// halved, so zoom steps feel even when zoomed out far.
 			if (this.zoom < 0.5f)
 			{
-				num *= this.zoom / 0.5f;
+				directZoomStep *= this.zoom / 0.5f;
 			}
 			// Zoom only changes once at least 0.032 s of game time has built up. The step is then
 			// speed times the accumulated time, so the total rate does not depend on frame rate.
@@ -547,34 +547,33 @@ public partial class Game
 			{
 				return;
 			}
-			num *= this.accumulatedCheckZoomTicks;
+			directZoomStep *= this.accumulatedCheckZoomTicks;
 			// A zero or negative speed exits before the accumulator is reset, so time keeps
 			// building up until a positive step is possible.
-			if (num <= 0f)
+			if (directZoomStep <= 0f)
 			{
 				return;
 			}
 			this.accumulatedCheckZoomTicks = 0f;
-			if (flag)
+			if (zoomInBindActive)
 			{
 				// The world point under the cursor is taken before and after the zoom, and the
 				// camera is shifted by the difference. This keeps the same world point under the
 				// cursor as the zoom changes.
-				ZenmevelPoint zenmevelPoint = this.PointFromCursor(ZenmevelMouseInput.Instance.ScreenPoint);
-				float num2 = this.Zoom + num;
-				this.SetZoomInner(num2);
+				ZenmevelPoint worldPointBeforeZoom = this.PointFromCursor(ZenmevelMouseInput.Instance.ScreenPoint);
+				this.SetZoomInner(this.Zoom + directZoomStep);
 				if (this.GameSettings.KeyboardZoomInCenterOnCursor)
 				{
-					ZenmevelPoint zenmevelPoint2 = this.PointFromCursor(ZenmevelMouseInput.Instance.ScreenPoint);
-					int num3 = this.ViewportCenterX + (zenmevelPoint.X - zenmevelPoint2.X);
-					int num4 = this.ViewportCenterY + (zenmevelPoint.Y - zenmevelPoint2.Y);
-					this.CenterViewportOn(num3, num4);
+					ZenmevelPoint worldPointAfterZoom = this.PointFromCursor(ZenmevelMouseInput.Instance.ScreenPoint);
+					int newCenterX = this.ViewportCenterX + (worldPointBeforeZoom.X - worldPointAfterZoom.X);
+					int newCenterY = this.ViewportCenterY + (worldPointBeforeZoom.Y - worldPointAfterZoom.Y);
+					this.CenterViewportOn(newCenterX, newCenterY);
 					return;
 				}
 			}
 			else
 			{
-				this.SetZoomInner(this.Zoom - num);
+				this.SetZoomInner(this.Zoom - directZoomStep);
 			}
 			return;
 		}
@@ -582,34 +581,34 @@ public partial class Game
 		{
 			return;
 		}
-		float num5 = this.targetZoomSpeed;
+		float targetZoomStep = this.targetZoomSpeed;
 		if (this.zoom < 0.5f)
 		{
-			num5 *= this.zoom / 0.5f;
+			targetZoomStep *= this.zoom / 0.5f;
 		}
 		this.accumulatedCheckZoomTicks += World.Instance.GetGameDeltaTime(false);
 		if ((double)this.accumulatedCheckZoomTicks < 0.032)
 		{
 			return;
 		}
-		num5 *= this.accumulatedCheckZoomTicks;
-		if (num5 <= 0f)
+		targetZoomStep *= this.accumulatedCheckZoomTicks;
+		if (targetZoomStep <= 0f)
 		{
 			return;
 		}
 		this.accumulatedCheckZoomTicks = 0f;
 		if (this.Zoom < this.targetZoom)
 		{
-			ZenmevelPoint zenmevelPoint = this.PointFromCursor(this.nonCenterZoomScreenPoint);
-			float num2 = this.Zoom + num5;
+			ZenmevelPoint worldPointBeforeZoom = this.PointFromCursor(this.nonCenterZoomScreenPoint);
+			float newZoom = this.Zoom + targetZoomStep;
 			// The step is clamped to the target so zooming in never goes past it. The target state
 			// is then cleared once it is reached.
-			if (num2 >= this.targetZoom)
+			if (newZoom >= this.targetZoom)
 			{
-				num2 = this.targetZoom;
+				newZoom = this.targetZoom;
 			}
-			this.SetZoomInner(num2);
-			if (num2 >= this.targetZoom)
+			this.SetZoomInner(newZoom);
+			if (newZoom >= this.targetZoom)
 			{
 				this.targetZoom = 0f;
 				this.targetZoomSpeed = 0f;
@@ -617,16 +616,16 @@ public partial class Game
 			}
 			if (!this.isCenterZooming)
 			{
-				ZenmevelPoint zenmevelPoint2 = this.PointFromCursor(this.nonCenterZoomScreenPoint);
-				int num3 = this.ViewportCenterX + (zenmevelPoint.X - zenmevelPoint2.X);
-				int num4 = this.ViewportCenterY + (zenmevelPoint.Y - zenmevelPoint2.Y);
-				this.CenterViewportOn(num3, num4);
+				ZenmevelPoint worldPointAfterZoom = this.PointFromCursor(this.nonCenterZoomScreenPoint);
+				int newCenterX = this.ViewportCenterX + (worldPointBeforeZoom.X - worldPointAfterZoom.X);
+				int newCenterY = this.ViewportCenterY + (worldPointBeforeZoom.Y - worldPointAfterZoom.Y);
+				this.CenterViewportOn(newCenterX, newCenterY);
 				return;
 			}
 		}
 		else
 		{
-			this.SetZoomInner(this.Zoom - num5);
+			this.SetZoomInner(this.Zoom - targetZoomStep);
 			// Zooming out always centres on the screen, and the last step snaps exactly onto the
 			// target.
 			this.isCenterZooming = true;
