@@ -786,34 +786,34 @@ public partial class Game
 		}
 		// Pan speed is divided by zoom, so the on-screen speed stays the same at any zoom. It is
 		// at least 1 unit per frame so the camera never stalls.
-		int num = Mathf.CeilToInt(this.GameSettings.BasePanSpeed * World.Instance.GetGameDeltaTime(false) / this.Zoom);
-		if (num < 1)
+		int panStep = Mathf.CeilToInt(this.GameSettings.BasePanSpeed * World.Instance.GetGameDeltaTime(false) / this.Zoom);
+		if (panStep < 1)
 		{
-			num = 1;
+			panStep = 1;
 		}
-		int num2 = this.ViewportCenterX;
-		int num3 = this.ViewportCenterY;
+		int newCenterX = this.ViewportCenterX;
+		int newCenterY = this.ViewportCenterY;
 		// The cursor counts as at an edge within 1 px of the border. Left is checked before right
 		// and top before bottom, so each axis moves at most one way per call.
 		if (ZenmevelMouseInput.Instance.ScreenPoint.X <= 1)
 		{
-			num2 -= num;
+			newCenterX -= panStep;
 		}
 		else if (ZenmevelMouseInput.Instance.ScreenPoint.X >= this.ActualWidth - 1)
 		{
-			num2 += num;
+			newCenterX += panStep;
 		}
 		if (ZenmevelMouseInput.Instance.ScreenPoint.Y <= 1)
 		{
-			num3 -= num;
+			newCenterY -= panStep;
 		}
 		else if (ZenmevelMouseInput.Instance.ScreenPoint.Y >= this.ActualHeight - 1)
 		{
-			num3 += num;
+			newCenterY += panStep;
 		}
-		if (num2 != this.ViewportCenterX || num3 != this.ViewportCenterY)
+		if (newCenterX != this.ViewportCenterX || newCenterY != this.ViewportCenterY)
 		{
-			this.CenterViewportOn(num2, num3);
+			this.CenterViewportOn(newCenterX, newCenterY);
 		}
 	}
 
@@ -837,20 +837,20 @@ public partial class Game
 		// All three text-field states are checked on every call, even after one fails, so every
 		// missing texture gets queued for loading. The method is then retried each call until all
 		// three succeed.
-		bool flag = false;
+		bool anyStateNotReady = false;
 		if (!this.CheckForGUIImageInit_GUIStyleStateBackground(MainCameraLogic.Instance.CurrentSkin.textField.normal, Game.Instance.guiTextboxActive))
 		{
-			flag = true;
+			anyStateNotReady = true;
 		}
 		if (!this.CheckForGUIImageInit_GUIStyleStateBackground(MainCameraLogic.Instance.CurrentSkin.textField.active, Game.Instance.guiTextboxActive))
 		{
-			flag = true;
+			anyStateNotReady = true;
 		}
 		if (!this.CheckForGUIImageInit_GUIStyleStateBackground(MainCameraLogic.Instance.CurrentSkin.textField.focused, Game.Instance.guiTextboxActive))
 		{
-			flag = true;
+			anyStateNotReady = true;
 		}
-		if (flag)
+		if (anyStateNotReady)
 		{
 			return;
 		}
@@ -929,17 +929,17 @@ public partial class Game
 		int minHeight = Game.MIN_HEIGHT;
 		// Each offset is the total letterbox margin, so half of it is the bar on each side. The
 		// black lines are drawn as wide as the bar, with a 1–2 px overlap.
-		int num = this.GameUnitsOffsetX >> 1;
-		int num2 = this.GameUnitsOffsetY >> 1;
-		if (num2 > 0)
+		int leftRightBarWidth = this.GameUnitsOffsetX >> 1;
+		int topBottomBarHeight = this.GameUnitsOffsetY >> 1;
+		if (topBottomBarHeight > 0)
 		{
-			this.renderer.DrawLineHorizontal(this.GameUnitsOffsetX - 1, this.GameUnitsOffsetX + minWidth + 1, num2 - 1, ZenmevelLineType.Normal, (float)(num2 + 1), ColorMath.Black, DrawIn.ScreenUnits, DrawLayer.LetterboxingLow);
-			this.renderer.DrawLineHorizontal(this.GameUnitsOffsetX - 1, this.GameUnitsOffsetX + minWidth + 1, this.GameUnitsOffsetY + minHeight + num2 + 2, ZenmevelLineType.Normal, (float)(num2 + 2), ColorMath.Black, DrawIn.ScreenUnits, DrawLayer.LetterboxingLow);
+			this.renderer.DrawLineHorizontal(this.GameUnitsOffsetX - 1, this.GameUnitsOffsetX + minWidth + 1, topBottomBarHeight - 1, ZenmevelLineType.Normal, (float)(topBottomBarHeight + 1), ColorMath.Black, DrawIn.ScreenUnits, DrawLayer.LetterboxingLow);
+			this.renderer.DrawLineHorizontal(this.GameUnitsOffsetX - 1, this.GameUnitsOffsetX + minWidth + 1, this.GameUnitsOffsetY + minHeight + topBottomBarHeight + 2, ZenmevelLineType.Normal, (float)(topBottomBarHeight + 2), ColorMath.Black, DrawIn.ScreenUnits, DrawLayer.LetterboxingLow);
 		}
-		if (num > 0)
+		if (leftRightBarWidth > 0)
 		{
-			this.renderer.DrawLineVertical(num - 1, -1, this.ActualHeight + 1, ZenmevelLineType.Normal, (float)(num + 1), ColorMath.Black, DrawIn.ScreenUnits, DrawLayer.LetterboxingLow);
-			this.renderer.DrawLineVertical(this.GameUnitsOffsetX + minWidth + num + 2, -1, this.ActualHeight + 1, ZenmevelLineType.Normal, (float)(num + 2), ColorMath.Black, DrawIn.ScreenUnits, DrawLayer.LetterboxingLow);
+			this.renderer.DrawLineVertical(leftRightBarWidth - 1, -1, this.ActualHeight + 1, ZenmevelLineType.Normal, (float)(leftRightBarWidth + 1), ColorMath.Black, DrawIn.ScreenUnits, DrawLayer.LetterboxingLow);
+			this.renderer.DrawLineVertical(this.GameUnitsOffsetX + minWidth + leftRightBarWidth + 2, -1, this.ActualHeight + 1, ZenmevelLineType.Normal, (float)(leftRightBarWidth + 2), ColorMath.Black, DrawIn.ScreenUnits, DrawLayer.LetterboxingLow);
 		}
 	}
 
@@ -962,11 +962,11 @@ public partial class Game
 		// The image is scaled to cover the whole screen at a 1920x1080 base, using the larger of
 		// the width and height ratios. For example, 2560x1440 gives 1.333, and 1920x1200 gives
 		// 1200/1080 ≈ 1.111.
-		float num = (float)this.ActualWidth / 1920f;
-		if (num * 1080f < (float)this.ActualHeight)
+		float scale = (float)this.ActualWidth / 1920f;
+		if (scale * 1080f < (float)this.ActualHeight)
 		{
-			num = (float)this.ActualHeight / 1080f;
+			scale = (float)this.ActualHeight / 1080f;
 		}
-		R.DrawImageScaled(background, 0, 0, ColorMath.FromAlphaAndColor(Diffuse, BackgroundAlpha), ShaderType.Normal, 0f, 0f, num, DrawFrom.UpperLeftScreen, DrawLayer);
+		R.DrawImageScaled(background, 0, 0, ColorMath.FromAlphaAndColor(Diffuse, BackgroundAlpha), ShaderType.Normal, 0f, 0f, scale, DrawFrom.UpperLeftScreen, DrawLayer);
 	}
 }
