@@ -56,8 +56,8 @@ public partial class MetaMapNode
       int maximumBirthRate = RaceType.GetData().MaximumBirthRate;
       if (maximumBirthRate > 0)
       {
-        float forRci = state.GetCompatibilityFor(RCIBarType.Medical, this, RCIImpact.MaximumBirthRate);
-        maximumBirthRate = Mathf.FloorToInt((float) maximumBirthRate * forRci);
+        float compatibility = state.GetCompatibilityFor(RCIBarType.Medical, this, RCIImpact.MaximumBirthRate);
+        maximumBirthRate = Mathf.FloorToInt((float) maximumBirthRate * compatibility);
         if (maximumBirthRate < 1)
           maximumBirthRate = 1;
       }
@@ -89,13 +89,13 @@ public partial class MetaMapNode
       if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("result = RaceType.GetData().MinimumBirthRate = ").Add(minimumBirthRate.ToString("0.##"));
       // A base of zero or less skips the compatibility scaling and the minimum of 1, so such races
       // can still end with a zero rate.
-      if ((double) minimumBirthRate > 0.0)
+      if (minimumBirthRate > 0.0)
       {
-        float f = state.GetCompatibilityFor(RCIBarType.Medical, this, RCIImpact.BirthRate_Part1);
-        if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("birthMultiplier = raceData.GetCompatibilityFor( RCIBarType.Medical, this ) = ").Add(f.ToString("0.##"));
-        minimumBirthRate *= f;
+        float birthMultiplier = state.GetCompatibilityFor(RCIBarType.Medical, this, RCIImpact.BirthRate_Part1);
+        if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("birthMultiplier = raceData.GetCompatibilityFor( RCIBarType.Medical, this ) = ").Add(birthMultiplier.ToString("0.##"));
+        minimumBirthRate *= birthMultiplier;
         if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("result *= birthMultiplier = ").Add(minimumBirthRate.ToString("0.##"));
-        if ((double) minimumBirthRate < 1.0)
+        if (minimumBirthRate < 1.0)
         {
           minimumBirthRate = 1f;
           if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("result = Max(1,result) = ").Add(minimumBirthRate.ToString("0.##"));
@@ -122,14 +122,14 @@ public partial class MetaMapNode
     {
       bool loggingNow = Configuration.GetShouldLog(LoggingType.BirthAndDeathRates) && this == World.Instance.GetHomeFleetDockedNode();
 
-      float f = this.GetRCIImpact(RCIBarType.Medical, RCIImpact.BirthRate_Part2);
-      if ((double) f > 0.0)
+      float medicalImpact = this.GetRCIImpact(RCIBarType.Medical, RCIImpact.BirthRate_Part2);
+      if (medicalImpact > 0.0)
       {
-        result += f;
+        result += medicalImpact;
         if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("result += ( this.GetRCIValue( RCIBarType.Medical ) - 20f ) / 10f = ").Add(result.ToString("0.##"));
       }
 
-      if (this.CurrentEvent != null && (double) this.CurrentEvent.Type.GetData().BirthRateMultiplier != 1.0)
+      if (this.CurrentEvent != null && this.CurrentEvent.Type.GetData().BirthRateMultiplier != 1.0)
       {
         result *= this.CurrentEvent.Type.GetData().BirthRateMultiplier;
         if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("result *= this.CurrentEvent.Type.GetData().BirthRateMultiplier = ").Add(result.ToString("0.##"));
@@ -152,7 +152,7 @@ public partial class MetaMapNode
         {
           if (this.Buildings[b] > 0)
           {
-            if ((double) b.GetData().NonRoboticBirthMultiplier == 1.0) continue;
+            if (b.GetData().NonRoboticBirthMultiplier == 1.0) continue;
             for (var i = 0; i < this.Buildings[b]; i++) result *= b.GetData().NonRoboticBirthMultiplier;            
             if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("since non-robotic race, and planet has ").Add(this.Buildings[b]).Add(" ").Add(b.GetData().Type.ToString()).Add(" buildings, result *= i.GetData().NonRoboticBirthMultiplier (once per building) = ").Add(result.ToString("0.##"));
           }
@@ -164,7 +164,7 @@ public partial class MetaMapNode
         {
           if (this.Buildings[b] > 0)
           {
-            if ((double) b.GetData().RoboticAssemblyMultiplier == 1.0) continue;
+            if (b.GetData().RoboticAssemblyMultiplier == 1.0) continue;
             for (var i = 0; i < this.Buildings[b]; i++) result *= b.GetData().RoboticAssemblyMultiplier;
             if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("since non-robotic race, and planet has ").Add(this.Buildings[b]).Add(" ").Add(b.GetData().Type.ToString()).Add(" buildings, result *= i.GetData().RoboticAssemblyMultiplier (once per building) = ").Add(result.ToString("0.##"));
           }
@@ -173,7 +173,7 @@ public partial class MetaMapNode
       for (int index = 0; index < RaceType.GetData().State.ResearchedTechs.Count; ++index)
       {
         TechType techType = RaceType.GetData().State.ResearchedTechs[index];
-        if ((double) techType.GetData().BirthRateMultiplier == 1.0) continue;
+        if (techType.GetData().BirthRateMultiplier == 1.0) continue;
         result *= techType.GetData().BirthRateMultiplier;
         if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("because race has tech ").Add(techType.GetData().Type.ToString()).Add(", result *= tech.GetData().BirthRateMultiplier = ").Add(result.ToString("0.##"));
       }
@@ -201,10 +201,10 @@ public partial class MetaMapNode
       int maximumDeathRate = RaceType.GetData().MaximumDeathRate;
       if (maximumDeathRate > 0)
       {
-        float num = 1f / state.GetCompatibilityForNonRCISpecific(this);
+        float deathMultiplier = 1f / state.GetCompatibilityForNonRCISpecific(this);
         if (state.CurrentState == RaceStatus.InternalWar)
-          num *= 10f;
-        maximumDeathRate = Mathf.FloorToInt((float) maximumDeathRate * num);
+          deathMultiplier *= 10f;
+        maximumDeathRate = Mathf.FloorToInt((float) maximumDeathRate * deathMultiplier);
         if (maximumDeathRate < 1)
           maximumDeathRate = 1;
       }
@@ -267,19 +267,19 @@ public partial class MetaMapNode
     private float Helper_GetDeathRate(RaceType RaceType, float result)
     {
       bool loggingNow = Configuration.GetShouldLog(LoggingType.BirthAndDeathRates) && this == World.Instance.GetHomeFleetDockedNode();
-      float f = this.GetRCIImpact(RCIBarType.Medical, RCIImpact.DeathRate);
-      if ((double) f > 0.0)
+      float rciImpact = this.GetRCIImpact(RCIBarType.Medical, RCIImpact.DeathRate);
+      if (rciImpact > 0.0)
       {
-        result += f;
+        result += rciImpact;
         if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("result += this.GetRCIValue( RCIBarType.Medical ) / -10f = ").Add(result.ToString("0.##") );
       }
-      f = this.GetRCIImpact(RCIBarType.PublicOrder, RCIImpact.DeathRate);
-      if ((double) f > 0.0)
+      rciImpact = this.GetRCIImpact(RCIBarType.PublicOrder, RCIImpact.DeathRate);
+      if (rciImpact > 0.0)
       {
-        result += f;
+        result += rciImpact;
         if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("result += this.GetRCIValue( RCIBarType.PublicOrder ) / -20f = ").Add(result.ToString("0.##") );
       }
-      if (this.CurrentEvent != null && (double) this.CurrentEvent.Type.GetData().DeathRateMultiplier != 1.0)
+      if (this.CurrentEvent != null && this.CurrentEvent.Type.GetData().DeathRateMultiplier != 1.0)
       {
         result *= this.CurrentEvent.Type.GetData().DeathRateMultiplier;
         if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("result *= this.CurrentEvent.Type.GetData().DeathRateMultiplier = ").Add(result.ToString("0.##") );
@@ -294,7 +294,7 @@ public partial class MetaMapNode
       for (int index = 0; index < RaceType.GetData().State.ResearchedTechs.Count; ++index)
       {
         TechType techType = RaceType.GetData().State.ResearchedTechs[index];
-        if ((double) techType.GetData().DeathRateMultiplier == 1.0) continue;
+        if (techType.GetData().DeathRateMultiplier == 1.0) continue;
         result *= techType.GetData().DeathRateMultiplier;
         if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("because race has tech ").Add(techType.GetData().Type.ToString()).Add(", result *= tech.GetData().DeathRateMultiplier = ").Add(result.ToString("0.##") );
       }
@@ -305,8 +305,9 @@ public partial class MetaMapNode
 
     /// <summary>
     /// Per-step simulation for a dockable planet or outpost. Ownership fixes come first, so every
-    /// later step sees the corrected owner. Buildings finished in this step set flag1, which
-    /// triggers one race-wide recalculation at the end rather than one per building.
+    /// later step sees the corrected owner. Buildings finished in this step set
+    /// anyBuildingCompleted, which triggers one race-wide recalculation at the end rather than one
+    /// per building.
     /// </summary>
     public void DoNodeStepLogic_PlanetsAndOutposts(float effectiveDeltaTime, bool IsFirstLoop)
     {
@@ -321,7 +322,7 @@ public partial class MetaMapNode
         return;
       if (this.TypeData.IsMarketDockable)
         return;
-      bool flag1 = false;
+      bool anyBuildingCompleted = false;
 #region Armada Improvement
       // A destroyed planet with no owner goes to the owner of the nearest owned planet; ties keep
       // the first one found, because only a strictly shorter distance replaces it.
@@ -363,28 +364,28 @@ public partial class MetaMapNode
           }
           // The clamp keeps a countdown loaded above 50 from stretching the cycle beyond the
           // standard length.
-          if ((double) this.ArmadaImprovementMonthsRemaining > 50.0) this.ArmadaImprovementMonthsRemaining = 50f;
+          if (this.ArmadaImprovementMonthsRemaining > 50.0) this.ArmadaImprovementMonthsRemaining = 50f;
         }
         bool loggingNow = Game.Instance.MetaMapNodeBeingHoveredOver_DockableOnly == this && Configuration.GetShouldLog(LoggingType.ArmadaConstruction);
         if (loggingNow) {
           MetaMapNode.loggingBuffer.Clear();
           MetaMapNode.loggingBuffer.Add("Regular-Economy Armada Construction for ").Add(this.Name);
         }
-        double num3 = durationOfCycleMultiplier2 * ( GetEffectiveBudgetPercentage( PlanetaryBudgetCategory.ArmadaConstruction ) / 0.2f );
-        if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("multiplier *= ( this.GetEffectiveBudgetPercentage( PlanetaryBudgetCategory.ArmadaConstruction ) / 0.2f ) = ").Add(num3.ToString());
-        if ( num3 > 0.0 ) {
+        double armadaConstructionMultiplier = durationOfCycleMultiplier2 * ( GetEffectiveBudgetPercentage( PlanetaryBudgetCategory.ArmadaConstruction ) / 0.2f );
+        if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("multiplier *= ( this.GetEffectiveBudgetPercentage( PlanetaryBudgetCategory.ArmadaConstruction ) / 0.2f ) = ").Add(armadaConstructionMultiplier.ToString());
+        if ( armadaConstructionMultiplier > 0.0 ) {
           if (this.ArmadaConstructionMonthsRemaining > 0.0 ) {
             if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("for reference, original ArmadaConstructionMonthsTotalMonthsRequired: ").Add(this.ArmadaConstructionMonthsRemaining.ToString());
-            // The construction countdown subtracts num3 directly, since num3 already includes
-            // effectiveDeltaTime, so progress scales linearly with the step length. Example: a
-            // step of 2 at multiplier 1 removes 2 months.
-            this.ArmadaConstructionMonthsRemaining -= (float) num3;
+            // The construction countdown subtracts armadaConstructionMultiplier directly, since it
+            // already includes effectiveDeltaTime, so progress scales linearly with the step
+            // length. Example: a step of 2 at multiplier 1 removes 2 months.
+            this.ArmadaConstructionMonthsRemaining -= (float) armadaConstructionMultiplier;
             if ( this.ArmadaConstructionMonthsRemaining <= 0.0 ) {
               // A true result from GetMayBuildMoreArmadas leads to a new armada; when it is false
               // the finished cycle is spent on an armada improvement instead, so the progress is
               // not lost.
-              bool maxArmadasReached = this.Owner.State.GetMayBuildMoreArmadas();
-              if(maxArmadasReached)
+              bool mayBuildMoreArmadas = this.Owner.State.GetMayBuildMoreArmadas();
+              if(mayBuildMoreArmadas)
               {
                 this.AddDefenseArmada(this.Owner.State.CreateNewRaceArmada());
                 this.Owner.State.WantsFleetPriorityRecalculation = true;
@@ -400,7 +401,7 @@ public partial class MetaMapNode
             this.ArmadaConstructionMonthsRemaining = 225f;
             this.ArmadaConstructionMonthsTotalMonthsRequired = this.ArmadaConstructionMonthsRemaining;
           }
-          if ((double) this.ArmadaConstructionMonthsRemaining > 225.0) this.ArmadaConstructionMonthsRemaining = 225f;
+          if (this.ArmadaConstructionMonthsRemaining > 225.0) this.ArmadaConstructionMonthsRemaining = 225f;
         }
         if (loggingNow) {
           ZenmevelDebugging.ZenmevelDebugLog(MetaMapNode.loggingBuffer.ToString());
@@ -419,8 +420,8 @@ public partial class MetaMapNode
 
         // A project that is no longer valid is cancelled before progress is applied, so it can
         // never complete into an invalid building.
-        bool flag2 = this.NormalConstructionProjectType != NodeBuildingType.None && !this.NormalConstructionProjectType.GetData().GetIsValidFor(this, true, false);
-        if (flag2)
+        bool normalProjectInvalid = this.NormalConstructionProjectType != NodeBuildingType.None && !this.NormalConstructionProjectType.GetData().GetIsValidFor(this, true, false);
+        if (normalProjectInvalid)
         {
           if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("cancelling now-invalid normal-project construction of ").Add(this.NormalConstructionProjectType.ToString());
           this.NormalConstructionProjectType = NodeBuildingType.None;
@@ -428,56 +429,52 @@ public partial class MetaMapNode
         }
         // Time is converted to months at 20 seconds per month, then scaled by the construction
         // multiplier and the budget share relative to 0.2.
-        double num4 = (double) effectiveDeltaTime / 20.0;
-        if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("multiplier = effectiveDeltaTime / Configuration.SECONDS_PER_SOLAR_MONTH = ").Add(num4.ToString());
-        num4 *= this.GetBuildingConstructionMultiplier(false);
-        if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("multiplier *= this.Owner.State.GetQuarterCompatibilityFor( RCIBarType.Economic, this ) = ").Add(num4.ToString());
-        num4 *= this.GetEffectiveBudgetPercentage(PlanetaryBudgetCategory.BuildingConstruction) / 0.2f;
-        if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("multiplier *= ( this.GetEffectiveBudgetPercentage( PlanetaryBudgetCategory.BuildingConstruction ) / 0.2f ) = ").Add(num4.ToString());
-        if (num4 > 0.0)
+        double constructionMultiplier = (double) effectiveDeltaTime / Configuration.SECONDS_PER_SOLAR_MONTH;
+        if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("multiplier = effectiveDeltaTime / Configuration.SECONDS_PER_SOLAR_MONTH = ").Add(constructionMultiplier.ToString());
+        constructionMultiplier *= this.GetBuildingConstructionMultiplier(false);
+        if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("multiplier *= this.Owner.State.GetQuarterCompatibilityFor( RCIBarType.Economic, this ) = ").Add(constructionMultiplier.ToString());
+        constructionMultiplier *= this.GetEffectiveBudgetPercentage(PlanetaryBudgetCategory.BuildingConstruction) / 0.2f;
+        if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("multiplier *= ( this.GetEffectiveBudgetPercentage( PlanetaryBudgetCategory.BuildingConstruction ) / 0.2f ) = ").Add(constructionMultiplier.ToString());
+        if (constructionMultiplier > 0.0)
         {
-          if ((double) this.NormalConstructionProjectMonthsRemaining > 0.0)
+          if (this.NormalConstructionProjectMonthsRemaining > 0.0)
           {
-            this.NormalConstructionProjectMonthsRemaining -= (float) num4;
+            this.NormalConstructionProjectMonthsRemaining -= (float) constructionMultiplier;
             // The type check guards against incrementing a None slot when a countdown is left over
             // without a project.
-            if ((double) this.NormalConstructionProjectMonthsRemaining <= 0.0 && this.NormalConstructionProjectType != NodeBuildingType.None)
+            if (this.NormalConstructionProjectMonthsRemaining <= 0.0 && this.NormalConstructionProjectType != NodeBuildingType.None)
             {
               ZenmevelEnumIndexedArray_NodeBuildingType<int> buildings = this.Buildings;
               NodeBuildingType normalConstructionProjectType = this.NormalConstructionProjectType;
-              NodeBuildingType index = normalConstructionProjectType;
-              int num5 = checked (buildings[normalConstructionProjectType] + 1);
-              buildings[index] = num5;
-              flag1 = true;
+              buildings[normalConstructionProjectType] = checked (buildings[normalConstructionProjectType] + 1);
+              anyBuildingCompleted = true;
             }
-            if ((double) this.NormalConstructionProjectMonthsRemaining <= 0.0)
+            if (this.NormalConstructionProjectMonthsRemaining <= 0.0)
             {
               this.NormalConstructionProjectType = NodeBuildingType.None;
               this.NormalConstructionProjectMonthsRemaining = 0.0f;
             }
           }
         }
-        bool flag3 = this.ExtraConstructionProjectType != NodeBuildingType.None && !this.ExtraConstructionProjectType.GetData().GetIsValidFor( this, true, false);
-        if (flag3)
+        bool extraProjectInvalid = this.ExtraConstructionProjectType != NodeBuildingType.None && !this.ExtraConstructionProjectType.GetData().GetIsValidFor( this, true, false);
+        if (extraProjectInvalid)
         {
           if (loggingNow) MetaMapNode.loggingBuffer.Add(Environment.NewLine).Add("cancelling now-invalid extra-project construction of ").Add(this.ExtraConstructionProjectType.ToString());
           this.ClearExtraConstructionProject();
         }
-        if (num4 > 0.0)
+        if (constructionMultiplier > 0.0)
         {
           if ( this.ExtraConstructionProjectMonthsRemaining > 0.0) {
 
-            this.ExtraConstructionProjectMonthsRemaining -= (float) num4;
+            this.ExtraConstructionProjectMonthsRemaining -= (float) constructionMultiplier;
             // Validity is checked again at completion, even after the earlier cancellation, before
             // the building is added.
-            if ((double) this.ExtraConstructionProjectMonthsRemaining <= 0.0 && this.ExtraConstructionProjectType.GetData().GetIsValidFor(this, true, false))
+            if (this.ExtraConstructionProjectMonthsRemaining <= 0.0 && this.ExtraConstructionProjectType.GetData().GetIsValidFor(this, true, false))
             {
               ZenmevelEnumIndexedArray_NodeBuildingType<int> buildings = this.Buildings;
               NodeBuildingType projectType = this.ExtraConstructionProjectType;
-              NodeBuildingType index = projectType;
-              int num5 = checked(buildings[projectType] + 1);
-              buildings[index] = num5;
-              flag1 = true;
+              buildings[projectType] = checked(buildings[projectType] + 1);
+              anyBuildingCompleted = true;
             }
           }
           if ( this.ExtraConstructionProjectMonthsRemaining <= 0.0 ) {
@@ -491,23 +488,21 @@ public partial class MetaMapNode
         // industry's current value. Example: a value of 3 gives (1+1)/0.05 = 40 months.
         if (this.Owner.Type == RaceType.Acutian)
         {
-          double num5 = (double) effectiveDeltaTime / 20.0 * this.GetBuildingConstructionMultiplier(false);
-          if (num5 > 0.0)
+          double acutianConstructionMultiplier = (double) effectiveDeltaTime / Configuration.SECONDS_PER_SOLAR_MONTH * this.GetBuildingConstructionMultiplier(false);
+          if (acutianConstructionMultiplier > 0.0)
           {
-            if ((double) this.NormalAcutianIndustrialBuildingMonthsRemaining > 0.0)
+            if (this.NormalAcutianIndustrialBuildingMonthsRemaining > 0.0)
             {
-              this.NormalAcutianIndustrialBuildingMonthsRemaining -= (float) num5;
-              if ((double) this.NormalAcutianIndustrialBuildingMonthsRemaining <= 0.0)
+              this.NormalAcutianIndustrialBuildingMonthsRemaining -= (float) acutianConstructionMultiplier;
+              if (this.NormalAcutianIndustrialBuildingMonthsRemaining <= 0.0)
               {
                 ZenmevelEnumIndexedArray_NodeBuildingType<int> buildings = this.Buildings;
                 NodeBuildingType industrialBuildingUnderConstruction = this.NormalAcutianIndustrialBuildingUnderConstruction;
-                NodeBuildingType index = industrialBuildingUnderConstruction;
-                int num7 = checked(buildings[industrialBuildingUnderConstruction] + 1);
-                buildings[index] = num7;
-                flag1 = true;
+                buildings[industrialBuildingUnderConstruction] = checked(buildings[industrialBuildingUnderConstruction] + 1);
+                anyBuildingCompleted = true;
               }
             }
-            if ((double) this.NormalAcutianIndustrialBuildingMonthsRemaining <= 0.0)
+            if (this.NormalAcutianIndustrialBuildingMonthsRemaining <= 0.0)
             {
               this.NormalAcutianIndustrialBuildingUnderConstruction = this.GetAcutianIndustryBuildingToBuild();
               if (this.NormalAcutianIndustrialBuildingUnderConstruction != NodeBuildingType.None)
@@ -516,20 +511,18 @@ public partial class MetaMapNode
                 this.NormalAcutianIndustrialBuildingTotalMonthsRequired = this.NormalAcutianIndustrialBuildingMonthsRemaining;
               }
             }
-            if ((double) this.ExtraAcutianIndustrialBuildingMonthsRemaining > 0.0)
+            if (this.ExtraAcutianIndustrialBuildingMonthsRemaining > 0.0)
             {
-              this.ExtraAcutianIndustrialBuildingMonthsRemaining -= (float) num5;
-              if ((double) this.ExtraAcutianIndustrialBuildingMonthsRemaining <= 0.0)
+              this.ExtraAcutianIndustrialBuildingMonthsRemaining -= (float) acutianConstructionMultiplier;
+              if (this.ExtraAcutianIndustrialBuildingMonthsRemaining <= 0.0)
               {
                 ZenmevelEnumIndexedArray_NodeBuildingType<int> buildings = this.Buildings;
                 NodeBuildingType industrialBuildingUnderConstruction = this.ExtraAcutianIndustrialBuildingUnderConstruction;
-                NodeBuildingType index = industrialBuildingUnderConstruction;
-                int num7 = checked(buildings[industrialBuildingUnderConstruction] + 1);
-                buildings[index] = num7;
-                flag1 = true;
+                buildings[industrialBuildingUnderConstruction] = checked(buildings[industrialBuildingUnderConstruction] + 1);
+                anyBuildingCompleted = true;
               }
             }
-            if ((double) this.ExtraAcutianIndustrialBuildingMonthsRemaining <= 0.0)
+            if (this.ExtraAcutianIndustrialBuildingMonthsRemaining <= 0.0)
               this.ExtraAcutianIndustrialBuildingUnderConstruction = NodeBuildingType.None;
           }
         }
@@ -539,7 +532,7 @@ public partial class MetaMapNode
       if (World.Instance.AnimatingMetamapMovement_DistanceRemaining > 0.0)
       {
         World.Instance.AnimatingMetamapMovement_DistanceRemaining -= effectiveDeltaTime * 200f;
-        if ((double) World.Instance.AnimatingMetamapMovement_DistanceRemaining <= 0.0)
+        if (World.Instance.AnimatingMetamapMovement_DistanceRemaining <= 0.0)
         {
           if (World.Instance.PauseAfterAnimationOfPlayerMovement) World.Instance.SimulationSpeedSetByPlayer = 0.0f;
           World.Instance.PauseAfterAnimationOfPlayerMovement = false;
@@ -560,13 +553,13 @@ public partial class MetaMapNode
       }
       // Reserves refill at one squadron per 5 units of time and are capped at 25.
       if (Owner.State.IsSpacefaring) {
-                float num2 = 1f;
+                float refillRate = 1f;
 
-                EmergencyReserveSquadrons += num2 * effectiveDeltaTime / 5f;
+                EmergencyReserveSquadrons += refillRate * effectiveDeltaTime / 5f;
                 if (EmergencyReserveSquadrons > 25f)
                         EmergencyReserveSquadrons = 25f;
       }
-      if (!flag1)
+      if (!anyBuildingCompleted)
         return;
       this.Owner.State.RecalculatePreCyclePerCycleStuff();
       this.Owner.State.RecalculateHullAndShieldMultipliers();
@@ -624,11 +617,11 @@ public partial class MetaMapNode
     public float GetBuildingConstructionMultiplier(bool WriteString)
     {
       if ( WriteString ) this.BuildingConstructionMultiplierParts = "";
-      float a = World.Instance.GetManufacturingMultiplier(this.Owner.State.ResearchedTechs, this.Owner.Type, WriteString);
+      float multiplier = World.Instance.GetManufacturingMultiplier(this.Owner.State.ResearchedTechs, this.Owner.Type, WriteString);
       if (WriteString) this.BuildingConstructionMultiplierParts += World.Instance.ManufacturingMultiplierParts;
       float rci = this.GetRCIImpact(RCIBarType.Economic, RCIImpact.BuildingConstruction);
-      a *= rci;
-      if (WriteString) this.BuildingConstructionMultiplierParts = this.BuildingConstructionMultiplierParts + "\n" + string.Format(Language.Current.GetValue("ConstructionMultiplier_EconomyAndRacialCompatibility"), (object)rci.ToString("#,##0.##"));
-      return a;
+      multiplier *= rci;
+      if (WriteString) this.BuildingConstructionMultiplierParts = this.BuildingConstructionMultiplierParts + "\n" + string.Format(Language.Current.GetValue("ConstructionMultiplier_EconomyAndRacialCompatibility"), rci.ToString("#,##0.##"));
+      return multiplier;
     }
 }
