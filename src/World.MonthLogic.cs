@@ -853,16 +853,16 @@ public partial class World
     public double GetRaceTopscoreD(List<RaceState> WorkingRaces, RaceState.DoubleScoreDelegate evaluator)
     {
         // Starts at 0, so if every score is zero or below, the result is 0.
-        double num = 00;
-        double num2 = 00;
+        double topScore = 00;
+        double score = 00;
         for (int i = 0; i < WorkingRaces.Count; i++)
         {
             RaceState race = WorkingRaces[i];
-            num2 = evaluator(race);
-            if (num2 > num)
-                num = num2;
+            score = evaluator(race);
+            if (score > topScore)
+                topScore = score;
         }
-        return num;
+        return topScore;
     }
     public RaceState GetRaceWithBestScoreD(RaceState.DoubleScoreDelegate evaluator)
     {
@@ -872,16 +872,16 @@ public partial class World
     {
         // Returns null when no score is above 0. On ties, the first race in the list wins.
         RaceState result = null;
-        double num = 00;
-        double num2 = 00;
+        double bestScore = 00;
+        double score = 00;
         for (int i = 0; i < WorkingRaces.Count; i++)
         {
             RaceState race = WorkingRaces[i];
-            num2 = evaluator(race);
-            if (num2 > num)
+            score = evaluator(race);
+            if (score > bestScore)
             {
                 result = race;
-                num = num2;
+                bestScore = score;
             }
         }
         return result;
@@ -894,17 +894,17 @@ public partial class World
     {
         // Rank is 1 plus the number of races with a strictly higher score, so tied races share a
         // rank.
-        double num = evaluator(RaceToCheck);
-        int num2 = 1;
+        double scoreToCheck = evaluator(RaceToCheck);
+        int rank = 1;
         for (int i = 0; i < WorkingRaces.Count; i++)
         {
             RaceState race = WorkingRaces[i];
             if (race == RaceToCheck)
                 continue;
-            if (evaluator(race) > num)
-                num2++;
+            if (evaluator(race) > scoreToCheck)
+                rank++;
         }
-        return num2;
+        return rank;
     }
 
     public void SortAndEliminateRacesByScoreD(List<RaceState> WorkingRaces, int KeepOnlyThisMany, bool SortAsc, RaceState.DoubleScoreDelegate evaluator)
@@ -952,16 +952,16 @@ public partial class World
     public int GetRaceTopscoreI(List<RaceState> WorkingRaces, RaceState.IntScoreDelegate evaluator)
     {
         // Same rules as the double version: 0 is the floor.
-        int num = 0;
-        int num2 = 0;
+        int topScore = 0;
+        int score = 0;
         for (int i = 0; i < WorkingRaces.Count; i++)
         {
             RaceState race = WorkingRaces[i];
-            num2 = evaluator(race);
-            if (num2 > num)
-                num = num2;
+            score = evaluator(race);
+            if (score > topScore)
+                topScore = score;
         }
-        return num;
+        return topScore;
     }
     public RaceState GetRaceWithBestScoreI(RaceState.IntScoreDelegate evaluator)
     {
@@ -971,16 +971,16 @@ public partial class World
     {
         // Null when no score is above 0. On ties, the first race in the list wins.
         RaceState result = null;
-        int num = 0;
-        int num2 = 0;
+        int bestScore = 0;
+        int score = 0;
         for (int i = 0; i < WorkingRaces.Count; i++)
         {
             RaceState race = WorkingRaces[i];
-            num2 = evaluator(race);
-            if (num2 > num)
+            score = evaluator(race);
+            if (score > bestScore)
             {
                 result = race;
-                num = num2;
+                bestScore = score;
             }
         }
         return result;
@@ -992,17 +992,17 @@ public partial class World
     public int GetRankOfRaceI(RaceState RaceToCheck, List<RaceState> WorkingRaces, RaceState.IntScoreDelegate evaluator)
     {
         // Ties share a rank, and rank is 1 plus the number of races scoring strictly higher.
-        int num = evaluator(RaceToCheck);
-        int num2 = 1;
+        int scoreToCheck = evaluator(RaceToCheck);
+        int rank = 1;
         for (int i = 0; i < WorkingRaces.Count; i++)
         {
             RaceState race = WorkingRaces[i];
             if (race == RaceToCheck)
                 continue;
-            if (evaluator(race) > num)
-                num2++;
+            if (evaluator(race) > scoreToCheck)
+                rank++;
         }
-        return num2;
+        return rank;
     }
     #endregion
 }
