@@ -70,8 +70,8 @@ public partial class RaceState
 				//only do this check if there are other federation races
 				if ( federationRaceCount > 0 )
 				{
-					float averageFederationAttitudeTowardThisRace = OtherRace.GetAverageAttitudeTowardFederationRaces ();
-					float thisRaceAverageAttitudeTowardFederation = OtherRace.GetAverageAttitudeFromFederationRaces ();
+					float thisRaceAverageAttitudeTowardFederation = OtherRace.GetAverageAttitudeTowardFederationRaces ();
+					float averageFederationAttitudeTowardThisRace = OtherRace.GetAverageAttitudeFromFederationRaces ();
 			
 					// Thresholds loosen by kind: base needs averages of 100, desperation 0, smug
 					// -100.
@@ -79,30 +79,30 @@ public partial class RaceState
 					{
 						case FederationCheckKind.JoinByPlayerConvincing_Desperation:
 						{
-							if ( averageFederationAttitudeTowardThisRace < 0f )
+							if ( thisRaceAverageAttitudeTowardFederation < 0f )
 								WhyThisIsInvalidList.Add ( AbilityUseResultType.CV_RaceAverageAttitudeTowardOtherTooLowForFederationInvitation_Desperation );
 							
-							if ( thisRaceAverageAttitudeTowardFederation < 0f )
+							if ( averageFederationAttitudeTowardThisRace < 0f )
 								WhyThisIsInvalidList.Add ( AbilityUseResultType.CV_OtherAverageAttitudeTowardRaceTooLowForFederationInvitation_Desperation );
 							
 							break;
 						}
 						case FederationCheckKind.JoinByPlayerInviting_Smug:
 						{
-							if ( averageFederationAttitudeTowardThisRace < -100f )
+							if ( thisRaceAverageAttitudeTowardFederation < -100f )
 								WhyThisIsInvalidList.Add ( AbilityUseResultType.CV_RaceAverageAttitudeTowardOtherTooLowForFederationInvitation_Smug );
 							
-							if ( thisRaceAverageAttitudeTowardFederation < -100f )
+							if ( averageFederationAttitudeTowardThisRace < -100f )
 								WhyThisIsInvalidList.Add ( AbilityUseResultType.CV_OtherAverageAttitudeTowardRaceTooLowForFederationInvitation_Smug );
 							
 							break;
 						}
 						default:
 						{
-							if ( averageFederationAttitudeTowardThisRace < 100f )
+							if ( thisRaceAverageAttitudeTowardFederation < 100f )
 								WhyThisIsInvalidList.Add ( AbilityUseResultType.CV_RaceAverageAttitudeTowardOtherTooLowForFederationInvitation_Base );
 							
-							if ( thisRaceAverageAttitudeTowardFederation < 100f )
+							if ( averageFederationAttitudeTowardThisRace < 100f )
 								WhyThisIsInvalidList.Add ( AbilityUseResultType.CV_OtherAverageAttitudeTowardRaceTooLowForFederationInvitation_Base );
 		
 							break;
