@@ -197,7 +197,7 @@ public partial class Game
 
             public int GetWorldDistanceFromScreenDistance( int Distance )
     {
-        return (int)UnityEngine.Mathf.RoundToInt( Distance / this.Zoom );
+        return UnityEngine.Mathf.RoundToInt( Distance / this.Zoom );
     }
 
     /// <summary>
@@ -216,22 +216,22 @@ public partial class Game
     {
         X -= this.ViewportX;
         Y -= this.ViewportY;
-        X = (int)UnityEngine.Mathf.RoundToInt( X * this.Zoom );
-        Y = (int)UnityEngine.Mathf.RoundToInt( Y * this.Zoom );
+        X = UnityEngine.Mathf.RoundToInt( X * this.Zoom );
+        Y = UnityEngine.Mathf.RoundToInt( Y * this.Zoom );
         return ZenmevelPoint.Create( X, Y );
     }
 
     public int XToCursor( int X )
     {
         X -= this.ViewportX;
-        X = (int)UnityEngine.Mathf.RoundToInt( X * this.Zoom );
+        X = UnityEngine.Mathf.RoundToInt( X * this.Zoom );
         return X;
     }
 
     public int YToCursor( int Y )
     {
         Y -= this.ViewportY;
-        Y = (int)UnityEngine.Mathf.RoundToInt( Y * this.Zoom );
+        Y = UnityEngine.Mathf.RoundToInt( Y * this.Zoom );
         return Y;
     }
 
