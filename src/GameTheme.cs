@@ -1015,7 +1015,7 @@ public class GameTheme
                 SB.AppendLine("Sprite:" + Sprite.ImageName + "|"
                     + 0 /*obsolete*/ + "|" +
                     Sprite.LocationX.IntValue + "|" + Sprite.LocationY.IntValue + "|" + j.ToString() + "|" + Sprite.SpriteName.Replace("|", "-").Replace(":", "-")
-                    + "|" + (int)Sprite.SpecialType + "|" + Configuration.WriteBool(false) /*obsolete*/ + "|" + (int)0 /*obsolete*/ + "|" + Sprite.SideLength
+                    + "|" + (int)Sprite.SpecialType + "|" + Configuration.WriteBool(false) /*obsolete*/ + "|" + 0 /*obsolete*/ + "|" + Sprite.SideLength
                     + "|" + ((int)Sprite.UVScrollDirection) + "|" + Sprite.UVScrollSpeedRaw
                     + "|" + Configuration.WriteBool(Sprite.FlipTextureX) + "|" + Configuration.WriteBool(Sprite.FlipTextureY) + "|" + Sprite.Rotation +
                     "|" + Compressor.EncodeTo64(Sprite.Keyframing) + "|" + Sprite.AlphaInt);
