@@ -200,11 +200,11 @@ public class PlayerProfile
             // discarded to keep the read position aligned.
             if ( profileVersion < PlayerProfileSerializationVersion._2_GoodbyCombatPractice )
             {
-                tempCount = (int)InputBuffer.ReadInt32();
+                tempCount = InputBuffer.ReadInt32();
                 for ( i = 0; i < tempCount; i++ ) InputBuffer.ReadString();
-                tempCount = (int)InputBuffer.ReadInt32();
+                tempCount = InputBuffer.ReadInt32();
                 for ( i = 0; i < tempCount; i++ ) InputBuffer.ReadString();
-                tempCount = (int)InputBuffer.ReadInt32();
+                tempCount = InputBuffer.ReadInt32();
                 for ( i = 0; i < tempCount; i++ ) InputBuffer.ReadString();
             }
             // The identifier lists exist only from game version 0.91.23; older profiles load with
@@ -278,8 +278,8 @@ public class PlayerProfile
         {
             OutputBuffer.AddItem( this.TotalDeaths );
             OutputBuffer.AddItem( this.TotalKills );
-            OutputBuffer.AddItem( (int)0 );
-            OutputBuffer.AddItem( (int)0 );
+            OutputBuffer.AddItem( 0 );
+            OutputBuffer.AddItem( 0 );
         }
         public static FactionStats DeserializeMetadataFrom( ZenmevelDeserializationBuffer InputBuffer, PlayerProfileSerializationVersion DeserializingPlayerProfileVersion )
         {
