@@ -99,7 +99,7 @@ public class GameThemeLayer
 							// the furthest sprite and keeps the overshoot. For example, with
 							// From=0, To=1024, size 512 and Y=-515, the new Y is 1021.
 							if ( Sprite.LocationY + Sprite.ImageSize < ScrollingLoopsFrom )
-                                Sprite.LocationY = (FInt)(ScrollingLoopsTo + ( Sprite.LocationY + Sprite.ImageSize - ScrollingLoopsFrom ));
+                                Sprite.LocationY = ScrollingLoopsTo + ( Sprite.LocationY + Sprite.ImageSize - ScrollingLoopsFrom );
 						}
 						break;
 					case ScrollingDirection.Left:
@@ -122,7 +122,7 @@ public class GameThemeLayer
 							Sprite = sprite;
 							Sprite.LocationX -= scrollSpeedInternal;
 							if ( Sprite.LocationX + Sprite.ImageSize < ScrollingLoopsFrom )
-                                Sprite.LocationX = (FInt)(ScrollingLoopsTo + ( Sprite.LocationX + Sprite.ImageSize - ScrollingLoopsFrom ));
+                                Sprite.LocationX = ScrollingLoopsTo + ( Sprite.LocationX + Sprite.ImageSize - ScrollingLoopsFrom );
 						}
 						break;
 					case ScrollingDirection.Down:
@@ -172,7 +172,7 @@ public class GameThemeLayer
 							Sprite = sprite;
 							Sprite.LocationX += scrollSpeedInternal;
 							if ( Sprite.LocationX > ScrollingLoopsFrom )
-                                Sprite.LocationX = (FInt)(ScrollingLoopsTo + ( Sprite.LocationX - ScrollingLoopsFrom ));
+                                Sprite.LocationX = ScrollingLoopsTo + ( Sprite.LocationX - ScrollingLoopsFrom );
 						}
 						break;
 				}
