@@ -14,7 +14,7 @@ public class HistoricalDataPoint
     {
         HistoricalDataPoint toReturn = new HistoricalDataPoint();
         toReturn.Value = Value;
-        toReturn.SolarMonth = Mathf.RoundToInt( (float)World.Instance.SolarMonths );
+        toReturn.SolarMonth = Mathf.RoundToInt( World.Instance.SolarMonths );
         return toReturn;
     }
 
