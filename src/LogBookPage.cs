@@ -23,7 +23,7 @@ public class LogBookPage : ILogBookLineItem
         result.Name = Name;
         // The page is stamped with the current solar month at creation, not the month the contract
         // began.
-        result.SolarMonth = (float)World.Instance.SolarMonths;
+        result.SolarMonth = World.Instance.SolarMonths;
         result.Race = Race;
         result.ForPirate = ForPirate;
         result.Conclusion = Conclusion;
