@@ -193,7 +193,7 @@ using System.IO;
 			if ( this.CurrentEvent == null ) return;
 			// End logic runs while CurrentEvent is still set, before it is cleared.
 			this.CurrentEvent.Type.GetData().DoEventEndLogic( this, FromNormalExpiration );
-			this.CurrentEvent.EndingDate = (float)World.Instance.SolarMonths;
+			this.CurrentEvent.EndingDate = World.Instance.SolarMonths;
 			this.CurrentEvent = null;
 			int eventSlotCooldown = Configuration.PermanentRandom.NextInclus( World.Instance.DifficultyStrategic.EventSlotCooldownMin, World.Instance.DifficultyStrategic.EventSlotCooldownMax );
 			// A cooldown is queued only when the roll is positive.
@@ -535,7 +535,7 @@ using System.IO;
 			if ( (int)World.DoProfilingLevel > 2 )
 				World.ProfilingStopwatchSet.StartRecordingAgainstSample( "Ground Invasion" );
 			if (this.MinorityPopulation[AttackingRace][MinorityPopulationType.InvadingGroundTroop] > 0) {
-				this.SolarDateOfLastGroundAttack = (float)World.Instance.SolarMonths;
+				this.SolarDateOfLastGroundAttack = World.Instance.SolarMonths;
 				if ( this.Owner.State.GetAttitude( AttackingRace ) > -50)
 					this.Owner.State.ShiftAttitude( AttackingRace, AttitudeFactorType.InvadedOurPlanet, 0.3f, false );
 			}
