@@ -845,7 +845,7 @@ public partial class RaceState {
         // These fields must be set before the hull unlocks, which count spacefaring races and so
         // include this one.
         IsSpacefaring = true;
-        MonthBecameSpacefaring = (float)World.Instance.SolarMonths;
+        MonthBecameSpacefaring = World.Instance.SolarMonths;
 
         // A pirate base forms only for piratical races with negative influence that reach space
         // after the game has started.
