@@ -72,7 +72,7 @@ public class Notification
                 break;
         }
 
-        result.SolarMonth = (float)World.Instance.SolarMonths;
+        result.SolarMonth = World.Instance.SolarMonths;
         result.HueShift = ActingRace.GetData().ShipHueShift;
         result.IconImageName = Action.TypeData.NotificationIcon.TextureLookupName;
         result.RelatedRace = ActingRace;
@@ -103,7 +103,7 @@ public class Notification
         result.Description = string.Format(Language.Current.GetValue("EventLocationOwner"), EventLocation.Owner.ColorHex + EventLocation.Owner.NamePlural) + "\n";
         result.Description += Event.GetFormattedDescription();
 
-        result.SolarMonth = (float)World.Instance.SolarMonths;
+        result.SolarMonth = World.Instance.SolarMonths;
         result.HueShift = EventLocation.Owner.ShipHueShift;
         result.IconImageName = Event.Type.GetData().NotificationIcon.TextureLookupName;
         result.RelatedRace = EventLocation.Owner.Type;
@@ -197,7 +197,7 @@ public class Notification
 
     public float GetHueShift()
     {
-        return (float)HueShift;
+        return HueShift;
     }
 
     public string GetDescriptionPreview()
