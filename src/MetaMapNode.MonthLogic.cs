@@ -120,7 +120,7 @@ public partial class MetaMapNode
           continue;//can't do the following logic unless exists
         // A type is skipped when either its positive or its negative attitude factor is unset. So
         // a type with only one direction configured never shifts attitude at all.
-        if ((int)(type.GetData().AttitudeChangesMonthlyForNonOwnerRace_Type_Pos) == 0
+        if (type.GetData().AttitudeChangesMonthlyForNonOwnerRace_Type_Pos == AttitudeFactorType.None
           || type.GetData().AttitudeChangesMonthlyForNonOwnerRace_Type_Neg == AttitudeFactorType.None )
         {//there's nothing that this building type might do, so skip it
           continue;
@@ -133,16 +133,16 @@ public partial class MetaMapNode
             continue;//we don't really get any sort of opinion modifiers from our own buildings?  So no.
           if ( type.GetData().AttitudeChangesMonthlyForNonOwnerRaces[j] == 0 )
             continue;//no effects
-          if (!((RaceType)((int)j)).GetData().State.GetIsStillAlive( true ))
+          if (!((RaceType)j).GetData().State.GetIsStillAlive( true ))
             continue;
 
           // The per-building amount is multiplied by the building count. A negative entry is
           // negated so that ShiftAttitude always gets a positive amount along with the negative
           // factor type.
           if (type.GetData().AttitudeChangesMonthlyForNonOwnerRaces[j] > 0)
-            ((RaceType)((int)j)).GetData().State.ShiftAttitude( this.Owner.Type, type.GetData().AttitudeChangesMonthlyForNonOwnerRace_Type_Pos, type.GetData().AttitudeChangesMonthlyForNonOwnerRaces[j] * this.Buildings[type], false );
+            ((RaceType)j).GetData().State.ShiftAttitude( this.Owner.Type, type.GetData().AttitudeChangesMonthlyForNonOwnerRace_Type_Pos, type.GetData().AttitudeChangesMonthlyForNonOwnerRaces[j] * this.Buildings[type], false );
           else
-            ((RaceType)((int)j)).GetData().State.ShiftAttitude( this.Owner.Type, type.GetData().AttitudeChangesMonthlyForNonOwnerRace_Type_Neg, -type.GetData().AttitudeChangesMonthlyForNonOwnerRaces[j] * this.Buildings[type], false);
+            ((RaceType)j).GetData().State.ShiftAttitude( this.Owner.Type, type.GetData().AttitudeChangesMonthlyForNonOwnerRace_Type_Neg, -type.GetData().AttitudeChangesMonthlyForNonOwnerRaces[j] * this.Buildings[type], false);
         }
 
       }
