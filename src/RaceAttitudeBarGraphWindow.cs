@@ -359,10 +359,10 @@ public class RaceAttitudeBarGraphWindow : AbstractZenmevelWindow
 
         // The left half-background ends at the screen centre and the right one starts there, both
         // centred vertically by their scaled half height.
-        R.DrawImageScaled( LeftRace.GetData().HalfBackground as GameImage,
-            UnityEngine.Mathf.RoundToInt( Game.Instance.ActualWidth / 2 - ( ( LeftRace.GetData().HalfBackground as GameImage ).SpriteWidth * scale ) ), UnityEngine.Mathf.RoundToInt( Game.Instance.ActualHeight / 2 - ( ( LeftRace.GetData().HalfBackground as GameImage ).SpriteHalfHeight * scale ) ),
+        R.DrawImageScaled( LeftRace.GetData().HalfBackground,
+            UnityEngine.Mathf.RoundToInt( Game.Instance.ActualWidth / 2 - ( LeftRace.GetData().HalfBackground.SpriteWidth * scale ) ), UnityEngine.Mathf.RoundToInt( Game.Instance.ActualHeight / 2 - ( LeftRace.GetData().HalfBackground.SpriteHalfHeight * scale ) ),
             ColorMath.White, ShaderType.Normal, 0, 0, scale, DrawFrom.UpperLeftScreen, DrawLayer.PreGUI_OtherbackgroundsUnsorted );
-        GameImage RightImage = RightRace == RaceType.None ? Game.imgPlayerHalfBackground : RightRace.GetData().HalfBackground as GameImage;
+        GameImage RightImage = RightRace == RaceType.None ? Game.imgPlayerHalfBackground : RightRace.GetData().HalfBackground;
         R.DrawImageScaled( RightImage,
             Game.Instance.ActualWidth / 2, UnityEngine.Mathf.RoundToInt( Game.Instance.ActualHeight / 2 - ( RightImage.SpriteHalfHeight * scale ) ),
             ColorMath.White, ShaderType.Normal, 0, 0, scale, DrawFrom.UpperLeftScreen, DrawLayer.PreGUI_OtherbackgroundsUnsorted );
