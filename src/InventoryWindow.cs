@@ -184,16 +184,16 @@ private InventoryWindow()
                 switch (itemForDelegate)
                 {
                     case RaceType.Peltian:
-                        description = string.Format(Language.Current.GetValue("InventoryGrid_Captives_Tooltip_Peltian"), (object)itemForDelegate.GetData().Name);
+                        description = string.Format(Language.Current.GetValue("InventoryGrid_Captives_Tooltip_Peltian"), itemForDelegate.GetData().Name);
                         break;
                     case RaceType.Burlust:
-                        description = string.Format(Language.Current.GetValue("InventoryGrid_Captives_Tooltip_Burlust"), (object)itemForDelegate.GetData().Name);
+                        description = string.Format(Language.Current.GetValue("InventoryGrid_Captives_Tooltip_Burlust"), itemForDelegate.GetData().Name);
                         break;
                     case RaceType.Thoraxian:
-                        description = string.Format(Language.Current.GetValue("InventoryGrid_Captives_Tooltip_Thoraxian"), (object)itemForDelegate.GetData().Name);
+                        description = string.Format(Language.Current.GetValue("InventoryGrid_Captives_Tooltip_Thoraxian"), itemForDelegate.GetData().Name);
                         break;
                     default:
-                        description = string.Format(Language.Current.GetValue("InventoryGrid_Captives_Tooltip_Standard"), (object)itemForDelegate.GetData().Name);
+                        description = string.Format(Language.Current.GetValue("InventoryGrid_Captives_Tooltip_Standard"), itemForDelegate.GetData().Name);
                         break;
                 }
 
@@ -333,7 +333,7 @@ private InventoryWindow()
 
             // The tech name cell is prefixed with the localized text for its sort group, looked up
             // by the key "TechSortGroup_" plus the group value.
-            holder.cell = holder.recordRow.AddCell(Language.Current.GetValue("TechSortGroup_" + (object)World.Instance.PlayerTechs[index].GetData().SortGroup) + World.Instance.PlayerTechs[index].GetData().Name, BitmapFontType.ZektonWhiteBoldForParagraphs, 12f);
+            holder.cell = holder.recordRow.AddCell(Language.Current.GetValue("TechSortGroup_" + World.Instance.PlayerTechs[index].GetData().SortGroup) + World.Instance.PlayerTechs[index].GetData().Name, BitmapFontType.ZektonWhiteBoldForParagraphs, 12f);
 
             // Copied per iteration so the tooltip keeps its own tech.
             TechType techForDelegate = World.Instance.PlayerTechs[index];
@@ -356,7 +356,7 @@ private InventoryWindow()
                             tempBuffer.Add("[#999999], ");
                         tempBuffer.Add(race.TypeData.ColorHex).Add(race.TypeData.Name);
                     });
-                    ZenmevelGUIManager.Instance.AddLineToNextTooltip(Language.Current.GetValue("TechSortGroup_" + (object)techForDelegate.GetData().SortGroup) + techForDelegate.GetData().Name + "\n" + techForDelegate.GetData().Description + "\n\n" + string.Format(Language.Current.GetValue("InventoryTech_RacesWithoutThis"), (object)tempBuffer.ToString()), TooltipLinePriorityType.Normal);
+                    ZenmevelGUIManager.Instance.AddLineToNextTooltip(Language.Current.GetValue("TechSortGroup_" + techForDelegate.GetData().SortGroup) + techForDelegate.GetData().Name + "\n" + techForDelegate.GetData().Description + "\n\n" + string.Format(Language.Current.GetValue("InventoryTech_RacesWithoutThis"), tempBuffer.ToString()), TooltipLinePriorityType.Normal);
                 }
                 finally
                 {
@@ -376,28 +376,28 @@ private InventoryWindow()
             // "1.3".
             if (techForDelegate.GetData().ShipMultiplier_AttackForAI_DefenseForPlayer > 1.0)
             {
-                description = description + string.Format(Language.Current.GetValue("InventoryTech_BonusForYourHullAndShields"), (object)techForDelegate.GetData().ShipMultiplier_AttackForAI_DefenseForPlayer.ToString("0.0"), (object)techForDelegate.GetData().ShipMultiplier_AttackForAI_DefenseForPlayer_Shield.ToString("0.0"));
+                description = description + string.Format(Language.Current.GetValue("InventoryTech_BonusForYourHullAndShields"), techForDelegate.GetData().ShipMultiplier_AttackForAI_DefenseForPlayer.ToString("0.0"), techForDelegate.GetData().ShipMultiplier_AttackForAI_DefenseForPlayer_Shield.ToString("0.0"));
             }
 
             if (techForDelegate.GetData().ScientificResearchMultiplier > 1.0)
             {
                 if (description != "")
                     description += ",  ";
-                description += string.Format(Language.Current.GetValue("InventoryTech_BonusForYourScience"), (object)techForDelegate.GetData().ScientificResearchMultiplier.ToString("0.0"));
+                description += string.Format(Language.Current.GetValue("InventoryTech_BonusForYourScience"), techForDelegate.GetData().ScientificResearchMultiplier.ToString("0.0"));
             }
 
             if (techForDelegate.GetData().ScienceOutpostBenefitMultiplier > 1.0)
             {
                 if (description != "")
                     description += ",  ";
-                description += string.Format(Language.Current.GetValue("InventoryTech_BonusForYourSciencePerOutpost"), (object)techForDelegate.GetData().ScienceOutpostBenefitMultiplier.ToString("0.0"));
+                description += string.Format(Language.Current.GetValue("InventoryTech_BonusForYourSciencePerOutpost"), techForDelegate.GetData().ScienceOutpostBenefitMultiplier.ToString("0.0"));
             }
 
             if (techForDelegate.GetData().OutpostAndBuildingConstructionSpeedMultiplier > 1.0)
             {
                 if (description != "")
                     description += ",  ";
-                description += string.Format(Language.Current.GetValue("InventoryTech_BonusForYourConstruction"), (object)techForDelegate.GetData().OutpostAndBuildingConstructionSpeedMultiplier.ToString("0.0"));
+                description += string.Format(Language.Current.GetValue("InventoryTech_BonusForYourConstruction"), techForDelegate.GetData().OutpostAndBuildingConstructionSpeedMultiplier.ToString("0.0"));
             }
 
             // The minimum credit clause is shown only when the value is positive.
@@ -405,7 +405,7 @@ private InventoryWindow()
             {
                 if (description != "")
                     description += ",  ";
-                description += string.Format(Language.Current.GetValue("InventoryTech_MinimumCreditForPlayer"), (object)techForDelegate.GetData().MinimumCreditForPlayer);
+                description += string.Format(Language.Current.GetValue("InventoryTech_MinimumCreditForPlayer"), techForDelegate.GetData().MinimumCreditForPlayer);
             }
 
             holder.cell = holder.recordRow.AddCell(description, BitmapFontType.ZektonWhiteBoldForParagraphs, 12f);
@@ -453,9 +453,9 @@ private InventoryWindow()
     public override void DoNonGUIRenderStuff(UnityRenderer R)
     {
         ZenmevelPoint point1 = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(512, 5);
-        R.DrawSpriteTextAutosized(Language.Current.GetValue("Header_InventoryWindow"), point1.X, point1.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, (Sprite9PartMeshDefinition)null, DrawLayer.GUI_LowestFreestandingStuffUnsorted);
+        R.DrawSpriteTextAutosized(Language.Current.GetValue("Header_InventoryWindow"), point1.X, point1.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, null, DrawLayer.GUI_LowestFreestandingStuffUnsorted);
         ZenmevelPoint point2 = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(977, -1);
-        Game.Instance.EnableStandardCloseButton(R, point2.X, point2.Y, (RawGUIMouseEventHandler)(input =>
+        Game.Instance.EnableStandardCloseButton(R, point2.X, point2.Y, input =>
         {
             Game.Instance.ButtonImageToDrawTwice = Game.imgCloseButton;
             // Closes only on the first unhandled left mouse-down; every other event is still
@@ -464,7 +464,7 @@ private InventoryWindow()
                 return true;
             this.Close();
             return true;
-        }), (RawGUIMouseEventHandler)(input =>
+        }, input =>
         {
             if (input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
             {
@@ -483,7 +483,7 @@ private InventoryWindow()
             }
             // Every other input is reported as handled.
             return true;
-        }));
+        });
     }
     #endregion
  #endregion Rendering
