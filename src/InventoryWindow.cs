@@ -452,10 +452,10 @@ private InventoryWindow()
  #region Raw
     public override void DoNonGUIRenderStuff(UnityRenderer R)
     {
-        ZenmevelPoint point1 = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(512, 5);
-        R.DrawSpriteTextAutosized(Language.Current.GetValue("Header_InventoryWindow"), point1.X, point1.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, null, DrawLayer.GUI_LowestFreestandingStuffUnsorted);
-        ZenmevelPoint point2 = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(977, -1);
-        Game.Instance.EnableStandardCloseButton(R, point2.X, point2.Y, input =>
+        ZenmevelPoint titlePosition = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(512, 5);
+        R.DrawSpriteTextAutosized(Language.Current.GetValue("Header_InventoryWindow"), titlePosition.X, titlePosition.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, null, DrawLayer.GUI_LowestFreestandingStuffUnsorted);
+        ZenmevelPoint closeButtonPosition = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(977, -1);
+        Game.Instance.EnableStandardCloseButton(R, closeButtonPosition.X, closeButtonPosition.Y, input =>
         {
             Game.Instance.ButtonImageToDrawTwice = Game.imgCloseButton;
             // Closes only on the first unhandled left mouse-down; every other event is still
