@@ -672,7 +672,7 @@ public class RacialPowerGridWindow : AbstractZenmevelWindow {
     public override void DoNonGUIRenderStuff( UnityRenderer R ) {
 
         ZenmevelPoint titlePosition = Game.Instance.GetOffsetBasedOn1024x720Display_Inner( 512, 5 );
-        R.DrawSpriteTextAutosized( Language.Current.GetValue( "Header_RacialPowerGrid" ), titlePosition.X, titlePosition.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, (Sprite9PartMeshDefinition)null, DrawLayer.GUI_LowestFreestandingStuffUnsorted );
+        R.DrawSpriteTextAutosized( Language.Current.GetValue( "Header_RacialPowerGrid" ), titlePosition.X, titlePosition.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, null, DrawLayer.GUI_LowestFreestandingStuffUnsorted );
 
         //middle ground
         if (imgRacialPowerGridMiddleGround == null)
@@ -723,6 +723,6 @@ public class RacialPowerGridWindow : AbstractZenmevelWindow {
 
         //footer text
         ZenmevelPoint footerTextPosition = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(512, 690);
-        R.DrawSpriteTextAutosized(Language.Current.GetValue("Note_RacialPowerGrid"), footerTextPosition.X, footerTextPosition.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.ZektonWhiteBold, 13, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, (Sprite9PartMeshDefinition)null, DrawLayer.GUI_LowestFreestandingStuffUnsorted);
+        R.DrawSpriteTextAutosized(Language.Current.GetValue("Note_RacialPowerGrid"), footerTextPosition.X, footerTextPosition.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.ZektonWhiteBold, 13, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, null, DrawLayer.GUI_LowestFreestandingStuffUnsorted);
     }
 }
