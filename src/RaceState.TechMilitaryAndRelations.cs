@@ -1075,46 +1075,44 @@ public partial class RaceState {
     }
     private void ApplyCommonEnemyShared(RaceState race)
     {
-        RaceState race2 = race;
-        if (race2 == this)
+        if (race == this)
             return;
-        if (GetAttitude(race2.TypeData.Type) <= 0f)
+        if (GetAttitude(race.TypeData.Type) <= 0f)
             return;
         bool foundMatch = false;
-        World.Instance.DoForRacesMeeting(null, delegate (RaceState race3)
+        World.Instance.DoForRacesMeeting(null, delegate (RaceState thirdRace)
         {
             if (foundMatch)
                 return;
-            if (race3 == race2 || race3 == this)
+            if (thirdRace == race || thirdRace == this)
                 return;
-            if (race3.GetAttitude(race2.TypeData.Type) <= 0f)
+            if (thirdRace.GetAttitude(race.TypeData.Type) <= 0f)
                 return;
             // The shift only happens on world-time ticks divisible by 5. foundMatch limits it to
             // at most one shift per call.
             if (World.Instance.SolarMapRelativeSeconds % 5 != 0)
                 return;
             foundMatch = true;
-            ShiftAttitude(race2.TypeData.Type, AttitudeFactorType.EnemyOfMyEnemy, 0.1f, false);
+            ShiftAttitude(race.TypeData.Type, AttitudeFactorType.EnemyOfMyEnemy, 0.1f, false);
         });
     }
     private void ApplyCommonFriendsShared(RaceState race)
     {
-        RaceState race2 = race;
-        if (race2 == this)
+        if (race == this)
             return;
-        if (GetAttitude(race2.TypeData.Type) < 25.0f)
+        if (GetAttitude(race.TypeData.Type) < 25.0f)
             return;
-        World.Instance.DoForRacesMeeting(null, delegate (RaceState race3)
+        World.Instance.DoForRacesMeeting(null, delegate (RaceState thirdRace)
         {
-            if (race3 == race2 || race3 == this)
+            if (thirdRace == race || thirdRace == this)
                 return;
-            if (race3.GetAttitude(race2.TypeData.Type) > 25.0f)
+            if (thirdRace.GetAttitude(race.TypeData.Type) > 25.0f)
                 return;
             // Every qualifying third race gets its own one-in-three roll, so several shifts can
             // stack in one call.
             if (Configuration.GetOneInXChance(3) != 0)
                 return;
-            ShiftAttitude(race2.TypeData.Type, AttitudeFactorType.FriendOfMyFriend, 0.1f, false);
+            ShiftAttitude(race.TypeData.Type, AttitudeFactorType.FriendOfMyFriend, 0.1f, false);
         });
     }
     private void ApplyHatesWimps(RaceState race)
