@@ -47,16 +47,16 @@ public partial class Game
 
         // Only the non-transparent region is centred horizontally. The image is then drawn shifted
         // back by that region's X/Y offset, so the region lands exactly on the computed spot.
-        int width = (ActualWidth - NonTransparentBoundsInImage.Width) / 2;
-        int height = YOffset;
+        int left = (ActualWidth - NonTransparentBoundsInImage.Width) / 2;
+        int top = YOffset;
 
         // The optional 9-part frame is drawn first, sized to the visible region, so the image sits
         // on top of it in the same layer.
         if (Def != null)
-            R.Draw9PartSprite(Def, width, height, NonTransparentBoundsInImage.Width, NonTransparentBoundsInImage.Height, true, DrawIn.ScreenUnits, ColorMath.FromAlphaAndColor(Diffuse, BackgroundAlpha), DrawLayer);
+            R.Draw9PartSprite(Def, left, top, NonTransparentBoundsInImage.Width, NonTransparentBoundsInImage.Height, true, DrawIn.ScreenUnits, ColorMath.FromAlphaAndColor(Diffuse, BackgroundAlpha), DrawLayer);
 
         R.DrawImage(background,
-            width - NonTransparentBoundsInImage.X, height - NonTransparentBoundsInImage.Y,
+            left - NonTransparentBoundsInImage.X, top - NonTransparentBoundsInImage.Y,
                 ColorMath.FromAlphaAndColor(Diffuse, BackgroundAlpha), ShaderType.Normal,
             0, 0, DrawFrom.UpperLeftScreen, DrawLayer);
     }
@@ -72,25 +72,25 @@ public partial class Game
         else
             BackgroundAlpha += GameDeltaTime * 1f;
 
-        int width = (ActualWidth - NonTransparentBoundsInImage.Width) / 2;
-        int height = (ActualHeight - NonTransparentBoundsInImage.Height) / 2;
+        int left = (ActualWidth - NonTransparentBoundsInImage.Width) / 2;
+        int top = (ActualHeight - NonTransparentBoundsInImage.Height) / 2;
 
         // Keeps a 10-pixel gap above the bottom area. Example: ActualHeight 1080, bottom area 200,
         // bounds height 800 gives a centred top of 140. The bottom edge would then be 950 > 880,
         // so the top is pulled up to 70.
-        if (height + NonTransparentBoundsInImage.Height + 10 > Game.Instance.ActualHeight - BottomAreaToTryNotToGoInto)
-            height = Game.Instance.ActualHeight - BottomAreaToTryNotToGoInto - NonTransparentBoundsInImage.Height - 10;
+        if (top + NonTransparentBoundsInImage.Height + 10 > Game.Instance.ActualHeight - BottomAreaToTryNotToGoInto)
+            top = Game.Instance.ActualHeight - BottomAreaToTryNotToGoInto - NonTransparentBoundsInImage.Height - 10;
 
         // Runs after the bottom clamp, so on short screens the image may spill into the bottom
         // area rather than cross the top limit.
-        if (height < TopAreaToDefinitelyNotCross)
-            height = TopAreaToDefinitelyNotCross;
+        if (top < TopAreaToDefinitelyNotCross)
+            top = TopAreaToDefinitelyNotCross;
 
         if (Def != null)
-            R.Draw9PartSprite(Def, width, height, NonTransparentBoundsInImage.Width, NonTransparentBoundsInImage.Height, true, DrawIn.ScreenUnits, ColorMath.FromAlphaAndColor(Diffuse, BackgroundAlpha), DrawLayer);
+            R.Draw9PartSprite(Def, left, top, NonTransparentBoundsInImage.Width, NonTransparentBoundsInImage.Height, true, DrawIn.ScreenUnits, ColorMath.FromAlphaAndColor(Diffuse, BackgroundAlpha), DrawLayer);
 
         R.DrawImage(background,
-            width - NonTransparentBoundsInImage.X, height - NonTransparentBoundsInImage.Y,
+            left - NonTransparentBoundsInImage.X, top - NonTransparentBoundsInImage.Y,
                 ColorMath.FromAlphaAndColor(Diffuse, BackgroundAlpha), ShaderType.Normal,
             0, 0, DrawFrom.UpperLeftScreen, DrawLayer);
     }
@@ -103,29 +103,29 @@ public partial class Game
     /// </summary>
     public void RenderMainMenuHUD(UnityRenderer R)
     {
-        int width2 = 0;
-        int height2 = Instance.ActualHeight - imgLeftFrame.SpriteHeight - 2;
+        int panelX = 0;
+        int panelY = Instance.ActualHeight - imgLeftFrame.SpriteHeight - 2;
         // Drawn before the frames in the same layer, 30 pixels lower, so the frame art overlaps
         // the portrait.
-        R.DrawImage(mainMenuPortraitImage, width2, height2 + 30, DrawFrom.UpperLeftScreen, DrawLayer.GUI_MenuBackgroundCenterUnsorted);
-        R.DrawImage(imgLeftFrame, width2, height2, DrawFrom.UpperLeftScreen, DrawLayer.GUI_MenuBackgroundCenterUnsorted);
-        R.DrawImage(imgRightFrame, width2 + 559, height2 - 20, DrawFrom.UpperLeftScreen, DrawLayer.GUI_MenuBackgroundCenterUnsorted);
+        R.DrawImage(mainMenuPortraitImage, panelX, panelY + 30, DrawFrom.UpperLeftScreen, DrawLayer.GUI_MenuBackgroundCenterUnsorted);
+        R.DrawImage(imgLeftFrame, panelX, panelY, DrawFrom.UpperLeftScreen, DrawLayer.GUI_MenuBackgroundCenterUnsorted);
+        R.DrawImage(imgRightFrame, panelX + 559, panelY - 20, DrawFrom.UpperLeftScreen, DrawLayer.GUI_MenuBackgroundCenterUnsorted);
 
-        width2 = 183;
-        height2 = Instance.ActualHeight - imgPanelSmallShort.SpriteHeight - 32;
-        R.DrawImage(imgPanelSmallShort, width2, height2, DrawFrom.UpperLeftScreen, DrawLayer.GUI_MenuBackgroundCenterUnsorted);
+        panelX = 183;
+        panelY = Instance.ActualHeight - imgPanelSmallShort.SpriteHeight - 32;
+        R.DrawImage(imgPanelSmallShort, panelX, panelY, DrawFrom.UpperLeftScreen, DrawLayer.GUI_MenuBackgroundCenterUnsorted);
         // Stops clicks on the panel from reaching whatever lies beneath it. This only lasts for
         // the current frame, so it must be re-added on every render.
-        AddMouseBlockingZone_ThisFrameOnly(width2, height2, 177, 127);
-        R.DrawSpriteText(Language.Current.GetValue("MainMen_Play"), width2 + 13, height2 - 5, 10f, ColorMath.White, BitmapFontType.UnispaceTabHeader, DrawIn.ScreenUnits, DrawLayer.GUI_ButtonsUnsorted);
+        AddMouseBlockingZone_ThisFrameOnly(panelX, panelY, 177, 127);
+        R.DrawSpriteText(Language.Current.GetValue("MainMen_Play"), panelX + 13, panelY - 5, 10f, ColorMath.White, BitmapFontType.UnispaceTabHeader, DrawIn.ScreenUnits, DrawLayer.GUI_ButtonsUnsorted);
 
-        int width = width2 - 36;
-        int height = height2;
+        int buttonX = panelX - 36;
+        int buttonY = panelY;
 
         // Each handler records its image as hovered before checking for a click. This lets the
         // hover highlight show without a click, and actions fire only on the first unhandled left
         // mouse down.
-        Helper_AddNonSystemButton(R, width, height, 64, 17, 126, 32, imgButtonQuickStart, ColorMath.White, delegate (ZenmevelMouseInput input)
+        Helper_AddNonSystemButton(R, buttonX, buttonY, 64, 17, 126, 32, imgButtonQuickStart, ColorMath.White, delegate (ZenmevelMouseInput input)
         {
             Instance.ButtonImageToDrawTwice = imgButtonQuickStart;
             if (!input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
@@ -135,9 +135,9 @@ public partial class Game
             return true;
         }, DrawLayer.GUI_ButtonsUnsorted);
 
-        height += 34;
+        buttonY += 34;
 
-        Helper_AddNonSystemButton(R, width, height, 64, 17, 126, 32, imgButtonAdvancedStart, ColorMath.White, delegate (ZenmevelMouseInput input)
+        Helper_AddNonSystemButton(R, buttonX, buttonY, 64, 17, 126, 32, imgButtonAdvancedStart, ColorMath.White, delegate (ZenmevelMouseInput input)
         {
             Instance.ButtonImageToDrawTwice = imgButtonAdvancedStart;
             if (!input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
@@ -147,9 +147,9 @@ public partial class Game
             return true;
         }, DrawLayer.GUI_ButtonsUnsorted);
 
-        height += 34;
+        buttonY += 34;
 
-        Helper_AddNonSystemButton(R, width, height, 64, 17, 126, 32, imgButtonLoadGame, ColorMath.White, delegate (ZenmevelMouseInput input)
+        Helper_AddNonSystemButton(R, buttonX, buttonY, 64, 17, 126, 32, imgButtonLoadGame, ColorMath.White, delegate (ZenmevelMouseInput input)
         {
             Instance.ButtonImageToDrawTwice = imgButtonLoadGame;
             if (!input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
@@ -159,16 +159,16 @@ public partial class Game
             return true;
         }, DrawLayer.GUI_ButtonsUnsorted);
 
-        width2 += 178;
-        R.DrawImage(imgPanelUpperMidsize, width2, height2, DrawFrom.UpperLeftScreen, DrawLayer.GUI_MenuBackgroundCenterUnsorted);
-        AddMouseBlockingZone_ThisFrameOnly(width2, height2, 256, 127);
+        panelX += 178;
+        R.DrawImage(imgPanelUpperMidsize, panelX, panelY, DrawFrom.UpperLeftScreen, DrawLayer.GUI_MenuBackgroundCenterUnsorted);
+        AddMouseBlockingZone_ThisFrameOnly(panelX, panelY, 256, 127);
         // Like the statistics below, the profile name is only drawn when a profile is loaded.
         if (Instance.CurrentLocalPlayerProfile != null)
-            R.DrawSpriteText(Instance.CurrentLocalPlayerProfile.ProfileName, width2 + 13, height2 - 5, 10f, ColorMath.White, BitmapFontType.UnispaceTabHeader, DrawIn.ScreenUnits, DrawLayer.GUI_ButtonsUnsorted);
+            R.DrawSpriteText(Instance.CurrentLocalPlayerProfile.ProfileName, panelX + 13, panelY - 5, 10f, ColorMath.White, BitmapFontType.UnispaceTabHeader, DrawIn.ScreenUnits, DrawLayer.GUI_ButtonsUnsorted);
 
-        width = width2 - 36;
-        height = height2;
-        Helper_AddNonSystemButton(R, width - 43, height, 107, 17, 83, 32, imgButtonProfile, ColorMath.White, delegate (ZenmevelMouseInput input)
+        buttonX = panelX - 36;
+        buttonY = panelY;
+        Helper_AddNonSystemButton(R, buttonX - 43, buttonY, 107, 17, 83, 32, imgButtonProfile, ColorMath.White, delegate (ZenmevelMouseInput input)
         {
             Instance.ButtonImageToDrawTwice = imgButtonProfile;
             if (!input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
@@ -178,12 +178,12 @@ public partial class Game
             return true;
         }, DrawLayer.GUI_ButtonsUnsorted);
 
-        width += 87;
+        buttonX += 87;
         // The quick-load button only appears when the last save was found. The profile statistics
         // line uses the same flag to decide whether to show the save name.
         if (MainMenu.Instance.lastSavegameExisted == true)
         {
-            Helper_AddNonSystemButton(R, width, height, 64, 17, 126, 32, imgButtonQuickLoad, ColorMath.White, delegate (ZenmevelMouseInput input)
+            Helper_AddNonSystemButton(R, buttonX, buttonY, 64, 17, 126, 32, imgButtonQuickLoad, ColorMath.White, delegate (ZenmevelMouseInput input)
             {
                 Instance.ButtonImageToDrawTwice = imgButtonQuickLoad;
                 if (!input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
@@ -195,14 +195,14 @@ public partial class Game
         }
         // Moves two rows down under the quick-load slot, and this happens even when quick load is
         // hidden. The update button therefore keeps a fixed position.
-        height += 70;
+        buttonY += 70;
 
         // The update notice shows only when some update is listed and nothing has been downloaded
         // yet. The official image takes precedence over beta when both are present.
         if ((Instance.OfficialUpdates.Count > 0 || Instance.BetaUpdates.Count > 0) && Instance.DownloadedUpdates.Count == 0)
         {
             GameImage updateImage = Instance.OfficialUpdates.Count > 0 ? imgButtonVersionOfficial : imgButtonVersionBeta;
-            Helper_AddNonSystemButton(R, width, height, 64, 17, 126, 32, updateImage, ColorMath.White, new UpdateButtonScope { updateImage = updateImage }.HandleUpdateButton, DrawLayer.GUI_ButtonsUnsorted);
+            Helper_AddNonSystemButton(R, buttonX, buttonY, 64, 17, 126, 32, updateImage, ColorMath.White, new UpdateButtonScope { updateImage = updateImage }.HandleUpdateButton, DrawLayer.GUI_ButtonsUnsorted);
         }
 
         if (Instance.CurrentLocalPlayerProfile != null)
@@ -216,12 +216,12 @@ public partial class Game
             Instance.CurrentLocalPlayerProfile.TopScore.ToString("#,##0"),
             "0", "0", "0",
             MainMenu.Instance.lastSavegameExisted == true ? Instance.GameSettings.LastSavegame : ""),
-                width2 + 32, height2 + 48, 11f, ColorMath.White, BitmapFontType.ZektonWhiteBoldForParagraphs, DrawIn.ScreenUnits, DrawLayer.GUI_ButtonsUnsorted);
+                panelX + 32, panelY + 48, 11f, ColorMath.White, BitmapFontType.ZektonWhiteBoldForParagraphs, DrawIn.ScreenUnits, DrawLayer.GUI_ButtonsUnsorted);
         }
 
-        width = -8;
-        height = Instance.ActualHeight - 260;
-        Helper_AddNonSystemButton(R, width, height, 42, 20, 44, 30, imgQuit, ColorMath.White, delegate (ZenmevelMouseInput input)
+        buttonX = -8;
+        buttonY = Instance.ActualHeight - 260;
+        Helper_AddNonSystemButton(R, buttonX, buttonY, 42, 20, 44, 30, imgQuit, ColorMath.White, delegate (ZenmevelMouseInput input)
         {
             Instance.ButtonImageToDrawTwice = imgQuit;
             if (!input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
@@ -231,9 +231,9 @@ public partial class Game
             return true;
         }, DrawLayer.GUI_ButtonsUnsorted);
 
-        width = 90;
-        height = Instance.ActualHeight - 218;
-        Helper_AddNonSystemButton(R, width, height, 42, 20, 44, 30, imgSettings, ColorMath.White, delegate (ZenmevelMouseInput input)
+        buttonX = 90;
+        buttonY = Instance.ActualHeight - 218;
+        Helper_AddNonSystemButton(R, buttonX, buttonY, 42, 20, 44, 30, imgSettings, ColorMath.White, delegate (ZenmevelMouseInput input)
         {
             Instance.ButtonImageToDrawTwice = imgSettings;
             if (!input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
@@ -243,8 +243,8 @@ public partial class Game
             return true;
         }, DrawLayer.GUI_ButtonsUnsorted);
 
-        width += 64;
-        Helper_AddNonSystemButton(R, width, height, 42, 20, 44, 30, imgAchievements, ColorMath.White, delegate (ZenmevelMouseInput input)
+        buttonX += 64;
+        Helper_AddNonSystemButton(R, buttonX, buttonY, 42, 20, 44, 30, imgAchievements, ColorMath.White, delegate (ZenmevelMouseInput input)
         {
             Instance.ButtonImageToDrawTwice = imgAchievements;
             if (!input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
@@ -254,8 +254,8 @@ public partial class Game
             return true;
         }, DrawLayer.GUI_ButtonsUnsorted);
 
-        width += 64;
-        Helper_AddNonSystemButton(R, width, height, 42, 20, 44, 30, imgCredits, ColorMath.White, delegate (ZenmevelMouseInput input)
+        buttonX += 64;
+        Helper_AddNonSystemButton(R, buttonX, buttonY, 42, 20, 44, 30, imgCredits, ColorMath.White, delegate (ZenmevelMouseInput input)
         {
             Instance.ButtonImageToDrawTwice = imgCredits;
             if (!input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
@@ -264,8 +264,8 @@ public partial class Game
             CreditsWindow.Instance.Show();
             return true;
         }, DrawLayer.GUI_ButtonsUnsorted);
-        width += 64;
-        Helper_AddNonSystemButton(R, width, height, 42, 20, 44, 30, imgChangelog, ColorMath.White, delegate (ZenmevelMouseInput input)
+        buttonX += 64;
+        Helper_AddNonSystemButton(R, buttonX, buttonY, 42, 20, 44, 30, imgChangelog, ColorMath.White, delegate (ZenmevelMouseInput input)
         {
             Instance.ButtonImageToDrawTwice = imgChangelog;
             // The tooltip line is added before the click check, so it appears while hovering and
