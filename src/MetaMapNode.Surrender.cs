@@ -21,9 +21,9 @@ using System.IO;
 		float GetOrbitalBombardmentStrength() {
 			float orbitalBombardmentStrength = 0;
 			for ( int i = 0; i < this.DefenseArmadas.Count; i++ ) {
-				Armada item2 = this.DefenseArmadas[i];
-				float shipPowerLevel = item2.BasePowerLevel;
-				shipPowerLevel *= this.Owner.State.GetShipAutoResolveMultiplier( item2.IsConsideredShipGroup );
+				Armada armada = this.DefenseArmadas[i];
+				float shipPowerLevel = armada.BasePowerLevel;
+				shipPowerLevel *= this.Owner.State.GetShipAutoResolveMultiplier( armada.IsConsideredShipGroup );
 				orbitalBombardmentStrength += shipPowerLevel;
 			}
 			// An empty orbit returns early, skipping the tech loop.
@@ -171,11 +171,11 @@ using System.IO;
 				// 15 gives 150, assuming NextInclus includes both ends.
 				this.TrendRemainingMonths = Mathf.CeilToInt( Configuration.PermanentRandom.NextInclus( 3, 15 ) / 0.1f );
 			}
-			float impact2 = this.GetRCIImpact( trendType, RCIImpact.DisplayOnly_LiteralValue );
+			float newTrendImpact = this.GetRCIImpact( trendType, RCIImpact.DisplayOnly_LiteralValue );
 			if ( trendDirection ) {
-				Contract.AddConsequence( ConsequenceType.ImmediatelyChangeRCITrend_Positive, DoPredictionOnly, this.Name, trendType.GetData().Name, impact2.ToString(), RCIRangeTypeData.GetRangeFor( impact2 ).GetData().Name );
+				Contract.AddConsequence( ConsequenceType.ImmediatelyChangeRCITrend_Positive, DoPredictionOnly, this.Name, trendType.GetData().Name, newTrendImpact.ToString(), RCIRangeTypeData.GetRangeFor( newTrendImpact ).GetData().Name );
 			} else {
-				Contract.AddConsequence( ConsequenceType.ImmediatelyChangeRCITrend_Negative, DoPredictionOnly, this.Name, trendType.GetData().Name, impact2.ToString(), RCIRangeTypeData.GetRangeFor( impact2 ).GetData().Name );
+				Contract.AddConsequence( ConsequenceType.ImmediatelyChangeRCITrend_Negative, DoPredictionOnly, this.Name, trendType.GetData().Name, newTrendImpact.ToString(), RCIRangeTypeData.GetRangeFor( newTrendImpact ).GetData().Name );
 			}
 		}
 		public bool GetHasTrendStopper() {
