@@ -127,8 +127,8 @@ public class PoliticsWindow : AbstractZenmevelWindow
                 }
                 else if (Item.Tag != null && Item.Tag is ContractCategory)
                 {
-                    MetaMapNode dockedNode2 = World.Instance.GetHomeFleetDockedNode();
-                    if (dockedNode2 == null) return;
+                    MetaMapNode dockedNode = World.Instance.GetHomeFleetDockedNode();
+                    if (dockedNode == null) return;
 
                     ContractCategory contractCategoryType = (ContractCategory)Item.Tag;
                     ContractsOrPoliticalDealsWindow.Instance.Show(contractCategoryType, ContractDivision.None, false);
@@ -137,15 +137,15 @@ public class PoliticsWindow : AbstractZenmevelWindow
             delegate(TextLine Item)
             {
                 if (Item.Tag == null || !(Item.Tag is ContractCategory)) return;
-                MetaMapNode dockedNode2 = World.Instance.GetHomeFleetDockedNode();
-                if (dockedNode2 == null) return;
+                MetaMapNode dockedNode = World.Instance.GetHomeFleetDockedNode();
+                if (dockedNode == null) return;
 
                 ContractCategory contractCategoryType = (ContractCategory)Item.Tag;
                 // The tooltip only explains why a category is blocked, so it returns early when
                 // deals of this category are allowed.
-                if (dockedNode2.Owner.State.GetCanDoContractsOf(contractCategoryType, dockedNode2)) return;
+                if (dockedNode.Owner.State.GetCanDoContractsOf(contractCategoryType, dockedNode)) return;
 
-                String extraString = String.Format(Language.Current.GetValue("PoliticsWindow_CannotDoDealsOfThatCategory"), String.Format(Language.Current.GetValue("ContractCategory_" + contractCategoryType), dockedNode2.Name), dockedNode2.Owner.State.GetInfluenceRequiredToDoContractsOf(contractCategoryType));
+                String extraString = String.Format(Language.Current.GetValue("PoliticsWindow_CannotDoDealsOfThatCategory"), String.Format(Language.Current.GetValue("ContractCategory_" + contractCategoryType), dockedNode.Name), dockedNode.Owner.State.GetInfluenceRequiredToDoContractsOf(contractCategoryType));
                 
                 // The Acutian reason is checked last, so it replaces an Andor or influence message
                 // if more than one applies.
@@ -153,7 +153,7 @@ public class PoliticsWindow : AbstractZenmevelWindow
                 {
                     extraString = String.Format(Language.Current.GetValue("PoliticsWindow_CannotDoDealsOfThatCategory_Andors"), Language.Current.GetValue("AndorPartyType_" + World.Instance.AndorRulingParty), Language.Current.GetValue("AndorPartyType_" + World.Instance.GetRequiredAndorRulingPartyForContractCategory(contractCategoryType)));
                 }
-                if (!dockedNode2.GetCanAcutianContractCategoryBeDone(contractCategoryType))
+                if (!dockedNode.GetCanAcutianContractCategoryBeDone(contractCategoryType))
                 {
                     extraString = String.Format(Language.Current.GetValue("PoliticsWindow_CannotDoDealsOfThatCategory_Acutian"), Language.Current.GetValue("AcutianIndustryType_" + World.Instance.GetAcutianIndustryTypeForContractCategory(contractCategoryType)));
                 }
@@ -310,13 +310,13 @@ public class PoliticsWindow : AbstractZenmevelWindow
 
                     // Whole and fractional months are split so the fraction can be taken off the
                     // integer modulo, which only works on the whole part.
-                    int totalMonths1 = Mathf.FloorToInt(World.Instance.SolarMonths);
-                    float subMonth = World.Instance.SolarMonths - totalMonths1;
+                    int totalMonths = Mathf.FloorToInt(World.Instance.SolarMonths);
+                    float subMonth = World.Instance.SolarMonths - totalMonths;
 
                     // Days remaining until the next 30-month boundary, e.g. SolarMonths 47.25
                     // gives 30 - 17 - 0.25 = 12.75; exactly on a boundary the result would be 0,
                     // so it wraps to a full 30.
-                    float daysFor = 30 - (totalMonths1 % 30);
+                    float daysFor = 30 - (totalMonths % 30);
                     daysFor -= subMonth;
                     if (daysFor <= 0.0f) daysFor += 30.0f;
 
@@ -332,13 +332,13 @@ public class PoliticsWindow : AbstractZenmevelWindow
                     if (World.Instance.AndorRulingParty != AndorPartyType.None)
                         partyName = Language.Current.GetValue("AndorPartyType_" + World.Instance.AndorRulingParty);
 
-                    int totalMonths2 = Mathf.FloorToInt(World.Instance.SolarMonths);
-                    float subMonth = World.Instance.SolarMonths - totalMonths2;
+                    int totalMonths = Mathf.FloorToInt(World.Instance.SolarMonths);
+                    float subMonth = World.Instance.SolarMonths - totalMonths;
 
                     // Same countdown as the Skylaxian election but on a 60-month cycle, e.g.
                     // SolarMonths 47.25 gives 60 - 47 - 0.25 = 12.75; a result of 0 or less wraps
                     // to 60.
-                    float daysFor = 60 - (totalMonths2 % 60);
+                    float daysFor = 60 - (totalMonths % 60);
                     daysFor -= subMonth;
                     if (daysFor <= 0.0f) daysFor += 60.0f;
 
