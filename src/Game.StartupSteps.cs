@@ -65,7 +65,7 @@ public partial class Game {
           // Walks the expansions by integer value, from BetrayedHope up to but not including 2.
           // Each logo lands in expansionLogos at the expansion's integer value, so the array must
           // be longer than the highest value reached.
-          for ( Expansion expansion = Expansion.BetrayedHope ; (int)expansion < 2 ; expansion++ ) {
+          for ( Expansion expansion = Expansion.BetrayedHope ; expansion < Expansion.Length ; expansion++ ) {
             // A missing expansion leaves its slot in expansionLogos as it was, so code reading
             // these logos must allow for that.
             if ( Game.Instance.GetExpansionStatus( expansion ) == ExpansionsStatus.Missing ) continue;
