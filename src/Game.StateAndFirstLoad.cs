@@ -1018,7 +1018,7 @@ public partial class Game
         #region  Expansion detection
         // The loop bound 2 matches the length of ExpansionsInstalled. Raising one without the
         // other goes out of range.
-        for (Expansion expansion = Expansion.BetrayedHope; (int)expansion < 2; expansion++)
+        for (Expansion expansion = Expansion.BetrayedHope; expansion < Expansion.Length; expansion++)
         {
             string expansionDirectory = Configuration.CurrentDirectory + "Expansions/" + (int)expansion + "/";
             if (!Directory.Exists(expansionDirectory))
