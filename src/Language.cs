@@ -75,7 +75,7 @@ public class Language {
         // expansion 1 reads the name prefixed with "1", such as "1a_bionic.xml". HasLoadedTrans
         // carries over between passes, so a translation loaded for expansion 0 also makes
         // expansion 1's base file fill gaps only.
-        for ( Expansion exp = Expansion.None; (int)exp < 2; exp++ ) {
+        for ( Expansion exp = Expansion.None; exp < Expansion.Length; exp++ ) {
             OpenLanguageFile( (int)exp, true ); // trans
             if ( !ts )
                 OpenLanguageFile( (int)exp, false );
