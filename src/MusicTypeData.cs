@@ -18,7 +18,7 @@ public class MusicTypeData
 		if ( HasInitialized )
 			return;
 		HasInitialized = true;
-		for ( MusicType i = MusicType.None; (int)i < 17; i++ )
+		for ( MusicType i = MusicType.None; i < MusicType.Length; i++ )
 			Lookup[(int)i] = new MusicTypeData( i );
 	}
 
