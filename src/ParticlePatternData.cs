@@ -151,7 +151,7 @@ public class ParticlePatternData
         ParticlePatternData data;
         // Every slot from None up to 15 gets an empty entry before any XML is read, so lookups
         // never find null for values in that range.
-        for ( ParticlePattern Pattern = ParticlePattern.None; (int)Pattern < 16; Pattern++ )
+        for ( ParticlePattern Pattern = ParticlePattern.None; Pattern < ParticlePattern.Length; Pattern++ )
         {
             data = new ParticlePatternData(Pattern);
             Lookup[(int)Pattern] = data;
