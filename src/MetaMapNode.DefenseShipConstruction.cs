@@ -154,11 +154,11 @@ public partial class MetaMapNode
       }
     }
 
-    // Every building type from SolarShield up to, but not including, 140 is checked. Types outside
-    // that numeric range never contribute, so the bounds must be kept in step with the
+    // Every building type from SolarShield up to, but not including, Length is checked. Types before
+    // SolarShield never contribute, so the lower bound must be kept in step with the
     // NodeBuildingType ordering.
     for ( NodeBuildingType i = NodeBuildingType.SolarShield;
-        (int)i < 140;
+        i < NodeBuildingType.Length;
          i++ )
     {
       if ( i.GetData().ShipConstructionSpeedMultiplier == 1f ||
