@@ -884,7 +884,7 @@ public partial class MetaMapNode
             this.PeltianVotingProxies = 0;
 
             //now check for relevant races and make their buildings poof
-            for (NodeBuildingType type = NodeBuildingType.SolarShield; (int)type < 140; type++)
+            for (NodeBuildingType type = NodeBuildingType.SolarShield; type < NodeBuildingType.Length; type++)
             {
                 if (this.Buildings[type] <= 0)
                     continue;
