@@ -289,7 +289,7 @@ using System.IO;
 					loggingBuffer.Add( Environment.NewLine ).Add( "Skipping orbital bombardment check because we (" ).Add( this.Owner.Type.ToString() ).Add( ") are too honorable to bombard an inhabited planet." );
 				}
 			} else {
-				if ( (int)World.DoProfilingLevel > 2 )
+				if ( World.DoProfilingLevel > ProfilingLevel.BasicPerNodeOrPerShipStuff )
 					World.ProfilingStopwatchSet.StartRecordingAgainstSample( "Orbital Bombardment" );
 				double rawStrength = GetOrbitalBombardmentStrength();
 				double divisor = World.Instance.DifficultyStrategic.AutoresolveRateOfChangeDivisor_Bombing;
@@ -310,7 +310,7 @@ using System.IO;
 						Add( Environment.NewLine ).Add( "orbitalBombardmentStrength /= resistance = " ).Add( orbitalBombardmentStrength.ToString() );
 				}
 				Target.Autoresolve_TakePartialPopulationDamageFromOrbitalBombardment( orbitalBombardmentStrength, this );
-				if ( (int)World.DoProfilingLevel > 2 )
+				if ( World.DoProfilingLevel > ProfilingLevel.BasicPerNodeOrPerShipStuff )
 					World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Orbital Bombardment" );
 			}
 
@@ -443,7 +443,7 @@ using System.IO;
 					int desiredTroops = this.CurrentlyUnderGroundInvasiontBy_ArmadaCount[AttackingRace] * 10;
 					int desiredThisRound = desiredTroops - this.MinorityPopulation[AttackingRace][MinorityPopulationType.InvadingGroundTroop];
 					//now we check our supply lines to see if we have enough troops and transport ships to get that many down
-					if ( (int)World.DoProfilingLevel > 2 )
+					if ( World.DoProfilingLevel > ProfilingLevel.BasicPerNodeOrPerShipStuff )
 						World.ProfilingStopwatchSet.StartRecordingAgainstSample( "Troop/Transport Supply" );
 					// Each pass moves at most one troop, so this runs once per missing troop; it
 					// ends when the target is reached, no source planet is found, or a Peltian
@@ -503,7 +503,7 @@ using System.IO;
 							}
 						}
 					}
-					if ( (int)World.DoProfilingLevel > 2 )
+					if ( World.DoProfilingLevel > ProfilingLevel.BasicPerNodeOrPerShipStuff )
 						World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Troop/Transport Supply" );
 				}
 			}
@@ -532,7 +532,7 @@ using System.IO;
 					.Add( " (owner=" ).Add( this.Owner.Type.ToString() )
 					.Add( ") by attacker " ).Add( AttackingRace.ToString() );
 			}
-			if ( (int)World.DoProfilingLevel > 2 )
+			if ( World.DoProfilingLevel > ProfilingLevel.BasicPerNodeOrPerShipStuff )
 				World.ProfilingStopwatchSet.StartRecordingAgainstSample( "Ground Invasion" );
 			if (this.MinorityPopulation[AttackingRace][MinorityPopulationType.InvadingGroundTroop] > 0) {
 				this.SolarDateOfLastGroundAttack = World.Instance.SolarMonths;
@@ -618,7 +618,7 @@ using System.IO;
 				FlipPlanet( AttackingRace, null, this, false );
 				planetFlipped = true;
 			}
-			if ( (int)World.DoProfilingLevel > 2 )
+			if ( World.DoProfilingLevel > ProfilingLevel.BasicPerNodeOrPerShipStuff )
 				World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "Ground Invasion" );
 			if ( doProfilingLog ) {
 				loggingBuffer.Add( Environment.NewLine ).Add( "done checking ground attack, planetFlipped = " ).Add( planetFlipped );
