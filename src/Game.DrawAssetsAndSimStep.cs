@@ -460,7 +460,7 @@ public partial class Game
             // one step always runs when numberOfSimLoops is positive.
             for ( int simLoop = 0; simLoop < numberOfSimLoops; simLoop++ )
             {
-                if ( World.DoProfilingLevel > 0 )
+                if ( World.DoProfilingLevel > ProfilingLevel.None )
                     World.ProfilingStopwatchSet.StartRecordingAgainstSample("simStep");
 
                 World.Instance.GeneralPerLoopCleanupOnAllMachines();
@@ -469,7 +469,7 @@ public partial class Game
                 bool escapedProcessBecauseTrashedAlready = World.Instance.ProcessSimStepOnPrimaryMachineOnly(simLoop);
                 if ( escapedProcessBecauseTrashedAlready )
                 {
-                    if ( World.DoProfilingLevel > 0 )
+                    if ( World.DoProfilingLevel > ProfilingLevel.None )
                         World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("simStep");
                     SimStepTimer.Stop();
                     SimStepTimer.Reset();
@@ -478,7 +478,7 @@ public partial class Game
 
                 World.Instance.HandlePrimarySimPerTurnStuff(simLoop);
 
-                if ( World.DoProfilingLevel > 0 )
+                if ( World.DoProfilingLevel > ProfilingLevel.None )
                     World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("simStep");
                 
                 // This only applies if dispatch was active when the frame began. Leaving dispatch
@@ -541,7 +541,7 @@ public partial class Game
             #region do world performance stuff
             // The profiling text is built into a temporary buffer. The finally block always
             // releases the buffer, even if formatting throws.
-            if ( World.DoProfilingLevel > 0 )
+            if ( World.DoProfilingLevel > ProfilingLevel.None )
             {
                 ZenmevelCharacterBuffer buffer = ZenmevelCharacterBuffer.AcquireTemporaryBuffer();
                 try
