@@ -419,10 +419,10 @@ public partial class MainCameraLogic : MonoBehaviour
     {
         ZenmevelMainCameraImplementations.MainUpdateLogic();
 
-        if (World.DoProfilingLevel > 0)
+        if (World.DoProfilingLevel > ProfilingLevel.None)
             World.ProfilingStopwatchSet.StartRecordingAgainstSample("ActuallyRender");
         ActuallyRender();
-        if (World.DoProfilingLevel > 0)
+        if (World.DoProfilingLevel > ProfilingLevel.None)
             World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample("ActuallyRender");
 
         Game.ProcessSelfChecking();
