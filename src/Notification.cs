@@ -137,7 +137,7 @@ public class Notification
     public static Notification DeserializeFrom(ZenmevelDeserializationBuffer InputBuffer, bool IsLoadingFromNetwork, WorldSerializationVersion DeserializingWorldVersion)
     {
         // Saves older than version 47 have an extra leading int before the name.
-        if ((int)DeserializingWorldVersion < 47)
+        if (DeserializingWorldVersion < WorldSerializationVersion._77_AllNotifications)
             InputBuffer.ReadInt32();//version
         
         Notification notification = new Notification();
@@ -146,7 +146,7 @@ public class Notification
 
         // For saves older than 47, the legacy fields are read only to move the buffer past them.
         // SolarMonth, HueShift and IconImageName keep their defaults.
-        if ((int)DeserializingWorldVersion < 47)
+        if (DeserializingWorldVersion < WorldSerializationVersion._77_AllNotifications)
         {
             //all these values are going to be irrelevant going forward
             InputBuffer.ReadInt32();//Icon scale
@@ -175,7 +175,7 @@ public class Notification
             notification.HueShift = InputBuffer.ReadFloat();
             notification.IconImageName = InputBuffer.ReadString();
             // Version 47 saves end before the race and node fields, so those stay None and "".
-            if ((int)DeserializingWorldVersion >= 48)
+            if (DeserializingWorldVersion >= WorldSerializationVersion._78_NotificationRelations)
             {
                 notification.RelatedRace = (RaceType)InputBuffer.ReadInt32();
                 notification.RelatedNodeID = InputBuffer.ReadString();
