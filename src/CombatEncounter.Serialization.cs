@@ -57,11 +57,11 @@ public partial class CombatEncounter
             // The race count is written ahead of the values so a reader built with a different
             // number of races can still consume the block, keeping the first 9 and skipping the
             // rest.
-            Buffer.AddItem(9);
-            for (RaceType raceType = RaceType.None; (int)raceType < 9; raceType++)
+            Buffer.AddItem((int)RaceType.Length);
+            for (RaceType raceType = RaceType.None; raceType < RaceType.Length; raceType++)
                 Buffer.AddItem(this.PlayerRescuedPilotsByRace[raceType]);
-            Buffer.AddItem(9);
-            for (RaceType raceType = RaceType.None; (int)raceType < 9; raceType++)
+            Buffer.AddItem((int)RaceType.Length);
+            for (RaceType raceType = RaceType.None; raceType < RaceType.Length; raceType++)
                 Buffer.AddItem(this.PlayerKilledPilotsByRace[raceType]);
             // Length is written so the reader can skip entries beyond its own array size.
             Buffer.AddItem(this.TurnProgressTowardReplacingAbility.Length);
@@ -106,8 +106,8 @@ public partial class CombatEncounter
             for (int i = 0; i < this.AllShipNamesChosenThisBattle.Count; i++)
                 Buffer.AddItem(this.AllShipNamesChosenThisBattle[i]);
 
-            Buffer.AddItem(9);
-            for (RaceType raceType = RaceType.None; (int)raceType < 9; raceType++)
+            Buffer.AddItem((int)RaceType.Length);
+            for (RaceType raceType = RaceType.None; raceType < RaceType.Length; raceType++)
                 Buffer.AddItem(this.InfluenceLossFromShootingStuffByRace[raceType]);
 
             Buffer.AddItem(this.MidCombatConsequences.Count);
@@ -116,8 +116,8 @@ public partial class CombatEncounter
 
             // Same count-prefixed layout for per-ability use stats; the reader keeps only indices
             // below 131.
-            Buffer.AddItem(131);
-            for (ShipSystemType systemType = ShipSystemType.None; (int)systemType < 131; systemType++)
+            Buffer.AddItem((int)ShipSystemType.Length);
+            for (ShipSystemType systemType = ShipSystemType.None; systemType < ShipSystemType.Length; systemType++)
                 Buffer.AddItem(this.Stats_SpecialAbilityUsesByType[systemType]);
 
             Buffer.AddItem(TemporaryModifiers.Count);
@@ -163,7 +163,7 @@ public partial class CombatEncounter
                     {
                         combat.PlayerCurrentAttackMode = (PlayerAttackMode)InputBuffer.ReadInt32();
                         combat.PlayerCurrentAttackAngleDegrees = InputBuffer.ReadFloat();
-                        combat.PlayerCurrentFiringAtShip_Index = (int)InputBuffer.ReadInt32();
+                        combat.PlayerCurrentFiringAtShip_Index = InputBuffer.ReadInt32();
 
                         int count = InputBuffer.ReadInt32();
                         for ( int i = 0; i < count; i++ )
@@ -237,14 +237,14 @@ public partial class CombatEncounter
                     int rescued = InputBuffer.ReadInt32();
                     // Extra entries from a writer with more races are still read so the stream
                     // position stays correct, but their values are dropped.
-                    if ( i < 9 )
+                    if ( i < (int)RaceType.Length )
                         combat.PlayerRescuedPilotsByRace[(RaceType)i] = rescued;
                 }
                 totalRaces = InputBuffer.ReadInt32();
                 for ( int i = 0; i < totalRaces; i++ )
                 {
                     int killed = InputBuffer.ReadInt32();
-                    if ( i < 9 )
+                    if ( i < (int)RaceType.Length )
                         combat.PlayerKilledPilotsByRace[(RaceType)i] = killed;
                 }
 
@@ -341,7 +341,7 @@ public partial class CombatEncounter
                 for ( int i = 0; i < countInDB; i++ )
                 {
                     float influenceLoss = InputBuffer.ReadFloat();
-                    if ( i < 9 )
+                    if ( i < (int)RaceType.Length )
                         combat.InfluenceLossFromShootingStuffByRace[(RaceType)i] = influenceLoss;
                 }
             }
@@ -360,7 +360,7 @@ public partial class CombatEncounter
                 for ( int i = 0; i < countInDB; i++ )
                 {
                     int uses = InputBuffer.ReadInt32();
-                    if ( i < 131 )
+                    if ( i < (int)ShipSystemType.Length )
                         combat.Stats_SpecialAbilityUsesByType[(ShipSystemType)i] = uses;
                 }
             }
@@ -593,7 +593,7 @@ public partial class CombatEncounter
             // filled.
             workingPotentialSpecialAbilities.Clear();
             // The loop starts past None, so None is never a candidate.
-            for ( ShipSystemType systemType = ShipSystemType.SingleBulletWeak; (int)systemType < 131; systemType++ )
+            for ( ShipSystemType systemType = ShipSystemType.SingleBulletWeak; systemType < ShipSystemType.Length; systemType++ )
             {
                 if ( systemType.GetData().FlagshipAbilityType != FlagshipAbilityType )
                     continue;
