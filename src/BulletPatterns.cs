@@ -29,7 +29,7 @@ public class BulletPatternData {
   #region data and caching
   private static bool HasInitialized = false;
   public readonly List<Bullet> Bullets = new List<Bullet>();
-  public static readonly BulletPatternData[] Lookup = new BulletPatternData[4];
+  public static readonly BulletPatternData[] Lookup = new BulletPatternData[(int)BulletPattern.Length];
   #endregion
 
   #region Initialize
@@ -48,7 +48,7 @@ public class BulletPatternData {
       BulletPatternData bulletPatternData;
       // Fills every slot with an empty pattern first so lookups never return null. The bound must
       // match the Lookup array size.
-      for (SourceType = BulletPattern.None; (int)(SourceType) < 4; SourceType++) {
+      for (SourceType = BulletPattern.None; SourceType < BulletPattern.Length; SourceType++) {
         bulletPatternData = new BulletPatternData();
         Lookup[(int)SourceType] = bulletPatternData;
 
