@@ -153,7 +153,7 @@ public class BribesWindow : AbstractZenmevelWindow
 
 		// The scan covers enum values from RoboticPersonalAssistant up to 21. It skips items the
 		// player holds none of, and items with zero or negative effectiveness against this race.
-		for (int i = (int)BribeType.RoboticPersonalAssistant; i < 22; i++)
+		for (int i = (int)BribeType.RoboticPersonalAssistant; i < (int)BribeType.Length; i++)
 		{
 			if (World.Instance.PlayerBribeItems[(BribeType)i] <= 0)
 			{
