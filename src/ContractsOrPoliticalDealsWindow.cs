@@ -888,7 +888,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow {
             this.ResourceDropdown.SetItems(null);
             // The enum loops start at the first real member and stop before Count, so the None
             // entries are never offered.
-            for (PlanetRawResourceType typeLoop = (PlanetRawResourceType)(int)PlanetRawResourceType.Cesium; typeLoop < PlanetRawResourceType.Length; typeLoop++)
+            for (PlanetRawResourceType typeLoop = PlanetRawResourceType.Cesium; typeLoop < PlanetRawResourceType.Length; typeLoop++)
             {
                 if (!this.SelectedContract.TypeData.GetIsResourceSelectionValidForDisplay(dockedNode, typeLoop.GetData())) continue;
                 this.ResourceDropdown.AddItem(typeLoop.GetData());
@@ -931,7 +931,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow {
         {
             RaceTypeData selectedRace = this.FirstRaceDropdown.GetSelectedItem(); ;
             this.FirstRaceDropdown.SetItems(null);
-            for (RaceType typeLoop = (RaceType)(int)RaceType.Acutian; typeLoop < RaceType.Length; typeLoop++)
+            for (RaceType typeLoop = RaceType.Acutian; typeLoop < RaceType.Length; typeLoop++)
             {
                 System.Collections.Generic.List<AbilityUseResultType> invalidityList = this.SelectedContract.TypeData.GetIsFirstRaceSelectionValidForDisplay(dockedNode, typeLoop.GetData(), this.SelectedContract.GetInfluenceRequired( this.SelectedContract.ClientRace) );
                 if ( invalidityList.Count > 0 )
@@ -968,7 +968,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow {
         {
             AcutianIndustryType selectedIndustry = this.AcutianIndustryDropdown.GetSelectedItem();
             this.AcutianIndustryDropdown.SetItems(null);
-            for (AcutianIndustryType typeLoop = (AcutianIndustryType)(int)AcutianIndustryType.Transportation; typeLoop < AcutianIndustryType.Length; typeLoop++)
+            for (AcutianIndustryType typeLoop = AcutianIndustryType.Transportation; typeLoop < AcutianIndustryType.Length; typeLoop++)
             {
                 if (!this.SelectedContract.TypeData.GetIsIndustrySelectionValidForDisplay(dockedNode, typeLoop)) continue;
                 this.AcutianIndustryDropdown.AddItem(typeLoop);
@@ -988,7 +988,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow {
         {
             AndorPartyType selectedParty = this.AndorPartyDropdown.GetSelectedItem();
             this.AndorPartyDropdown.SetItems(null);
-            for (AndorPartyType typeLoop = (AndorPartyType)(int)AndorPartyType.Roboticists; typeLoop < AndorPartyType.Length; typeLoop++)
+            for (AndorPartyType typeLoop = AndorPartyType.Roboticists; typeLoop < AndorPartyType.Length; typeLoop++)
             {
                 if (!this.SelectedContract.TypeData.GetIsPartySelectionValidForDisplay(dockedNode, typeLoop)) continue;
                 this.AndorPartyDropdown.AddItem(typeLoop);
@@ -1008,7 +1008,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow {
         {
             DiseaseTypeData selectedDisease = this.DiseaseDropdown.GetSelectedItem();
             this.DiseaseDropdown.SetItems(null);
-            for (DiseaseType typeLoop = (DiseaseType)(int)DiseaseType.MaggotPox; typeLoop < DiseaseType.Length; typeLoop++)
+            for (DiseaseType typeLoop = DiseaseType.MaggotPox; typeLoop < DiseaseType.Length; typeLoop++)
             {
                 if (!this.SelectedContract.TypeData.GetIsDiseaseSelectionValidForDisplay(dockedNode, typeLoop.GetData())) continue;
                 this.DiseaseDropdown.AddItem(typeLoop.GetData());
@@ -1028,7 +1028,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow {
         {
             EvidenceTypeData selectedEvidence = this.EvidenceDropdown.GetSelectedItem();
             this.EvidenceDropdown.SetItems(null);
-            for (EvidenceType typeLoop = (EvidenceType)(int)EvidenceType.EvidenceOfBetrayal; typeLoop < EvidenceType.Length; typeLoop++)
+            for (EvidenceType typeLoop = EvidenceType.EvidenceOfBetrayal; typeLoop < EvidenceType.Length; typeLoop++)
             {
                 if (!this.SelectedContract.TypeData.GetIsEvidenceSelectionValidForDisplay(dockedNode, typeLoop.GetData())) continue;
                 this.EvidenceDropdown.AddItem(typeLoop.GetData());
@@ -1354,7 +1354,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow {
         {
             MetaMapNodeTypeData selectedNodeType = this.NodeTypeDropdown.GetSelectedItem();
             this.NodeTypeDropdown.SetItems(null);
-            for (MetaMapNodeType typeLoop = (MetaMapNodeType)(int)MetaMapNodeType.HomeFleet; typeLoop < MetaMapNodeType.Length; typeLoop++)
+            for (MetaMapNodeType typeLoop = MetaMapNodeType.HomeFleet; typeLoop < MetaMapNodeType.Length; typeLoop++)
             {
                 if (!this.SelectedContract.TypeData.GetIsNodeTypeSelectionValidForDisplay(this.SelectedContract.ParentNode, typeLoop.GetData())) continue;
                 this.NodeTypeDropdown.AddItem(typeLoop.GetData());
@@ -1375,7 +1375,7 @@ public class ContractsOrPoliticalDealsWindow : AbstractZenmevelWindow {
         {
             RaceTypeData selectedRace = this.SecondRaceDropdown.GetSelectedItem();
             this.SecondRaceDropdown.SetItems(null);
-            for (RaceType typeLoop = (RaceType)(int)RaceType.Acutian; typeLoop < RaceType.Length; typeLoop++)
+            for (RaceType typeLoop = RaceType.Acutian; typeLoop < RaceType.Length; typeLoop++)
             {
                 if (!this.SelectedContract.TypeData.GetIsSecondRaceSelectionValidForDisplay(this.SelectedContract.ParentNode, typeLoop.GetData(), this.FirstRaceDropdown.GetSelectedItem())) continue;
                 this.SecondRaceDropdown.AddItem(typeLoop.GetData());
