@@ -80,7 +80,7 @@ public class ConductTypeData
         HasInitialized = true;
 
         // Starts at ObserverMode, so any enum values declared before it are never built or sorted.
-        for ( ConductType type = (ConductType)( (int)ConductType.ObserverMode ); type < ConductType.Length; type++ )
+        for ( ConductType type = ConductType.ObserverMode; type < ConductType.Length; type++ )
         {
             ConductTypeData data = new ConductTypeData( type );
             Lookup[ (int)type ] = data;
