@@ -43,7 +43,7 @@ public class FlockOrderTypeData
 	{
 		if ( HasInitialized ) return;
 		HasInitialized = true;
-		for ( FlockOrderType typeLoop = FlockOrderType.None; (int)typeLoop < (int)FlockOrderType.Length; typeLoop++ )
+		for ( FlockOrderType typeLoop = FlockOrderType.None; typeLoop < FlockOrderType.Length; typeLoop++ )
 		{
 			Lookup[(int)typeLoop] = new FlockOrderTypeData( typeLoop );
 		}
