@@ -44,7 +44,7 @@ public class Alien
         newAlien.Name = Race.GetData().State.GenerateNewName();
         // A null node is stored as -1.
         newAlien.ParentNodeID = ForNode == null ? -1 : ForNode.PrimaryKeyID;
-        newAlien.SolarMonthAdded = (float)( World.Instance.SolarMonths );
+        newAlien.SolarMonthAdded = World.Instance.SolarMonths;
 
         //now, for some races, we need to have some race-specific initialization
         if ( Race == RaceType.Peltian )

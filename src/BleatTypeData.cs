@@ -188,7 +188,7 @@ private RacialBleat( BleatType Type ) {
 		// The author is chosen by the world from the species and the node; the species itself is
 		// not stored on the bleat.
 		newInstance.Author = World.Instance.GetBleaterFor( Race, Node );
-		newInstance.SolarMonth = (float)World.Instance.SolarMonths;
+		newInstance.SolarMonth = World.Instance.SolarMonths;
 		return newInstance;
 	}
 

@@ -46,7 +46,7 @@ public class ExplanationTypeData
     if ( World.Instance.AlreadyExplained.Contains( this.Type ) ) return;
     // Marked as shown and timestamped before the popup opens; the log entry reads that timestamp.
     World.Instance.AlreadyExplained.Add( this.Type );
-    World.Instance.ExplanationTypes_SolarMonthExplained[(int)this.Type] = (float)World.Instance.SolarMonths;
+    World.Instance.ExplanationTypes_SolarMonthExplained[(int)this.Type] = World.Instance.SolarMonths;
     // Header and body text come from the language keys ExplanationHeader_<type> and
     // ExplanationBody_<type>.
     Game.Instance.ShowPopup( Language.Current.GetValue( "ExplanationHeader_" + this.Type.ToString() ),
