@@ -74,7 +74,7 @@ public class Armada
     Armada toReturn = new Armada();
     toReturn.SpecialCenterpieceType = SpecialCenterpieceType;
     // The seed is drawn once here, then stored and restored by the serialize methods.
-    toReturn.RandomSeed = (int)Configuration.PermanentRandom.Next( 1, 1000000000 );
+    toReturn.RandomSeed = Configuration.PermanentRandom.Next( 1, 1000000000 );
 
     return toReturn;
   }
