@@ -226,7 +226,7 @@ public partial class CombatEncounter
                     if (d.TurnsRemainingBeforeDisappear > 0)
                         continue; //is still not dying
                     // The angle is stored in radians and converted to degrees for the drop.
-                    Game.Instance.DoStandardDebrisDrop(ZenmevelPoint.FromUnityVector2(d.WorldLocation), d.TypeData.Image, false, true, false, (float)Mat.RadiansToDegrees((float)d.CurrentAngleRadians));
+                    Game.Instance.DoStandardDebrisDrop(ZenmevelPoint.FromUnityVector2(d.WorldLocation), d.TypeData.Image, false, true, false, Mat.RadiansToDegrees((float)d.CurrentAngleRadians));
                     d.DoOnRemovalLogic();
                     // The i-- keeps the index in step after RemoveAt, just as in the other removal
                     // loops.
@@ -286,7 +286,7 @@ public partial class CombatEncounter
                 if (DebrisObjects[i].DoDebrisStepLogic(EffectiveDeltaTime))
                 {
                     Debris d = DebrisObjects[i];
-                    Game.Instance.DoStandardDebrisDrop(ZenmevelPoint.FromUnityVector2(d.WorldLocation), d.TypeData.Image, false, true, false, (float)Mat.RadiansToDegrees((float)d.CurrentAngleRadians));
+                    Game.Instance.DoStandardDebrisDrop(ZenmevelPoint.FromUnityVector2(d.WorldLocation), d.TypeData.Image, false, true, false, Mat.RadiansToDegrees((float)d.CurrentAngleRadians));
                     d.DoOnRemovalLogic();
                     DebrisObjects.RemoveAt(i);
                     i--;
