@@ -344,8 +344,8 @@ public abstract class CustomPositioningWindow : AbstractZenmevelWindow
 		else
 		{
 			ZenmevelSize toReturn;
-			toReturn.Width = (int)(IconLabel.Image.SpriteWidth);
-			toReturn.Height = (int)(IconLabel.Image.SpriteHeight);
+			toReturn.Width = IconLabel.Image.SpriteWidth;
+			toReturn.Height = IconLabel.Image.SpriteHeight;
 
 			// Truncates toward zero: a 25 pixel sprite at scale 0.5 becomes 12, not 13.
 			toReturn.Width = (int)(toReturn.Width * Scale);
