@@ -88,19 +88,19 @@ public partial class CombatEncounter
 
         int highestPerSide = 0;
         int CurrentSidesCount_Sim = -1;
-        CombatSide thisSide2;
+        CombatSide thisSide;
         Flock thisFlock;
         Ship thisFlagship;
         bool isFirstFlagshipForSide;
         for (int s = 0; s < Sides.Count; s++)
         {
-            thisSide2 = Sides[s];
+            thisSide = Sides[s];
             // Player sides are never counted, hidden or unhidden here.
-            if (thisSide2.SideType == CombatSideType.Player) continue;
+            if (thisSide.SideType == CombatSideType.Player) continue;
             isFirstFlagshipForSide = true;
-            for (int f = 0; f < thisSide2.Flocks.Count; f++)
+            for (int f = 0; f < thisSide.Flocks.Count; f++)
             {
-                thisFlock = thisSide2.Flocks[f];
+                thisFlock = thisSide.Flocks[f];
                 if (thisFlock == null) continue;
                 thisFlagship = thisFlock.GetLeadShip();
                 if (thisFlagship == null
