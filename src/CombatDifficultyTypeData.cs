@@ -277,16 +277,16 @@ public class CombatDifficultyTypeData {
         // The Difficulty tie-break gives a stable order when two levels share a SortOrder, for
         // example two undefined ones at 0.
         SortedAdvancedStart.Sort( ( r1, r2 ) => {
-            int ctor = r1.SortOrder.CompareTo( r2.SortOrder );
-            if ( ctor == 0 )
-                ctor = r1.Difficulty.CompareTo( r2.Difficulty );
-            return ctor;
+            int comparison = r1.SortOrder.CompareTo( r2.SortOrder );
+            if ( comparison == 0 )
+                comparison = r1.Difficulty.CompareTo( r2.Difficulty );
+            return comparison;
         } );
         SortedQuickStart.Sort( ( r1, r2 ) => {
-            int ctor = r1.SortOrder.CompareTo( r2.SortOrder );
-            if ( ctor == 0 )
-                ctor = r1.Difficulty.CompareTo( r2.Difficulty );
-            return ctor;
+            int comparison = r1.SortOrder.CompareTo( r2.SortOrder );
+            if ( comparison == 0 )
+                comparison = r1.Difficulty.CompareTo( r2.Difficulty );
+            return comparison;
         } );
 
 
