@@ -239,7 +239,7 @@ public class AliensWindow : AbstractZenmevelWindow
             row.MaximumHeight = 200;
             // One delegate is shared by all four cells, so a click anywhere on the row opens the
             // same alien.
-            ZenmevelButtonClickDelegate buttonClickDelegate = delegate (bool arg2) { this.OpenAlienBleatsScreen(alien); };
+            ZenmevelButtonClickDelegate buttonClickDelegate = delegate (bool B) { this.OpenAlienBleatsScreen(alien); };
 
             ZenmevelGridCell cell = row.AddCell(alien.Name, BitmapFontType.ZektonWhiteBold, 12);
             cell.ClickDelegate = buttonClickDelegate;
