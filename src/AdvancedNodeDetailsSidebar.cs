@@ -823,9 +823,6 @@ public class AdvancedNodeDetailsSidebar : AbstractZenmevelWindow
         for (PlanetRawResourceType rawType = PlanetRawResourceType.Cesium;
              rawType < PlanetRawResourceType.Length; rawType++)
         {
-            // This copy is not read anywhere in the loop.
-            PlanetRawResourceType rawType2 = rawType;
-
             // output resource type production
                      Helper_AddRow(
                 string.Format(Language.Current.GetValue("PlanetaryInventoryField_ResourceGenerationPermonth"),
