@@ -1707,7 +1707,6 @@ public static class Ability
     /// <returns>Never null.</returns>
     public static AbilityTypeData GetTypeData(AbilityType AbilityType)
     {
-        AbilityTypeData result = AbilityType.GetData();
-        return result;
+        return AbilityType.GetData();
     }
 }
