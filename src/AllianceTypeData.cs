@@ -150,7 +150,7 @@ public class AllianceTypeData
     /// Sized to hold one entry per value from None up to, but not including, Length; adding enum
     /// values beyond that size would overflow this array in Initialize.
     /// </summary>
-    public static AllianceTypeData[] Lookup = new AllianceTypeData[9];
+    public static AllianceTypeData[] Lookup = new AllianceTypeData[(int)AllianceType.Length];
     private static bool HasInitialized = false;
     /// <summary>
     /// Idempotent; later calls return immediately, so Lookup is filled only on the first call.
