@@ -15,7 +15,7 @@ public class BribeTypeData
     /// Effectiveness[(RaceType)j] for every index here, so this size has to cover the race values
     /// the effectiveness array can hold.
     /// </summary>
-    public static List<BribeTypeData>[] SortedByRace = new List<BribeTypeData>[9];
+    public static List<BribeTypeData>[] SortedByRace = new List<BribeTypeData>[(int)RaceType.Length];
     /// <summary>
     /// Items are added with their Rarity as the weight, so a higher Rarity is drawn more often. For
     /// example, an item with Rarity 50 sits beside the Kitchen at Rarity 1.
