@@ -8,7 +8,7 @@ using System.Linq;
 public partial class ContractTypeData
 {
     #region Type Properties and Methods
-    public static ContractTypeData[] Lookup = new ContractTypeData[359];
+    public static ContractTypeData[] Lookup = new ContractTypeData[(int)ContractType.Length];
     public static List<ContractTypeData> Sorted = new List<ContractTypeData>();
     private static bool HasInitialized = false;
 
