@@ -20,11 +20,11 @@ public class DebrisTypeData
 	/// Indexed by (int)RelatedRace, so RaceType values used by pods must stay below 9 or Initialize
 	/// throws out of range.
 	/// </summary>
-	public static readonly DebrisTypeData[] EscapePods = new DebrisTypeData[9];
+	public static readonly DebrisTypeData[] EscapePods = new DebrisTypeData[(int)RaceType.Length];
 	/// <summary>
 	/// Same indexing as EscapePods, but holds the pods whose CountOfRelatedRace is 1.
 	/// </summary>
-	public static readonly DebrisTypeData[] EscapePodsSingle = new DebrisTypeData[9];
+	public static readonly DebrisTypeData[] EscapePodsSingle = new DebrisTypeData[(int)RaceType.Length];
 	
 	public readonly DebrisType Type;
 	public readonly GameImage Image;
