@@ -5,7 +5,7 @@ public class FlockOrderTypeData
 	/// Sized to hold one entry per enum value below Length; adding a value means growing this
 	/// array.
 	/// </summary>
-	public static FlockOrderTypeData[] Lookup = new FlockOrderTypeData[3];
+	public static FlockOrderTypeData[] Lookup = new FlockOrderTypeData[(int)FlockOrderType.Length];
 	public readonly FlockOrderType Type;
 	public readonly UnityEngine.Color LineColor = ColorMath.White;
 	/// <summary>
