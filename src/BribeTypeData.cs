@@ -642,7 +642,7 @@ public class BribeTypeData
         if ( HasInitialized ) return;
         HasInitialized = true;
 
-        for ( BribeType i = 0 ; i < BribeType.Length ; i++ )
+        for ( BribeType i = BribeType.None ; i < BribeType.Length ; i++ )
         {
             BribeTypeData data = new BribeTypeData( i );
             Lookup[(int)i] = data;
