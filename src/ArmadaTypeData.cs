@@ -62,10 +62,10 @@ public class ArmadaTypeData
       return;
     HasInitialized = true;
 
-    for ( ArmadaType healIndex = ArmadaType.None; healIndex < ArmadaType.Length; healIndex++ )
+    for ( ArmadaType type = ArmadaType.None; type < ArmadaType.Length; type++ )
     {
-      ArmadaTypeData data = new ArmadaTypeData( healIndex );
-      Lookup[(int)healIndex] = data;
+      ArmadaTypeData data = new ArmadaTypeData( type );
+      Lookup[(int)type] = data;
     }
   }
 } //endofclass

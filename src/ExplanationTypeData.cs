@@ -30,10 +30,10 @@ public class ExplanationTypeData
       return;
     HasInitialized = true;
 
-    for ( ExplanationType healIndex = ExplanationType.None; healIndex < ExplanationType.Length; healIndex++ )
+    for ( ExplanationType type = ExplanationType.None; type < ExplanationType.Length; type++ )
     {
-      ExplanationTypeData data = new ExplanationTypeData( healIndex );
-      Lookup[(int)healIndex] = data;
+      ExplanationTypeData data = new ExplanationTypeData( type );
+      Lookup[(int)type] = data;
     }
   }
   public void ShowIfNoHasAlreadyBeenShown()
