@@ -263,13 +263,13 @@ public class CombatDifficultyTypeData {
         // Lookup is indexed by the enum's integer value. This assumes YouAreSoOP is the first
         // value and that every value below Length is contiguous.
         for ( CombatDifficultyType d = CombatDifficultyType.YouAreSoOP; d < CombatDifficultyType.Length; d++ ) {
-            CombatDifficultyTypeData th = new CombatDifficultyTypeData( d );
-            Lookup[(int) d] = th;
-            if ( th != null && th.IsEnabled ) {
-                SortedAdvancedStart.Add( th );
+            CombatDifficultyTypeData data = new CombatDifficultyTypeData( d );
+            Lookup[(int) d] = data;
+            if ( data != null && data.IsEnabled ) {
+                SortedAdvancedStart.Add( data );
                 // Entries outside the quick start range still appear in SortedAdvancedStart.
-                if ( th.SortOrder >= MIN_SORT_ORDER_FOR_QUICK_START && th.SortOrder < MAX_SORT_ORDER_FOR_QUICK_START ) {
-                    SortedQuickStart.Add( th );
+                if ( data.SortOrder >= MIN_SORT_ORDER_FOR_QUICK_START && data.SortOrder < MAX_SORT_ORDER_FOR_QUICK_START ) {
+                    SortedQuickStart.Add( data );
                 }
             }
         }
