@@ -331,11 +331,11 @@ public partial class ContractTypeData
                             // This loop assumes the enum values from Transportation up to
                             // Length are contiguous. An industry qualifies when its
                             // base credit cost is non-zero.
-                            for (AcutianIndustryType brp = AcutianIndustryType.Transportation; brp < AcutianIndustryType.Length; brp++)
+                            for (AcutianIndustryType industry = AcutianIndustryType.Transportation; industry < AcutianIndustryType.Length; industry++)
                             {
-                                if (this.AcutianBaseCreditCosts[brp] == 0)
+                                if (this.AcutianBaseCreditCosts[industry] == 0)
                                     continue;
-                                OkOnes.Add(brp);
+                                OkOnes.Add(industry);
                             }
                             // Joins the items the same way as the Boarine list: "A", then "A or
                             // B", then "A, B, or C".
