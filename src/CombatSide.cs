@@ -636,10 +636,10 @@ public class CombatSide{
             if (Drone.SquadronIndex >= 0) { //negative numbers are never redeployable
                 // A destroyed ship frees a slot in the squadron of the ship that deployed it. The
                 // count never drops below 0.
-                Ship sis = this.GetShipByID(Drone.DeployedByShipID);
-                if (sis != null && Drone.SquadronIndex >= 0 && Drone.SquadronIndex < sis.Squadrons.Count &&
-                    sis.Squadrons[Drone.SquadronIndex].CurrentCount > 0)
-                    sis.Squadrons[Drone.SquadronIndex].CurrentCount--;
+                Ship deployingShip = this.GetShipByID(Drone.DeployedByShipID);
+                if (deployingShip != null && Drone.SquadronIndex >= 0 && Drone.SquadronIndex < deployingShip.Squadrons.Count &&
+                    deployingShip.Squadrons[Drone.SquadronIndex].CurrentCount > 0)
+                    deployingShip.Squadrons[Drone.SquadronIndex].CurrentCount--;
             }
 
             // Deaths on the player side count as profile deaths, and deaths on any other side
