@@ -59,13 +59,13 @@ public partial class RaceState
 			{
 				for (int i = 0; i < NodeBuildingTypeData.SystemWideShipAttackBoosts.Count; i++)
 				{
-					int num = P.Buildings[NodeBuildingTypeData.SystemWideShipAttackBoosts[i].Type];
+					int buildingCount = P.Buildings[NodeBuildingTypeData.SystemWideShipAttackBoosts[i].Type];
 					// A zero or negative count skips the building type entirely, so it can never
 					// shrink the multiplier.
-					if ( num <= 0 )
+					if ( buildingCount <= 0 )
 						continue;
 					float sswam = NodeBuildingTypeData.SystemWideShipAttackBoosts[i].SystemWideShipAttackMultiplier;
-					for (int j = 0; j < num; j++)
+					for (int j = 0; j < buildingCount; j++)
 					{
 						for ( int s = 0; s < PrecalculatedAttackPowerMultiplier.Length; s++ )
 							PrecalculatedAttackPowerMultiplier[s] *= sswam;
@@ -440,11 +440,10 @@ public partial class RaceState
 
 	public float GetCompatibilityFor(RCIBarType BarType, MetaMapNode Node, RCIImpact Impact)
 	{
-		float num = this.GetCompatibilityForNonRCISpecific( Node );
+		float compatibility = this.GetCompatibilityForNonRCISpecific( Node );
 
-		float num2 = Node.GetRCIImpact( BarType, Impact );
-        num *= num2;
-		return num;
+        compatibility *= Node.GetRCIImpact( BarType, Impact );
+		return compatibility;
 	}
 
 	public float GetQuarterCompatibilityForNonRCISpecific(MetaMapNode Node)
@@ -460,38 +459,38 @@ public partial class RaceState
 		// Uninhabitable planets return 0 before anything else, so no bonus can lift them.
 		if ( Node.PlanetTypeData.Type == PlanetType.None ) return 0f; // We can't be compatible if this isn't habitable
 
-		float num = this.TypeData.Compatibility[ Node.PlanetTypeData.Type ]; // We use 'num' as the 'result' from here on in
+		float result = this.TypeData.Compatibility[ Node.PlanetTypeData.Type ];
 		if ( LogTarget != null )
 		{
 			LogTarget.Add( Environment.NewLine ).Add( "= GetCompatibilityForNonRCISpecific" );
-			LogTarget.Add( Environment.NewLine ).Add( "result = this.TypeData.Compatibility[Node.PlanetTypeData.Type] = " ).Add( num.ToString("0.##") );
+			LogTarget.Add( Environment.NewLine ).Add( "result = this.TypeData.Compatibility[Node.PlanetTypeData.Type] = " ).Add( result.ToString("0.##") );
 		}
 
-		float num2 = Node.GetRCIImpact( RCIBarType.Environmental, RCIImpact.Compatibility ); // Which we adjust based on the status of the Environmental RCI bar
+		float environmentalShift = Node.GetRCIImpact( RCIBarType.Environmental, RCIImpact.Compatibility ); // Which we adjust based on the status of the Environmental RCI bar
 
-		if ( num2 > 0f )
+		if ( environmentalShift > 0f )
 		{
-			num += num2;// num2 == ( Node.GetRCIValue( RCIBarType.Environmental ) - 50f ) / 50f;
+			result += environmentalShift;// environmentalShift == ( Node.GetRCIValue( RCIBarType.Environmental ) - 50f ) / 50f;
 			if ( LogTarget != null )
 			{
-				LogTarget.Add( Environment.NewLine ).Add( "since Environment > 50, result += ( Node.GetRCIValue( RCIBarType.Environmental ) - 50f ) / 50f = " ).Add( num.ToString("0.##") );
+				LogTarget.Add( Environment.NewLine ).Add( "since Environment > 50, result += ( Node.GetRCIValue( RCIBarType.Environmental ) - 50f ) / 50f = " ).Add( result.ToString("0.##") );
 			}
 		}
-		else if ( num2 < 0f )
+		else if ( environmentalShift < 0f )
 		{
-			num += num2;// num2 == ( -Node.GetRCIValue( RCIBarType.Environmental ) / 50f )
+			result += environmentalShift;// environmentalShift == ( -Node.GetRCIValue( RCIBarType.Environmental ) / 50f )
 			if ( LogTarget != null )
 			{
-				LogTarget.Add( Environment.NewLine ).Add( "since Environment < 0, result -= ( -Node.GetRCIValue( RCIBarType.Environmental ) / 50f ) = " ).Add( num.ToString("0.##") );
+				LogTarget.Add( Environment.NewLine ).Add( "since Environment < 0, result -= ( -Node.GetRCIValue( RCIBarType.Environmental ) / 50f ) = " ).Add( result.ToString("0.##") );
 			}
 			// The 0.1 floor applies only after a negative Environmental shift. Later building
 			// penalties can still push the result below 0.1 or under zero.
-			if ( num < 0.1f )
+			if ( result < 0.1f )
 			{
-				num = 0.1f;
+				result = 0.1f;
 				if ( LogTarget != null )
 				{
-					LogTarget.Add( Environment.NewLine ).Add( "result = Max(0.1,result) = " ).Add( num.ToString("0.##") );
+					LogTarget.Add( Environment.NewLine ).Add( "result = Max(0.1,result) = " ).Add( result.ToString("0.##") );
 				}
 			}
 		}
@@ -509,18 +508,18 @@ public partial class RaceState
 			// with base 0.8 and two adjusters the result is 1.2.
 			if ( this.TypeData.Compatibility[ Node.PlanetTypeData.Type ] < 1f )
 			{
-				num += (float)Node.Buildings[i] * 0.2f;// the 0.2f is because we keep them for a long time, so we shouldn't overpay for it
+				result += (float)Node.Buildings[i] * 0.2f;// the 0.2f is because we keep them for a long time, so we shouldn't overpay for it
 				if ( LogTarget != null )
 				{
-					LogTarget.Add( Environment.NewLine ).Add( "since has " ).Add( Node.Buildings[i] ).Add( " " ).Add(i.ToString()).Add( " and inherent compat < 1, result += ( Node.Buildings[i] * 0.2f ) = " ).Add( num.ToString("0.##") );
+					LogTarget.Add( Environment.NewLine ).Add( "since has " ).Add( Node.Buildings[i] ).Add( " " ).Add(i.ToString()).Add( " and inherent compat < 1, result += ( Node.Buildings[i] * 0.2f ) = " ).Add( result.ToString("0.##") );
 				}
 			}
 			else
 			{
-				num -= (float)Node.Buildings[i] * 0.1f;
+				result -= (float)Node.Buildings[i] * 0.1f;
 				if ( LogTarget != null )
 				{
-					LogTarget.Add( Environment.NewLine ).Add( "since has " ).Add( Node.Buildings[i] ).Add( " " ).Add(i.ToString()).Add( " and inherent compat >= 1, result -= ( Node.Buildings[i] * 0.1f ) = " ).Add( num.ToString("0.##") );
+					LogTarget.Add( Environment.NewLine ).Add( "since has " ).Add( Node.Buildings[i] ).Add( " " ).Add(i.ToString()).Add( " and inherent compat >= 1, result -= ( Node.Buildings[i] * 0.1f ) = " ).Add( result.ToString("0.##") );
 				}
 			}
 		}
@@ -531,14 +530,14 @@ public partial class RaceState
 		// copy, on top of whatever the adjuster loop above has already applied.
 		if ( terraformingKitType != NodeBuildingType.SolarShield && Node.Buildings[terraformingKitType] > 0 )
 		{
-			num += (float)Node.Buildings[terraformingKitType] * 0.1f;
+			result += (float)Node.Buildings[terraformingKitType] * 0.1f;
 			if ( LogTarget != null )
 			{
-				LogTarget.Add( Environment.NewLine ).Add( "result += ( Node.Buildings[terraformingKitType] * 0.1f ) = " ).Add( num.ToString("0.##") );
+				LogTarget.Add( Environment.NewLine ).Add( "result += ( Node.Buildings[terraformingKitType] * 0.1f ) = " ).Add( result.ToString("0.##") );
 			}
 		}
 
-		return num;
+		return result;
 	}
 
 	public int GetSystemWideTotalPopulation(bool IncludeRacialMinorities)
