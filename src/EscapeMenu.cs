@@ -115,16 +115,16 @@ public class EscapeMenu : AbstractZenmevelWindow
 		// the page being selected.
 		for (int i = 0; i < this.MenuDisplayControls.Length; i++)
 		{
-			List<AbstractZenmevelControl> list = this.MenuDisplayControls[i];
-			for (int j = 0; j < list.Count; j++)
+			List<AbstractZenmevelControl> pageControls = this.MenuDisplayControls[i];
+			for (int j = 0; j < pageControls.Count; j++)
 			{
-				list[j].IsVisible = false;
+				pageControls[j].IsVisible = false;
 			}
 		}
-		List<AbstractZenmevelControl> list2 = this.MenuDisplayControls[(int)MenuDisplay];
-		for (int k = 0; k < list2.Count; k++)
+		List<AbstractZenmevelControl> selectedPageControls = this.MenuDisplayControls[(int)MenuDisplay];
+		for (int k = 0; k < selectedPageControls.Count; k++)
 		{
-			list2[k].IsVisible = true;
+			selectedPageControls[k].IsVisible = true;
 		}
 		// The navigation map is rebuilt because it is taken from the current page's list. The
 		// focus is reset to the top entry.
@@ -197,21 +197,21 @@ public class EscapeMenu : AbstractZenmevelWindow
 	protected override bool SubclassPreRender()
 	{
 		if (GetShouldNotShow()) return false;
-		List<AbstractZenmevelControl> list = this.MenuDisplayControls[(int)this.menuDisplay];
+		List<AbstractZenmevelControl> pageControls = this.MenuDisplayControls[(int)this.menuDisplay];
 		// IsVisible and IsEnabled are recomputed every frame, so ironman mode and mechanic changes
 		// are picked up without reopening. Visibility also requires the button to be on the
 		// current page, so that SetMenuDisplay's hiding is not overridden.
-		this.btnNotificationHistory.IsEnabled = (this.btnNotificationHistory.IsVisible = (list.Contains(this.btnNotificationHistory) && GameMechanicType.NotificationsSidebar.GetData().GetIsEnabled()));
-		this.btnExit.IsEnabled = (this.btnExit.IsVisible = (list.Contains(this.btnExit) && !World.Instance.IsIronman));
-		this.btnLoad.IsEnabled = (this.btnLoad.IsVisible = (list.Contains(this.btnLoad) && !World.Instance.IsIronman));
+		this.btnNotificationHistory.IsEnabled = (this.btnNotificationHistory.IsVisible = (pageControls.Contains(this.btnNotificationHistory) && GameMechanicType.NotificationsSidebar.GetData().GetIsEnabled()));
+		this.btnExit.IsEnabled = (this.btnExit.IsVisible = (pageControls.Contains(this.btnExit) && !World.Instance.IsIronman));
+		this.btnLoad.IsEnabled = (this.btnLoad.IsVisible = (pageControls.Contains(this.btnLoad) && !World.Instance.IsIronman));
 		// In ironman mode the save button saves to the ironman autosave name. See onSaveClicked.
 		this.btnSave.SetText(World.Instance.IsIronman ? Language.Current.GetValue("EscapeMen_SaveAndQuit") : Language.Current.GetValue("EscapeMen_SaveGame"));
 		// These two fields are never assigned here, so this block only runs if something else sets
 		// both of them.
 		if (this.btnToggleMultiplayer != null && this.btnManagePlayers != null)
 		{
-			this.btnManagePlayers.IsEnabled = (this.btnManagePlayers.IsVisible = (World.Instance.IsMultiplayer && list.Contains(this.btnManagePlayers) && Game.Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost));
-			this.btnToggleMultiplayer.IsEnabled = (this.btnToggleMultiplayer.IsVisible = (list.Contains(this.btnToggleMultiplayer) && Game.Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost));
+			this.btnManagePlayers.IsEnabled = (this.btnManagePlayers.IsVisible = (World.Instance.IsMultiplayer && pageControls.Contains(this.btnManagePlayers) && Game.Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost));
+			this.btnToggleMultiplayer.IsEnabled = (this.btnToggleMultiplayer.IsVisible = (pageControls.Contains(this.btnToggleMultiplayer) && Game.Instance.ProcessMode == ProcessMode.SinglePlayerOrMultiplayerHost));
 			if (this.btnToggleMultiplayer.IsVisible)
 				if (World.Instance.IsMultiplayer)
 			this.btnToggleMultiplayer.SetText(string.Format(Language.Current.GetValue("btnToggleMultiplayer_On"), Game.Instance.GameSettings.NetworkPort));
@@ -219,10 +219,10 @@ public class EscapeMenu : AbstractZenmevelWindow
 				this.btnToggleMultiplayer.SetText(Language.Current.GetValue("btnToggleMultiplayer_Off"));
 		}
 		this.workingButtons.Clear();
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < pageControls.Count; i++)
 		{
-			if (list[i].IsVisible)
-				this.workingButtons.Add(list[i]);
+			if (pageControls[i].IsVisible)
+				this.workingButtons.Add(pageControls[i]);
 		}
 		// Only visible controls are kept, and the last one sets the width. The exit page always
 		// ends with the back button, and the outer page ends with the back-to-game button, so the
@@ -230,21 +230,21 @@ public class EscapeMenu : AbstractZenmevelWindow
 		AbstractZenmevelControl c = this.workingButtons[this.workingButtons.Count - 1];
 		// The left margin shrinks as the buttons get wider, but never below 30. Example: with
 		// 240-wide buttons, 100 - 240 = -140, which is clamped to 30.
-		int num = 100;
-		num -= Mathf.CeilToInt(c.childBounds.width);
-		if (num < 30)
+		int leftMargin = 100;
+		leftMargin -= Mathf.CeilToInt(c.childBounds.width);
+		if (leftMargin < 30)
 		{
-			num = 30;
+			leftMargin = 30;
 		}
-		float num2 = 0f;
+		float totalHeight = 0f;
 		for (int i = 0; i < this.workingButtons.Count; i++)
 		{
-			AlignButton(this.workingButtons[i], 0f, ref num2);
+			AlignButton(this.workingButtons[i], 0f, ref totalHeight);
 		}
 		this.SetWidth(Mathf.CeilToInt(c.childBounds.width));
-		this.SetHeight(Mathf.CeilToInt(num2));
-		this.SetX(num);
-		this.SetY(Mathf.RoundToInt((float)(Game.Instance.ActualHeight - this.windowBoxBounds.height) / 2f));
+		this.SetHeight(Mathf.CeilToInt(totalHeight));
+		this.SetX(leftMargin);
+		this.SetY(Mathf.RoundToInt((Game.Instance.ActualHeight - this.windowBoxBounds.height) / 2f));
 		if (!LoadingWindow.Instance.ShouldBeDrawnNextGUIFrame)
 		{
 			string gameStatus = string.Format(
@@ -266,21 +266,21 @@ public class EscapeMenu : AbstractZenmevelWindow
 				this.gameStatusString = gameStatus;
 				this.gameStatusSize = Game.Instance.renderer.MeasureSpriteText(this.gameStatusString, BitmapFontType.ZektonWhiteBold, 13f);
 			}
-			string gameStatusString;
+			string listeningStatus;
 			if (Game.Instance.ProcessMode != ProcessMode.SinglePlayerOrMultiplayerHost || !World.Instance.IsMultiplayer)
-				gameStatusString = "";
+				listeningStatus = "";
 			else
 			{
 				if (NetworkServerWrapper.Instance.IsServerRunning)
-					gameStatusString = string.Format(Language.Current.GetValue("ServerListeningStatus_Listening"), Game.Instance.GameSettings.NetworkPort);
+					listeningStatus = string.Format(Language.Current.GetValue("ServerListeningStatus_Listening"), Game.Instance.GameSettings.NetworkPort);
 				else
-					gameStatusString = string.Format(Language.Current.GetValue("ServerListeningStatus_NotListening"), Game.Instance.GameSettings.NetworkPort);
+					listeningStatus = string.Format(Language.Current.GetValue("ServerListeningStatus_NotListening"), Game.Instance.GameSettings.NetworkPort);
 			}
 			// An empty string is stored when the game is not a multiplayer host. The renderer
 			// checks for that to drop the second line.
-			if (this.listeningStatusSize.Width == 0 || gameStatusString != this.listeningStatusString)
+			if (this.listeningStatusSize.Width == 0 || listeningStatus != this.listeningStatusString)
 			{
-				this.listeningStatusString = gameStatusString;
+				this.listeningStatusString = listeningStatus;
 				this.listeningStatusSize = Game.Instance.renderer.MeasureSpriteText(this.listeningStatusString, BitmapFontType.ZektonWhiteBold, 13f);
 			}
 		}
@@ -291,20 +291,20 @@ public class EscapeMenu : AbstractZenmevelWindow
 	{
 		if (!LoadingWindow.Instance.ShouldBeDrawnNextGUIFrame)
 		{
-			int num = this.gameStatusSize.Width;
-			int num2 = this.gameStatusSize.Height;
+			int panelWidth = this.gameStatusSize.Width;
+			int panelHeight = this.gameStatusSize.Height;
 			if (this.listeningStatusString != "")
 			{
-				if (this.listeningStatusSize.Width > num)
-					num = this.listeningStatusSize.Width;
+				if (this.listeningStatusSize.Width > panelWidth)
+					panelWidth = this.listeningStatusSize.Width;
 				// A 4 px gap goes between the two status lines. The same 4 is added to the second
 				// line's y in the draw call.
-				num2 += 4 + this.listeningStatusSize.Height;
+				panelHeight += 4 + this.listeningStatusSize.Height;
 			}
 			// The panel is anchored 10 px in from the bottom-right corner of the screen.
-			int x = Game.Instance.ActualWidth - num - 10;
-			int y = Game.Instance.ActualHeight - num2 - 10;
-			Game.Instance.renderer.Draw9PartSprite(Game.defPanelTextWhite, x, y, num, num2, true, DrawIn.ScreenUnits, NonWindowFadeDisplayTypeData.Fade(NonWindowFadeDisplayType.EscapeMenuPlayerStats, ColorMath.White), DrawLayer.PreGUI_Popups);
+			int x = Game.Instance.ActualWidth - panelWidth - 10;
+			int y = Game.Instance.ActualHeight - panelHeight - 10;
+			Game.Instance.renderer.Draw9PartSprite(Game.defPanelTextWhite, x, y, panelWidth, panelHeight, true, DrawIn.ScreenUnits, NonWindowFadeDisplayTypeData.Fade(NonWindowFadeDisplayType.EscapeMenuPlayerStats, ColorMath.White), DrawLayer.PreGUI_Popups);
 			Game.Instance.renderer.DrawSpriteText(this.gameStatusString, x, y, 13f, NonWindowFadeDisplayTypeData.Fade(NonWindowFadeDisplayType.EscapeMenuPlayerStats, ColorMath.White), BitmapFontType.ZektonWhiteBold, SpriteText.Alignment_Type.Right, DrawIn.ScreenUnits, DrawLayer.PreGUI_Popups);
 			if (this.listeningStatusString != "")
 				Game.Instance.renderer.DrawSpriteText(this.listeningStatusString, x, y + 4 + this.gameStatusSize.Height, 13f, NonWindowFadeDisplayTypeData.Fade(NonWindowFadeDisplayType.EscapeMenuPlayerStats, ColorMath.White), BitmapFontType.ZektonWhiteBold, SpriteText.Alignment_Type.Right, DrawIn.ScreenUnits, DrawLayer.PreGUI_Popups);
@@ -326,27 +326,26 @@ public class EscapeMenu : AbstractZenmevelWindow
 		// exit ability runs.
 		NetworkClientWrapper.Instance.ShutDown(ExitToOS);
 		NetworkServerWrapper.Instance.ShutDown(ExitToOS);
-		QueuedAbilityUse obj = QueuedAbilityUse.Create(ExitToOS ? AbilityType.QuitGameAndExitToOS : AbilityType.QuitGame);
+		QueuedAbilityUse quitAbilityUse = QueuedAbilityUse.Create(ExitToOS ? AbilityType.QuitGameAndExitToOS : AbilityType.QuitGame);
 		Game.Instance.CancelAllQueuedAbilityUses();
-		Game.Instance.QueueAbilityUse(obj);
+		Game.Instance.QueueAbilityUse(quitAbilityUse);
 	}
 	
 	private WindowKeyNavigationMap GetKeyboardNavigationMap()
 	{
 		WindowKeyNavigationMap result = WindowKeyNavigationMap.Create();
-		List<AbstractZenmevelControl> list = this.MenuDisplayControls[(int)this.menuDisplay];
-		for (int i = 0; i < list.Count; i++)
+		List<AbstractZenmevelControl> pageControls = this.MenuDisplayControls[(int)this.menuDisplay];
+		for (int i = 0; i < pageControls.Count; i++)
 		{
-			if (list[i] is ZenmevelButton)
-				result.AddControl(list[i], 0, i, 1, 1, false);
+			if (pageControls[i] is ZenmevelButton)
+				result.AddControl(pageControls[i], 0, i, 1, 1, false);
 		}
 		return result;
 	}
 	
 	protected override bool CustomHandleKeyboard(KeyBind Bind)
 	{
-		KeyBind keyBind = Bind;
-		if (keyBind != KeyBind.Cancel)
+		if (Bind != KeyBind.Cancel)
 		{
 		}
 		else
