@@ -1254,9 +1254,9 @@ public partial class Contract
                 case ContractType.BuyBribeItem_Peltians:
                 case ContractType.BuyBribeItem_Thoraxians:
                 case ContractType.BuyBribeItem_Skylaxians:
-                    int num = RelatedNumber1;
+                    int quantity = RelatedNumber1;
                     // Despite its name, creditsGained holds the purchase cost here, not a gain.
-                    creditsGained = num * RelatedBribeType.GetData().BuyPrice;
+                    creditsGained = quantity * RelatedBribeType.GetData().BuyPrice;
                     AddConsequence( ConsequenceType.CreditCost, DoPredictionOnly, creditsGained.ToString() );
                     AddConsequence( ConsequenceType.BuyBribeItem, DoPredictionOnly, RelatedBribeType.GetData().Name, RelatedNumber1.ToString() );
                     if ( !DoPredictionOnly )
@@ -1266,23 +1266,23 @@ public partial class Contract
                     }
                     break;
                 case ContractType.SellBribeItem:
-                    num = RelatedNumber1;
+                    quantity = RelatedNumber1;
                     // The sale is capped at the items actually held.
-                    if ( num > World.Instance.PlayerBribeItems[RelatedBribeType] )
-                        num = World.Instance.PlayerBribeItems[RelatedBribeType];
-                    creditsGained = num * RelatedBribeType.GetData().SellPrice;
-                    AddConsequence( ConsequenceType.SellBribeItem, DoPredictionOnly, RelatedBribeType.GetData().Name, num.ToString() );
+                    if ( quantity > World.Instance.PlayerBribeItems[RelatedBribeType] )
+                        quantity = World.Instance.PlayerBribeItems[RelatedBribeType];
+                    creditsGained = quantity * RelatedBribeType.GetData().SellPrice;
+                    AddConsequence( ConsequenceType.SellBribeItem, DoPredictionOnly, RelatedBribeType.GetData().Name, quantity.ToString() );
                     AddConsequence( ConsequenceType.CreditReward, DoPredictionOnly, creditsGained.ToString() );
                     if ( !DoPredictionOnly )
                     {
-                        World.Instance.PlayerBribeItems[RelatedBribeType] -= num;
+                        World.Instance.PlayerBribeItems[RelatedBribeType] -= quantity;
                         World.Instance.Credit += creditsGained;
                     }
                     break;
                 case ContractType.HireSecurity_AtBlackMarket:
                 case ContractType.HireSecurity_AtMyOutpost:
-                    num = RelatedNumber1;
-                    creditsGained = num * 200;
+                    quantity = RelatedNumber1;
+                    creditsGained = quantity * 200;
                     AddConsequence( ConsequenceType.CreditCost, DoPredictionOnly, creditsGained.ToString() );
                     AddConsequence( ConsequenceType.HireSecurity, DoPredictionOnly, RelatedNumber1.ToString() );
                     if ( !DoPredictionOnly )
@@ -1293,8 +1293,8 @@ public partial class Contract
                     break;
                 case ContractType.HireScientists_AtBlackMarket:
                 case ContractType.HireScientists_AtPlanet:
-                    num = RelatedNumber1;
-                    creditsGained = num * 500;
+                    quantity = RelatedNumber1;
+                    creditsGained = quantity * 500;
                     AddConsequence( ConsequenceType.CreditCost, DoPredictionOnly, creditsGained.ToString() );
                     AddConsequence( ConsequenceType.HireScientists, DoPredictionOnly, RelatedNumber1.ToString(), TechTypeData.GetMonthsSavedPerScientist().ToString( "0.#" ) );
                     if ( !DoPredictionOnly )
@@ -1305,8 +1305,8 @@ public partial class Contract
                     break;
                 case ContractType.HireConstructionWorkers_AtBlackMarket:
                 case ContractType.HireConstructionWorkers_AtPlanet:
-                    num = RelatedNumber1;
-                    creditsGained = num * 300;
+                    quantity = RelatedNumber1;
+                    creditsGained = quantity * 300;
                     AddConsequence( ConsequenceType.CreditCost, DoPredictionOnly, creditsGained.ToString() );
                     AddConsequence( ConsequenceType.HireConstructionWorkers, DoPredictionOnly, RelatedNumber1.ToString(), NodeBuildingTypeData.GetMonthsSavedPerConstructionWorker().ToString( "0.#" ) );
                     if ( !DoPredictionOnly )
