@@ -104,26 +104,26 @@ public partial class World
 				{
 					ProfilingStopwatchSet.StartRecordingAgainstSample("Advance Solar Time");
 				}
-				double solarMonths = Instance.SolarMonths;
+				double previousSolarMonths = Instance.SolarMonths;
 				// One game second of delta equals 1/20 of a solar month. For example, a delta of
 				// 0.5 adds 0.025 months.
-				float num = gameDeltaTime / 20f;
-				Instance.SolarMonths += num;
+				float monthsAdvanced = gameDeltaTime / 20f;
+				Instance.SolarMonths += monthsAdvanced;
 				if (RemainingMonthsToSuperFastForwardAfterContract > 0f)
 				{
-					RemainingMonthsToSuperFastForwardAfterContract -= num;
+					RemainingMonthsToSuperFastForwardAfterContract -= monthsAdvanced;
 					if (RemainingMonthsToSuperFastForwardAfterContract <= 0f)
 					{
 						RemainingMonthsToSuperFastForwardAfterContract = 0f;
 					}
 				}
-				int num2 = (int)Math.Floor(solarMonths);
+				int month = (int)Math.Floor(previousSolarMonths);
 				// Runs month logic once for each whole month boundary crossed this step, in order.
 				// Going from 2.9 to 4.1 months calls it for months 2 and 3; with no boundary
 				// crossed it never runs.
-				for (int i = (int)Math.Floor(Instance.SolarMonths); num2 < i; num2++)
+				for (int i = (int)Math.Floor(Instance.SolarMonths); month < i; month++)
 				{
-					DoWorldMonthLogic(num2);
+					DoWorldMonthLogic(month);
 				}
 				if (DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff)
 				{
@@ -175,14 +175,14 @@ public partial class World
 		}
 		if (!Instance.GetIsInNonSimulationCombat() && (Game.Instance.IsDeveloperMode || Instance.EnabledConducts.Contains(ConductType.ObserverMode)))
 		{
-			float num3 = 1f;
+			float normalSpeed = 1f;
 			// Speed is reset to 1 only when the player is not holding speed keys or mouse buttons
 			// and no other ability use is queued. A speed of zero or below is left as it is.
-			if (SimulationSpeedSetByPlayer != num3 && SimulationSpeedSetByPlayer > 0f && Game.Instance.ActiveKeyBinds[69] == InputSource.None && Game.Instance.ActiveKeyBinds[70] == InputSource.None && !ZenmevelMouseInput.Instance.LeftBeingHeldDown && !ZenmevelMouseInput.Instance.MiddleBeingHeldDown && !ZenmevelMouseInput.Instance.RightBeingHeldDown && !Game.Instance.GetHasQueuedAbilityUses())
+			if (SimulationSpeedSetByPlayer != normalSpeed && SimulationSpeedSetByPlayer > 0f && Game.Instance.ActiveKeyBinds[(int)KeyBind.FastForward_SolarMap_UKB1] == InputSource.None && Game.Instance.ActiveKeyBinds[(int)KeyBind.SuperFastForward_SolarMap_UKB1] == InputSource.None && !ZenmevelMouseInput.Instance.LeftBeingHeldDown && !ZenmevelMouseInput.Instance.MiddleBeingHeldDown && !ZenmevelMouseInput.Instance.RightBeingHeldDown && !Game.Instance.GetHasQueuedAbilityUses())
 			{
-				QueuedAbilityUse queuedAbilityUse2 = QueuedAbilityUse.Create(AbilityType.ChangeSimulationSpeed);
-				queuedAbilityUse2.FloatMagnitude = num3;
-				Game.Instance.QueueAbilityUse(queuedAbilityUse2);
+				QueuedAbilityUse speedChange = QueuedAbilityUse.Create(AbilityType.ChangeSimulationSpeed);
+				speedChange.FloatMagnitude = normalSpeed;
+				Game.Instance.QueueAbilityUse(speedChange);
 			}
 		}
 		return false;
@@ -194,27 +194,27 @@ public partial class World
 		{
 			// Scrolls the ticker left at 50 units per second of game time.
 			Instance.BleatNewsTickerXOffsetOfLeftmostItem -= Game.Instance.GameDeltaTime * 50f;
-			float num = Instance.BleatNewsTickerXOffsetOfLeftmostItem;
+			float itemXOffset = Instance.BleatNewsTickerXOffsetOfLeftmostItem;
 			while (Instance.BleatNewsTickerXOffsetOfLeftmostItem < (float)(-Instance.BleatNewsTicker[0].GetUnwrappedWidthForTicker()))
 			{
 				// Each dropped item's width plus a 100-unit gap moves onto the offset, so the next
 				// item keeps its place on screen. Example: offset -260 and a first item 250 wide
 				// gives -260 + 350 = 90.
-				num += (float)(Instance.BleatNewsTicker[0].GetUnwrappedWidthForTicker() + 100);
+				itemXOffset += (float)(Instance.BleatNewsTicker[0].GetUnwrappedWidthForTicker() + 100);
 				Instance.BleatNewsTicker.RemoveAt(0);
 				if (Instance.BleatNewsTicker.Count <= 0)
 				{
 					Instance.BleatNewsTickerXOffsetOfLeftmostItem = 0f;
 					break;
 				}
-				Instance.BleatNewsTickerXOffsetOfLeftmostItem = num;
+				Instance.BleatNewsTickerXOffsetOfLeftmostItem = itemXOffset;
 			}
-			num = Instance.BleatNewsTickerXOffsetOfLeftmostItem;
+			itemXOffset = Instance.BleatNewsTickerXOffsetOfLeftmostItem;
 			for (int i = 0; i < Instance.BleatNewsTicker.Count; i++)
 			{
 				// Only out-of-date items still fully off the right edge are removed, so text
 				// already on screen is never cut mid-scroll.
-				if (num > Game.Instance.ActualWidth && Instance.BleatNewsTicker[i].GetIsOutOfDate())
+				if (itemXOffset > Game.Instance.ActualWidth && Instance.BleatNewsTicker[i].GetIsOutOfDate())
 				{
 					Instance.BleatNewsTicker.RemoveAt(i);
 					// Steps back after removal so the item that shifted into this index is still
@@ -223,7 +223,7 @@ public partial class World
 				}
 				else
 				{
-					num += (float)(Instance.BleatNewsTicker[i].GetUnwrappedWidthForTicker() + 100);
+					itemXOffset += (float)(Instance.BleatNewsTicker[i].GetUnwrappedWidthForTicker() + 100);
 				}
 			}
 		}
