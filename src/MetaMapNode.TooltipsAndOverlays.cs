@@ -15,8 +15,7 @@ using System.Collections.Generic;
             // for the black market and for player-held nodes, including outsourced ones.
             if (!this.Owner.State.IsSpacefaring && this.TypeData.Type != MetaMapNodeType.BlackMarket && !this.GetIsPlayerOwned(CanIncludeSecondaryFactors: true))
             {
-                Game game = Game.Instance;
-                game.SolarMapTooltipTextForStandardAnchoring += string.Format(Language.Current.GetValue("MapData_NotYetSpacefaring"), (object)Configuration.ToHoursAndMinutesString(this.Owner.State.GetSecondsRemainingUntilSpacefaringDisplayOnly())) + "\n";
+                Game.Instance.SolarMapTooltipTextForStandardAnchoring += string.Format(Language.Current.GetValue("MapData_NotYetSpacefaring"), Configuration.ToHoursAndMinutesString(this.Owner.State.GetSecondsRemainingUntilSpacefaringDisplayOnly())) + "\n";
             }
             if (this.TypeData.IsDockableNode)
             {
@@ -29,16 +28,14 @@ using System.Collections.Generic;
                 }
                 else if (this.GetIsPlayerOwned(CanIncludeSecondaryFactors: true) && World.Instance.GameMode != GameModeType.Betrayal_EXP1)
                 {
-                    Game game = Game.Instance;
-                    game.SolarMapTooltipTextForStandardAnchoring += Language.Current.GetValue("PlayerOwnedOutpost") + "\n" + this.TypeData.Description;
+                    Game.Instance.SolarMapTooltipTextForStandardAnchoring += Language.Current.GetValue("PlayerOwnedOutpost") + "\n" + this.TypeData.Description;
                     if (this.OutsourcedContract != null)
                     {
-                        Game game2 = Game.Instance;
-                        game2.SolarMapTooltipTextForStandardAnchoring += "\n" + string.Format(Language.Current.GetValue("NodeSummaryWindow_Outsourced"), (object)this.OutsourcedContract.TypeData.Name, (object)this.OutsourcedContractRemainingTime);
+                        Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n" + string.Format(Language.Current.GetValue("NodeSummaryWindow_Outsourced"), this.OutsourcedContract.TypeData.Name, this.OutsourcedContractRemainingTime);
                     }
                 }
                 else
-                    Game.Instance.SolarMapTooltipTextForStandardAnchoring += string.Format(this.TypeData.Description, (object)(this.OriginalOwner.GetData().ColorHex + this.OriginalOwner.GetData().NamePlural + "[#ffffff]"));
+                    Game.Instance.SolarMapTooltipTextForStandardAnchoring += string.Format(this.TypeData.Description, this.OriginalOwner.GetData().ColorHex + this.OriginalOwner.GetData().NamePlural + "[#ffffff]");
             }
             else
                 Game.Instance.SolarMapTooltipTextForStandardAnchoring += this.TypeData.Description;
@@ -47,17 +44,14 @@ using System.Collections.Generic;
             // controlled through betrayal.
             if (this.Owner.Icon != null && !this.GetIsPlayerOwned(CanIncludeSecondaryFactors: true) && this.TypeData.Type != MetaMapNodeType.BlackMarket)
             {
-                Game game = Game.Instance;
-                game.SolarMapTooltipTextForStandardAnchoring = game.SolarMapTooltipTextForStandardAnchoring + "\n" + this.Owner.ColorHex + this.Owner.NamePlural + "[#ffffff]: ";
+                Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n" + this.Owner.ColorHex + this.Owner.NamePlural + "[#ffffff]: ";
                 if (this.Owner.State.CurrentAlliance != AllianceType.None)
                 {
-                    Game game2 = Game.Instance;
-                    game2.SolarMapTooltipTextForStandardAnchoring += "    " + string.Format(Language.Current.GetValue("NodeTooltip_Alliance"), (object)this.Owner.State.CurrentAlliance.GetData().Name);
+                    Game.Instance.SolarMapTooltipTextForStandardAnchoring += "    " + string.Format(Language.Current.GetValue("NodeTooltip_Alliance"), this.Owner.State.CurrentAlliance.GetData().Name);
                 }
                 if (!this.Owner.State.IsBetrayalControlledRace)
                 {
-                    Game game2 = Game.Instance;
-                    game2.SolarMapTooltipTextForStandardAnchoring += "    " + string.Format(Language.Current.GetValue("InfluenceWithRace"), (object)this.Owner.State.GetInfluenceString());
+                    Game.Instance.SolarMapTooltipTextForStandardAnchoring += "    " + string.Format(Language.Current.GetValue("InfluenceWithRace"), this.Owner.State.GetInfluenceString());
                 }
             }
             if (this.TypeData.UsesCollisionInsteadDockingLogic)
@@ -65,11 +59,10 @@ using System.Collections.Generic;
                 // The target text stays empty when there is no destination. When the destination
                 // is a major dockable node, its own name is shown. Otherwise the type name is used
                 // as a format string filled with the owner's name.
-                string empty = "";
+                string collisionTarget = "";
                 if (this.Destination != null)
-                    empty = !this.Destination.TypeData.IsMajorDockableNode ? string.Format(this.TypeData.Name, (object)this.Owner.Name) : this.Destination.Name;
-                Game game = Game.Instance;
-                game.SolarMapTooltipTextForStandardAnchoring += "\n" + string.Format(Language.Current.GetValue("NodeTooltip_CollisionTarget"), (object)empty);
+                    collisionTarget = !this.Destination.TypeData.IsMajorDockableNode ? string.Format(this.TypeData.Name, this.Owner.Name) : this.Destination.Name;
+                Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n" + string.Format(Language.Current.GetValue("NodeTooltip_CollisionTarget"), collisionTarget);
             }
             if (this.TypeData.IsFleetNode && !this.TypeData.IsHQNode)
             {
@@ -77,23 +70,21 @@ using System.Collections.Generic;
                 // priority is taken from the first armada only, so with no armadas it stays None.
                 // Pirate fleets replace both the priority and the owner name with fixed pirate
                 // labels.
-                int val1_1 = 0;
-                int val1_2 = 0;
+                int effectivePower = 0;
+                int basePower = 0;
                 ShipPriorityType shipPriorityType = ShipPriorityType.None;
                 for (int index = 0; index < this.DefenseArmadas.Count; ++index)
                 {
                     Armada defenseArmada = this.DefenseArmadas[index];
-                    val1_1 += defenseArmada.GetEffectivePowerLevel();
-                    val1_2 += defenseArmada.BasePowerLevel;
+                    effectivePower += defenseArmada.GetEffectivePowerLevel();
+                    basePower += defenseArmada.BasePowerLevel;
                     if (index == 0)
                         shipPriorityType = defenseArmada.CurrentPriority;
                 }
-                Game game = Game.Instance;
-                game.SolarMapTooltipTextForStandardAnchoring += "\n" + string.Format(Language.Current.GetValue("NodeTooltip_ArmadaInfo"), (object)val1_1.ToString("#,##0"), (object)val1_2.ToString("#,##0"), this.TypeData.IsPirateFleet ? (object)Language.Current.GetValue("PsuedoShipPriorityType_Piracy") : (object)Language.Current.GetValue("ShipPriorityType_" + shipPriorityType.ToString()), this.TypeData.IsPirateFleet ? (object)Language.Current.GetValue("FleetGraph_Pirates") : (object)this.Owner.Name);
+                Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n" + string.Format(Language.Current.GetValue("NodeTooltip_ArmadaInfo"), effectivePower.ToString("#,##0"), basePower.ToString("#,##0"), this.TypeData.IsPirateFleet ? Language.Current.GetValue("PsuedoShipPriorityType_Piracy") : Language.Current.GetValue("ShipPriorityType_" + shipPriorityType.ToString()), this.TypeData.IsPirateFleet ? Language.Current.GetValue("FleetGraph_Pirates") : this.Owner.Name);
                 if (this.ScheduledAutoResolveCombatBlockingMovement)
                 {
-                    Game game2 = Game.Instance;
-                    game2.SolarMapTooltipTextForStandardAnchoring += "\n\n" + Language.Current.GetValue("CurrentlyEngagedInCombat");
+                    Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n\n" + Language.Current.GetValue("CurrentlyEngagedInCombat");
                 }
             }
             if (this.TypeData.IsDockableNode && this.TypeData.Type != MetaMapNodeType.BlackMarket && this.Owner.State.IsSpacefaring)
@@ -105,65 +96,57 @@ using System.Collections.Generic;
                 {
                     if (World.Instance.PlayerContractedSecurity > 0)
                     {
-                        Game game = Game.Instance;
-                        game.SolarMapTooltipTextForStandardAnchoring += "\n\n" + string.Format(Language.Current.GetValue("PlayerOutpostProtectedBy"), (object)World.Instance.PlayerContractedSecurity);
+                        Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n\n" + string.Format(Language.Current.GetValue("PlayerOutpostProtectedBy"), World.Instance.PlayerContractedSecurity);
                     }
                 }
                 else
                 {
                     if (this.GetIsPlayerOwned(CanIncludeSecondaryFactors: true))
                     {
-                        Game game2 = Game.Instance;
-                        game2.SolarMapTooltipTextForStandardAnchoring += "\n\n" + string.Format(Language.Current.GetValue("PlayerOutpostProtectedBy"), (object)World.Instance.PlayerContractedSecurity);
+                        Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n\n" + string.Format(Language.Current.GetValue("PlayerOutpostProtectedBy"), World.Instance.PlayerContractedSecurity);
                     }
-                    int val1 = 0;
+                    int defensePower = 0;
                     if (this.DefenseArmadas.Count > 0)
                     {
                         for (int index = 0; index < this.DefenseArmadas.Count; ++index)
-                            val1 += this.DefenseArmadas[index].GetEffectivePowerLevel();
+                            defensePower += this.DefenseArmadas[index].GetEffectivePowerLevel();
                     }
-                    string str = string.Format(Language.Current.GetValue("NodeTooltip_DefenseInfo"), (object)this.DefenseArmadas.Count, (object)val1);
+                    string defenseInfo = string.Format(Language.Current.GetValue("NodeTooltip_DefenseInfo"), this.DefenseArmadas.Count, defensePower);
                     int armadasAttackingMe = this.GetNumberOfArmadasAttackingMe();
                     // The inner "<= 0" test repeats the outer guard, so the attacking power is
                     // always computed here.
                     if (armadasAttackingMe > 0)
-                        str += "\n" + string.Format(Language.Current.GetValue("NodeTooltip_AttackedByInfo"), (object)armadasAttackingMe, (object)(armadasAttackingMe <= 0 ? 0 : this.GetEffectivePowerLevelOfArmadasAttackingMe()));
-                    Game game = Game.Instance;
-                    game.SolarMapTooltipTextForStandardAnchoring += "\n" + str;
+                        defenseInfo += "\n" + string.Format(Language.Current.GetValue("NodeTooltip_AttackedByInfo"), armadasAttackingMe, armadasAttackingMe <= 0 ? 0 : this.GetEffectivePowerLevelOfArmadasAttackingMe());
+                    Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n" + defenseInfo;
                 }
             }
             if (this.TypeData.IsMajorDockableNode)
             {
-                string numberFormattedMillionsBillions = Configuration.GetNumberFormattedMillionsBillions(this.GetTotalPopulation(true), true);
-                Game game = Game.Instance;
-                game.SolarMapTooltipTextForStandardAnchoring = game.SolarMapTooltipTextForStandardAnchoring + "\n[#999999]" + Language.Current.GetValue("PlanetaryInventoryField_Population") + ":[#ffffff] " + numberFormattedMillionsBillions;
+                string populationText = Configuration.GetNumberFormattedMillionsBillions(this.GetTotalPopulation(true), true);
+                Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n[#999999]" + Language.Current.GetValue("PlanetaryInventoryField_Population") + ":[#ffffff] " + populationText;
                 if (GameMechanicType.RCIData.GetData().GetIsEnabled() && !World.Instance.EnabledConducts.Contains(ConductType.DisableRCICompletely))
                 {
                     // Walks every bar from Economic up to the Length sentinel. A trend arrow is
                     // appended only to the single bar currently marked as trending.
                     for (RCIBarType rciBarType = RCIBarType.Economic; rciBarType < RCIBarType.Length; ++rciBarType)
                     {
-                        Game game2 = Game.Instance;
-                        game2.SolarMapTooltipTextForStandardAnchoring += "  [#999999]" + rciBarType.GetData().Name;
+                        Game.Instance.SolarMapTooltipTextForStandardAnchoring += "  [#999999]" + rciBarType.GetData().Name;
                         if (this.TrendingRCIValue == rciBarType)
                             Game.Instance.SolarMapTooltipTextForStandardAnchoring += this.TrendingPositive ? Language.Current.GetValue("OverlayDataRCITrendingUp") : Language.Current.GetValue("OverlayDataRCITrendingDown");
                         float rciImpact = this.GetRCIImpact(rciBarType, RCIImpact.DisplayOnly_LiteralValue);
-                        Game game3 = Game.Instance;
-                        game3.SolarMapTooltipTextForStandardAnchoring = game3.SolarMapTooltipTextForStandardAnchoring + ":[#ffffff] " + rciImpact.ToString("0.##") + " (" + RCIRangeTypeData.GetRangeFor(rciImpact).GetData().Name + ")";
+                        Game.Instance.SolarMapTooltipTextForStandardAnchoring += ":[#ffffff] " + rciImpact.ToString("0.##") + " (" + RCIRangeTypeData.GetRangeFor(rciImpact).GetData().Name + ")";
                     }
                 }
             }
             if (this.TypeData.Type != MetaMapNodeType.BlackMarket && this.TypeData.IsDockableNode)
             {
-                Game game = Game.Instance;
-                game.SolarMapTooltipTextForStandardAnchoring = game.SolarMapTooltipTextForStandardAnchoring + "\n" + Language.Current.GetValue("SolarMap_RightClick");
+                Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n" + Language.Current.GetValue("SolarMap_RightClick");
             }
             // Debug text is appended only when debug output is switched on and the text is
             // non-empty.
             if (this.DebugText.Length > 0 && Game.Instance.DebugOutputOn)
             {
-                Game game = Game.Instance;
-                game.SolarMapTooltipTextForStandardAnchoring = game.SolarMapTooltipTextForStandardAnchoring + "\n" + this.DebugText;
+                Game.Instance.SolarMapTooltipTextForStandardAnchoring += "\n" + this.DebugText;
             }
         }
 
@@ -193,22 +176,22 @@ using System.Collections.Generic;
         {
             if (!this.TypeData.IsDockableNode)
                 return;
-            ZenmevelPoint screenPoint1 = this.Bounds.CalculateCenterPoint();
-            screenPoint1.Y += this.GetEffectiveRadius() + 10;
-            ZenmevelPoint point = Game.Instance.PointToCursor(screenPoint1);
-            bool flag;
+            ZenmevelPoint overlayScreenPoint = this.Bounds.CalculateCenterPoint();
+            overlayScreenPoint.Y += this.GetEffectiveRadius() + 10;
+            ZenmevelPoint point = Game.Instance.PointToCursor(overlayScreenPoint);
+            bool showFullFigures;
             // Without the extra-data toggle, spacefaring nodes get only the critical figures:
             // alliance, event and drastic action. Non-spacefaring nodes, major nodes, player-held
             // nodes and nodes under attack always get the full set.
             if (!Game.Instance.DisplayingExtraSolarMapData && this.Owner.State.IsSpacefaring)
-                flag = false;
+                showFullFigures = false;
             else if (this.TypeData.IsMajorDockableNode)
-                flag = true;
+                showFullFigures = true;
             else if (this.GetIsPlayerOwned(CanIncludeSecondaryFactors: true))
-                flag = true;
+                showFullFigures = true;
             else
-                flag = this.CurrentlyUnderAttackBy_ArmadaCount > 0;
-            if (!flag)
+                showFullFigures = this.CurrentlyUnderAttackBy_ArmadaCount > 0;
+            if (!showFullFigures)
             {
                 Game.Instance.ApplyNoZoomTransform();
                 this.RenderCriticalOverlayDataIfAny(R, point);
@@ -222,16 +205,16 @@ using System.Collections.Generic;
                 int zOffset = 0;
                 if (!this.Owner.State.IsSpacefaring)
                 {
-                    this.RenderFiguresStuff(R, point.X, point.Y, DrawLayer.MetaMapNodeOverlayDataUnsorted, this.CreateLocalAllianceFigure(), this.CreateLocalEventFigure(), this.CreateLocalDrasticActionFigure(), this.CreateInfluenceFigure(), this.CreatePlanetCompatibilityFigure(), MetaMapNode.PlanetFigures.Create(Game.imgTimeTillSpaceFaring, Configuration.ToHoursAndMinutesString(this.Owner.State.GetSecondsRemainingUntilSpacefaringDisplayOnly()), BitmapFontType.UnispaceGlow, 60, string.Format(Language.Current.GetValue("MapData_NotYetSpacefaring"), (object)Configuration.ToHoursAndMinutesString(this.Owner.State.GetSecondsRemainingUntilSpacefaringDisplayOnly()))));
+                    this.RenderFiguresStuff(R, point.X, point.Y, DrawLayer.MetaMapNodeOverlayDataUnsorted, this.CreateLocalAllianceFigure(), this.CreateLocalEventFigure(), this.CreateLocalDrasticActionFigure(), this.CreateInfluenceFigure(), this.CreatePlanetCompatibilityFigure(), MetaMapNode.PlanetFigures.Create(Game.imgTimeTillSpaceFaring, Configuration.ToHoursAndMinutesString(this.Owner.State.GetSecondsRemainingUntilSpacefaringDisplayOnly()), BitmapFontType.UnispaceGlow, 60, string.Format(Language.Current.GetValue("MapData_NotYetSpacefaring"), Configuration.ToHoursAndMinutesString(this.Owner.State.GetSecondsRemainingUntilSpacefaringDisplayOnly()))));
                 }
                 else
                 {
                     int totalPopulation = this.GetTotalPopulation(true);
-                    string numberFormattedMillionsBillions = Configuration.GetNumberFormattedMillionsBillions(totalPopulation, true);
+                    string populationText = Configuration.GetNumberFormattedMillionsBillions(totalPopulation, true);
                     // Logging is done only for the node under the tooltip, so the shared static
                     // buffer is not filled by every node on each frame. The buffer is cleared
                     // before and after use because other logging paths reuse it.
-                    bool ShouldLog = Configuration.GetShouldLog(LoggingType.DefensiveArmadaAutoresolveStrengthComputation) && (object)this == (object)Game.Instance.MetaMapNodeBeingHoveredOver_Tooltip;
+                    bool ShouldLog = Configuration.GetShouldLog(LoggingType.DefensiveArmadaAutoresolveStrengthComputation) && this == Game.Instance.MetaMapNodeBeingHoveredOver_Tooltip;
                     if (ShouldLog)
                         MetaMapNode.loggingBuffer.Clear();
                     string defenseArmadaTooltipKey;
@@ -258,7 +241,7 @@ using System.Collections.Generic;
                         if (this.DefenseArmadas.Count > 0)
                         {
                             for (int index = 0; index < this.DefenseArmadas.Count; ++index)
-                                defenderPower += this.DefenseArmadas[index].GetCurrentStrengthForAutoresolve(ShouldLog ? MetaMapNode.loggingBuffer : (ZenmevelCharacterBuffer)null);
+                                defenderPower += this.DefenseArmadas[index].GetCurrentStrengthForAutoresolve(ShouldLog ? MetaMapNode.loggingBuffer : null);
                         }
                     }
                     if (ShouldLog)
@@ -267,58 +250,58 @@ using System.Collections.Generic;
                         MetaMapNode.loggingBuffer.Clear();
                     }
                     int armadasAttackingMe = this.GetNumberOfArmadasAttackingMe();
-                    int f2 = armadasAttackingMe <= 0 ? 0 : this.GetEffectivePowerLevelOfArmadasAttackingMe();
+                    int attackingArmadasPower = armadasAttackingMe <= 0 ? 0 : this.GetEffectivePowerLevelOfArmadasAttackingMe();
                     int effectiveGroundPowerAttackingMe = this.GetEffectiveGroundPowerAttackingMe();
                     // The static list is reused across frames to avoid allocation. It is cleared
                     // before use and after each render, and each row is copied with ToArray before
                     // the list is cleared again.
                     MetaMapNode.tempStatic_CheckForRenderOverlayData.Clear();
-                    List<MetaMapNode.PlanetFigures> planetFiguresList1 = MetaMapNode.tempStatic_CheckForRenderOverlayData;
-                    planetFiguresList1.Add(MetaMapNode.PlanetFigures.Create(Game.imgArmadaDefense, defenderCount.ToString(), BitmapFontType.UnispaceGlow, 1, (ZenmevelControlMouseoverDelegate)(() => this.Helper_DefenderTooltip(Language.Current.GetValue(defenseArmadaTooltipKey)))));
-                    planetFiguresList1.Add(MetaMapNode.PlanetFigures.Create(Game.imgArmadaPowerDefense, defenderPower.ToString("#,##0"), BitmapFontType.UnispaceGlow, 1, (ZenmevelControlMouseoverDelegate)(() => this.Helper_DefenderTooltip(Language.Current.GetValue(defenseArmadaPowerTooltipKey)))));
+                    List<MetaMapNode.PlanetFigures> figures = MetaMapNode.tempStatic_CheckForRenderOverlayData;
+                    figures.Add(MetaMapNode.PlanetFigures.Create(Game.imgArmadaDefense, defenderCount.ToString(), BitmapFontType.UnispaceGlow, 1, () => this.Helper_DefenderTooltip(Language.Current.GetValue(defenseArmadaTooltipKey))));
+                    figures.Add(MetaMapNode.PlanetFigures.Create(Game.imgArmadaPowerDefense, defenderPower.ToString("#,##0"), BitmapFontType.UnispaceGlow, 1, () => this.Helper_DefenderTooltip(Language.Current.GetValue(defenseArmadaPowerTooltipKey))));
                     // The soldier figure and a separate attacker row appear only for major nodes
                     // that are not player-held, or for any major node in betrayal mode. That
                     // attacker row is drawn only when there is armada or ground pressure. All
                     // other nodes always get an attacker row, even with zero attackers.
                     if (this.TypeData.IsMajorDockableNode && (!this.GetIsPlayerOwned(CanIncludeSecondaryFactors: true) || World.Instance.GameMode == GameModeType.Betrayal_EXP1))
                     {
-                        string numberFormattedBillionsTrillions = Configuration.GetNumberFormattedBillionsTrillions(this.GetEffectiveLocalGroundPower(true), true);
-                        planetFiguresList1.Add(MetaMapNode.PlanetFigures.Create(Game.imgSoldiers, numberFormattedBillionsTrillions, BitmapFontType.UnispaceGlowOrange, 1, (ZenmevelControlMouseoverDelegate)(() => this.Helper_DefenderTooltip(Language.Current.GetValue("MapData_SoldierPowerDefense")))));
-                        this.RenderFiguresStuff(R, point.X, point.Y + zOffset, DrawLayer.MetaMapNodeOverlayDataUnsorted, planetFiguresList1.ToArray());
-                        planetFiguresList1.Clear();
+                        string groundPowerText = Configuration.GetNumberFormattedBillionsTrillions(this.GetEffectiveLocalGroundPower(true), true);
+                        figures.Add(MetaMapNode.PlanetFigures.Create(Game.imgSoldiers, groundPowerText, BitmapFontType.UnispaceGlowOrange, 1, () => this.Helper_DefenderTooltip(Language.Current.GetValue("MapData_SoldierPowerDefense"))));
+                        this.RenderFiguresStuff(R, point.X, point.Y + zOffset, DrawLayer.MetaMapNodeOverlayDataUnsorted, figures.ToArray());
+                        figures.Clear();
                         zOffset += 22;
                         if (armadasAttackingMe > 0 || effectiveGroundPowerAttackingMe > 0)
                         {
-                            this.Helper_AddAttackerFigures(armadasAttackingMe, f2, planetFiguresList1);
+                            this.Helper_AddAttackerFigures(armadasAttackingMe, attackingArmadasPower, figures);
                             if (this.TypeData.IsMajorDockableNode && effectiveGroundPowerAttackingMe > 0)
                             {
-                                string numberFormattedMillionsBillions1 = Configuration.GetNumberFormattedMillionsBillions(effectiveGroundPowerAttackingMe, true);
-                                planetFiguresList1.Add(MetaMapNode.PlanetFigures.Create(Game.imgSoldiersAttack, numberFormattedMillionsBillions1, BitmapFontType.UnispaceGlowOrange, 1, (ZenmevelControlMouseoverDelegate)(() => this.Helper_AttackerTooltip(Language.Current.GetValue("MapData_SoldierPowerAttack")))));
+                                string groundPowerAttackingText = Configuration.GetNumberFormattedMillionsBillions(effectiveGroundPowerAttackingMe, true);
+                                figures.Add(MetaMapNode.PlanetFigures.Create(Game.imgSoldiersAttack, groundPowerAttackingText, BitmapFontType.UnispaceGlowOrange, 1, () => this.Helper_AttackerTooltip(Language.Current.GetValue("MapData_SoldierPowerAttack"))));
                             }
-                            this.RenderFiguresStuff(R, point.X, point.Y + zOffset, DrawLayer.MetaMapNodeOverlayDataUnsorted, planetFiguresList1.ToArray());
-                            planetFiguresList1.Clear();
+                            this.RenderFiguresStuff(R, point.X, point.Y + zOffset, DrawLayer.MetaMapNodeOverlayDataUnsorted, figures.ToArray());
+                            figures.Clear();
                             zOffset += 22;
                         }
                     }
                     else
                     {
-                        this.Helper_AddAttackerFigures(armadasAttackingMe, f2, planetFiguresList1);
-                        this.RenderFiguresStuff(R, point.X, point.Y + zOffset, DrawLayer.MetaMapNodeOverlayDataUnsorted, planetFiguresList1.ToArray());
-                        planetFiguresList1.Clear();
+                        this.Helper_AddAttackerFigures(armadasAttackingMe, attackingArmadasPower, figures);
+                        this.RenderFiguresStuff(R, point.X, point.Y + zOffset, DrawLayer.MetaMapNodeOverlayDataUnsorted, figures.ToArray());
+                        figures.Clear();
                         zOffset += 22;
                     }
                     // For non-major nodes this row is drawn from an empty list, but the offset
                     // still advances by 22.
                     if (this.TypeData.IsMajorDockableNode)
                     {
-                        planetFiguresList1.Add(this.CreateLocalAllianceFigure());
-                        planetFiguresList1.Add(this.CreateLocalEventFigure());
-                        planetFiguresList1.Add(this.CreateLocalDrasticActionFigure());
-                        planetFiguresList1.Add(this.CreateInfluenceFigure());
-                        planetFiguresList1.Add(this.CreatePlanetCompatibilityFigure());
-                        planetFiguresList1.Add(MetaMapNode.PlanetFigures.Create(Game.imgPopulation, numberFormattedMillionsBillions, BitmapFontType.UnispaceGlow, 1, Language.Current.GetValue("MapData_Population")));
+                        figures.Add(this.CreateLocalAllianceFigure());
+                        figures.Add(this.CreateLocalEventFigure());
+                        figures.Add(this.CreateLocalDrasticActionFigure());
+                        figures.Add(this.CreateInfluenceFigure());
+                        figures.Add(this.CreatePlanetCompatibilityFigure());
+                        figures.Add(MetaMapNode.PlanetFigures.Create(Game.imgPopulation, populationText, BitmapFontType.UnispaceGlow, 1, Language.Current.GetValue("MapData_Population")));
                     }
-                    this.RenderFiguresStuff(R, point.X, point.Y + zOffset, DrawLayer.MetaMapNodeOverlayDataUnsorted, planetFiguresList1.ToArray());
+                    this.RenderFiguresStuff(R, point.X, point.Y + zOffset, DrawLayer.MetaMapNodeOverlayDataUnsorted, figures.ToArray());
                     zOffset += 22;
                     MetaMapNode.tempStatic_CheckForRenderOverlayData.Clear();
                 }
@@ -338,8 +321,8 @@ using System.Collections.Generic;
         {
             // The fourth argument is 0 when there are no attackers. Zero counts are then created
             // with a different value than active ones.
-            figures.Add(MetaMapNode.PlanetFigures.Create(Game.imgArmadaAttack, attackingArmadas.ToString(), BitmapFontType.UnispaceGlow, attackingArmadas == 0 ? 0 : 1, (ZenmevelControlMouseoverDelegate)(() => this.Helper_AttackerTooltip(Language.Current.GetValue("MapData_ArmadaAttack")))));
-            figures.Add(MetaMapNode.PlanetFigures.Create(Game.imgArmadaPowerAttack, attackingArmadasPower.ToString("#,##0"), BitmapFontType.UnispaceGlow, attackingArmadas == 0 ? 0 : 1, (ZenmevelControlMouseoverDelegate)(() => this.Helper_AttackerTooltip(Language.Current.GetValue("MapData_ArmadaPowerAttack")))));
+            figures.Add(MetaMapNode.PlanetFigures.Create(Game.imgArmadaAttack, attackingArmadas.ToString(), BitmapFontType.UnispaceGlow, attackingArmadas == 0 ? 0 : 1, () => this.Helper_AttackerTooltip(Language.Current.GetValue("MapData_ArmadaAttack"))));
+            figures.Add(MetaMapNode.PlanetFigures.Create(Game.imgArmadaPowerAttack, attackingArmadasPower.ToString("#,##0"), BitmapFontType.UnispaceGlow, attackingArmadas == 0 ? 0 : 1, () => this.Helper_AttackerTooltip(Language.Current.GetValue("MapData_ArmadaPowerAttack"))));
         }
 
         /// <summary>
@@ -356,58 +339,58 @@ using System.Collections.Generic;
             // Every fleet attacking this node adds its strength under its owner race and node type.
             // Per-race arrays are created lazily, so a null entry in the loop below means that race
             // has no attackers.
-            World.Instance.DoForNodesMeeting(null, (MetaMapNode.ProcessorDelegate)(node =>
+            World.Instance.DoForNodesMeeting(null, node =>
             {
                 node.DoUpdateUnderAttackCount_InLoopLogic(dataArray, null, this);
-            }));
+            });
             for (RaceType type = RaceType.Acutian; type < RaceType.Length; ++type)
             {
                 ZenmevelEnumIndexedArray_MetaMapNodeType<float> powerByNodeType = dataArray[type];
-                for (MetaMapNodeType type1 = MetaMapNodeType.HomeFleet; type1 < MetaMapNodeType.Length; ++type1)
+                for (MetaMapNodeType nodeType = MetaMapNodeType.HomeFleet; nodeType < MetaMapNodeType.Length; ++nodeType)
                 {
-                    NPCCombatRecordLineItem lineItemFor = this.MostRecentDay_NPCCombatRecord.GetLineItemFor(type, type1);
-                    if (powerByNodeType != null && powerByNodeType[type1] > 0f)
+                    NPCCombatRecordLineItem combatRecordLine = this.MostRecentDay_NPCCombatRecord.GetLineItemFor(type, nodeType);
+                    if (powerByNodeType != null && powerByNodeType[nodeType] > 0f)
                     {
-                        buffer.Add("\n").Add(string.Format(Language.Current.GetValue("AttackerTooltip_Line"), (object)(type.GetData().ColorHex + type.GetData().Name), (object)type1.GetData().Name, (object)powerByNodeType[type1].ToString("#,##0")));
+                        buffer.Add("\n").Add(string.Format(Language.Current.GetValue("AttackerTooltip_Line"), type.GetData().ColorHex + type.GetData().Name, nodeType.GetData().Name, powerByNodeType[nodeType].ToString("#,##0")));
                         // The planetary-defense variant already includes the fleet-versus-fleet
                         // numbers. The general fleet line is used only when there was no
                         // planetary-defense damage.
-                        if (lineItemFor.PowerDamageTakenFromPlanetaryDefenses > 0.0)
-                            buffer.Add("\n").Add(string.Format(Language.Current.GetValue("AttackerTooltip_AdditionalLine_FleetCombatWithGuns"), (object)lineItemFor.PowerDamageDoneToDefendingFleets.ToString(MetaMapNode.GetStringFormatForMagnitude(lineItemFor.PowerDamageDoneToDefendingFleets)), (object)lineItemFor.PowerDamageTakenFromDefendingFleets.ToString(MetaMapNode.GetStringFormatForMagnitude(lineItemFor.PowerDamageTakenFromDefendingFleets)), (object)lineItemFor.PowerDamageTakenFromPlanetaryDefenses.ToString(MetaMapNode.GetStringFormatForMagnitude(lineItemFor.PowerDamageTakenFromPlanetaryDefenses))));
-                        else if (lineItemFor.PowerDamageDoneToDefendingFleets > 0.0 || lineItemFor.PowerDamageTakenFromDefendingFleets > 0.0)
-                            buffer.Add("\n").Add(string.Format(Language.Current.GetValue("AttackerTooltip_AdditionalLine_FleetCombatGeneral"), (object)lineItemFor.PowerDamageDoneToDefendingFleets.ToString(MetaMapNode.GetStringFormatForMagnitude(lineItemFor.PowerDamageDoneToDefendingFleets)), (object)lineItemFor.PowerDamageTakenFromDefendingFleets.ToString(MetaMapNode.GetStringFormatForMagnitude(lineItemFor.PowerDamageTakenFromDefendingFleets))));
-                        if (lineItemFor.PopulationDamageDoneToPlanetByBombardment > 0.0)
-                            buffer.Add("\n").Add(string.Format(Language.Current.GetValue("AttackerTooltip_AdditionalLine_Bombardment"), (object)MetaMapNode.GetStringForPopulationDamage(lineItemFor.PopulationDamageDoneToPlanetByBombardment)));
-                        else if (lineItemFor.PopulationDamageDoneToPlanetByBombardment == -1.0)
-                            buffer.Add("\n").Add(string.Format(Language.Current.GetValue("AttackerTooltip_AdditionalLine_HonorablyRefrainedFromBombardment"), (object)type.GetData().Name));
+                        if (combatRecordLine.PowerDamageTakenFromPlanetaryDefenses > 0.0)
+                            buffer.Add("\n").Add(string.Format(Language.Current.GetValue("AttackerTooltip_AdditionalLine_FleetCombatWithGuns"), combatRecordLine.PowerDamageDoneToDefendingFleets.ToString(MetaMapNode.GetStringFormatForMagnitude(combatRecordLine.PowerDamageDoneToDefendingFleets)), combatRecordLine.PowerDamageTakenFromDefendingFleets.ToString(MetaMapNode.GetStringFormatForMagnitude(combatRecordLine.PowerDamageTakenFromDefendingFleets)), combatRecordLine.PowerDamageTakenFromPlanetaryDefenses.ToString(MetaMapNode.GetStringFormatForMagnitude(combatRecordLine.PowerDamageTakenFromPlanetaryDefenses))));
+                        else if (combatRecordLine.PowerDamageDoneToDefendingFleets > 0.0 || combatRecordLine.PowerDamageTakenFromDefendingFleets > 0.0)
+                            buffer.Add("\n").Add(string.Format(Language.Current.GetValue("AttackerTooltip_AdditionalLine_FleetCombatGeneral"), combatRecordLine.PowerDamageDoneToDefendingFleets.ToString(MetaMapNode.GetStringFormatForMagnitude(combatRecordLine.PowerDamageDoneToDefendingFleets)), combatRecordLine.PowerDamageTakenFromDefendingFleets.ToString(MetaMapNode.GetStringFormatForMagnitude(combatRecordLine.PowerDamageTakenFromDefendingFleets))));
+                        if (combatRecordLine.PopulationDamageDoneToPlanetByBombardment > 0.0)
+                            buffer.Add("\n").Add(string.Format(Language.Current.GetValue("AttackerTooltip_AdditionalLine_Bombardment"), MetaMapNode.GetStringForPopulationDamage(combatRecordLine.PopulationDamageDoneToPlanetByBombardment)));
+                        else if (combatRecordLine.PopulationDamageDoneToPlanetByBombardment == -1.0)
+                            buffer.Add("\n").Add(string.Format(Language.Current.GetValue("AttackerTooltip_AdditionalLine_HonorablyRefrainedFromBombardment"), type.GetData().Name));
                     }
                     // This check sits outside the attacker-power block. Invasion and resistance
                     // lines therefore appear for a race even when none of its armadas are
                     // attacking right now. As with bombardment, -1 is a sentinel for an attacker
                     // that refrained from invading.
-                    if (lineItemFor.PopulationDamageDoneToPlanetByInvasion == -1.0)
+                    if (combatRecordLine.PopulationDamageDoneToPlanetByInvasion == -1.0)
                     {
-                        buffer.Add("\n").Add(string.Format(Language.Current.GetValue("AttackerTooltip_AdditionalLine_AndorsRefrainedFromInvasion"), (object)type.GetData().Name));
+                        buffer.Add("\n").Add(string.Format(Language.Current.GetValue("AttackerTooltip_AdditionalLine_AndorsRefrainedFromInvasion"), type.GetData().Name));
                     }
-                    else if (lineItemFor.PopulationDamageDoneToPlanetByInvasion > 0.0 || lineItemFor.PopulationDamageTakenInInvasion > 0.0)
+                    else if (combatRecordLine.PopulationDamageDoneToPlanetByInvasion > 0.0 || combatRecordLine.PopulationDamageTakenInInvasion > 0.0)
                     {
                         // The ground force shown is invading troops plus resistance fighters of
                         // that race on this node. The second figure scales that count by the
                         // race's ground combat multiplier and rounds up. For example, 1,000 troops
                         // at a 1.25 multiplier show as 1,250.
-                        int val1 = this.MinorityPopulation[type][MinorityPopulationType.InvadingGroundTroop] + this.MinorityPopulation[type][MinorityPopulationType.ResistanceFighter];
-                        int num = UnityEngine.Mathf.CeilToInt((float)val1 * type.GetData().State.GetGroundCombatMultiplier());
+                        int groundForces = this.MinorityPopulation[type][MinorityPopulationType.InvadingGroundTroop] + this.MinorityPopulation[type][MinorityPopulationType.ResistanceFighter];
+                        int effectiveGroundForces = UnityEngine.Mathf.CeilToInt((float)groundForces * type.GetData().State.GetGroundCombatMultiplier());
                         string Key = "AttackerTooltip_GroundForcesLine";
                         // The resistance wording is used only when no invading troops remain but
                         // resistance fighters do. If both are present, the ground-forces wording
                         // is kept.
                         if (this.MinorityPopulation[type][MinorityPopulationType.InvadingGroundTroop] <= 0 && this.MinorityPopulation[type][MinorityPopulationType.ResistanceFighter] > 0)
                             Key = "AttackerTooltip_ResistanceLine";
-                        buffer.Add("\n").Add(string.Format(Language.Current.GetValue(Key), (object)(type.GetData().ColorHex + type.GetData().Name), (object)val1.ToString("#,##0"), (object)num.ToString("#,##0")));
-                        string str = "AttackerTooltip_AdditionalLine_GroundCombatGeneral";
+                        buffer.Add("\n").Add(string.Format(Language.Current.GetValue(Key), type.GetData().ColorHex + type.GetData().Name, groundForces.ToString("#,##0"), effectiveGroundForces.ToString("#,##0")));
+                        string combatLineKey = "AttackerTooltip_AdditionalLine_GroundCombatGeneral";
                         if (type == RaceType.Peltian)
-                            str = "AttackerTooltip_AdditionalLine_GroundCombatPeltian";
-                        buffer.Add("\n").Add(string.Format(Language.Current.GetValue(str), (object)MetaMapNode.GetStringForPopulationDamage(lineItemFor.PopulationDamageDoneToPlanetByInvasion), (object)MetaMapNode.GetStringForPopulationDamage(lineItemFor.PopulationDamageTakenInInvasion)));
+                            combatLineKey = "AttackerTooltip_AdditionalLine_GroundCombatPeltian";
+                        buffer.Add("\n").Add(string.Format(Language.Current.GetValue(combatLineKey), MetaMapNode.GetStringForPopulationDamage(combatRecordLine.PopulationDamageDoneToPlanetByInvasion), MetaMapNode.GetStringForPopulationDamage(combatRecordLine.PopulationDamageTakenInInvasion)));
                     }
                 }
             }
@@ -422,24 +405,24 @@ using System.Collections.Generic;
         /// </summary>
         private void Helper_DefenderTooltip(string Prefix)
         {
-            ZenmevelCharacterBuffer zenmevelCharacterBuffer = new ZenmevelCharacterBuffer();
-            zenmevelCharacterBuffer.Add(Prefix);
+            ZenmevelCharacterBuffer buffer = new ZenmevelCharacterBuffer();
+            buffer.Add(Prefix);
             ZenmevelEnumIndexedArray_RaceType<ZenmevelEnumIndexedArray_MetaMapNodeType<float>> dataArray = new ZenmevelEnumIndexedArray_RaceType<ZenmevelEnumIndexedArray_MetaMapNodeType<float>>(RaceType.Length);
-            World.Instance.DoForNodesMeeting(null, (MetaMapNode.ProcessorDelegate)(node =>
+            World.Instance.DoForNodesMeeting(null, node =>
             {
                 node.DoUpdateUnderAttackCount_InLoopLogic(null, dataArray, this);
-            }));
-            zenmevelCharacterBuffer.Add("\n").Add(string.Format(Language.Current.GetValue("DefenderTooltip_Line"), (object)(this.Owner.ColorHex + this.Owner.Name), (object)Language.Current.GetValue("PlanetaryDefenseForces"), (object)this.GetTotalStrengthForAutoresolve().ToString("#,##0")));
+            });
+            buffer.Add("\n").Add(string.Format(Language.Current.GetValue("DefenderTooltip_Line"), this.Owner.ColorHex + this.Owner.Name, Language.Current.GetValue("PlanetaryDefenseForces"), this.GetTotalStrengthForAutoresolve().ToString("#,##0")));
             for (RaceType type = RaceType.Acutian; type < RaceType.Length; ++type)
             {
-                ZenmevelEnumIndexedArray_MetaMapNodeType<float> zenmevelEnumIndexedArrayMetaMapNodeType = dataArray[type];
-                for (MetaMapNodeType type1 = MetaMapNodeType.HomeFleet; type1 < MetaMapNodeType.Length; ++type1)
+                ZenmevelEnumIndexedArray_MetaMapNodeType<float> powerByNodeType = dataArray[type];
+                for (MetaMapNodeType nodeType = MetaMapNodeType.HomeFleet; nodeType < MetaMapNodeType.Length; ++nodeType)
                 {
-                    if (zenmevelEnumIndexedArrayMetaMapNodeType != null && zenmevelEnumIndexedArrayMetaMapNodeType[type1] > 0f)
-                        zenmevelCharacterBuffer.Add("\n").Add(string.Format(Language.Current.GetValue("DefenderTooltip_Line"), (object)(type.GetData().ColorHex + type.GetData().Name), (object)type1.GetData().Name, (object)zenmevelEnumIndexedArrayMetaMapNodeType[type1].ToString("#,##0")));
+                    if (powerByNodeType != null && powerByNodeType[nodeType] > 0f)
+                        buffer.Add("\n").Add(string.Format(Language.Current.GetValue("DefenderTooltip_Line"), type.GetData().ColorHex + type.GetData().Name, nodeType.GetData().Name, powerByNodeType[nodeType].ToString("#,##0")));
                 }
             }
-            Game.Instance.SolarMapTooltipTextForStandardAnchoring = zenmevelCharacterBuffer.ToString();
+            Game.Instance.SolarMapTooltipTextForStandardAnchoring = buffer.ToString();
         }
 
         /// <summary>
@@ -492,27 +475,27 @@ using System.Collections.Generic;
         {
             MetaMapNode.PlanetFigures localEventFigure;
             if (this.CurrentEvent == null || !GameMechanicType.NotificationsSidebar.GetData().GetIsEnabled())
-                localEventFigure = MetaMapNode.PlanetFigures.Create((GameImage)null, "", BitmapFontType.UnispaceGlow, 0, "");
+                localEventFigure = MetaMapNode.PlanetFigures.Create(null, "", BitmapFontType.UnispaceGlow, 0, "");
             else
-                localEventFigure = MetaMapNode.PlanetFigures.Create(this.CurrentEvent.Type.GetData().CategoryIcon, this.CurrentEvent.CurrentEventRemainingMonths.ToString(), BitmapFontType.UnispaceGlowOrange, 1, "[#ffdb6f]" + this.CurrentEvent.Type.GetData().Name + "[#ffffff]\n" + this.CurrentEvent.Type.GetData().Description + "\n" + string.Format(Language.Current.GetValue("MonthsRemainingForEvent"), (object)this.CurrentEvent.CurrentEventRemainingMonths.ToString("#,##0")));
+                localEventFigure = MetaMapNode.PlanetFigures.Create(this.CurrentEvent.Type.GetData().CategoryIcon, this.CurrentEvent.CurrentEventRemainingMonths.ToString(), BitmapFontType.UnispaceGlowOrange, 1, "[#ffdb6f]" + this.CurrentEvent.Type.GetData().Name + "[#ffffff]\n" + this.CurrentEvent.Type.GetData().Description + "\n" + string.Format(Language.Current.GetValue("MonthsRemainingForEvent"), this.CurrentEvent.CurrentEventRemainingMonths.ToString("#,##0")));
             return localEventFigure;
         }
 
         private MetaMapNode.PlanetFigures CreateLocalDrasticActionFigure()
         {
             if (!this.TypeData.IsMajorDockableNode || this.GetIsPlayerOwned(CanIncludeSecondaryFactors: true))
-                return MetaMapNode.PlanetFigures.Create((GameImage)null, "", BitmapFontType.UnispaceGlow, 0, "");
+                return MetaMapNode.PlanetFigures.Create(null, "", BitmapFontType.UnispaceGlow, 0, "");
             RaceAction actionInEffectOrPending = this.Owner.State.GetCurrentDrasticAction();
             // A remaining-month value of 0 is shown as "???" on the figure itself, while the
             // tooltip line still prints 0. The icon is borrowed from a fixed event type's
             // category.
-            return actionInEffectOrPending == null ? MetaMapNode.PlanetFigures.Create((GameImage)null, "", BitmapFontType.UnispaceGlow, 0, "") : MetaMapNode.PlanetFigures.Create(NodeEventType.MilitaryProductionSlowDown.GetData().CategoryIcon, actionInEffectOrPending.RemainingMonths == 0 ? "???" : actionInEffectOrPending.RemainingMonths.ToString(), BitmapFontType.UnispaceGlowOrange, 1, "[#ffdb6f]" + actionInEffectOrPending.GetFormattedName() + "[#ffffff]\n" + (actionInEffectOrPending.TargetNode == null ? "" : string.Format(Language.Current.GetValue("TargetLocation"), (object)(actionInEffectOrPending.TargetNode.Name + " (" + actionInEffectOrPending.TargetNode.Owner.Name + ")\n"))) + actionInEffectOrPending.TypeData.Description + "\n" + string.Format(Language.Current.GetValue("MonthsRemainingForAction"), (object)actionInEffectOrPending.RemainingMonths.ToString("#,##0")));
+            return actionInEffectOrPending == null ? MetaMapNode.PlanetFigures.Create(null, "", BitmapFontType.UnispaceGlow, 0, "") : MetaMapNode.PlanetFigures.Create(NodeEventType.MilitaryProductionSlowDown.GetData().CategoryIcon, actionInEffectOrPending.RemainingMonths == 0 ? "???" : actionInEffectOrPending.RemainingMonths.ToString(), BitmapFontType.UnispaceGlowOrange, 1, "[#ffdb6f]" + actionInEffectOrPending.GetFormattedName() + "[#ffffff]\n" + (actionInEffectOrPending.TargetNode == null ? "" : string.Format(Language.Current.GetValue("TargetLocation"), actionInEffectOrPending.TargetNode.Name + " (" + actionInEffectOrPending.TargetNode.Owner.Name + ")\n")) + actionInEffectOrPending.TypeData.Description + "\n" + string.Format(Language.Current.GetValue("MonthsRemainingForAction"), actionInEffectOrPending.RemainingMonths.ToString("#,##0")));
         }
 
         private MetaMapNode.PlanetFigures CreateInfluenceFigure()
         {
             if (!this.TypeData.IsMajorDockableNode || this.GetIsPlayerOwned(CanIncludeSecondaryFactors: true))
-                return MetaMapNode.PlanetFigures.Create((GameImage)null, "", BitmapFontType.UnispaceGlow, 0, "");
+                return MetaMapNode.PlanetFigures.Create(null, "", BitmapFontType.UnispaceGlow, 0, "");
             float influence = this.Owner.State.Influence;
             // Influence is rounded to the nearest whole number. A negative value switches to the
             // second font.
@@ -522,11 +505,11 @@ using System.Collections.Generic;
         private MetaMapNode.PlanetFigures CreatePlanetCompatibilityFigure()
         {
             if (!this.TypeData.IsMajorDockableNode)
-                return MetaMapNode.PlanetFigures.Create((GameImage)null, "", BitmapFontType.UnispaceGlow, 0, "");
-            bool ShouldLog = Configuration.GetShouldLog(LoggingType.CompatibilityComputation) && (object)Game.Instance.MetaMapNodeBeingHoveredOver_Tooltip == (object)this;
+                return MetaMapNode.PlanetFigures.Create(null, "", BitmapFontType.UnispaceGlow, 0, "");
+            bool ShouldLog = Configuration.GetShouldLog(LoggingType.CompatibilityComputation) && Game.Instance.MetaMapNodeBeingHoveredOver_Tooltip == this;
             if (ShouldLog)
                 MetaMapNode.loggingBuffer.Clear();
-            float compatibilityForNonRciSpecific = this.Owner.State.GetCompatibilityForNonRCISpecific(this, ShouldLog ? MetaMapNode.loggingBuffer : (ZenmevelCharacterBuffer)null);
+            float compatibilityForNonRciSpecific = this.Owner.State.GetCompatibilityForNonRCISpecific(this, ShouldLog ? MetaMapNode.loggingBuffer : null);
             if (ShouldLog)
             {
                 ZenmevelDebugging.ZenmevelDebugLog(MetaMapNode.loggingBuffer.ToString());
@@ -534,13 +517,13 @@ using System.Collections.Generic;
             }
             // A compatibility of 1.0 or more uses the orange font, and anything below it uses the
             // second font. The value is shown with two decimals, for example "0.85".
-            return MetaMapNode.PlanetFigures.Create(Game.imgPlanetCompatibility, compatibilityForNonRciSpecific.ToString("0.00"), (double)compatibilityForNonRciSpecific >= 1.0 ? BitmapFontType.UnispaceGlowOrange : BitmapFontType.AridGlow, 1, Language.Current.GetValue("NodeSummary_PlanetCompatibility_Brief"));
+            return MetaMapNode.PlanetFigures.Create(Game.imgPlanetCompatibility, compatibilityForNonRciSpecific.ToString("0.00"), compatibilityForNonRciSpecific >= 1.0 ? BitmapFontType.UnispaceGlowOrange : BitmapFontType.AridGlow, 1, Language.Current.GetValue("NodeSummary_PlanetCompatibility_Brief"));
         }
 
         private MetaMapNode.PlanetFigures CreateLocalAllianceFigure()
         {
             if (!this.TypeData.IsMajorDockableNode || this.GetIsPlayerOwned(CanIncludeSecondaryFactors: true) || this.Owner.State.CurrentAlliance == AllianceType.None)
-                return MetaMapNode.PlanetFigures.Create((GameImage)null, "", BitmapFontType.UnispaceGlow, 0, "");
+                return MetaMapNode.PlanetFigures.Create(null, "", BitmapFontType.UnispaceGlow, 0, "");
             AllianceTypeData allianceTypeData = this.Owner.State.CurrentAlliance.GetData();
             // The single-space label keeps the figure's text non-empty even though only the icon
             // carries meaning.
