@@ -24,7 +24,7 @@ public class GameImage : IGameImage
   public static int LoadedTextureWWWErrors = 0;
   public static int LoadedTextureCallCounts = 0;
   public static int NumberOfMissingImages = 0;
-  private Texture2D texture = (Texture2D) null;
+  private Texture2D texture = null;
   public bool IsCurrentlyLoading = false;
   public bool IsQueuedForLoading = false;
   public bool IsHighPriorityLoad = false;
@@ -102,28 +102,28 @@ public class GameImage : IGameImage
       if (GameImage.GameImagesClamp.ContainsKey(TextureLookupName))
         ZenmevelDebugging.TellTheDeveloper("Note on repeated texture " + TextureLookupName + " GameImagesClamp!");
     }
-    GameImage.TextureData textureData1 = (GameImage.TextureData) null;
+    GameImage.TextureData existingData = null;
     // Linear search by lookup name. The first match wins, so at most one TextureData exists per
     // name.
     for (int index = 0; index < GameImage.AllGameImageTextureDatas.Count; ++index)
     {
-      GameImage.TextureData allGameImageTextureData = GameImage.AllGameImageTextureDatas[index];
-      if (allGameImageTextureData.TextureLookupName == TextureLookupName)
+      GameImage.TextureData textureData = GameImage.AllGameImageTextureDatas[index];
+      if (textureData.TextureLookupName == TextureLookupName)
       {
-        textureData1 = allGameImageTextureData;
+        existingData = textureData;
         break;
       }
     }
-    if (textureData1 != null)
+    if (existingData != null)
     {
-      this.Data = textureData1;
+      this.Data = existingData;
     }
     else
     {
-      GameImage.TextureData textureData2 = new GameImage.TextureData();
-      this.Data = textureData2;
-      textureData2.TextureLookupName = TextureLookupName;
-      GameImage.AllGameImageTextureDatas.Add(textureData2);
+      GameImage.TextureData newData = new GameImage.TextureData();
+      this.Data = newData;
+      newData.TextureLookupName = TextureLookupName;
+      GameImage.AllGameImageTextureDatas.Add(newData);
     }
     this.Data.ImagesUsingThis.Add(this);
     // Images loaded at construction, and images that load even on the server, are marked permanent
@@ -170,7 +170,7 @@ public class GameImage : IGameImage
     countPermanent = 0;
     foreach (GameImage allGameImage in GameImage.AllGameImages)
     {
-      if ((UnityEngine.Object) allGameImage.Texture != (UnityEngine.Object) null)
+      if (allGameImage.Texture != null)
         ++countActive;
       else
         ++countInactive;
@@ -218,7 +218,7 @@ public class GameImage : IGameImage
 
   public bool StartLoading()
   {
-    if ((UnityEngine.Object) this.Texture != (UnityEngine.Object) null || this.TextureLookupName == "" || this.Data.IsNullFile)
+    if (this.Texture != null || this.TextureLookupName == "" || this.Data.IsNullFile)
       return false;
     // Another image already loaded the root, so this one copies it in and reports that no new load
     // began.
@@ -343,16 +343,16 @@ public class GameImage : IGameImage
   /// </summary>
   public bool CheckLoad()
   {
-    if ((UnityEngine.Object) this.Texture != (UnityEngine.Object) null)
+    if (this.Texture != null)
       return true;
     if (!this.Data.HasRootTexture)
       return false;
-    Texture2D Texture = (Texture2D) null;
+    Texture2D wrappedTexture = null;
     if (this.WrapMode == TextureWrapMode.Clamp)
-      Texture = this.Data.GetClamp();
+      wrappedTexture = this.Data.GetClamp();
     else
-      Texture = this.Data.GetRepeat();
-    this.SetTexture(Texture);
+      wrappedTexture = this.Data.GetRepeat();
+    this.SetTexture(wrappedTexture);
     this.IsCurrentlyLoading = false;
     this.IsQueuedForLoading = false;
     return true;
@@ -365,13 +365,13 @@ public class GameImage : IGameImage
   private void SetTexture(Texture2D OrigTex)
   {
     this.Texture = OrigTex;
-    if ((UnityEngine.Object) this.Texture == (UnityEngine.Object) null)
+    if (this.Texture == null)
     {
       this.FailedToLoad = true;
-      int num = this.DesiredImageSize >= 2 ? this.DesiredImageSize : 32;
-      if (num <= 2)
-        num = 2;
-      this.Texture = ColorMath.CreateColoredTexture(num, num, ColorMath.HotPink, false);
+      int placeholderSize = this.DesiredImageSize >= 2 ? this.DesiredImageSize : 32;
+      if (placeholderSize <= 2)
+        placeholderSize = 2;
+      this.Texture = ColorMath.CreateColoredTexture(placeholderSize, placeholderSize, ColorMath.HotPink, false);
       ++GameImage.NumberOfMissingImages;
       ZenmevelDebugging.ZenmevelDebugLog("Could not load image '" + this.Filename + "'", Verbosity.Displayed);
     }
@@ -386,7 +386,7 @@ public class GameImage : IGameImage
     }
     catch (Exception ex)
     {
-      ZenmevelDebugging.ZenmevelDebugLog((this.Filename == null ? "null" : this.Filename) + " SetTexture Part 2: " + (object) ex, Verbosity.Silent);
+      ZenmevelDebugging.ZenmevelDebugLog((this.Filename == null ? "null" : this.Filename) + " SetTexture Part 2: " + ex, Verbosity.Silent);
     }
     try
     {
@@ -396,31 +396,28 @@ public class GameImage : IGameImage
       this.ImageHeight = this.Texture.height;
       this.ImageHalfHeight = this.ImageHeight >> 1;
       if (Game.Instance.GetSpriteListForImage(this) == null)
-        ZenmevelDebugging.ZenmevelDebugLog("missing sn" + (object) this.ImageWidth + "x" + (object) this.ImageHeight);
+        ZenmevelDebugging.ZenmevelDebugLog("missing sn" + this.ImageWidth + "x" + this.ImageHeight);
     }
     catch (Exception ex)
     {
-      ZenmevelDebugging.ZenmevelDebugLog("SetTexture Part 3: " + (object) ex, Verbosity.Silent);
+      ZenmevelDebugging.ZenmevelDebugLog("SetTexture Part 3: " + ex, Verbosity.Silent);
     }
     // The debug text below is written only when the width came out zero or negative.
     if (this.ImageWidth > 0)
       return;
 
     Game instance = Game.Instance;
-    string filename = this.Filename;
-    string[] strArray = new string[9];
-    strArray[0] = filename;
-    strArray[1] = "   ";
-    strArray[2] = this.Texture.width.ToString();
-    strArray[3] = "   ";
-    strArray[4] = this.Texture.height.ToString();
-    strArray[5] = "     ";
-    int num2 = this.ImageWidth;
-    strArray[6] = num2.ToString();
-    strArray[7] = "    ";
-    num2 = this.ImageHeight;
-    strArray[8] = num2.ToString();
-    instance.DebugText = string.Concat(strArray);
+    string[] debugTextParts = new string[9];
+    debugTextParts[0] = this.Filename;
+    debugTextParts[1] = "   ";
+    debugTextParts[2] = this.Texture.width.ToString();
+    debugTextParts[3] = "   ";
+    debugTextParts[4] = this.Texture.height.ToString();
+    debugTextParts[5] = "     ";
+    debugTextParts[6] = this.ImageWidth.ToString();
+    debugTextParts[7] = "    ";
+    debugTextParts[8] = this.ImageHeight.ToString();
+    instance.DebugText = string.Concat(debugTextParts);
   }
 
   /// <summary>
@@ -436,7 +433,7 @@ public class GameImage : IGameImage
     return true;
   }
 
-  public bool IsTextureReady => (UnityEngine.Object) this.Texture != (UnityEngine.Object) null;
+  public bool IsTextureReady => this.Texture != null;
 
   public int SpriteWidth => this.ImageWidth;
 
@@ -491,7 +488,7 @@ public class GameImage : IGameImage
       case ShaderType.InvisibleAffectsLighting:
         return FinalShaderType.DontDrawAtAll;
       default:
-        ZenmevelDebugging.TellTheDeveloper("GetFinalShaderType: no switch definition for ShaderType: " + (object) ShaderType);
+        ZenmevelDebugging.TellTheDeveloper("GetFinalShaderType: no switch definition for ShaderType: " + ShaderType);
         return FinalShaderType.DontDrawAtAll;
     }
   }
@@ -502,50 +499,50 @@ public class GameImage : IGameImage
   /// </summary>
   public Material GetMaterial(FinalShaderType ShaderType, bool IsForImmediateDraw)
   {
-    if ((UnityEngine.Object) this.Texture == (UnityEngine.Object) null)
-      return (Material) null;
-    Material nextMatAdditive;
+    if (this.Texture == null)
+      return null;
+    Material material;
     switch (ShaderType)
     {
       case FinalShaderType.Additive:
-        nextMatAdditive = DelayedRenderer.GetNextMatAdditive();
+        material = DelayedRenderer.GetNextMatAdditive();
         break;
       case FinalShaderType.Experimental:
-        nextMatAdditive = DelayedRenderer.GetNextMatExperimental();
+        material = DelayedRenderer.GetNextMatExperimental();
         break;
       case FinalShaderType.ExperimentalCutoff:
-        nextMatAdditive = DelayedRenderer.GetNextMatExperimentalCutoff();
+        material = DelayedRenderer.GetNextMatExperimentalCutoff();
         break;
       case FinalShaderType.InverseAdditive:
-        nextMatAdditive = DelayedRenderer.GetNextMatInverseAdditive();
+        material = DelayedRenderer.GetNextMatInverseAdditive();
         break;
       case FinalShaderType.InverseAdditiveWithAlpha:
-        nextMatAdditive = DelayedRenderer.GetNextMatInverseAdditiveWithAlpha();
+        material = DelayedRenderer.GetNextMatInverseAdditiveWithAlpha();
         break;
       case FinalShaderType.InverseSubtractive:
-        nextMatAdditive = DelayedRenderer.GetNextMatInverseSubtractive();
+        material = DelayedRenderer.GetNextMatInverseSubtractive();
         break;
       case FinalShaderType.Multiplicative:
-        nextMatAdditive = DelayedRenderer.GetNextMatMultiplicative();
+        material = DelayedRenderer.GetNextMatMultiplicative();
         break;
       case FinalShaderType.HSV:
-        nextMatAdditive = DelayedRenderer.GetNextMatHSV();
+        material = DelayedRenderer.GetNextMatHSV();
         break;
       case FinalShaderType.HSVAdditive:
-        nextMatAdditive = DelayedRenderer.GetNextMatHSVAdditive();
+        material = DelayedRenderer.GetNextMatHSVAdditive();
         break;
       case FinalShaderType.DontDrawAtAll:
       case FinalShaderType.Normal:
-        nextMatAdditive = !IsForImmediateDraw ? DelayedRenderer.GetNextMatNormalDelayed() : DelayedRenderer.GetNextMatNormalImmediate();
+        material = !IsForImmediateDraw ? DelayedRenderer.GetNextMatNormalDelayed() : DelayedRenderer.GetNextMatNormalImmediate();
         break;
       case FinalShaderType.PartialBlend:
-        nextMatAdditive = DelayedRenderer.GetNextMatPartialBlend();
+        material = DelayedRenderer.GetNextMatPartialBlend();
         break;
       default:
-        throw new Exception("ShaderType " + (object) ShaderType + " not defined for GetMaterial!");
+        throw new Exception("ShaderType " + ShaderType + " not defined for GetMaterial!");
     }
-    nextMatAdditive.mainTexture = this.Texture;
-    return nextMatAdditive;
+    material.mainTexture = this.Texture;
+    return material;
   }
 
   public void UnloadTexture()
@@ -553,7 +550,7 @@ public class GameImage : IGameImage
     // A root is freed only when it is loaded, unused by any in-flight load, and not permanent,
     // unless everything is being forced out. Placeholder textures from failed loads are never
     // touched.
-    if (this.IsImageNeverToUnload && !GameImage.IsCurrentlyForcingUnloadOfEverything || (UnityEngine.Object) this.Texture == (UnityEngine.Object) null || this.TextureLookupName == "" || this.IsCurrentlyLoading || this.FailedToLoad || !this.Data.HasRootTexture)
+    if (this.IsImageNeverToUnload && !GameImage.IsCurrentlyForcingUnloadOfEverything || this.Texture == null || this.TextureLookupName == "" || this.IsCurrentlyLoading || this.FailedToLoad || !this.Data.HasRootTexture)
       return;
     // Every image that shares the data drops its reference first, so none keeps pointing at a
     // destroyed texture.
@@ -566,24 +563,24 @@ public class GameImage : IGameImage
   {
     this.IsCurrentlyLoading = false;
     this.IsQueuedForLoading = false;
-    if (!((UnityEngine.Object) this.Texture != (UnityEngine.Object) null))
+    if (!(this.Texture != null))
       return;
     // For a shared variant, the first image destroys it and later ones see it as already
     // destroyed; UnloadTextureRaw then skips objects that are already null.
-    UnityEngine.Object.Destroy((UnityEngine.Object) this.Texture);
-    this.Texture = (Texture2D) null;
+    UnityEngine.Object.Destroy(this.Texture);
+    this.Texture = null;
   }
 
   public class TextureData
   {
-    private Texture2D rootTexture = (Texture2D) null;
-    private Texture2D clampTexture = (Texture2D) null;
-    private Texture2D repeatTexture = (Texture2D) null;
+    private Texture2D rootTexture = null;
+    private Texture2D clampTexture = null;
+    private Texture2D repeatTexture = null;
     public string TextureLookupName;
     public bool IsNullFile = false;
     public List<GameImage> ImagesUsingThis = new List<GameImage>();
 
-    public bool HasRootTexture => (UnityEngine.Object) this.rootTexture != (UnityEngine.Object) null;
+    public bool HasRootTexture => this.rootTexture != null;
 
     /// <summary>
     /// The root can be set only once. A second load of the same file is reported and discarded.
@@ -598,12 +595,12 @@ public class GameImage : IGameImage
 
     public Texture2D GetRepeat()
     {
-      if ((UnityEngine.Object) this.repeatTexture != (UnityEngine.Object) null)
+      if (this.repeatTexture != null)
         return this.repeatTexture;
       // The repeat and clamp variants must not share one Texture2D object, since they need
       // different wrap modes. Whichever is requested first reuses the root, and the second gets a
       // pixel copy with no mipmaps.
-      if ((UnityEngine.Object) this.clampTexture == (UnityEngine.Object) this.rootTexture)
+      if (this.clampTexture == this.rootTexture)
       {
         this.repeatTexture = new Texture2D(this.rootTexture.width, this.rootTexture.height, TextureFormat.ARGB32, false);
         this.repeatTexture.SetPixels(this.rootTexture.GetPixels());
@@ -617,9 +614,9 @@ public class GameImage : IGameImage
 
     public Texture2D GetClamp()
     {
-      if ((UnityEngine.Object) this.clampTexture != (UnityEngine.Object) null)
+      if (this.clampTexture != null)
         return this.clampTexture;
-      if ((UnityEngine.Object) this.repeatTexture == (UnityEngine.Object) this.rootTexture)
+      if (this.repeatTexture == this.rootTexture)
       {
         this.clampTexture = new Texture2D(this.rootTexture.width, this.rootTexture.height, TextureFormat.ARGB32, false);
         this.clampTexture.SetPixels(this.rootTexture.GetPixels());
@@ -635,16 +632,16 @@ public class GameImage : IGameImage
     {
       // Variants that alias the root are not destroyed here, so the root is destroyed only once,
       // below.
-      if ((UnityEngine.Object) this.clampTexture != (UnityEngine.Object) null && (UnityEngine.Object) this.clampTexture != (UnityEngine.Object) this.rootTexture)
-        UnityEngine.Object.Destroy((UnityEngine.Object) this.clampTexture);
-      this.clampTexture = (Texture2D) null;
-      if ((UnityEngine.Object) this.repeatTexture != (UnityEngine.Object) null && (UnityEngine.Object) this.repeatTexture != (UnityEngine.Object) this.rootTexture)
-        UnityEngine.Object.Destroy((UnityEngine.Object) this.repeatTexture);
-      this.repeatTexture = (Texture2D) null;
-      if (!((UnityEngine.Object) this.rootTexture != (UnityEngine.Object) null))
+      if (this.clampTexture != null && this.clampTexture != this.rootTexture)
+        UnityEngine.Object.Destroy(this.clampTexture);
+      this.clampTexture = null;
+      if (this.repeatTexture != null && this.repeatTexture != this.rootTexture)
+        UnityEngine.Object.Destroy(this.repeatTexture);
+      this.repeatTexture = null;
+      if (!(this.rootTexture != null))
         return;
-      UnityEngine.Object.Destroy((UnityEngine.Object) this.rootTexture);
-      this.rootTexture = (Texture2D) null;
+      UnityEngine.Object.Destroy(this.rootTexture);
+      this.rootTexture = null;
     }
   }
 }
