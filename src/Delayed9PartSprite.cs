@@ -25,12 +25,12 @@ public class Delayed9PartSprite
       Delayed9PartSprite instance = new Delayed9PartSprite(Delayed9PartSprite.lastUsedIndex);
       Delayed9PartSprite.baseList.Add(instance);
     }
-    Delayed9PartSprite base1 = Delayed9PartSprite.baseList[Delayed9PartSprite.lastUsedIndex];
+    Delayed9PartSprite sprite = Delayed9PartSprite.baseList[Delayed9PartSprite.lastUsedIndex];
     // Def is cleared because the pooled instance may still hold last frame's definition. Without a
     // later Set9PartMeshToDisplay it will be skipped when rendered.
-    base1.Def = (Sprite9PartMeshDefinition) null;
-    DelayedRenderer.listsByDrawLayer[(int) Layer].Sprite9Parts.Add(base1);
-    return base1;
+    sprite.Def = null;
+    DelayedRenderer.listsByDrawLayer[(int) Layer].Sprite9Parts.Add(sprite);
+    return sprite;
   }
 
   public Delayed9PartSprite(int DelayedIndex) => this.DelayedIndex = DelayedIndex;
@@ -93,10 +93,10 @@ public class Delayed9PartSprite
     // The Y offset is subtracted while the X offset is added, so the definition's OffsetY runs
     // opposite to screen Y.
     nextSprite9PartMesh.SetFromDefinition(this.Def, this.DiffuseColor, this.X + this.Def.OffsetX, this.Y - this.Def.OffsetY, this.Width, this.Height);
-    if (!(this.Def.Image != (IGameImage) null) || !((UnityEngine.Object) this.Def.Image.Texture != (UnityEngine.Object) null))
+    if (!(this.Def.Image != null) || !(this.Def.Image.Texture != null))
       return;
     UnityEngine.Material material = this.Def.Image.GetMaterial(FinalShaderType.Normal, true);
-    if ((UnityEngine.Object) material == (UnityEngine.Object) null)
+    if (material == null)
       return;
     // SetPass is skipped when the previous immediate draw used the same image ID, because that
     // image's pass is still bound. Any other code that binds a material must keep
