@@ -556,13 +556,13 @@ public partial class Contract
                     ToReturn.Add( AbilityUseResultType.CV_ClientRaceAlreadyHasTech );
                 break;
         }
-        // Removes duplicate reasons, keeping the first occurrence. The post-decrement on index2
+        // Removes duplicate reasons, keeping the first occurrence. The post-decrement on laterIndex
         // re-checks the element that shifts into the removed slot.
         for ( int index = 0; index < ToReturn.Count; index++ )
         {
-            for ( int index2 = index + 1; index2 < ToReturn.Count; index2++ )
-                if ( ToReturn[index] == ToReturn[index2] )
-                    ToReturn.RemoveAt( index2-- );
+            for ( int laterIndex = index + 1; laterIndex < ToReturn.Count; laterIndex++ )
+                if ( ToReturn[index] == ToReturn[laterIndex] )
+                    ToReturn.RemoveAt( laterIndex-- );
         }
 
         // Party and CEO checks run only when a real interface category is passed. The
