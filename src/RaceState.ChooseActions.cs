@@ -348,7 +348,7 @@ public partial class RaceState  {
 
 			switch ( OutpostType ) {
 			case MetaMapNodeType.MilitaryOutpost :
-				int num = World.Instance.GetCountOfNodesThatMeet( delegate( MetaMapNode Node ) {
+				int qualifyingStarports = World.Instance.GetCountOfNodesThatMeet( delegate( MetaMapNode Node ) {
 					if ( Node.Owner != this.TypeData ) return false; //not owned by us
 					if ( !Node.TypeData.IsMajorDockableNode ) return false; //not a starport
 					// Starports whose economic compatibility is 1 or more do not count towards the
@@ -357,7 +357,7 @@ public partial class RaceState  {
 					return true;
 				} ); //how many do we control right now?
 				int priority = 1;
-				if ( current < num )
+				if ( current < qualifyingStarports )
 					priority = 100; //if a planet got taken over, we want to rebuild
 				if ( current < desiredNum ) {
 					// Example: desired 4, current 1 and a multiplier of 3 give a weight of 9. The
@@ -395,7 +395,7 @@ public partial class RaceState  {
 		int desired = 0;
 		switch ( OutpostType ) {
 		case MetaMapNodeType.MilitaryOutpost :
-			int num = World.Instance.GetCountOfNodesThatMeet( delegate( MetaMapNode Node ) {
+			int qualifyingStarports = World.Instance.GetCountOfNodesThatMeet( delegate( MetaMapNode Node ) {
 				if ( Node.Owner != this.TypeData ) return false; //not owned by us
 				if ( !Node.TypeData.IsMajorDockableNode ) return false; //not a starport
 				if ( GetCompatibilityFor( RCIBarType.Economic, Node, RCIImpact.TooNicheToCareAboutIndividuallyReporting_CompatibilityValue ) >= 1 ) return false; //total utopia, no outposts here
@@ -403,7 +403,7 @@ public partial class RaceState  {
 			} ); //how many do we control right now?
 			// Military outposts scale with the number of qualifying starports, while science and
 			// manufacturing outposts use fixed per-race numbers.
-			desired = num + this.TypeData.DesiredMilitaryOutposts;
+			desired = qualifyingStarports + this.TypeData.DesiredMilitaryOutposts;
 			break;
 		case MetaMapNodeType.ScienceOutpost:
 			desired = this.TypeData.DesiredScienceOutposts;
