@@ -50,9 +50,9 @@ public class PopulationGraphWindow : AbstractZenmevelWindow
         {
             return Language.Current.GetValue("PopulationGraphData_" + Item);
         });
-        // Adds the first twelve enum values in order starting at Population; a value added past
-        // index 11 will not show in the dropdown unless this bound changes.
-        for (PopulationGraphWindowDisplayType i = PopulationGraphWindowDisplayType.Population; (int)i < 12; i++)
+        // Adds every enum value in order starting at Population, up to Length (twelve values,
+        // indexes 0 to 11).
+        for (PopulationGraphWindowDisplayType i = PopulationGraphWindowDisplayType.Population; i < PopulationGraphWindowDisplayType.Length; i++)
             DataSelect.AddItem(i);
         // Selection must be non-null before the Y axis name below is built from it.
         DataSelect.SetSelectionToFirstItemIfCurrentlyNull();
@@ -290,14 +290,14 @@ public class PopulationGraphWindow : AbstractZenmevelWindow
         {
             if (input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
             {
-                int num = Math.Abs(Game.Instance.ActualWidth / 2 - input.ScreenPoint.X);
-                if (num > 512)
+                int distanceFromCenterX = Math.Abs(Game.Instance.ActualWidth / 2 - input.ScreenPoint.X);
+                if (distanceFromCenterX > 512)
                 {
                     Close();
                     return true;
                 }
-                int num2 = Math.Abs(Game.Instance.ActualHeight / 2 - input.ScreenPoint.Y);
-                if (num2 > 360)
+                int distanceFromCenterY = Math.Abs(Game.Instance.ActualHeight / 2 - input.ScreenPoint.Y);
+                if (distanceFromCenterY > 360)
                 {
                     Close();
                     return true;
