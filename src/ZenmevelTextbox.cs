@@ -23,9 +23,9 @@ using UnityEngine;
             //special case sanitiziation here
             if (ValidationType == ZenmevelTextboxValidationType.INTEGER)
             {
-                int num;
-                if (Int32.TryParse(content, out num))
-                    return num.ToString();
+                int parsedNumber;
+                if (Int32.TryParse(content, out parsedNumber))
+                    return parsedNumber.ToString();
                 else
                     return "0";
             }
