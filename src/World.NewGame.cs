@@ -488,21 +488,21 @@ public void GenerateNewGame(MetaMapType MetaMapType)
     }
     
     //random techs for the player race
-    RaceState state2 = this.PlayerRace.GetData().State;
+    RaceState playerRaceState = this.PlayerRace.GetData().State;
     
     List<TechType> techsToUnlock = new List<TechType>();
     for ( int i=0; i<8; i++ )
     {
-        TechType type = state2.GetRandomResearchableTechAndTryAgainIfBlankInPriorityGroup(state2.GetEffectiveTechnologyPreference());
+        TechType type = playerRaceState.GetRandomResearchableTechAndTryAgainIfBlankInPriorityGroup(playerRaceState.GetEffectiveTechnologyPreference());
         int tryCount = 0;
         // At most 1000 extra draws look for a tech the player doesn't have yet; after that the
         // last draw is used anyway, and the contains check before the add avoids a duplicate.
         while ( World.Instance.PlayerTechs.Contains(type) && tryCount++ < 1000 )
-            type = state2.GetRandomResearchableTechAndTryAgainIfBlankInPriorityGroup(state2.GetEffectiveTechnologyPreference());
+            type = playerRaceState.GetRandomResearchableTechAndTryAgainIfBlankInPriorityGroup(playerRaceState.GetEffectiveTechnologyPreference());
         
         techsToUnlock.Add(type);
         
-        state2.UnlockTech(type);
+        playerRaceState.UnlockTech(type);
         if ( !World.Instance.PlayerTechs.Contains(type) )
             World.Instance.PlayerTechs.Add(type);
     }
@@ -511,8 +511,8 @@ public void GenerateNewGame(MetaMapType MetaMapType)
     {
         // The techs are unlocked and then taken out of ResearchedTechs, which puts them back in
         // the race's research pool rather than leaving them counted as finished.
-        if ( state2.ResearchedTechs.Contains(techsToUnlock[i]) )
-            state2.ResearchedTechs.Remove( techsToUnlock[i] );
+        if ( playerRaceState.ResearchedTechs.Contains(techsToUnlock[i]) )
+            playerRaceState.ResearchedTechs.Remove( techsToUnlock[i] );
     }
 
     // Multipliers and per-cycle values are recalculated only after every tech unlock above, so
@@ -602,13 +602,13 @@ public ShipSystemType UnlockSpecialAbility ( ShipSystemType SpecialAbilityType )
 
 public int GetCountOfUnlockedSpecialAbilitiesOfType ( PlayerFlagshipAbilityType Type )
 {
-    int num = 0;
+    int unlockedCount = 0;
     for ( int i=0; i<this.PlayerUnlockedSpecialAbilities.Count; i++)
     {
         if ( this.PlayerUnlockedSpecialAbilities[i].GetData().FlagshipAbilityType == Type )
-            num++;
+            unlockedCount++;
     }
-    return num;
+    return unlockedCount;
 }
 
 public void ClearAllSpecialAbilitiesOfType ( PlayerFlagshipAbilityType Type )
