@@ -254,9 +254,9 @@ public partial class RaceState {
 			if ( this.myNumberOfShips <= race.GetTotalEffectiveArmadaPower() ) {
 				// Chance of truce is attitude plus 90 out of 100. Example: attitude -30 gives 60,
 				// so a roll of 0..59 succeeds; attitude -90 or lower never succeeds.
-				float num = this.parentScope.owner.GetAttitude( race.TypeData.Type ) + 90f;
-				if ( num <= 0f ) return;
-				if ( (float)num <= (float)Configuration.PermanentRandom.Next( 0, 100 ) ) return;
+				float truceChance = this.parentScope.owner.GetAttitude( race.TypeData.Type ) + 90f;
+				if ( truceChance <= 0f ) return;
+				if ( truceChance <= (float)Configuration.PermanentRandom.Next( 0, 100 ) ) return;
 				// Both sides are locked into the truce for the same 60 months, so neither can keep
 				// attacking the other.
 				this.parentScope.owner.ForcedIntoTruceForXMonths = 60;
@@ -577,7 +577,7 @@ public partial class RaceState {
 			float origLost = race.InfluenceLostWithRacesIDislike;
 			// Loss grows with how much this race dislikes the owner. Example: Amount 20 and
 			// attitude -50 add 20 * 50 / 100 = 10 to the accumulator.
-			race.InfluenceLostWithRacesIDislike += (float)this.Amount * -(float)currentAttitude / 100f;
+			race.InfluenceLostWithRacesIDislike += this.Amount * -currentAttitude / 100f;
 			float step = 10f;
 			int limit = 1;
 			// These two races trigger at half the step and may shift influence up to twice per
@@ -606,7 +606,7 @@ public partial class RaceState {
 			float origLost= race.InfluenceLostWithRacesILike;
 			// Loss grows with how much this race likes the owner. Example: Amount 20 and attitude
 			// 75 add 15, below the default step of 30, so nothing shifts yet.
-			race.InfluenceLostWithRacesILike += (float)this.Amount * (float)currentAttitude / 100f;
+			race.InfluenceLostWithRacesILike += this.Amount * currentAttitude / 100f;
 			float step = 30f;
 			if ( race.TypeData.Type == RaceType.Skylaxian || race.TypeData.Type == RaceType.Andor )
 				step = 10f;
@@ -624,7 +624,7 @@ public partial class RaceState {
 		public void AddVotingProxies( MetaMapNode planet ) {
 			// Proxies are only added for real changes, never during a prediction.
 			if ( !this.DoPredictionOnly )
-				planet.PeltianVotingProxies += (float)this.Amount / 10f;
+				planet.PeltianVotingProxies += this.Amount / 10f;
 		}
 	}
 	private sealed class WellbeingTotalScope {
