@@ -500,7 +500,7 @@ public class NodeEventTypeData {
 				impactValue = Node.GetRCIImpact( bar, RCIImpact.EventLikelihood, this.Type, out impactResult );
 				switch ( impactResult ) {
 					case RCIImpactResult.None: break;
-					case RCIImpactResult.Additive: result += (int)Mathf.CeilToInt(impactValue); break;
+					case RCIImpactResult.Additive: result += Mathf.CeilToInt(impactValue); break;
 					case RCIImpactResult.Multiplicative: result = Mathf.CeilToInt(result * impactValue); break;
 					case RCIImpactResult.Boolean:
 						//we don't want to hit anthing in this case
@@ -829,11 +829,11 @@ public class NodeEventTypeData {
 						Node.InfectWithRandomEligibleDisease();
 						break;
 					case NodeEventType.DiseaseRelapse:
-						List<DiseaseType> list = Node.GetEligibleDiseases( true );
-						if ( list.Count <= 0 ) {
+						List<DiseaseType> eligibleDiseases = Node.GetEligibleDiseases( true );
+						if ( eligibleDiseases.Count <= 0 ) {
 							return;
 						}
-						list[ Configuration.PermanentRandom.Next( 0, list.Count ) ].GetData().DoDiseaseStartLogic( Node );
+						eligibleDiseases[ Configuration.PermanentRandom.Next( 0, eligibleDiseases.Count ) ].GetData().DoDiseaseStartLogic( Node );
 						break;
 					// Unlocks the current disease's preventing tech. Nothing happens if there is
 					// no disease or no such tech.
@@ -933,22 +933,22 @@ public class NodeEventTypeData {
 						Node.ShiftRCIValue( RCIBarType.Medical, -20f );
 						break;
 					case NodeEventType.BountyForResourceType:
-						List<PlanetRawResourceType> list2 = new List<PlanetRawResourceType>();
+						List<PlanetRawResourceType> lowStockResources = new List<PlanetRawResourceType>();
 						for ( PlanetRawResourceType rawType = PlanetRawResourceType.Cesium; rawType < PlanetRawResourceType.Length; rawType++ ) {
 							// Candidates are resources with under 5000 stored. If there are none,
 							// RelatedResource keeps its previous value, but the counter is still
 							// set to 10.
 							if ( Node.GetStoredResourceAmount( rawType ) >= 5000 )
 								continue;
-							list2.Add( rawType );
+							lowStockResources.Add( rawType );
 						}
-						if ( list2.Count > 0 ) {
-							Node.CurrentEvent.RelatedResource = list2[ Configuration.PermanentRandom.Next( 0, list2.Count ) ];
+						if ( lowStockResources.Count > 0 ) {
+							Node.CurrentEvent.RelatedResource = lowStockResources[ Configuration.PermanentRandom.Next( 0, lowStockResources.Count ) ];
 						}
 						Node.CurrentEvent.Counter = 10;
 						break;
 					case NodeEventType.DesperateNeedForResourceType:
-						List<PlanetRawResourceType> list3 = new List<PlanetRawResourceType>();
+						List<PlanetRawResourceType> neededResources = new List<PlanetRawResourceType>();
 						for ( PlanetRawResourceType rawType = PlanetRawResourceType.Cesium; rawType < PlanetRawResourceType.Length; rawType++ ) {
 							// A candidate needs under 1000 stored and no incoming route for it. It
 							// also needs at least one planet that passes the outgoing-route check
@@ -974,12 +974,12 @@ public class NodeEventTypeData {
 								foundOtherPlanet = 1;
 							} );
 							if ( foundOtherPlanet != 0 ) {
-								list3.Add( rawType );
+								neededResources.Add( rawType );
 							}
 						}
 						// If no resource qualifies, RelatedResource is left unchanged.
-						if ( list3.Count > 0 ) {
-							Node.CurrentEvent.RelatedResource = list3[ Configuration.PermanentRandom.Next( 0, list3.Count ) ];
+						if ( neededResources.Count > 0 ) {
+							Node.CurrentEvent.RelatedResource = neededResources[ Configuration.PermanentRandom.Next( 0, neededResources.Count ) ];
 						}
 						break;
 			}
@@ -1236,18 +1236,18 @@ public class NodeEventTypeData {
 						break;
 					case NodeEventType.ResourceMotherloadFound:
 						if ( Node != null ) {
-							List<PlanetRawResourceType> list = new List<PlanetRawResourceType>();
+							List<PlanetRawResourceType> abundantResources = new List<PlanetRawResourceType>();
 							for ( PlanetRawResourceType type = PlanetRawResourceType.Cesium; type < PlanetRawResourceType.Length; type++ ) {
 								// Only resources generating at least 200 a month qualify. If there
 								// are none, the method returns without adding anything.
 								if ( Node.ResourceGenerationPerMonth[type] >= 200 ) {
-									list.Add( type );
+									abundantResources.Add( type );
 								}
 							}
-							if ( list.Count <= 0 ) {
+							if ( abundantResources.Count <= 0 ) {
 								return;
 							}
-							Node.AddToStoredResourceAmount( list[ Configuration.PermanentRandom.Next( 0, list.Count ) ],
+							Node.AddToStoredResourceAmount( abundantResources[ Configuration.PermanentRandom.Next( 0, abundantResources.Count ) ],
 									Mathf.CeilToInt( 40 ) );
 						}
 						break;
