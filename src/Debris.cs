@@ -100,8 +100,8 @@ using UnityEngine;
             // clusters.
             if (SeedCluster)
             {
-                int num = World.Instance.CombatRandom.Next(1, 5);
-                for (int i = 0; i < num; i++)
+                int childCount = World.Instance.CombatRandom.Next(1, 5);
+                for (int i = 0; i < childCount; i++)
                 {
                     // Each child is placed 100 to 300 units from the parent, then nudged away from
                     // collisions.
@@ -341,7 +341,7 @@ using UnityEngine;
                 // Converted to screen position because the text is drawn in screen units.
                 ZenmevelPoint asZenmevel = Game.Instance.PointToCursor(ZenmevelPoint.FromUnityVector2(this.WorldLocation));
                 R.DrawSpriteTextAutosized(this.TurnsRemainingBeforeDisappear.ToString(), asZenmevel.X, asZenmevel.Y,
-                    (int)10000, (int)0, (int)0, AnchorLocation.Center, ColorMath.White,
+                    10000, 0, 0, AnchorLocation.Center, ColorMath.White,
                         BitmapFontType.UnispaceGlowGreen, 14, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length,
                         false, null, SpriteText.Alignment_Type.Center,
                         DrawLayer.Combat_ShipTitlesUnsorted);
@@ -451,7 +451,7 @@ using UnityEngine;
                     // The cap passed in equals the threshold, so reaching it means outside the
                     // play area.
                     if (Mat.ApproxDistanceBetweenPointsFast(this.WorldLocation, Configuration.CombatCenter.ToVector2(),
-                        (int)Combat.GetEffective_CombatDebrisDespawnSpawnEndRadius())
+                        Combat.GetEffective_CombatDebrisDespawnSpawnEndRadius())
                         >= Combat.GetEffective_CombatDebrisDespawnSpawnEndRadius())
                     {
                         return true; //done! we're outside the play area
