@@ -411,11 +411,11 @@ public partial class CombatEncounter
 
             #region Attack ranges
             // Hovering any ship other than the player's shows its range. The player's own range
-            // only shows while bind slot 59 is active.
+            // only shows while the ShowRanges bind is active.
             if ( Game.Instance.ShipBeingHoveredOver != null && Game.Instance.ShipBeingHoveredOver != PlayerShip )
                 Game.Instance.ShipBeingHoveredOver.RenderAttackRange( R );
             // While that bind has any input source, every ship's range is drawn as well.
-            if ( Game.Instance.ActiveKeyBinds[59] != InputSource.None ) {
+            if ( Game.Instance.ActiveKeyBinds[(int)KeyBind.ShowRanges_UKB1] != InputSource.None ) {
                 if ( Game.Instance.ShipBeingHoveredOver != null && Game.Instance.ShipBeingHoveredOver == PlayerShip )
                     Game.Instance.ShipBeingHoveredOver.RenderAttackRange( R );
                 DoForShips( (ship) => {

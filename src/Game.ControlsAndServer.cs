@@ -31,28 +31,28 @@ public partial class Game
 			if ( maxPanSpeed < 1 )
 				maxPanSpeed = 1;
 
-			if ( Game.Instance.ActiveKeyBinds[ 13 ] != InputSource.None )
+			if ( Game.Instance.ActiveKeyBinds[ (int)KeyBind.Ingame_MoveViewportUp ] != InputSource.None )
 			{
 				this.viewportCenterYActual -= maxPanSpeed * World.Instance.GetGameDeltaTime( false );
 			}
-			else if ( Game.Instance.ActiveKeyBinds[ 12 ] != InputSource.None )
+			else if ( Game.Instance.ActiveKeyBinds[ (int)KeyBind.Ingame_MoveViewportDown ] != InputSource.None )
 			{
 				this.viewportCenterYActual += maxPanSpeed * World.Instance.GetGameDeltaTime( false );
 			}
 
-			if ( Game.Instance.ActiveKeyBinds[ 11 ] != InputSource.None )
+			if ( Game.Instance.ActiveKeyBinds[ (int)KeyBind.Ingame_MoveViewportRight ] != InputSource.None )
 			{
 				this.viewportCenterXActual += maxPanSpeed * World.Instance.GetGameDeltaTime( false );
 			}
-			else if ( Game.Instance.ActiveKeyBinds[ 10 ] != InputSource.None )
+			else if ( Game.Instance.ActiveKeyBinds[ (int)KeyBind.Ingame_MoveViewportLeft ] != InputSource.None )
 			{
 				this.viewportCenterXActual -= maxPanSpeed * World.Instance.GetGameDeltaTime( false );
 			}
 
-			Game.Instance.ActiveKeyBinds[ 13 ] = InputSource.None;
-			Game.Instance.ActiveKeyBinds[ 12 ] = InputSource.None;
-			Game.Instance.ActiveKeyBinds[ 11 ] = InputSource.None;
-			Game.Instance.ActiveKeyBinds[ 10 ] = InputSource.None;
+			Game.Instance.ActiveKeyBinds[ (int)KeyBind.Ingame_MoveViewportUp ] = InputSource.None;
+			Game.Instance.ActiveKeyBinds[ (int)KeyBind.Ingame_MoveViewportDown ] = InputSource.None;
+			Game.Instance.ActiveKeyBinds[ (int)KeyBind.Ingame_MoveViewportRight ] = InputSource.None;
+			Game.Instance.ActiveKeyBinds[ (int)KeyBind.Ingame_MoveViewportLeft ] = InputSource.None;
 		}
 
 		if ( Game.Instance.DirectControlKeyBindsWaitingForHandlingSinceInitialKeyPress[ 15 ] != InputSource.None )
@@ -164,7 +164,7 @@ public partial class Game
             }
         }
 
-        if ( this.ActiveKeyBinds[ 61 ] != InputSource.None )
+        if ( this.ActiveKeyBinds[ (int)KeyBind.ZoomAtDoubleSpeed ] != InputSource.None )
             Ticks *= 2;
         if ( ZoomOut )
             indexClosestToZoom += Ticks;
