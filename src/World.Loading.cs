@@ -364,7 +364,7 @@ public partial class World {
     }
 
     numRaces = InputBuffer.ReadInt32();
-    for ( FleetGraphWindowDisplayType i = (FleetGraphWindowDisplayType)0; (int)i < numRaces; i++ ) {
+    for ( FleetGraphWindowDisplayType i = FleetGraphWindowDisplayType.EffectivePower; (int)i < numRaces; i++ ) {
       FleetGraphWindowDisplayType graphWindowType = i;
       List<HistoricalDataPoint> dataList = this.HistoricalPlayerShipsData[graphWindowType];
       int numDataPoints = InputBuffer.ReadInt32();
@@ -373,7 +373,7 @@ public partial class World {
     }
 
     numRaces = InputBuffer.ReadInt32();
-    for ( FleetGraphWindowDisplayType i = (FleetGraphWindowDisplayType)0; (int)i < numRaces; i++ ) {
+    for ( FleetGraphWindowDisplayType i = FleetGraphWindowDisplayType.EffectivePower; (int)i < numRaces; i++ ) {
       FleetGraphWindowDisplayType graphWindowType = i;
       List<HistoricalDataPoint> dataList = this.HistoricalPirateShipsData[graphWindowType];
       int numDataPoints = InputBuffer.ReadInt32();
