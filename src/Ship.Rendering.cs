@@ -159,7 +159,7 @@ public partial class Ship
                 && World.Instance.CurrentCombat.AbilityExplosion_Alpha > 0 )
             {
                 //big explosion on us because we activated an ability -- do do it
-                float workingImageSize = (float)World.Instance.CurrentCombat.AbilityExplosion_Radius / 1200f;
+                float workingImageSize = World.Instance.CurrentCombat.AbilityExplosion_Radius / 1200f;
                 workingImageSize *= 1.5f;
                 ZenmevelPoint relativeLocation = ZenmevelPoint.FromUnityVector2(  this.WorldLocation );
             
