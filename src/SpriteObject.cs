@@ -289,18 +289,18 @@ public class SpriteObject
         {
             case TileType.XY:
                 if (this.ExtendedDrawWidth != fixedWidth)
-                    AdjustedWidthPercent = (float)this.ExtendedDrawWidth / fixedWidth;
+                    AdjustedWidthPercent = this.ExtendedDrawWidth / fixedWidth;
                 if (this.ExtendedDrawHeight != fixedHeight)
-                    AdjustedHeightPercent = (float)this.ExtendedDrawHeight / fixedHeight;
+                    AdjustedHeightPercent = this.ExtendedDrawHeight / fixedHeight;
 
                 break;
             case TileType.X:
                 if (this.ExtendedDrawWidth != fixedWidth)
-                    AdjustedWidthPercent = (float)this.ExtendedDrawWidth / fixedWidth;
+                    AdjustedWidthPercent = this.ExtendedDrawWidth / fixedWidth;
                 break;
             case TileType.Y:
                 if (this.ExtendedDrawHeight != fixedHeight)
-                    AdjustedHeightPercent = (float)this.ExtendedDrawHeight / fixedHeight;
+                    AdjustedHeightPercent = this.ExtendedDrawHeight / fixedHeight;
 
                 break;
         }
@@ -333,7 +333,7 @@ public class SpriteObject
             if (ExtendedUVY == fixedHeight)
                 UVOffsetY = 1;
             else
-                UVOffsetY = (float)ExtendedUVY / fixedHeight;
+                UVOffsetY = ExtendedUVY / fixedHeight;
         }
 
         // Shifting the far edge by the same offset keeps the visible span equal to the tile count.
@@ -410,8 +410,8 @@ public class SpriteObject
 
     public void CalcSizeMeshExtended()
     {
-        float NewWidth = (float)ExtendedDrawWidth;
-        float NewHeight = (float)ExtendedDrawHeight;
+        float NewWidth = ExtendedDrawWidth;
+        float NewHeight = ExtendedDrawHeight;
 
         if (BasicSkews != null)
             BasicSkews.SkewVertices(ref vertices, NewWidth, NewHeight);
