@@ -1347,7 +1347,7 @@ public class Shot
             return false;
         }
 
-        int combinedCollisionRadius = this.TypeData.CollisionRadius + (int)Debris.TypeData.Radius;
+        int combinedCollisionRadius = this.TypeData.CollisionRadius + Debris.TypeData.Radius;
         if ( Mat.VeryBasicWrongRange( this.WorldLocation, Debris.WorldLocation ) > combinedCollisionRadius )
             return false;
 
