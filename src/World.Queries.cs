@@ -142,7 +142,7 @@ public partial class World
     }
     public float GetScienceMultiplier( List<TechType> UnlockedTechs, RaceType Race, bool WriteString )
     {
-        return this.GetScienceMultiplier( UnlockedTechs, Race, WriteString, (ZenmevelCharacterBuffer)null );
+        return this.GetScienceMultiplier( UnlockedTechs, Race, WriteString, null );
     }
     public float GetScienceMultiplier( List<TechType> UnlockedTechs, RaceType Race, bool WriteString, ZenmevelCharacterBuffer LogTarget )
     {
@@ -308,7 +308,7 @@ public partial class World
 
     public int GetScienceEffectiveMonths( int OriginalMonths, List<TechType> UnlockedTechs, RaceType Race )
     {
-        return this.GetScienceEffectiveMonths( OriginalMonths, UnlockedTechs, Race, (ZenmevelCharacterBuffer)null );
+        return this.GetScienceEffectiveMonths( OriginalMonths, UnlockedTechs, Race, null );
     }
     public int GetScienceEffectiveMonths( int OriginalMonths, List<TechType> UnlockedTechs, RaceType Race, ZenmevelCharacterBuffer LogTarget )
     {
@@ -384,7 +384,7 @@ public partial class World
         // Zero means "not yet founded", so only the first base records its month, rounded down. A
         // base founded in month 0 leaves this at 0, so the next one overwrites it.
         if ( FirstPirateBaseFoundedInMonth == 0 )
-            FirstPirateBaseFoundedInMonth = Mathf.FloorToInt( (float)SolarMonths );
+            FirstPirateBaseFoundedInMonth = Mathf.FloorToInt( SolarMonths );
         if ( LogType != RaceActionType.None )
         {
             //log what happened
@@ -396,7 +396,7 @@ public partial class World
 
     public int GetGameSecond()
     {
-        return this.GetGameSecond( (float)SolarMonths );
+        return this.GetGameSecond( SolarMonths );
     }
     public int GetGameSecond( float SolarDate )
     {
@@ -640,7 +640,7 @@ public partial class World
         {
             // The old speaker gets 180 more months to live. Any other living Skylaxian whose death
             // month has passed is killed now, but never the new speaker.
-            oldSpeaker.SolarMonthWillDieOn = (float)SolarMonths + 180f;
+            oldSpeaker.SolarMonthWillDieOn = SolarMonths + 180f;
 
             for ( int i = 0; i < AllAliensEver.Count; i++ )
             {
