@@ -23,8 +23,8 @@ public partial class World {
         OutputBuffer.AddItem(UniqueGameIdentifier);
         OutputBuffer.AddItem(Credit);
         OutputBuffer.AddItem(NextCombatSeed);
-        OutputBuffer.AddItem((float)SolarMonths);
-        OutputBuffer.AddItem((float)RemainingMonthsToSuperFastForwardAfterContract);
+        OutputBuffer.AddItem(SolarMonths);
+        OutputBuffer.AddItem(RemainingMonthsToSuperFastForwardAfterContract);
         OutputBuffer.AddItem(RemainingMonthsUntilNextAFAAttack);
         OutputBuffer.AddItem(RemainingMonthsUntilNextAssassinAttack);
         OutputBuffer.AddItem(RemainingMonthsUntilNextAssassinsFromHostileInfluenceAttack);
