@@ -420,7 +420,7 @@ public partial class World
                 }
             }
             //if we got here, either there are no log entries, or the last one is for another group
-            NarrativePageGroupEntry entry = new NarrativePageGroupEntry(Page.Group, (float)SolarMonths);
+            NarrativePageGroupEntry entry = new NarrativePageGroupEntry(Page.Group, SolarMonths);
             entry.Pages.Add(Page);
             NarrativePageLog.Add(entry);   
         }
