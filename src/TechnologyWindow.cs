@@ -172,21 +172,21 @@ public class TechnologyWindow : AbstractZenmevelWindow
     public override void DoNonGUIRenderStuff(UnityRenderer R)
     {
         ZenmevelPoint titlePosition = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(512, 5);
-        R.DrawSpriteTextAutosized(Language.Current.GetValue("Header_TechnologyWindow"), titlePosition.X, titlePosition.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, (Sprite9PartMeshDefinition)null, DrawLayer.GUI_LowestFreestandingStuffUnsorted);
+        R.DrawSpriteTextAutosized(Language.Current.GetValue("Header_TechnologyWindow"), titlePosition.X, titlePosition.Y, 1000, 0, 0, AnchorLocation.Center, ColorMath.White, BitmapFontType.EarthADGradientColored, 18f, DrawIn.ScreenUnits, NonWindowFadeDisplayType.Length, null, DrawLayer.GUI_LowestFreestandingStuffUnsorted);
         ZenmevelPoint closeButtonPosition = Game.Instance.GetOffsetBasedOn1024x720Display_Inner(977, -1);
-        Game.Instance.EnableStandardCloseButton(R, closeButtonPosition.X, closeButtonPosition.Y, (RawGUIMouseEventHandler)(input =>
+        Game.Instance.EnableStandardCloseButton(R, closeButtonPosition.X, closeButtonPosition.Y, input =>
         {
             Game.Instance.ButtonImageToDrawTwice = Game.imgCloseButton;
             if (input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent)
                 this.Close();
             return true;
-        }), (RawGUIMouseEventHandler)(input =>
+        }, input =>
         {
             // A left click outside the 1024x720 area around the screen centre closes the window.
             if (input.RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent &&
                 (Math.Abs((Game.Instance.ActualWidth / 2) - input.ScreenPoint.X) > 512 || Math.Abs((Game.Instance.ActualHeight / 2) - input.ScreenPoint.Y) > 360))
                 this.Close();
             return true;
-        }));
+        });
     }
 }
