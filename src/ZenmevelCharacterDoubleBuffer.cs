@@ -183,10 +183,10 @@ public class ZenmevelCharacterDoubleBuffer
 
 			    // Item is a count of seconds; for example 3725 gives "1:02:05", while 125 gives
 			    // "02:05" with no hour part.
-			    int s = (int)( Item % 60 );
+			    int s = Item % 60;
 			    Item /= 60;
 
-			    int m = (int)( Item % 60 );
+			    int m = Item % 60;
 			    Item /= 60;
 
 			    int h = Item;
