@@ -538,12 +538,12 @@ public class ZenmevelGUIManager
         if ( CenterHorizontally )
             RealX = X - (Size.Width / 2);
         else
-            RealX = (int)(X);
+            RealX = X;
 
         if ( CenterVertically )
             RealY = Y - (Size.Height / 2);
         else
-            RealY = (int)(Y);
+            RealY = Y;
 
         // Very large limits, so no-wrap text is never clipped by its draw area.
         Game.Instance.renderer.DrawSpriteText( Text, RealX, RealY, 999999, 999999, CharacterSize, Inner, FontType, SpriteText.Alignment_Type.Left, DrawIn.ScreenUnits, Layer );
