@@ -30,8 +30,8 @@ public static class ZenmevelMainCameraImplementations
         int newHeight;
         try
         {
-            newWidth = Mathf.CeilToInt( ( (MonoBehaviour)MainCameraLogic.Instance ).camera.pixelWidth );
-            newHeight = Mathf.CeilToInt( ( (MonoBehaviour)MainCameraLogic.Instance ).camera.pixelHeight );
+            newWidth = Mathf.CeilToInt( MainCameraLogic.Instance.camera.pixelWidth );
+            newHeight = Mathf.CeilToInt( MainCameraLogic.Instance.camera.pixelHeight );
             if ( Game.Instance.ActualWidth != newWidth || Game.Instance.ActualHeight != newHeight )
             {
                 Game.Instance.ActualWidth = newWidth;
