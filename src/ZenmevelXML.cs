@@ -206,7 +206,7 @@ public static class ZenmevelXML{
         tempList_ZenmevelGetAllAttributeNames.Clear();
         for( int index = 0; index < Element.Attributes.Count; index++ )
         {
-            tempList_ZenmevelGetAllAttributeNames.Add( ((XmlAttribute)Element.Attributes[index]).Name );
+            tempList_ZenmevelGetAllAttributeNames.Add( Element.Attributes[index].Name );
         }
 
         return tempList_ZenmevelGetAllAttributeNames;
