@@ -107,7 +107,7 @@ public class ZenmevelNonGUILineGraph
 
                 // Example: with a label at 50 and an axis from 0 to 200, the ratio is 0.25, so the
                 // label sits a quarter of the way along the X axis.
-                float AtRatio = (float)( (float)( Label.LeftItem - this.XAxisMin ) / (float)( this.XAxisMax - this.XAxisMin ));
+                float AtRatio = (float)( Label.LeftItem - this.XAxisMin ) / (float)( this.XAxisMax - this.XAxisMin );
 
                 ZenmevelPoint LabelLocation;
                 LabelLocation.X = Mathf.RoundToInt( XEdgeStart.X + LengthOfXAxis * AtRatio );
@@ -127,7 +127,7 @@ public class ZenmevelNonGUILineGraph
             {
                 Label = YAxisLabels[i];
 
-                float AtRatio = (float)( (float)( Label.LeftItem - this.YAxisMin ) / (float)( this.YAxisMax - this.YAxisMin ) );
+                float AtRatio = (float)( Label.LeftItem - this.YAxisMin ) / (float)( this.YAxisMax - this.YAxisMin );
 
                 ZenmevelPoint LabelLocation;
                 LabelLocation.X = YAxisNameBasePosition.X;
@@ -210,15 +210,15 @@ public class ZenmevelNonGUILineGraph
                         if ( i > 0 )
                         {
                             //NOTE: y = mx + b
-                            float PrevXAtRatio = (float)( (float)( PreviousValue.X - this.XAxisMin ) / (float)( this.XAxisMax - this.XAxisMin ) );
-                            float PrevYAtRatio = (float)( (float)( PreviousValue.Y - this.YAxisMin ) / (float)( this.YAxisMax - this.YAxisMin ) );
+                            float PrevXAtRatio = (float)( PreviousValue.X - this.XAxisMin ) / (float)( this.XAxisMax - this.XAxisMin );
+                            float PrevYAtRatio = (float)( PreviousValue.Y - this.YAxisMin ) / (float)( this.YAxisMax - this.YAxisMin );
 
                             ZenmevelPoint PreviousPoint;
                             PreviousPoint.X = Mathf.RoundToInt( XEdgeStart.X + LengthOfXAxis * PrevXAtRatio );
                             PreviousPoint.Y = Mathf.RoundToInt( AxisIntersection.Y - LengthOfYAxis * PrevYAtRatio );
 
-                            float XAtRatio = (float)( (float)( ClampedValue.X - this.XAxisMin ) / (float)( this.XAxisMax - this.XAxisMin ) );
-                            float YAtRatio = (float)( (float)( ClampedValue.Y - this.YAxisMin ) / (float)( this.YAxisMax - this.YAxisMin ) );
+                            float XAtRatio = (float)( ClampedValue.X - this.XAxisMin ) / (float)( this.XAxisMax - this.XAxisMin );
+                            float YAtRatio = (float)( ClampedValue.Y - this.YAxisMin ) / (float)( this.YAxisMax - this.YAxisMin );
 
                             ZenmevelPoint CurrentPoint;
                             CurrentPoint.X = Mathf.RoundToInt( XEdgeStart.X + LengthOfXAxis * XAtRatio );
