@@ -350,10 +350,10 @@ using System.Linq;
             if ( Item.InfluenceFactors[InfluenceFactorType.DislikeOfOtherMembersOfSolarAxisPact] >= 100 )
               return false;
             bool foundAttitudeConflict = false;
-            DoForRacesMeeting( null, delegate ( RaceState item2 ) {
-              if ( item2.CurrentAlliance != AllianceType.SolarAxisPact )
+            DoForRacesMeeting( null, delegate ( RaceState otherRace ) {
+              if ( otherRace.CurrentAlliance != AllianceType.SolarAxisPact )
                 return;
-              if ( item2.GetAttitude( Item.TypeData.Type ) < 0 ) {
+              if ( otherRace.GetAttitude( Item.TypeData.Type ) < 0 ) {
                 foundAttitudeConflict = true;
                 return;
               }
