@@ -126,12 +126,12 @@ public class ZenmevelGridCell
                 this.imageRectangles.Clear();
             int runningWidth = 0; //we don't start it at 1 so we don't end up with needless blank space in the table
             int highestHeightInThisRow = 0;
-            Rect temp = new Rect();
+            Rect imageRect = new Rect();
             for ( int i = 0; i < images.Count; i++ )
             {
                 IGameImage image = images[i];
-                temp.width = image.SpriteWidth;
-                temp.height = image.SpriteHeight;
+                imageRect.width = image.SpriteWidth;
+                imageRect.height = image.SpriteHeight;
                 // An image moves to a new line when it would pass the column maximum. The first
                 // image on a line is always placed, even if it is wider than the maximum.
                 if (runningWidth != 0 && runningWidth + 1 + image.SpriteWidth > column.MaximumWidth)
@@ -143,20 +143,20 @@ public class ZenmevelGridCell
                     highestHeightInThisRow = 0;
                     // The image that caused the wrap starts the new line at x 0 and is counted in
                     // that line's width and height.
-                    temp.x = runningWidth;
-                    temp.y = effectiveHeight;
+                    imageRect.x = runningWidth;
+                    imageRect.y = effectiveHeight;
                     runningWidth += image.SpriteWidth + ZenmevelGrid.GRID_COLUMN_DIVIDER_WIDTH;
                     highestHeightInThisRow = image.SpriteHeight;
                 }
                 else
                 {
-                    temp.x = runningWidth;
-                    temp.y = effectiveHeight;
+                    imageRect.x = runningWidth;
+                    imageRect.y = effectiveHeight;
                     runningWidth += image.SpriteWidth + ZenmevelGrid.GRID_COLUMN_DIVIDER_WIDTH;
                     if (highestHeightInThisRow < image.SpriteHeight)
                         highestHeightInThisRow = image.SpriteHeight;
                 }
-                this.imageRectangles.Add(temp);
+                this.imageRectangles.Add(imageRect);
             }
 
             if (effectiveWidth < runningWidth)
@@ -298,7 +298,7 @@ public class ZenmevelGridCell
             if ( this.imageRectangles == null )
                 this.imageRectangles = new List<Rect>();
 
-            Rect temp;
+            Rect imageRect;
             // Width of the laid-out images alone, without the cell's margins or column minimum.
             float imagesWidth = 0;
             foreach ( Rect laidOut in imageRectangles )
@@ -311,21 +311,21 @@ public class ZenmevelGridCell
                 // step with images, so sizing must have run after every image was added.
                 if (!image.CheckIfNeedsToLoad())
                 {
-                    temp = imageRectangles[i];
+                    imageRect = imageRectangles[i];
                     switch (Table.ColumnDefinitions[ColumnIndex].Alignment)
                     {
                         case TextAlign.Right:
                             // Right and centre alignment shift the laid-out images by the space
                             // left in the cell, keeping each image's x from layout.
-                            temp.x = (int)Mathf.Round(temp.x + LastAdjustedRect.width - imagesWidth);
+                            imageRect.x = (int)Mathf.Round(imageRect.x + LastAdjustedRect.width - imagesWidth);
                             break;
                         case TextAlign.Center:
-                            temp.x = (int)Mathf.Round(temp.x + (LastAdjustedRect.width - imagesWidth) / 2);
+                            imageRect.x = (int)Mathf.Round(imageRect.x + (LastAdjustedRect.width - imagesWidth) / 2);
                             break;
                     }
 
                     if ( !this.Table.SkipActualDrawing )
-                        R.DrawImage( image, Mathf.RoundToInt(LastAdjustedRect.x + temp.x), Mathf.RoundToInt(LastAdjustedRect.y + temp.y), DrawColor, ShaderType.NormalImmuneToDiffuseOffsets, 0, 0, DrawFrom.UpperLeftScreen, DrawLayer);
+                        R.DrawImage( image, Mathf.RoundToInt(LastAdjustedRect.x + imageRect.x), Mathf.RoundToInt(LastAdjustedRect.y + imageRect.y), DrawColor, ShaderType.NormalImmuneToDiffuseOffsets, 0, 0, DrawFrom.UpperLeftScreen, DrawLayer);
                 }
             }
         }
