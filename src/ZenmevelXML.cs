@@ -168,8 +168,7 @@ public static class ZenmevelXML{
         if ( Element.HasAttribute( AttributeName ) ) {
             try {
                 // Matching ignores case, so "dronebay" and "DroneBay" give the same value.
-                object obj = System.Enum.Parse( typeof( T ), Element.GetAttribute( AttributeName ), true );
-                return (T)obj;
+                return (T)System.Enum.Parse( typeof( T ), Element.GetAttribute( AttributeName ), true );
             } catch {
                 // An unknown name shows an in-game message and a log entry, then the default is
                 // returned.
