@@ -103,14 +103,14 @@ public class ZenmevelToggle : AbstractZenmevelControl
     {
         // Registering here is what lets OnInput run for this layer.
         DelayedRenderer.RegisterControlForInputInLayer(DrawLayer, this);
-        Rect a = this.GetBounds(ParentBounds);
-        this.lastAdjustedScreenBounds = a;
-        R.DrawImage(this.isOn ? Game.guiToggleOn : Game.guiToggle, Mathf.RoundToInt(a.x), Mathf.RoundToInt(a.y), DrawFrom.UpperLeftScreen, DrawLayer);
+        Rect screenBounds = this.GetBounds(ParentBounds);
+        this.lastAdjustedScreenBounds = screenBounds;
+        R.DrawImage(this.isOn ? Game.guiToggleOn : Game.guiToggle, Mathf.RoundToInt(screenBounds.x), Mathf.RoundToInt(screenBounds.y), DrawFrom.UpperLeftScreen, DrawLayer);
         if (this.labelText != null && this.labelText != "")
         {
             // The label starts 20 pixels right of the toggle image; a null or empty label draws
             // nothing.
-            R.DrawSpriteText(this.labelText, Mathf.RoundToInt(a.x + 20f), Mathf.RoundToInt(a.y) + this.CharacterYOffset, this.CharacterSize, ColorMath.MenuTextColor * DrawColor, this.FontType, DrawIn.ScreenUnits, DrawLayer);
+            R.DrawSpriteText(this.labelText, Mathf.RoundToInt(screenBounds.x + 20f), Mathf.RoundToInt(screenBounds.y) + this.CharacterYOffset, this.CharacterSize, ColorMath.MenuTextColor * DrawColor, this.FontType, DrawIn.ScreenUnits, DrawLayer);
         }
     }
 
