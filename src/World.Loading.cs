@@ -453,15 +453,15 @@ public partial class World {
       if ( UsingWorldSerializationVersion >= WorldSerializationVersion._123_QuestsByRace ) {
         numRaces = InputBuffer.ReadInt32();
         for ( int i = 0; i < numRaces; i++ ) {
-          int raceFavorLength = InputBuffer.ReadInt32();
-          if ( raceFavorLength > 0 ) {
-            float[] favorArray = this.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[i];
-            if ( favorArray == null )
-              favorArray = this.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[i] = new float[9];
-            for ( int j = 0; j < raceFavorLength; j++ ) {
-              float favorValue = InputBuffer.ReadFloat();
-              if ( j < favorArray.Length )
-                favorArray[j] = favorValue;
+          int numClientRaces = InputBuffer.ReadInt32();
+          if ( numClientRaces > 0 ) {
+            float[] timeRemainingByClientRace = this.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[i];
+            if ( timeRemainingByClientRace == null )
+              timeRemainingByClientRace = this.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[i] = new float[9];
+            for ( int j = 0; j < numClientRaces; j++ ) {
+              float timeRemaining = InputBuffer.ReadFloat();
+              if ( j < timeRemainingByClientRace.Length )
+                timeRemainingByClientRace[j] = timeRemaining;
             }
           }
         }
