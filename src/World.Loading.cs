@@ -457,7 +457,7 @@ public partial class World {
           if ( numClientRaces > 0 ) {
             float[] timeRemainingByClientRace = this.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[i];
             if ( timeRemainingByClientRace == null )
-              timeRemainingByClientRace = this.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[i] = new float[9];
+              timeRemainingByClientRace = this.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[i] = new float[(int)RaceType.Length];
             for ( int j = 0; j < numClientRaces; j++ ) {
               float timeRemaining = InputBuffer.ReadFloat();
               if ( j < timeRemainingByClientRace.Length )
