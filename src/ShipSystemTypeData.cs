@@ -7,7 +7,7 @@ public class ShipSystemTypeData
     /// <summary>
     /// One entry per ShipSystemType up to but not including Length, filled by Initialize.
     /// </summary>
-    public static ShipSystemTypeData[] Lookup = new ShipSystemTypeData[131];
+    public static ShipSystemTypeData[] Lookup = new ShipSystemTypeData[(int)ShipSystemType.Length];
     private static bool HasInitialized;
 
     // Fields
