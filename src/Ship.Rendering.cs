@@ -65,18 +65,18 @@ public partial class Ship
                             {
                                 activeCursor = false;
 
-                                Color svalue = ColorMath.White;
+                                Color cursorColor = ColorMath.White;
                                 if ( Game.Instance.ShipBeingHoveredOver != null
                                     && Game.Instance.ShipBeingHoveredOver.Side.GetIsPlayerHostileTowardsMe() )
                                 {
                                     // While the select-more-than-one key is held, a hostile
                                     // hover shows gold instead of red.
                                     if ( Game.Instance.ActiveKeyBinds[ (int)KeyBind.SelecteTargets_SelectMoreThanOne_Combat ] != InputSource.None )
-                                        svalue = ColorMath.Gold;
+                                        cursorColor = ColorMath.Gold;
                                     else
-                                        svalue = ColorMath.Red;
+                                        cursorColor = ColorMath.Red;
                                 }
-                                R.DrawImageScaled( Game.imgTargetPointDisplay, ZenmevelMouseInput.Instance.WorldPoint.X, ZenmevelMouseInput.Instance.WorldPoint.Y, svalue, ShaderType.Normal, 0.0f, 0.0f, cursorScale, false, false, true, DrawFrom.CenterGameUnits, AnchorLocation.Center, DrawLayer.Combat_AttackRangesUnsorted);
+                                R.DrawImageScaled( Game.imgTargetPointDisplay, ZenmevelMouseInput.Instance.WorldPoint.X, ZenmevelMouseInput.Instance.WorldPoint.Y, cursorColor, ShaderType.Normal, 0.0f, 0.0f, cursorScale, false, false, true, DrawFrom.CenterGameUnits, AnchorLocation.Center, DrawLayer.Combat_AttackRangesUnsorted);
                             }
                             break;
 
