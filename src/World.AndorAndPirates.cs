@@ -356,10 +356,10 @@ public partial class World
             rightPower = rightPower * Configuration.PermanentRandom.NextFloat(0.8f, 1.2f);
 
         // Each side's share of the combined power. The stronger side's outcome is one minus its
-        // own share, so it always stays below 0.5. Example: left 1.1 and right 0.9 give leftPok
+        // own share, so it always stays below 0.5. Example: left 1.1 and right 0.9 give leftShare
         // 0.55 and LeftOutcome 0.45, while RightOutcome is 0.
-        float leftPok = leftPower / (leftPower + rightPower);
-        float rightPok = rightPower / (leftPower + rightPower);
+        float leftShare = leftPower / (leftPower + rightPower);
+        float rightShare = rightPower / (leftPower + rightPower);
         // With SuppressRandom both powers are exactly 1, so this branch is taken and both outcomes
         // are 0.
         if (leftPower == rightPower)
@@ -370,12 +370,12 @@ public partial class World
         else if (leftPower > rightPower)
         {
             RightOutcome = 0;
-            LeftOutcome = 1 - leftPok;
+            LeftOutcome = 1 - leftShare;
         }
         else
         {
             LeftOutcome = 0;
-            RightOutcome = 1 - rightPok;
+            RightOutcome = 1 - rightShare;
         }
     }
 
