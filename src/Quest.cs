@@ -1329,9 +1329,9 @@ public class Quest
     /// </summary>
     public void SetMonthsUntilCanBeTakenAgainForClientRace(int Multiplier)
     {
-        // The per-race array is created the first time it is needed, with 9 slots that are indexed
-        // by the RaceType value.
-        if( World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)Type] == null ) World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)Type] = new float[9];
+        // The per-race array is created the first time it is needed, with a slot for each RaceType,
+        // indexed by its value.
+        if( World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)Type] == null ) World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)Type] = new float[(int)RaceType.Length];
         World.Instance.Quests_TimeRemainingUntilCanBeTakenAgain_ForClientRace[(int)Type][(int)ClientRace] = Configuration.PermanentRandom.NextFloat( Type.GetData().MinSolarMonthsBetweenCanHappenAgain, Type.GetData().MaxSolarMonthsBetweenCanHappenAgain ) * Multiplier;
     }
 }
