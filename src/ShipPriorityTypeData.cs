@@ -46,10 +46,10 @@ public class ShipPriorityTypeData
 
     // Covers None up to but not including Length, so every Lookup slot is filled, the sentinels
     // included.
-    for ( ShipPriorityType healIndex = ShipPriorityType.None; healIndex < ShipPriorityType.Length; healIndex++ )
+    for ( ShipPriorityType type = ShipPriorityType.None; type < ShipPriorityType.Length; type++ )
     {
-      ShipPriorityTypeData data = new ShipPriorityTypeData( healIndex );
-      Lookup[(int)healIndex] = data;
+      ShipPriorityTypeData data = new ShipPriorityTypeData( type );
+      Lookup[(int)type] = data;
     }
   }
   public void PreloadAllImages()
