@@ -528,7 +528,7 @@ public class Shot
     {
 
         #region Output
-        if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:Prefix" );
+        if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:Prefix" );
         #endregion
 
         if ( !this.TypeData.UsesInstaFireAnimation )
@@ -547,7 +547,7 @@ public class Shot
         if ( this.HasBeenIntercepted )
         {
             #region Output
-            if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Prefix" );
+            if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Prefix" );
             #endregion
 
             this.DoEndOfLifeShotDebrisDrop();
@@ -560,7 +560,7 @@ public class Shot
             {
                 DoAOEDetonation(); //target died before we hit them!
                 #region Output
-                if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Prefix" );
+                if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Prefix" );
                 #endregion
                 return true; //get rid of us
             }
@@ -569,17 +569,17 @@ public class Shot
                 this.SetWorldLocation( this.Target.WorldLocation ); //stuck shots ride along on their target
                 bool finishedStick = CheckForCollision( this.Target, EffectiveDeltaTime );
                 #region Output
-                if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Prefix" );
+                if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Prefix" );
                 #endregion
                 return finishedStick; //we're in that stasis thing
             }
         }
         #region Output
-        if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Prefix" );
+        if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Prefix" );
         #endregion
 
         #region Output
-        if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:Stage1" );
+        if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:Stage1" );
         #endregion
 
         // oldWorldLocation is refreshed every 0.01 seconds of effective time rather than every
@@ -653,7 +653,7 @@ public class Shot
                 }
                 Combat.RelatedContract.ParentNode.Owner.State.ShiftInfluence( InfluenceFactorType.BombedUsFromOrbit, chance, false );
                 #region Output
-                if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Stage1" );
+                if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Stage1" );
                 #endregion
                 this.DoEndOfLifeShotDebrisDrop();
                 return true;
@@ -667,13 +667,13 @@ public class Shot
             this.DoEndOfLifeShotDebrisDrop();
             this.DoAOEDetonation();
             #region Output
-            if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Stage1" );
+            if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Stage1" );
             #endregion
             return true;
         }
 
         #region Output
-        if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Stage1" );
+        if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Stage1" );
         #endregion
 
         //STEP 2: Movement
@@ -696,7 +696,7 @@ public class Shot
             if ( this.Origin.TypeData.ShotSineMagnitude != null )
             {
                 #region Output
-                if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:Sine" );
+                if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:Sine" );
                 #endregion
 
                 //Sine messes up our movements, and thus any sense of an angle, currently. So we basically just presume
@@ -735,13 +735,13 @@ public class Shot
                 this.RangeToLive -= (float)howFarDoesLinearMovementGo;
                 this.RangeToNotCollideWithDebris -= (float)howFarDoesLinearMovementGo;
                 #region Output
-                if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Sine" );
+                if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Sine" );
                 #endregion
             }
             else if ( this.SpecialBulletLogic != null )
             {
                 #region Output
-                if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:SpecialBulletLogic" );
+                if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:SpecialBulletLogic" );
                 #endregion
                 // The Bullet logic may change CurrentAngleRadians or the speed. The straight move
                 // below then uses whatever angle it left behind.
@@ -762,7 +762,7 @@ public class Shot
 
                 this.RangeToNotCollideWithDebris -= (float)howFarDoesLinearMovementGo;
                 #region Output
-                if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:SpecialBulletLogic" );
+                if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:SpecialBulletLogic" );
                 #endregion
                 if ( needsDelete )
                 {
@@ -791,13 +791,13 @@ public class Shot
                     if ( this.Target == null )
                     {
                         #region Output
-                        if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:Lost Target, reaquisition check" );
+                        if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:Lost Target, reaquisition check" );
                         #endregion
                         // If a homing shot cannot find a fresh target, it ends as a miss straight
                         // away.
                         this.Target = this.Origin.FindTarget( null, false, false );
                         #region Output
-                        if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Lost Target, reaquisition check" );
+                        if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Lost Target, reaquisition check" );
                         #endregion
                         if ( Target == null )
                         {
@@ -813,7 +813,7 @@ public class Shot
                 if ( this.Origin.TypeData.InterceptsOtherShots )
                 {
                     #region Output
-                    if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:InterceptsOtherShots seeking" );
+                    if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:InterceptsOtherShots seeking" );
                     #endregion
                     Shot closestOtherShot = null;
                     int closestDistance = 0;
@@ -833,7 +833,7 @@ public class Shot
                     }
 
                     #region Output
-                    if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:InterceptsOtherShots seeking" );
+                    if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:InterceptsOtherShots seeking" );
                     #endregion
 
                     if ( closestOtherShot != null )
@@ -879,7 +879,7 @@ public class Shot
                 if ( this.Target != null && !this.ShipIDsAlreadyHit.Contains( Target.PrimaryKeyID ) )
                 {
                     #region Output
-                    if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:Check For Collision with target" );
+                    if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:Check For Collision with target" );
                     #endregion
                     int distanceToTarget = this.GetDistanceTo( Target.WorldLocation, false );
                     double distanceWeDid = travelSpeed * EffectiveDeltaTime;
@@ -890,13 +890,13 @@ public class Shot
                         checkForCollisionAndSimpleFlight = false;
                     }
                     #region Output
-                    if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Check For Collision with target" );
+                    if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Check For Collision with target" );
                     #endregion
                 }
                 if ( checkForCollisionAndSimpleFlight )
                 {
                     #region Output
-                    if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:If No Collision, try to make progress towards it" );
+                    if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:If No Collision, try to make progress towards it" );
                     #endregion
                     double distanceWeDid = travelSpeed * EffectiveDeltaTime;
 
@@ -1007,7 +1007,7 @@ public class Shot
                     this.RangeToNotCollideWithDebris -= ( float ) distanceWeDid;
 
                     #region Output
-                    if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:If No Collision, try to make progress towards it" );
+                    if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:If No Collision, try to make progress towards it" );
                     #endregion
                 }
             }
@@ -1020,12 +1020,12 @@ public class Shot
             if ( !this.TypeData.IsHoming && oldWorldLocation != WorldLocation )
             {
                 #region Output
-                if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:DisplayAngleRadians" );
+                if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:DisplayAngleRadians" );
                 #endregion
                 this.DisplayAngleRadians = Mat.AngleBetweenPointsRadiansDouble( oldWorldLocation, this.WorldLocation );
 
                 #region Output
-                if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:DisplayAngleRadians" );
+                if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:DisplayAngleRadians" );
                 #endregion
             }
 
@@ -1034,7 +1034,7 @@ public class Shot
             if ( this.Origin.TypeData.InterceptsOtherShots )
             {
                 #region Output
-                if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:InterceptsOtherShots collision" );
+                if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:InterceptsOtherShots collision" );
                 #endregion
                 for ( int i = 0; i < Combat.Shots.Count; i++ )
                 {
@@ -1053,19 +1053,19 @@ public class Shot
                     // now.
                     OtherShot.HasBeenIntercepted = true;
                     #region Output
-                    if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:InterceptsOtherShots collision" );
+                    if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:InterceptsOtherShots collision" );
                     #endregion
                     this.DoEndOfLifeShotDebrisDrop();
                     return true;
                 }
                 #region Output
-                if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:InterceptsOtherShots collision" );
+                if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:InterceptsOtherShots collision" );
                 #endregion
             }
             else
             {
                 #region Output
-                if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:Check For Collision with any eligible" );
+                if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:Check For Collision with any eligible" );
                 #endregion
                 //STEP 4: if does not intercept other shots, check for collision with an appropriate target
                 //if there's already an ap target we're targeting, see if we hit them
@@ -1125,7 +1125,7 @@ public class Shot
                         break;
                 }
                 #region Output
-                if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Check For Collision with any eligible" );
+                if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Check For Collision with any eligible" );
                 #endregion
 
                 // Despite its name, changedWorldSpot means a stopping hit happened, and that
@@ -1139,7 +1139,7 @@ public class Shot
             if ( this.Origin.TypeData.ShotsDestroyOtherShots )
             {
                 #region Output
-                if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:ShotsDestroyOtherShots" );
+                if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:ShotsDestroyOtherShots" );
                 #endregion
                 for ( int i = 0; i < Combat.Shots.Count; i++ )
                 {
@@ -1156,14 +1156,14 @@ public class Shot
                     if ( OtherShot.Origin.TypeData.DestroysDebrisOnContact || OtherShot.Origin.TypeData.InterceptsOtherShots )
                     {
                         #region Output
-                        if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:ShotsDestroyOtherShots" );
+                        if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:ShotsDestroyOtherShots" );
                         #endregion
                         this.DoEndOfLifeShotDebrisDrop();
                         return true;
                     }
                 }
                 #region Output
-                if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:ShotsDestroyOtherShots" );
+                if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:ShotsDestroyOtherShots" );
                 #endregion
             }
 
@@ -1171,7 +1171,7 @@ public class Shot
             if ( ( !this.Origin.TypeData.IsNotStoppedByDebris || this.Origin.TypeData.DestroysDebrisOnContact ) && RangeToNotCollideWithDebris <= 0 )
             {
                 #region Output
-                if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:Collision with debris" );
+                if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StartRecordingAgainstSample( "ShotStep:Collision with debris" );
                 #endregion
                 for ( int p = 0; p < this.PartitionsIAmCurrentlyWithin.Count; p++ )
                 {
@@ -1219,14 +1219,14 @@ public class Shot
                                 Combat.DebrisObjects.Remove( debris );
                         }
                         #region Output
-                        if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Collision with debris" );
+                        if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Collision with debris" );
                         #endregion
                         this.DoEndOfLifeShotDebrisDrop();
                         return true;
                     }
                 }
                 #region Output
-                if ( (int)World.DoProfilingLevel >= 2 ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Collision with debris" );
+                if ( World.DoProfilingLevel >= ProfilingLevel.BasicPerNodeOrPerShipStuff ) World.ProfilingStopwatchSet.StopRecordingAgainstCurrentSample( "ShotStep:Collision with debris" );
                 #endregion
             }
         }
