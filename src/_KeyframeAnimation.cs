@@ -260,9 +260,10 @@ public class KeyframeAnimation
 	public void FixedTimingUpdate()
 	{
 		// At most one frame advances per call, however late it is. The timer restarts from now, so
-		// lateness is not carried over.
+		// lateness is not carried over. A trivial animation (no frames, or only frame 0) has no
+		// FullFramesList and stays on frame 0.
 		int ms = (int)Math.Round(( DateTime.Now - TimeOfLastFrameChange ).TotalMilliseconds);
-		if ( ms < this.TimeInMSBetweenFrames )
+		if ( FullFramesList == null || ms < this.TimeInMSBetweenFrames )
 			return;
 		TimeOfLastFrameChange = DateTime.Now;
 		if ( this.IsFrameCountingUp )
