@@ -244,13 +244,13 @@ public class ZenmevelButtonFileDataSet : AbstractZenmevelControl {
     if ( ZenmevelMouseInput.Instance.ExtendedUseEvent.delta.y != 0
         && ZenmevelMouseInput.Instance.ExtendedUseEvent.type == EventType.ScrollWheel
         && lastAdjustedScreenBounds.Contains(MousePositionFromTopLeft)) {
-      // Each wheel step moves the offset by ten times the wheel delta, then it is clamped to zero
-      // and MaxScrollingOffset.
+      // Each wheel step moves the offset by ten times the wheel delta, then it is clamped to
+      // MaxScrollingOffset and zero; zero wins when everything fits and the maximum is negative.
       Scrollbar.CurrentScrollingOffset += ZenmevelMouseInput.Instance.ExtendedUseEvent.delta.y * 10;
-      if ( Scrollbar.CurrentScrollingOffset < 0 )
-        Scrollbar.CurrentScrollingOffset = 0;
       if ( Scrollbar.CurrentScrollingOffset > Scrollbar.MaxScrollingOffset )
         Scrollbar.CurrentScrollingOffset = Scrollbar.MaxScrollingOffset;
+      if ( Scrollbar.CurrentScrollingOffset < 0 )
+        Scrollbar.CurrentScrollingOffset = 0;
     }
     if ( itemMouseoverDelegate != null && lastAdjustedScreenBounds.Contains(MousePositionFromTopLeft) ) {
       for ( int i = 0; i < items.Count; i++ ) {
