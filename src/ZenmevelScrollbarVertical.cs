@@ -107,11 +107,11 @@ using Random = UnityEngine.Random;
             // Each wheel notch scrolls 30 units, and the result is clamped to the range 0 to
             // MaxScrollingOffset.
             CurrentScrollingOffset -= MouseWheelDelta * 30f;
-            if (CurrentScrollingOffset < 0)
-                CurrentScrollingOffset = 0;
-
             if (CurrentScrollingOffset > MaxScrollingOffset)
                 CurrentScrollingOffset = MaxScrollingOffset;
+
+            if (CurrentScrollingOffset < 0)
+                CurrentScrollingOffset = 0;
         }
 
 
