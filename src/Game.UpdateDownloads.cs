@@ -57,6 +57,7 @@ public partial class Game : MonoBehaviour {
                         UpdatesToDownload.Clear();
                     else try {
                         if (UpdateWWW.error == null) foundError = true;
+                        else UpdatesToDownload.Clear();
                     } catch {
                         UpdatesToDownload.Clear();
                     }

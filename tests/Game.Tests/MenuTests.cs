@@ -635,6 +635,55 @@ public class MenuUpdateTests
             }
         }
     }
+
+    [Fact]
+    public void AFailedUpdateDownloadDropsTheLaterUpdatesInsteadOfHandingThemToTheUpdater()
+    {
+        GameSession.ToMainMenu();
+        MenuUi.CloseWindows();
+        WaitForTheCheck();
+        string serverFolder = AppContext.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(serverFolder, "stubs", "UpdateServer")))
+            serverFolder = Path.GetDirectoryName(serverFolder.TrimEnd('/'));
+        serverFolder = Path.Combine(serverFolder, "stubs", "UpdateServer");
+        // A list whose first update is missing on the server, so its download fails.
+        string feed = Directory.CreateTempSubdirectory().FullName;
+        File.Copy(Path.Combine(serverFolder, "server.py"), Path.Combine(feed, "server.py"));
+        File.Copy(Path.Combine(serverFolder, "1028.zip"), Path.Combine(feed, "1028.zip"));
+        File.WriteAllText(Path.Combine(feed, "TLFUpdatesList.xml"),
+            "<updates><update>1028|http://updates.example/missing.zip</update><update>1029|http://updates.example/1028.zip</update></updates>");
+        ProcessStartInfo start = new ProcessStartInfo("python3", "server.py " + serverPort) { WorkingDirectory = feed, RedirectStandardOutput = true, RedirectStandardError = true };
+        using (Process server = Process.Start(start))
+        {
+            try
+            {
+                server.BeginErrorReadLine();
+                Assert.StartsWith("Update server on port", server.StandardOutput.ReadLine());
+                Game.Instance.CheckForUpdates(MainCameraLogic.Instance);
+                WaitForTheCheck();
+                Assert.Equal(2, Game.Instance.OfficialUpdates.Count);
+
+                GameSession.Run("frames 2");
+                MenuUi.ClickAt(539, Game.Instance.ActualHeight - Game.Instance.imgPanelSmallShort.SpriteHeight - 32 + 70 + 33);
+                MenuUi.Click("Download the updates");
+                Stopwatch watch = Stopwatch.StartNew();
+                while ((Game.Instance.UpdatesToDownload.Count > 0 || Game.Instance.UpdateWWW != null || Game.Instance.DownloadedUpdates.Count > 0) && watch.Elapsed.TotalSeconds < 30)
+                    GameSession.Run("frames 1");
+
+                string updates = Configuration.GetLocalApplicationDataFolder() + "updates/";
+                Assert.False(File.Exists(updates + "1029.zip"));
+                Assert.False(File.Exists(updates + "updatelist.txt"));
+            }
+            finally
+            {
+                server.Kill();
+                server.WaitForExit();
+                Directory.Delete(feed, true);
+                Game.Instance.OfficialUpdates.Clear();
+                MenuUi.CloseWindows();
+            }
+        }
+    }
 }
 
 public class MenuQuitTests
