@@ -543,6 +543,41 @@ public class MenuUpdateTests
         Environment.SetEnvironmentVariable("http_proxy", "http://localhost:" + serverPort);
     }
 
+    private static string UpdateServerFolder()
+    {
+        string folder = AppContext.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(folder, "stubs", "UpdateServer")))
+            folder = Path.GetDirectoryName(folder.TrimEnd('/'));
+        return Path.Combine(folder, "stubs", "UpdateServer");
+    }
+
+    /// <summary>
+    /// Runs the replacement update server from the folder while the steps run, after the game has
+    /// checked it for updates; then stops it and drops the updates found.
+    /// </summary>
+    private static void WithTheUpdateServerIn(string folder, Action steps)
+    {
+        ProcessStartInfo start = new ProcessStartInfo("python3", "server.py " + serverPort) { WorkingDirectory = folder, RedirectStandardOutput = true, RedirectStandardError = true };
+        using (Process server = Process.Start(start))
+        {
+            try
+            {
+                server.BeginErrorReadLine();
+                Assert.StartsWith("Update server on port", server.StandardOutput.ReadLine());
+                Game.Instance.CheckForUpdates(MainCameraLogic.Instance);
+                WaitForTheCheck();
+                steps();
+            }
+            finally
+            {
+                server.Kill();
+                server.WaitForExit();
+                Game.Instance.OfficialUpdates.Clear();
+                MenuUi.CloseWindows();
+            }
+        }
+    }
+
     private static void WaitForTheCheck()
     {
         Stopwatch watch = Stopwatch.StartNew();
@@ -595,45 +630,27 @@ public class MenuUpdateTests
         GameSession.ToMainMenu();
         MenuUi.CloseWindows();
         WaitForTheCheck();
-        string serverFolder = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(serverFolder, "stubs", "UpdateServer")))
-            serverFolder = Path.GetDirectoryName(serverFolder.TrimEnd('/'));
-        serverFolder = Path.Combine(serverFolder, "stubs", "UpdateServer");
-        ProcessStartInfo start = new ProcessStartInfo("python3", "server.py " + serverPort) { WorkingDirectory = serverFolder, RedirectStandardOutput = true, RedirectStandardError = true };
-        using (Process server = Process.Start(start))
+        string serverFolder = UpdateServerFolder();
+        WithTheUpdateServerIn(serverFolder, () =>
         {
-            try
-            {
-                server.BeginErrorReadLine();
-                Assert.StartsWith("Update server on port", server.StandardOutput.ReadLine());
-                Game.Instance.CheckForUpdates(MainCameraLogic.Instance);
-                WaitForTheCheck();
-                Assert.Equal(1028, Assert.Single(Game.Instance.OfficialUpdates).VersionNumber);
+            Assert.Equal(1028, Assert.Single(Game.Instance.OfficialUpdates).VersionNumber);
 
-                // The middle of the update notice, two rows under the quick-load slot (Game.MainMenuHud.cs
-                // RenderMainMenuHUD).
-                GameSession.Run("frames 2");
-                MenuUi.ClickAt(539, Game.Instance.ActualHeight - Game.Instance.imgPanelSmallShort.SpriteHeight - 32 + 70 + 33);
-                Assert.True(GameSession.ScreenShows("Update the game"));
-                MenuUi.Click("Download the updates");
+            // The middle of the update notice, two rows under the quick-load slot (Game.MainMenuHud.cs
+            // RenderMainMenuHUD).
+            GameSession.Run("frames 2");
+            MenuUi.ClickAt(539, Game.Instance.ActualHeight - Game.Instance.imgPanelSmallShort.SpriteHeight - 32 + 70 + 33);
+            Assert.True(GameSession.ScreenShows("Update the game"));
+            MenuUi.Click("Download the updates");
 
-                string updates = Configuration.GetLocalApplicationDataFolder() + "updates/";
-                Stopwatch watch = Stopwatch.StartNew();
-                while (!File.Exists(updates + "updatelist.txt") && watch.Elapsed.TotalSeconds < 30)
-                    GameSession.Run("frames 1");
-                Assert.Equal(File.ReadAllBytes(Path.Combine(serverFolder, "1028.zip")), File.ReadAllBytes(updates + "1028.zip"));
-                Assert.Equal("1028", File.ReadAllText(updates + "updatelist.txt"));
-                // The game's catch reports the missing updater program in the message log.
-                Assert.Contains(ZenmevelGUIManager.Instance.LocalMessages, m => m.DrawnText.Replace("\n", "").Contains("UDA/ZenmevelUpdater"));
-            }
-            finally
-            {
-                server.Kill();
-                server.WaitForExit();
-                Game.Instance.OfficialUpdates.Clear();
-                MenuUi.CloseWindows();
-            }
-        }
+            string updates = Configuration.GetLocalApplicationDataFolder() + "updates/";
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!File.Exists(updates + "updatelist.txt") && watch.Elapsed.TotalSeconds < 30)
+                GameSession.Run("frames 1");
+            Assert.Equal(File.ReadAllBytes(Path.Combine(serverFolder, "1028.zip")), File.ReadAllBytes(updates + "1028.zip"));
+            Assert.Equal("1028", File.ReadAllText(updates + "updatelist.txt"));
+            // The game's catch reports the missing updater program in the message log.
+            Assert.Contains(ZenmevelGUIManager.Instance.LocalMessages, m => m.DrawnText.Replace("\n", "").Contains("UDA/ZenmevelUpdater"));
+        });
     }
 
     [Fact]
@@ -642,47 +659,27 @@ public class MenuUpdateTests
         GameSession.ToMainMenu();
         MenuUi.CloseWindows();
         WaitForTheCheck();
-        string serverFolder = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(serverFolder, "stubs", "UpdateServer")))
-            serverFolder = Path.GetDirectoryName(serverFolder.TrimEnd('/'));
-        serverFolder = Path.Combine(serverFolder, "stubs", "UpdateServer");
         // A list whose first update is missing on the server, so its download fails.
         string feed = Directory.CreateTempSubdirectory().FullName;
-        File.Copy(Path.Combine(serverFolder, "server.py"), Path.Combine(feed, "server.py"));
-        File.Copy(Path.Combine(serverFolder, "1028.zip"), Path.Combine(feed, "1028.zip"));
+        File.Copy(Path.Combine(UpdateServerFolder(), "server.py"), Path.Combine(feed, "server.py"));
+        File.Copy(Path.Combine(UpdateServerFolder(), "1028.zip"), Path.Combine(feed, "1028.zip"));
         File.WriteAllText(Path.Combine(feed, "TLFUpdatesList.xml"),
             "<updates><update>1028|http://updates.example/missing.zip</update><update>1029|http://updates.example/1028.zip</update></updates>");
-        ProcessStartInfo start = new ProcessStartInfo("python3", "server.py " + serverPort) { WorkingDirectory = feed, RedirectStandardOutput = true, RedirectStandardError = true };
-        using (Process server = Process.Start(start))
+        WithTheUpdateServerIn(feed, () =>
         {
-            try
-            {
-                server.BeginErrorReadLine();
-                Assert.StartsWith("Update server on port", server.StandardOutput.ReadLine());
-                Game.Instance.CheckForUpdates(MainCameraLogic.Instance);
-                WaitForTheCheck();
-                Assert.Equal(2, Game.Instance.OfficialUpdates.Count);
+            Assert.Equal(2, Game.Instance.OfficialUpdates.Count);
+            GameSession.Run("frames 2");
+            MenuUi.ClickAt(539, Game.Instance.ActualHeight - Game.Instance.imgPanelSmallShort.SpriteHeight - 32 + 70 + 33);
+            MenuUi.Click("Download the updates");
+            Stopwatch watch = Stopwatch.StartNew();
+            while ((Game.Instance.UpdatesToDownload.Count > 0 || Game.Instance.UpdateWWW != null || Game.Instance.DownloadedUpdates.Count > 0) && watch.Elapsed.TotalSeconds < 30)
+                GameSession.Run("frames 1");
 
-                GameSession.Run("frames 2");
-                MenuUi.ClickAt(539, Game.Instance.ActualHeight - Game.Instance.imgPanelSmallShort.SpriteHeight - 32 + 70 + 33);
-                MenuUi.Click("Download the updates");
-                Stopwatch watch = Stopwatch.StartNew();
-                while ((Game.Instance.UpdatesToDownload.Count > 0 || Game.Instance.UpdateWWW != null || Game.Instance.DownloadedUpdates.Count > 0) && watch.Elapsed.TotalSeconds < 30)
-                    GameSession.Run("frames 1");
-
-                string updates = Configuration.GetLocalApplicationDataFolder() + "updates/";
-                Assert.False(File.Exists(updates + "1029.zip"));
-                Assert.False(File.Exists(updates + "updatelist.txt"));
-            }
-            finally
-            {
-                server.Kill();
-                server.WaitForExit();
-                Directory.Delete(feed, true);
-                Game.Instance.OfficialUpdates.Clear();
-                MenuUi.CloseWindows();
-            }
-        }
+            string updates = Configuration.GetLocalApplicationDataFolder() + "updates/";
+            Assert.False(File.Exists(updates + "1029.zip"));
+            Assert.False(File.Exists(updates + "updatelist.txt"));
+        });
+        Directory.Delete(feed, true);
     }
 }
 
