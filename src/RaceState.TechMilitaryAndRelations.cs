@@ -658,9 +658,8 @@ public partial class RaceState {
     {
         //Build up random bag to pull a random target
         ZenmevelRandomDrawBag<MetaMapNode> validSpyTargets = new ZenmevelRandomDrawBag<MetaMapNode>();
-        // A planet is picked with probability 100 minus its wellbeing as a percentage. NextFloat is
-        // compared directly against that value, so any wellbeing below 99 percent makes selection
-        // certain, assuming NextFloat returns values from 0 to 1.
+        // A planet is picked with probability 100 minus its wellbeing as a percentage, so a
+        // wellbeing of 0.7 gives a 30 percent chance. The roll is drawn from 0 to 100 to match.
         World.Instance.DoForPlanets(delegate (MetaMapNode node)
         {
             if (GetIsAlliedWith(node.Owner.Type))
@@ -668,7 +667,7 @@ public partial class RaceState {
             if (node.TypeData.IsFleetNode)
                 return; //can't target fleets
             float spyResistance = 100.0f - node.GetWellbeingMultiplier() * 100f;
-            if (Configuration.PermanentRandom.NextFloat() < spyResistance)
+            if (Configuration.PermanentRandom.NextFloat(0f, 100f) < spyResistance)
             {
                 validSpyTargets.AddItem(node, 1);
             }
