@@ -275,7 +275,7 @@ public class ShipModifierTypeData
 
             case ShipModifierType.TakesOneFifthDamage:
                 EffectType = ShipModifierEffectType.IncomingDamage;
-                DamageModifierByShotType.AddPair(DamageType.None, -0.20f);
+                DamageModifierByShotType.AddPair(DamageType.None, -0.80f);
                 break;
             case ShipModifierType.WeaponsCannotTrack:
                 EffectType = ShipModifierEffectType.WeaponsCannotTrack;
