@@ -161,12 +161,13 @@ public class PlanetaryHealthGraphWindow : AbstractZenmevelWindow
     }
 
     /// <summary>
-    /// Rebuilds every series from the selected planet; series are cleared first, so an invalid
-    /// selection leaves an empty graph rather than stale lines.
+    /// Rebuilds every series from the selected planet; series and x-axis labels are cleared first,
+    /// so an invalid selection leaves an empty graph rather than stale lines.
     /// </summary>
     private void PopulateData()
     {
         this.Graph.Series.Clear();
+        this.Graph.XAxisLabels.Clear();
 
         //first, get our planet
         MetaMapNode thePlanet = World.Instance.FindMetaMapNodeByID(this.PlanetSelect.GetSelectedItem());
@@ -205,7 +206,7 @@ public class PlanetaryHealthGraphWindow : AbstractZenmevelWindow
 
         //and our x-axis stuff...                
         allSolarMonths.Sort();
-        // With no history at all the X range and labels are left as they were.
+        // With no history at all the X range is left as it was and no labels are added.
         if(allSolarMonths.Count > 0)
         {
             this.Graph.XAxisMin = Mathf.RoundToInt(allSolarMonths[0]);

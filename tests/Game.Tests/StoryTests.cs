@@ -368,11 +368,20 @@ public class StoryGraphTests
         AssertShowsAxisValues(FleetGraphWindow.Instance.Graph);
         StoryGame.CloseWindows();
 
-        // The planetary health graph beside that: health from -100 to 100.
-        GameSession.Run("click 350 533", "frames 2", "click 510 586", "frames 5");
-        Assert.True(PlanetaryHealthGraphWindow.Instance.ShouldBeDrawnNextGUIFrame);
-        AssertShowsAxisValues(PlanetaryHealthGraphWindow.Instance.Graph, "100", "0", "-100");
-        StoryGame.CloseWindows();
+        // The planetary health graph beside that: health from -100 to 100, and the same month labels
+        // when it is opened again.
+        List<string> months = null;
+        for (int i = 0; i < 2; i++)
+        {
+            GameSession.Run("click 350 533", "frames 2", "click 510 586", "frames 5");
+            Assert.True(PlanetaryHealthGraphWindow.Instance.ShouldBeDrawnNextGUIFrame);
+            AssertShowsAxisValues(PlanetaryHealthGraphWindow.Instance.Graph, "100", "0", "-100");
+            List<string> shown = GameSession.Screen().FindAll(line => line.EndsWith("yrs"));
+            Assert.NotEmpty(shown);
+            Assert.Equal(months ?? shown, shown);
+            months = shown;
+            StoryGame.CloseWindows();
+        }
 
         // The racial power grid on the Basic Info tab.
         GameSession.Run("click 250 533", "frames 2", "click 250 654", "frames 5");
