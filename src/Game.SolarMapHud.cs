@@ -401,9 +401,13 @@ public partial class Game {
                                          new RawGUIMouseEventHandler( delegate(
                                                                            ZenmevelMouseInput
                                                                              input ) {
-          // The toggle happens before the left-mouse-down check, so it runs on every event the
-          // zone receives, not only on the first click. SoftRender_MetaMap is called right after
-          // so the overlay change shows without waiting for a full redraw.
+          if ( !input
+               .RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
+            return
+              true; //we didn't handle it - let it fall through to the next zone
+          // The toggle happens only on the first left mouse-down, once per click.
+          // SoftRender_MetaMap is called right after so the overlay change shows without waiting
+          // for a full redraw.
           this.DisplayingExtraSolarMapData =
             !this.DisplayingExtraSolarMapData;
           // Reassigning the captured local only picks the image used for the double-draw highlight
@@ -414,10 +418,6 @@ public partial class Game {
               : this.imgButtonEnablePlanetOverlays;
           // This redraws the solar map immediately after the overlay flag changes.
           this.SoftRender_MetaMap();
-          if ( !input
-               .RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
-            return
-              true; //we didn't handle it - let it fall through to the next zone
           this.ButtonImageToDrawTwice = imgTogglePlanetOverlay;
           return true;
         } ), DrawLayer.GUI_ButtonsUnsorted );
