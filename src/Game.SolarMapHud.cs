@@ -450,7 +450,11 @@ public partial class Game {
                                          new RawGUIMouseEventHandler( delegate(
                                                                            ZenmevelMouseInput
                                                                              input ) {
-          // The armada-hover flag flips before the mouse-down check, like the overlay toggles
+          if ( !input
+               .RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
+            return
+              true; //we didn't handle it - let it fall through to the next zone
+          // The armada-hover flag flips only on the first left mouse-down, like the overlay toggle
           // above. DetermineNodeToDisplayWhenSolarMapIdle is rerun so the idle solar map display
           // reflects the new hover setting at once.
           World.Instance.AllowHoveringOverArmadas =
@@ -459,10 +463,6 @@ public partial class Game {
                                    ? this.imgButtonDisableArmada
                                    : this.imgButtonEnableArmada;
           this.DetermineNodeToDisplayWhenSolarMapIdle();
-          if ( !input
-               .RawZoneOnly_IsUnhandledLeftMouseDownFirstEvent )
-            return
-              true; //we didn't handle it - let it fall through to the next zone
           this.ButtonImageToDrawTwice = imgToggleArmada;
           return true;
         } ), DrawLayer.GUI_ButtonsUnsorted );
