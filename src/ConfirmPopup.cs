@@ -237,16 +237,16 @@ public class ConfirmPopup : AbstractZenmevelWindow
 
     /// <summary>
     /// Guarded by visibility so a stray second click or key press cannot fire the callback twice.
-    /// The callback runs before the popup hides, so it can see the popup still open.
+    /// The popup hides before the callback runs, so a callback can open a follow-up popup.
     /// </summary>
     public void HandleConfirmClick( bool WasRightClick )
     {
         if ( !ShouldBeDrawnNextGUIFrame )
             return;
 
+        ShouldBeDrawnNextGUIFrame = false;
         if ( ConfirmClickedDelegate != null )
             ConfirmClickedDelegate( WasRightClick );
-        ShouldBeDrawnNextGUIFrame = false;
     }
 
     public void HandleCancelClick( bool WasRightClick )
