@@ -254,9 +254,9 @@ public class ConfirmPopup : AbstractZenmevelWindow
         if ( !ShouldBeDrawnNextGUIFrame )
             return;
 
+        ShouldBeDrawnNextGUIFrame = false;
         if ( CancelClickedDelegate != null )
             CancelClickedDelegate( WasRightClick );
-        ShouldBeDrawnNextGUIFrame = false;
     }
 
     WindowKeyNavigationMap GetKeyboardNavigationMap( )
