@@ -383,6 +383,15 @@ public class StoryGraphTests
             StoryGame.CloseWindows();
         }
 
+        // The planet overlay and armada hover toggles below the graphs: the mouse rests on each,
+        // then one click flips it once.
+        bool overlay = Game.Instance.DisplayingExtraSolarMapData;
+        bool armadas = World.Instance.AllowHoveringOverArmadas;
+        GameSession.Run("click 350 533", "frames 2", "mouse 250 630", "frames 5", "click 250 630", "frames 3");
+        GameSession.Run("mouse 510 630", "frames 5", "click 510 630", "frames 3");
+        Assert.Equal(!overlay, Game.Instance.DisplayingExtraSolarMapData);
+        Assert.Equal(!armadas, World.Instance.AllowHoveringOverArmadas);
+
         // The racial power grid on the Basic Info tab.
         GameSession.Run("click 250 533", "frames 2", "click 250 654", "frames 5");
         Assert.True(RacialPowerGridWindow.Instance.ShouldBeDrawnNextGUIFrame);
