@@ -2159,7 +2159,8 @@ public partial class Contract
                             // Skylaxian_StopAttacking case above.
                             if ( action.TargetNode.Owner.Type != RelatedSecondRace )
                                 continue;
-                            RelatedFirstRace.GetData().State.EndAction( i-- );
+                            if ( RelatedFirstRace.GetData().State.EndAction( i ) )
+                                i--;
                         }
                         for ( int i = 0; i < RelatedFirstRace.GetData().State.CurrentPeaceableActions.Count; i++ )
                         {
@@ -2168,7 +2169,8 @@ public partial class Contract
                                 continue;
                             if ( action.TargetNode.Owner.Type != RelatedSecondRace )
                                 continue;
-                            RelatedFirstRace.GetData().State.EndAction( i--, false );
+                            if ( RelatedFirstRace.GetData().State.EndAction( i, false ) )
+                                i--;
                         }
                         for ( int i = 0; i < RelatedSecondRace.GetData().State.CurrentMilitaryActions.Count; i++ )
                         {
@@ -2177,7 +2179,8 @@ public partial class Contract
                                 continue;
                             if ( action.TargetNode.Owner.Type != RelatedFirstRace )
                                 continue;
-                            RelatedSecondRace.GetData().State.EndAction( i--, true );
+                            if ( RelatedSecondRace.GetData().State.EndAction( i, true ) )
+                                i--;
                         }
                         for ( int i = 0; i < RelatedSecondRace.GetData().State.CurrentPeaceableActions.Count; i++ )
                         {
@@ -2186,7 +2189,8 @@ public partial class Contract
                                 continue;
                             if ( action.TargetNode.Owner.Type != RelatedFirstRace )
                                 continue;
-                            RelatedSecondRace.GetData().State.EndAction( i--, false );
+                            if ( RelatedSecondRace.GetData().State.EndAction( i, false ) )
+                                i--;
                         }
                         this.RelatedFirstRace.GetData().State.MonthTruceStartedTowardsRace[RelatedSecondRace] = ( float )World.Instance.SolarMonths;
                         this.RelatedSecondRace.GetData().State.MonthTruceStartedTowardsRace[RelatedFirstRace] = ( float )World.Instance.SolarMonths;

@@ -172,6 +172,22 @@ public static class PoliticsGame
 
 
     /// <summary>
+    /// The Andors reach space and Party wins their parliament; the flagship flies to them and
+    /// opens the party's deals from the politics window.
+    /// </summary>
+    public static void OpenAndorPartyDeals(AndorPartyType party)
+    {
+        RaceType.Andor.GetData().State.DoGainedSpacefaringLogic(false, true, false);
+        World.Instance.AndorPartySpeakers[0].AndorIsSpeakerFor = party;
+        World.Instance.AndorParliament[party] = 1000;
+        World.Instance.CheckForAndorRulingPartyChange();
+        FlyTo(RaceType.Andor);
+        Click(PoliticsButton);
+        ReadPages();
+        ClickText(Language.Current.GetValue("AndorPartyType_" + party) + Language.Current.GetValue("AndorRulingParty"));
+    }
+
+    /// <summary>
     /// The tech count the technology grid shows on the row of the race named Name.
     /// </summary>
     public static string TechCountShownFor(string name)
@@ -266,6 +282,37 @@ public class PoliticsContractTests
             PoliticsGame.AssertShows("Contract complete: Assist With Armada Construction");
             PoliticsGame.AssertShows("Months dispatched:");
             PostContractResultsWindow.Instance.Close();
+        }
+        finally
+        {
+            GameSession.ToMainMenu();
+        }
+    }
+
+    [Fact]
+    public void ATruceBrokeredWhileOneSideBuildsAPlanetCrackerIsMade()
+    {
+        try
+        {
+            MetaMapNode home = PoliticsGame.StartDocked();
+            // An Acutian planet cracker aimed at the Boarines goes on while the Acutians have moons.
+            RaceType.Boarine.GetData().State.DoGainedSpacefaringLogic(false, true, false);
+            home.Stockpile[StockpileItemType.UncolonizedMoons] = 1;
+            RaceAction cracker = RaceAction.Create(home.Owner.State, RaceActionType.BuildAcutianPlanetCracker);
+            cracker.TargetNode = World.Instance.GetFirstNodeThatMeets(node => node.Owner.Type == RaceType.Boarine && node.TypeData.IsMajorDockableNode);
+            home.Owner.State.CurrentMilitaryActions.Add(cracker);
+            World.Instance.Credit = 20000;
+            PoliticsGame.OpenAndorPartyDeals(AndorPartyType.Pacifiers);
+            PoliticsGame.ClickText("Broker Truce");
+            PoliticsGame.AssertShows("The Acutian stop attacking the Boarine.");
+
+            // Made on a thread of its own, so that a deal that never ends fails here.
+            Thread deal = new Thread(() => PoliticsGame.ClickText("Make the deal")) { IsBackground = true };
+            deal.Start();
+            Assert.True(deal.Join(60000), "the deal never ended");
+            Assert.True(Popup.Instance.ShouldBeDrawnNextGUIFrame);
+            PoliticsGame.AssertShows("Credit cost: 1,000.");
+            PoliticsGame.CloseTheMessages();
         }
         finally
         {
