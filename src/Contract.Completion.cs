@@ -2255,7 +2255,7 @@ public partial class Contract
                     break;
                 case ContractType.ReserarchAndDistributeVaccine:
                     TechType vaccine = RelatedDisease.GetData().PreventedBy;
-                    if ( !ClientRace.GetData().State.ResearchedTechs.Contains( vaccine ) )
+                    if ( !DoPredictionOnly && !ClientRace.GetData().State.ResearchedTechs.Contains( vaccine ) )
                     {
                         ClientRace.GetData().State.UnlockTech( vaccine );
                         MetaMapNode race = ClientRace.GetData().State.GetMostCompatibleOwnedPlanet();
@@ -2266,7 +2266,7 @@ public partial class Contract
                             race.Owner.State.PassiveLogAction( action );
                         }
                     }
-                    if ( !World.Instance.PlayerTechs.Contains( vaccine ) )
+                    if ( !DoPredictionOnly && !World.Instance.PlayerTechs.Contains( vaccine ) )
                         World.Instance.PlayerTechs.Add( vaccine );
                     World.Instance.DoForRacesMeeting( null, race =>
                         {

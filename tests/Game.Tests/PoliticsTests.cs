@@ -319,6 +319,33 @@ public class PoliticsContractTests
             GameSession.ToMainMenu();
         }
     }
+
+    [Fact]
+    public void ChoosingTheVaccineDealGivesTheVaccineOnlyOnceTheDealIsMade()
+    {
+        try
+        {
+            PoliticsGame.StartDocked();
+            World.Instance.Credit = 20000;
+            PoliticsGame.OpenAndorPartyDeals(AndorPartyType.Pharmacists);
+            // Maggot pox comes first in the deal's disease list.
+            DiseaseTypeData pox = DiseaseType.MaggotPox.GetData();
+            pox.DoDiseaseStartLogic(World.Instance.GetFirstNodeThatMeets(node => node.TypeData.IsMajorDockableNode && pox.GetIsEligibleFor(node, false)));
+            PoliticsGame.ClickText("Reserarch And Distribute Vaccine");
+            PoliticsGame.AssertShows(pox.Name);
+            Assert.DoesNotContain(pox.PreventedBy, RaceType.Andor.GetData().State.ResearchedTechs);
+            Assert.DoesNotContain(pox.PreventedBy, World.Instance.PlayerTechs);
+
+            PoliticsGame.ClickText("Make the deal");
+            Assert.Contains(pox.PreventedBy, RaceType.Andor.GetData().State.ResearchedTechs);
+            Assert.Contains(pox.PreventedBy, World.Instance.PlayerTechs);
+            PoliticsGame.CloseTheMessages();
+        }
+        finally
+        {
+            GameSession.ToMainMenu();
+        }
+    }
 }
 
 public class PoliticsWindowTests
