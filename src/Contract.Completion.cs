@@ -651,9 +651,8 @@ public partial class Contract
                             target = 10f;
                         float oldInfectedPopulation = ParentNode.Stockpile[StockpileItemType.InfectedPopulation];
                         ParentNode.IncreaseInfectedCount( target );
-                        // This measures old minus new, so it is positive only when the infected
-                        // count drops.
-                        int difference = Mathf.FloorToInt( oldInfectedPopulation - ParentNode.Stockpile[StockpileItemType.InfectedPopulation] );
+                        // This measures new minus old, the number newly infected.
+                        int difference = Mathf.FloorToInt( ParentNode.Stockpile[StockpileItemType.InfectedPopulation] - oldInfectedPopulation );
 
                         AddConsequence( ConsequenceType.HireBioTerrorists, DoPredictionOnly, ParentNode.Owner.Name,
                         difference.ToString() );

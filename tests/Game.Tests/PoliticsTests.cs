@@ -346,6 +346,31 @@ public class PoliticsContractTests
             GameSession.ToMainMenu();
         }
     }
+
+    [Fact]
+    public void HiredBioterroristsReportHowManyTheyInfected()
+    {
+        try
+        {
+            MetaMapNode home = PoliticsGame.StartDocked();
+            // An informant at the planet, and twenty of its people ill.
+            home._hasPlayerInformant = true;
+            DiseaseType.MaggotPox.GetData().DoDiseaseStartLogic(home);
+            home.Stockpile[StockpileItemType.InfectedPopulation] = 20;
+            World.Instance.Credit = 20000;
+            PoliticsGame.Click(PoliticsGame.HostileActsButton);
+            PoliticsGame.ReadPages();
+            PoliticsGame.ClickText("Hire Bio Terrorists");
+            PoliticsGame.ClickText("Take action");
+            Assert.True(Popup.Instance.ShouldBeDrawnNextGUIFrame);
+            PoliticsGame.AssertShows("Bioterrorists hired against the Acutian (10).");
+            PoliticsGame.CloseTheMessages();
+        }
+        finally
+        {
+            GameSession.ToMainMenu();
+        }
+    }
 }
 
 public class PoliticsWindowTests
