@@ -130,10 +130,9 @@ public partial class MetaMapNode
       {
         World.Instance.DoForRacesMeeting( null, delegate ( RaceState state )
         {
-          // The factor is the other race's multiplier minus one. A meeting race at 1.5 gives 0.5
-          // here, and one at exactly 1 gives 0, which zeroes the whole result. Each race reported
-          // by DoForRacesMeeting multiplies in its own factor.
-          workingMultiplier = state.TypeData.ShipConstructionMultiplier - 1f;
+          // The factor is the other race's multiplier. Each race reported by DoForRacesMeeting
+          // (with no evaluator, every race) multiplies in its own factor.
+          workingMultiplier = state.TypeData.ShipConstructionMultiplier;
           finalMultiplier *= workingMultiplier;
           if ( WriteString ) DefenseConstructionMultiplierParts += "\n" + string.Format( Language.Current.GetValue( "ConstructionMultiplier_ThoraxianProtectorateShipConstruction" ), workingMultiplier.ToString( "#,##0.##" ) );
           if ( debugging )

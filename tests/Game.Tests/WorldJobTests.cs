@@ -791,5 +791,29 @@ public class WorldJobFlagship
         Assert.False(NodeSummaryWindow.Instance.ShouldBeDrawnNextGUIFrame);
         GameSession.ToMainMenu();
     }
+
+    [Fact]
+    public void AThoraxianHiveInTheProtectorateStillBuildsArmadas()
+    {
+        try
+        {
+            PoliticsGame.StartDocked();
+            GameMechanicType.DetailedPlanetStats.GetData().ForceEnableOfGameMechanicIfNotAlreadyEnabled();
+            PoliticsGame.ReadPages();
+            PoliticsGame.CloseTheMessages();
+            RaceState thoraxians = RaceType.Thoraxian.GetData().State;
+            thoraxians.DoGainedSpacefaringLogic(false, true, false);
+            thoraxians.CurrentAlliance = AllianceType.ThoraxianProtectorate;
+            PoliticsGame.FlyTo(RaceType.Thoraxian);
+            // The docked panel's details button, then the construction quality section.
+            PoliticsGame.Click("click 706 560");
+            PoliticsGame.ClickText("Construction quality");
+            Assert.NotEqual("0", PoliticsGame.TechCountShownFor("Armada construction"));
+        }
+        finally
+        {
+            GameSession.ToMainMenu();
+        }
+    }
 }
 
