@@ -2248,7 +2248,8 @@ public partial class Contract
                                 return;
                             numberLeftToKill--;
                             AddConsequence( ConsequenceType.LostShip, DoPredictionOnly, ParentNode.Owner.Name, "" );
-                            potentialArmada.LosePower( potentialArmada.BasePowerLevel );
+                            if ( !DoPredictionOnly )
+                                potentialArmada.LosePower( potentialArmada.BasePowerLevel );
                         } );
                     }
                     break;

@@ -371,6 +371,28 @@ public class PoliticsContractTests
             GameSession.ToMainMenu();
         }
     }
+
+    [Fact]
+    public void ChoosingTheAndorPirateBaseDealLeavesTheirArmadasWhole()
+    {
+        try
+        {
+            PoliticsGame.StartDocked();
+            World.Instance.PirateBases.Add(PirateBaseData.Create(RaceType.Burlust));
+            PoliticsGame.OpenAndorPartyDeals(AndorPartyType.Criminologists);
+            int power = 0;
+            RaceType.Andor.GetData().State.DoForArmadas(armada => power += armada.BasePowerLevel);
+            Assert.True(power > 0);
+            PoliticsGame.ClickText("Andor Destroy A Pirate Base");
+            PoliticsGame.AssertShows("A pirate base was destroyed.");
+            RaceType.Andor.GetData().State.DoForArmadas(armada => power -= armada.BasePowerLevel);
+            Assert.Equal(0, power);
+        }
+        finally
+        {
+            GameSession.ToMainMenu();
+        }
+    }
 }
 
 public class PoliticsWindowTests
