@@ -172,6 +172,16 @@ public static class PoliticsGame
 
 
     /// <summary>
+    /// Unlocks the game mechanic and reads and closes the pages that tell of it.
+    /// </summary>
+    public static void Unlock(GameMechanicType mechanic)
+    {
+        mechanic.GetData().ForceEnableOfGameMechanicIfNotAlreadyEnabled();
+        ReadPages();
+        CloseTheMessages();
+    }
+
+    /// <summary>
     /// The Andors reach space and Party wins their parliament; the flagship flies to them and
     /// opens the party's deals from the politics window.
     /// </summary>
@@ -572,9 +582,7 @@ public class PoliticsFederationTests
         {
             PoliticsGame.StartDocked();
             Assert.False(GameMechanicType.AlliancesIncludingFederation.GetData().GetIsEnabled());
-            GameMechanicType.AlliancesIncludingFederation.GetData().ForceEnableOfGameMechanicIfNotAlreadyEnabled();
-            PoliticsGame.ReadPages();
-            PoliticsGame.CloseTheMessages();
+            PoliticsGame.Unlock(GameMechanicType.AlliancesIncludingFederation);
             PoliticsGame.Click(PoliticsGame.FederationButton);
             Assert.True(FederationWindow.Instance.ShouldBeDrawnNextGUIFrame);
             PoliticsGame.AssertShows("The Federation");
@@ -624,9 +632,7 @@ public class PoliticsFederationTests
         try
         {
             PoliticsGame.StartDocked();
-            GameMechanicType.AlliancesIncludingFederation.GetData().ForceEnableOfGameMechanicIfNotAlreadyEnabled();
-            PoliticsGame.ReadPages();
-            PoliticsGame.CloseTheMessages();
+            PoliticsGame.Unlock(GameMechanicType.AlliancesIncludingFederation);
             RaceState evuck = RaceType.Evuck.GetData().State;
             RaceState acutian = RaceType.Acutian.GetData().State;
             RaceState skylaxian = RaceType.Skylaxian.GetData().State;
@@ -716,9 +722,7 @@ public class PoliticsTechnologyTests
             PoliticsGame.Click(PoliticsGame.TechnologyButton);
             Assert.False(TechnologyWindow.Instance.ShouldBeDrawnNextGUIFrame);
 
-            GameMechanicType.TechnologyTree.GetData().ForceEnableOfGameMechanicIfNotAlreadyEnabled();
-            PoliticsGame.ReadPages();
-            PoliticsGame.CloseTheMessages();
+            PoliticsGame.Unlock(GameMechanicType.TechnologyTree);
             RaceState acutians = home.Owner.State;
             int before = acutians.ResearchedTechs.Count;
             PoliticsGame.Click(PoliticsGame.TechnologyButton);

@@ -798,9 +798,7 @@ public class WorldJobFlagship
         try
         {
             PoliticsGame.StartDocked();
-            GameMechanicType.DetailedPlanetStats.GetData().ForceEnableOfGameMechanicIfNotAlreadyEnabled();
-            PoliticsGame.ReadPages();
-            PoliticsGame.CloseTheMessages();
+            PoliticsGame.Unlock(GameMechanicType.DetailedPlanetStats);
             RaceState thoraxians = RaceType.Thoraxian.GetData().State;
             thoraxians.DoGainedSpacefaringLogic(false, true, false);
             thoraxians.CurrentAlliance = AllianceType.ThoraxianProtectorate;
